@@ -1,0 +1,10 @@
+namespace GUI.Util;
+
+/// <summary>
+/// default(SS_URL_ACTION) is NONE.
+/// </summary>
+public enum SS_URL_ACTION
+{
+    NONE,
+    RENEWAL
+}

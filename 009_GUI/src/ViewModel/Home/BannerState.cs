@@ -1,0 +1,22 @@
+using GUI.Logger;
+using GUI.ViewModel.Home.Util;
+using GUI.ViewModel.Navigation;
+using GUI.ViewModel.Util;
+using Utilizr.Globalisation;
+using Utilizr.WPF.Command;
+using Utilizr.WPF.Util;
+
+namespace GUI.ViewModel.Home;
+
+/// <summary>
+/// Kinds of home banner. default(BannerState) is AntivirusScan.
+/// </summary>
+public enum BannerState
+{
+    AntivirusScan,
+    AdBlockBrowserExtension,
+    AntivirusMobile,
+    BreachScan,
+    CleanupScan,
+    CompleteSetup
+}

@@ -1,0 +1,17 @@
+using System.Diagnostics;
+using Utilizr.Globalisation;
+
+namespace GUI.ViewModel.Home
+{
+    /// <summary>
+    /// Sub-header for newly found breaches. Text follows the current locale.
+    /// </summary>
+    [DebuggerDisplay("TimeStamp={" + nameof(Timestamp) + "}, SubHeader={" + nameof(SubHeader) + ".English}")]
+    public class DataBreachResultSubHeaderNew : IDataBreachResultBase
+    {
+        public long Timestamp { get; set; }
+        public ITranslatable SubHeader { get; set; }
+
+        public string Text => SubHeader?.Translation ?? string.Empty;
+    }
+}

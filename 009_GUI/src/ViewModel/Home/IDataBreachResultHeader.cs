@@ -1,0 +1,11 @@
+using GUI.View.Home.Util;
+
+namespace GUI.ViewModel.Home;
+
+/// <summary>
+/// A group header row in the breach results list.
+/// </summary>
+public interface IDataBreachResultHeader : IDataBreachResultBase
+{
+    string Header { get; set; }
+}

@@ -1,0 +1,15 @@
+using System.Windows;
+
+namespace GUI.Windows
+{
+	public partial class ExpiredWindow : Window
+	{
+		/// <summary>
+		/// Only loads the XAML. This window has no code-behind behaviour.
+		/// </summary>
+		public ExpiredWindow()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using System.Windows;
+using Brand;
+
+namespace GUI.Windows
+{
+    public partial class InitialAnimationsWindow
+    {
+    }
+}

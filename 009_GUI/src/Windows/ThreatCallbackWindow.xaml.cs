@@ -1,0 +1,15 @@
+using System.Windows;
+
+namespace GUI.Windows
+{
+    public partial class ThreatCallbackWindow
+    {
+        /// <summary>
+        /// Has no code-behind logic; the window's content comes from its markup.
+        /// </summary>
+        public ThreatCallbackWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System.Runtime.Serialization;
+namespace HelperClient;
+
+/// <summary>
+/// "not_authed" is the same serialized string as UserPropertyAuthedEnum.NotAuthed. Members start at
+/// 1, so the default 0 has no EnumMember string.
+/// </summary>
+public enum UserPropertyBillingStatusEnum
+{
+    [EnumMember(Value = "not_authed")]
+    NotAuthed = 1,
+
+    [EnumMember(Value = "free")]
+    Free = 2,
+
+    [EnumMember(Value = "trial")]
+    Trial = 3,
+
+    [EnumMember(Value = "paid")]
+    Paid = 4,
+
+    [EnumMember(Value = "suspended")]
+    Suspended = 5,
+
+    [EnumMember(Value = "cancelled")]
+    Cancelled = 6,
+
+    [EnumMember(Value = "expired_trial")]
+    ExpiredTrial = 7,
+
+    [EnumMember(Value = "expired_paid")]
+    ExpiredPaid = 8
+}

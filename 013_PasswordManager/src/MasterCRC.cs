@@ -1,0 +1,7 @@
+namespace PasswordManager
+{
+    internal class MasterCrc
+    {
+        public string CRC { get; set; }
+    }
+}

@@ -1,0 +1,133 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Collections.Generic;
+using Grpc.Core;
+using Google.Protobuf;
+using SecurityService.Logging;
+using SecurityService.Util;
+using Google.Protobuf.WellKnownTypes;
+using Ipc.Protos.Applications;
+using Log = Utilizr.Logging.Log;
+using metric_geezer;
+using SecurityService.Services.ApplicationUninstaller;
+using SystemTools.Applications;
+
+namespace SecurityService.Services
+{
+    /// <summary>
+    /// gRPC service that streams uninstall progress and scan results for installed programs to the
+    /// client.
+    /// </summary>
+    public class ApplicationUninstallerService : Ipc.Protos.Applications.ApplicationUninstaller.ApplicationUninstallerBase
+    {
+        private const string _logCat = "applicationuninstaller-service";
+        private readonly ApplicationsManagement _appManagement;
+        private readonly IAppStateProvider _appStateProvider;
+
+        public ApplicationUninstallerService(IAppStateProvider appStateProvider)
+        {
+            _appStateProvider = appStateProvider;
+            _appManagement = new ApplicationsManagement();
+        }
+
+        public override async Task<Empty> UninstallApp(UninstallRequest request, IServerStreamWriter<UninstallResponse> responseStream, ServerCallContext context)
+        {
+            var uninstallInfo = request.UninstallInfo.ToList();
+            // Telemetry is sent once per request even when several entries are flagged as ours;
+            // only the first flagged entry's display name is reported.
+            if (uninstallInfo.Any(x => x.IsOurApp))
+            {
+                var item = uninstallInfo.Where(x => x.IsOurApp).FirstOrDefault();
+                var props = new Dictionary<string, object>
+                {
+                    { Telemetry.PropsName, item?.DisplayName ?? Telemetry.AppName }
+                };
+
+                MetricGeezer.Send(p => p.OnBehaviourInteract(Telemetry.HelperClassName, Telemetry.BehaviourName_Help, Telemetry.ActionName_Uninstall, Telemetry.AppName, props));
+            }
+
+            // A single response object is reused for every progress write, and the ping callback
+            // returns it too, so pings repeat the most recent state.
+            var cachedProgressUpdate = new UninstallResponse();
+            using (var safeReply = SafeReply.CreateWithPingResponse<UninstallResponse>(context, responseStream, () => cachedProgressUpdate, Telemetry.UninstallAppOperationName))
+            {
+                try
+                {
+                    // The callback is async but RunToUninstall is not awaited here, so writes may
+                    // still be in flight when the method returns.
+                    UninstallerHelper.RunToUninstall(uninstallInfo, request.UserSid, async (state, item) =>
+                    {
+                        cachedProgressUpdate.UpdateState = state;
+                        cachedProgressUpdate.UninstallDisplayName = item.DisplayName;
+
+                        await safeReply.WriteResponse(context, () => responseStream.WriteAsync(cachedProgressUpdate), Telemetry.UninstallProgressOperationName);
+
+                        // The inbox is told about each removed app only after its done state has
+                        // been written to the stream.
+                        if (state == UninstallProgressState.UninstallDone)
+                        {
+                            _appStateProvider.AppState.InboxManager.OnUninstalledApp(item);
+                        }
+                    });
+                }
+                catch (Exception e)
+                {
+                    Log.Exception(_logCat, e, Telemetry.AppName);
+                }
+
+
+                return await Task.FromResult(new Empty());
+            }
+        }
+
+
+        public override async Task<Empty> StartScan(
+            StartScanRequest request,
+            IServerStreamWriter<AppScanProgressItem> responseStream,
+            ServerCallContext context)
+        {
+            var cachedProgressUpdate = new AppScanProgressItem();
+            // Each scanned app reuses one progress message; every field is overwritten before each
+            // write so nothing carries over from the previous app.
+            _appManagement.StartScan(request.UserSid, async (args) =>
+            {
+                try
+                {
+                    var target = string.Empty;
+                    var arguments = string.Empty;
+                    // target and arguments are filled through ref parameters and start empty, so
+                    // an app with no usable command sends empty strings.
+                    var whole = args.GenerateUninstallCommand(ref target, ref arguments);
+
+                    // Protobuf string fields reject null, which is why the nullable registry and
+                    // package values fall back to empty strings.
+                    cachedProgressUpdate.RegistryPath = args.RegistryPath != null ? args.RegistryPath : string.Empty;
+                    cachedProgressUpdate.Use32BitRegView = args.Use32BitRegView;
+                    cachedProgressUpdate.WholePath = whole;
+                    cachedProgressUpdate.TargetExe = target;
+                    cachedProgressUpdate.TargetArgs = arguments;
+                    cachedProgressUpdate.IsPackagedApp = args.IsPackagedApp;
+                    cachedProgressUpdate.PackageFullName = args.PackageFullName ?? string.Empty;
+                    cachedProgressUpdate.PackageName = args.PackageName ?? string.Empty;
+                    cachedProgressUpdate.InstallDate = args.InstallDate;
+                    cachedProgressUpdate.Size = args.Size;
+                    cachedProgressUpdate.EstimatedSize = (long)args.EstimatedSize;
+                    cachedProgressUpdate.DisplayName = args.DisplayName;
+                    cachedProgressUpdate.IconPath = args.IconPath;
+                    cachedProgressUpdate.UninstallString = args.UninstallString;
+                    cachedProgressUpdate.IsOurApp = args.IsOurApp;
+                    cachedProgressUpdate.CannotUninstall = args.IsNoRemove;
+
+                    await responseStream.WriteAsync(cachedProgressUpdate);
+                }
+                catch (Exception e)
+                {
+                    Log.Exception(_logCat, e, Telemetry.AppName);
+                }
+            });
+
+            return await Task.FromResult(new Empty());
+        }
+    }
+}

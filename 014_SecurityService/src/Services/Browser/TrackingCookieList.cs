@@ -1,0 +1,18 @@
+#nullable disable
+
+using AntivirusLibrary;
+using BrowserIntegration;
+
+namespace SecurityService.Services.Browser
+{
+    public partial class TrackingCookieList
+    {
+        /// <summary>
+        /// Does no setup, so fields start at their default values.
+        /// </summary>
+        public TrackingCookieList()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace SecurityService.Services.Vpn
+{
+    /// <summary>
+    /// Transport choices for OpenVpn.
+    /// </summary>
+    public enum OpenVpnProtocol
+    {
+        UDP,
+        TCP
+    }
+}
