@@ -11,6 +11,7 @@ using Torroren.Sdk;
 using Torroren.Sdk.Common;
 using Torroren.Sdk.Config;
 using Torroren.Sdk.ExtraAuthSession;
+using ExtraAuthUserStatus = MibeRex.Common.ExtraAuthUserStatus;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -776,7 +777,7 @@ namespace MibeRex
             if (result != null)
             {
                 SetExtraAuthRefreshToken(result.RefreshToken);
-                RaiseUserStatusChanged(ExtraAuthUserStatus.Online);
+                RaiseUserStatusChanged(ExtraAuthUserStatus.SignedIn);
             }
         }
 

@@ -18,6 +18,8 @@ namespace MibeRex.Common
         /// <summary>
         /// SDK has established connection with the backend.
         /// </summary>
-        Connected
+        Connected,
+
+        Reconnecting
     }
 }

@@ -76,7 +76,7 @@ namespace HelperClient
                 if (_credentials.EventEndpoint != response.EventEndpoint)
                 {
                     var endpointUrl = new Uri(response.EventEndpoint);
-                    _eventApi = new AppMetricSdk.Api.DefaultApi(endpointUrl.Scheme + "://" + endpointUrl.Host);
+                    _eventApi = new AppMetricSdk.Api.DefaultApi(endpointUrl.GetLeftPart(UriPartial.Authority));
                 }
 
                 // Stored only after the endpoint check, because the check compares the old

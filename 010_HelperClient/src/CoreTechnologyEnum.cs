@@ -22,5 +22,8 @@ public enum CoreTechnologyEnum
     Password = 5,
 
     [EnumMember(Value = "sdk")]
-    Sdk = 6
+    Sdk = 6,
+
+    [EnumMember(Value = "integration")]
+    Integration = 7
 }

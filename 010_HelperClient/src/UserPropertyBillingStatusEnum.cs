@@ -2,11 +2,14 @@ using System.Runtime.Serialization;
 namespace HelperClient;
 
 /// <summary>
-/// "not_authed" is the same serialized string as UserPropertyAuthedEnum.NotAuthed. Members start at
-/// 1, so the default 0 has no EnumMember string.
+/// "not_authed" is the same serialized string as UserPropertyAuthedEnum.NotAuthed. The default 0 is
+/// Unknown.
 /// </summary>
 public enum UserPropertyBillingStatusEnum
 {
+    [EnumMember(Value = "unknown")]
+    Unknown = 0,
+
     [EnumMember(Value = "not_authed")]
     NotAuthed = 1,
 

@@ -6,6 +6,7 @@ using AppMetricSdk.Client;
 using AppMetricSdk.Model;
 using Newtonsoft.Json;
 using HelperClient;
+using Microsoft.Extensions.Logging;
 
 namespace metric_geezer
 {
@@ -100,7 +101,7 @@ namespace metric_geezer
             _currentUserStatus = new MetricUserStatus();
 
             //setup metrics client with monitoring disabled so we can manage queue behaviour
-            _apiClient = new Client("https://api.metrics.example", _options.ProductVersion, Converters.GetPlatformEnum(), Converters.GetMetricsOsEasyVerison(), Environment.OSVersion.Version,
+            _apiClient = new Client(GlobalConfiguration.Instance.BasePath, _options.ProductVersion, Converters.GetPlatformEnum(), Converters.GetMetricsOsEasyVerison(), Environment.OSVersion.Version,
                 Converters.GetArch(), Converters.ToCoreTechnology(_options.Brand), _options.Brand.ToString().ToLowerInvariant(), _options.ClientId, _options.Logger);
 
             // Building the queue starts the background consumer.

@@ -276,7 +276,7 @@ namespace metric_geezer
 
                 var userStatus = batch[0].Status;
                 // A positive user id counts as signed in; zero or negative counts as anonymous.
-                _geezer.ApiClient.UpdateUser(userStatus.UserId, userStatus.UserId > 0 ? HelperClient.UserPropertyAuthedEnum.True : HelperClient.UserPropertyAuthedEnum.False, userStatus.BillingStatus);
+                _geezer.ApiClient.UpdateUser(userStatus.UserId, userStatus.UserId > 0 ? HelperClient.UserPropertyAuthedEnum.Authed : HelperClient.UserPropertyAuthedEnum.NotAuthed, userStatus.BillingStatus);
 
                 // Refreshes credentials once an hour has passed since the last successful update.
                 if ((DateTime.UtcNow - _lastCredentialUpdate).TotalHours >= 1)

@@ -8,7 +8,7 @@ using Utilizr.Globalisation;
 using Utilizr.Logging;
 using Utilizr.Rest.Client;
 
-namespace Requests;
+namespace DorveNia.Api.Requests;
 
 public class AutoRenewalHashRequest : ApiRequest<BaseResponse<AutoRenewalHashResponse>>
 {

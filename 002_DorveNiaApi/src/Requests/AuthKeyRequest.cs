@@ -12,7 +12,7 @@ namespace DorveNia.Api.Requests
     public class AuthKeyRequest : ApiRequest<BaseResponse<AuthKeyResponse>>
     {
         public override string Endpoint { get; } = CryptoX.Aes.Decrypt("ZTGxdh0y62ne9dHBCwi3MRHj31vjH+dqfDMp5GwItWweisL/O9PEIe7E1ChycsMb", "2add9163b1ef7f4c76cd26d8fe9a2e9d594c22c87bae9f831a7c77778283a777", "e168061a04afd47c04837fc8d475b240");
-        public override Method Method => Method.GET;
+        public override Method Method => Method.Get;
 
         public override BaseResponse<AuthKeyResponse> GetObjectForResponseLogging()
         {

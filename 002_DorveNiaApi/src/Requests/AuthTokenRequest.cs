@@ -43,7 +43,7 @@ namespace DorveNia.Api.Requests
         public AuthTokenRequest(string token) : base(null)
         {
             Endpoint = CryptoX.Aes.Decrypt("bPIIim3TsNaNHiZXbMD0SPlvRBQulyvb6khNRRiyKejRezFYczIzjp0UiFFPpfN3", "4d36fcf2a2c50ba43bb241a2c08fcb790c8d36bc71dfcd37ee3709bc509adb0b", "2eee57b6c80c03472d3ccd0e51bc8255");
-            Method = Method.POST;
+            Method = Method.Post;
             // Body and RequestDto point at the same object, which is why logging must work on a
             // clone.
             Body = RequestDto = new AuthTokenDto(token);

@@ -11,7 +11,7 @@ namespace DorveNia.Api.Requests
     public class AutoLoginRequest : ApiRequest<BaseResponse<AutoLoginResponse>>
     {
         public override string Endpoint { get; } = CryptoX.Aes.Decrypt("9hFU+1wzNS+YQzI724rfxfb86nUBuxIH7cW0lG0XApmnJHPrAeizB7c1fPXHnlSM", "ad3c415c5f9074f4fb35848e2a32627186d503e57292dcfbba914fd70eea629e", "7c4317a4d030a0a873e8da58d905b0e5");
-        public override Method Method => Method.GET;
+        public override Method Method => Method.Get;
 
         public override BaseResponse<AutoLoginResponse> GetObjectForResponseLogging()
         {

@@ -11,7 +11,7 @@ namespace DorveNia.Api.Requests
     public class AvEppLicenceRequest : ApiRequest<BaseResponse<AvEppLicenceResponse>>
     {
         public override string Endpoint { get; } = CryptoX.Aes.Decrypt("NTGEKOAXZ0GUg4GnOChc4dqPy/AMOHPkNJCthDVgXJ3J9LVYtM65tXOd3xje8x8p5+hBQbQzWnszdncfC69Lx7VzYdrA8EbxbJH7qKUibbDEe/aef/6uAFh7fJll67fmit8BAcuZbjmmllSw+BnQCw==", "24b36c278d425f1b90b8f050f6b69057527a811f15f49b929135b7cb3b8d824a", "f1ad5404d3e048343bb4c25d18f91960");
-        public override Method Method => Method.GET;
+        public override Method Method => Method.Get;
 
         public override BaseResponse<AvEppLicenceResponse> GetObjectForResponseLogging()
         {

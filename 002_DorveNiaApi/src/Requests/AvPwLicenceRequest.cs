@@ -12,7 +12,7 @@ namespace DorveNia.Api.Requests
     public class AvPwLicenceRequest : ApiRequest<BaseResponse<AvPwLicenceResponse>>
     {
         public override string Endpoint { get; } = CryptoX.Aes.Decrypt("SFNi6IVHbbjaOOJMueOB3gf7uXpig/Ynrx4a8/M0RSTUumwdoiv6sXltEwt2fAG8", "3c54d966f00d9a2d2b22d3c50117be2077b13c6dec2e74d849634ee6fac80941", "e54fd72e3fe178e04783f72ac9020015");
-        public override Method Method => Method.GET;
+        public override Method Method => Method.Get;
 
         public override BaseResponse<AvPwLicenceResponse> GetObjectForResponseLogging()
         {

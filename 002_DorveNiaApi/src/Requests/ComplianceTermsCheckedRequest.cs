@@ -35,7 +35,7 @@ namespace DorveNia.Api.Requests
       }
     }
 
-    public override Method Method { get; } = Method.POST;
+    public override Method Method { get; } = Method.Post;
 
     /// <summary>
     /// Nothing is masked; the hash and flag are logged as sent.

@@ -39,7 +39,7 @@ namespace DorveNia.Api.Requests
       }
     }
 
-    public override Method Method { get; } = Method.POST;
+    public override Method Method { get; } = Method.Post;
 
     /// <summary>
     /// Location and text are sent verbatim with the hash and are not masked in logs.

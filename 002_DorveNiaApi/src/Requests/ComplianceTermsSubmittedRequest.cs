@@ -31,7 +31,7 @@ namespace DorveNia.Api.Requests
       }
     }
 
-    public override Method Method { get; } = Method.POST;
+    public override Method Method { get; } = Method.Post;
 
     /// <summary>
     /// Only the hash is sent; the server returns the whole consent record.

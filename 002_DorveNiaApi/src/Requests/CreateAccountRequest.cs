@@ -98,7 +98,7 @@ namespace DorveNia.Api.Requests
         public CreateAccountRequest(CreateAccountDto dto) : base(null)
         {
             Endpoint = CryptoX.Aes.Decrypt("XWvNQVpDMT6cqgLVlhqz0exfxoQMpFqmM9egYyieWpiU0ztrW+jiJw2Hcy7HFKF8", "1a9787ea7b2e3e1ad55ef39235809be7e3c1ef845c45034c4390af6730fd1341", "65c4335eb08b9509d94dede3b0795e63");
-            Method = Method.POST;
+            Method = Method.Post;
             // The same DTO serves as body and logging source, hence the clone when masking.
             Body = RequestDto = dto;
         }

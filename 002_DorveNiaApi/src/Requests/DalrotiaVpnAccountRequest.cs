@@ -17,7 +17,7 @@ namespace DorveNia.Api.Requests
         public static int TTL { get; } = 3600;
 
         public override string Endpoint { get; } = CryptoX.Aes.Decrypt("uNwjrHYaDXRymYsv2qaPH08QNzgUqQHDVy9pMzZIyPIXXX6GNWhiQNXb+pQhSUkH", "ee0dd0c0c58548cdde43188d400bba79c7a0e6ec06ce54929af1e661a3142e0f", "13e0a1ea5280d2f83f7687dfdb78f6a5");
-        public override Method Method => Method.GET;
+        public override Method Method => Method.Get;
 
         public override BaseResponse<DalrotiaVpnAccountResponse> GetObjectForResponseLogging()
         {

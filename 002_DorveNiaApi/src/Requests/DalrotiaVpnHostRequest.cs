@@ -10,7 +10,7 @@ namespace DorveNia.Api.Requests
     public class DalrotiaVpnHostRequest : ApiRequest<BaseResponse<DalrotiaVpnHostResponse>>
     {
         public override string Endpoint { get; } = CryptoX.Aes.Decrypt("xsiWzkFVDdq26k8gO2nGIuXqg48/s+L9U7U1RT9CdZTgKN/sWj6OEPqpDX8bFfqE", "1518fc969c1c2c5237f96c38a3edc4db21cea62d1e7ad5b01212b0619a0fe6bf", "893a34de67ed6fc302b78d3a25c532b0");
-        public override Method Method => Method.GET;
+        public override Method Method => Method.Get;
     }
 
     public class DalrotiaVpnHostResponse

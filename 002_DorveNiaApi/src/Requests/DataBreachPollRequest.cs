@@ -33,7 +33,7 @@ namespace DorveNia.Api.Requests
     public class DataBreachPollRequest : ApiRequest<BaseResponse<DataBreachPollResponse>>
     {
         public override string Endpoint { get; } = CryptoX.Aes.Decrypt("r0QzuWZ5SVLOzgiXSbIOK1ROXaNiURMh6mkPNCjMi9o8e49q28KLUx7yRf1xN2qa", "afbb030933cb5d75eaffe73feacf2e95eda791394b1d14208c4884b62bf38cd3", "9f9df7d9e04c11bc386eda8c0996c08f");
-        public override Method Method { get; } = Method.POST;
+        public override Method Method { get; } = Method.Post;
 
         public DataBreachPollRequest(string email, string language, long lastBreachId) : base(null)
         {

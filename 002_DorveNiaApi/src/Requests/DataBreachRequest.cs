@@ -30,7 +30,7 @@ namespace DorveNia.Api.Requests
     public class DataBreachRequest : ApiRequest<BaseResponse<DataBreachResponse>>
     {
         public override string Endpoint { get; } = CryptoX.Aes.Decrypt("h8m55xBh1Lh97mcz4lMvZrslfoAiMbWvOfQb9cX40to3Bofngpynr+7m+UEJ/6bO", "98ff2857e851f965ec30d4ed45824f0b2cbfceb950f8ddaf1b28dd5c50f0c6f2", "59f4b2d1c6184ef87aaf64271e9f3f2f");
-        public override Method Method { get; } = Method.POST;
+        public override Method Method { get; } = Method.Post;
 
         public DataBreachRequest(string email, string language) : base(null)
         {

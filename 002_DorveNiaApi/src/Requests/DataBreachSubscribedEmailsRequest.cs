@@ -11,7 +11,7 @@ namespace DorveNia.Api.Requests
     public class DataBreachSubscribedEmailsRequest : ApiRequest<BaseResponse<DataBreachSubscribedEmailsResponse>>
     {
         public override string Endpoint { get; } = CryptoX.Aes.Decrypt("NIZIHRGivT3T3jYhwcL48wKezAUyk9pafUHVDCqKSpyVN9g04I6Lo42dFu2IV4vg", "68fca21012462d00d5a23c619b2d2ffd48ab6332a514bb3157af16f26f3c975e", "578a2badc3ad5221f26f235ec53399e7");
-        public override Method Method { get; } = Method.GET;
+        public override Method Method { get; } = Method.Get;
     }
 
     public class DataBreachSubscribedEmailItem

@@ -3,7 +3,7 @@ using RestSharp;
 using DorveNia.Api;
 using Utilizr.Rest.Client;
 
-namespace Requests;
+namespace DorveNia.Api.Requests;
 
 /// <summary>
 /// Body sent to accept an auto-renewal offer: the offer hash plus the terms the user agreed to.

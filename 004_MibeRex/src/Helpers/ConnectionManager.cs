@@ -65,7 +65,7 @@ namespace MibeRex.Helpers
 
             // With the optimized transport available, the Net stack is chosen only by explicit
             // request.
-            return config.ClientStack == GrpcClientStack.Net;
+            return config.ClientStack == GrpcClientStack.GrpcNetClient;
         }
 
         private static object ConnectCore(

@@ -1,5 +1,4 @@
 using Grpc.Core;
-using MibeRex.Common.Sdk;
 using Microsoft.Extensions.Logging;
 using MibeRex.Common.Exceptions;
 using MibeRex.Helpers;
@@ -12,6 +11,27 @@ namespace MibeRex.License;
 internal sealed class AvLicense(ILogger logger) : IAvLicense
 {
     private readonly ILogger _logger = logger;
+
+    /// <summary>
+    /// Initializes the native library for the given backend environment and company license.
+    /// </summary>
+    public unsafe AvLicense(int env, string companyLicense, string licenseLogFileLocation, ILogger logger) : this(logger)
+    {
+        int result;
+
+        fixed (byte* license = NativeInteropHelper.CStrBytes(companyLicense))
+        fixed (byte* logDir = NativeInteropHelper.CStrBytes(licenseLogFileLocation))
+        {
+            result = UnsafeNativeMethods.AppInit(env, (char*)license, (char*)logDir);
+        }
+
+        if (result != 0)
+        {
+            var errorMessage = $"Initialization of License failed: {LicenseErrorMessages.GetErrorMessage(result)}";
+            _logger?.LogError(errorMessage);
+            throw new AvLicenseException(errorMessage);
+        }
+    }
 
     /// <inheritdoc />
     public unsafe string GetDeviceLicense()

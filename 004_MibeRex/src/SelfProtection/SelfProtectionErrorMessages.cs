@@ -11,13 +11,13 @@ namespace MibeRex.SelfProtection
     {
         private static readonly Dictionary<SelfProtectionResult, string> _messages = new Dictionary<SelfProtectionResult, string>
         {
-            { SelfProtectionResult.SP_ERROR_SUCCESS,              "Operation completed successfully."                            },
-            { SelfProtectionResult.SP_ERROR_INVALID_PERMISSIONS,  "Access denied - certificate not authorized."                  },
-            { SelfProtectionResult.SP_ERROR_INVALID_PARAMETER,    "Invalid parameter provided."                                  },
-            { SelfProtectionResult.SP_ERROR_BUFFER_TOO_SHORT,     "Buffer too small for the requested data."                     },
-            { SelfProtectionResult.SP_ERROR_FILE_NOT_FOUND,       "Driver not found or not loaded."                              },
-            { SelfProtectionResult.SP_ERROR_IO_ERROR,             "Device I/O error."                                            },
-            { SelfProtectionResult.SP_ERROR_TRUST_FAILURE,        "File not signed or signature verification failed."            }
+            { SelfProtectionResult.Success, "Operation completed successfully."                            },
+            { SelfProtectionResult.AccessDenied, "Access denied - certificate not authorized."                  },
+            { SelfProtectionResult.InvalidParameter, "Invalid parameter provided."                                  },
+            { SelfProtectionResult.BufferTooSmall, "Buffer too small for the requested data."                     },
+            { SelfProtectionResult.NotFound, "Driver not found or not loaded."                              },
+            { SelfProtectionResult.IoDeviceError, "Device I/O error."                                            },
+            { SelfProtectionResult.NotSigned, "File not signed or signature verification failed."            }
         };
 
         public static string GetErrorMessage(SelfProtectionResult code)

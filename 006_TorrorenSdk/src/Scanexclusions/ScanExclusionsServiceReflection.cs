@@ -24,21 +24,21 @@ namespace Torroren.Sdk.Scanexclusions {
       // breaks parsing when this type is first touched.
       byte[] descriptorData = global::System.Convert.FromBase64String(
           string.Concat(
-            "CiZjb21tYW5kcy9zY2FuX2V4Y2x1c2lvbnNfc2VydmljZS5wcm90bxIccG9p",
-            "bnR3aWxkLnNkay5zY2FuZXhjbHVzaW9ucxobZ29vZ2xlL3Byb3RvYnVmL2Vt",
-            "cHR5LnByb3RvGhVjb21tYW5kcy9jb21tb24ucHJvdG8ymwQKFVNjYW5FeGNs",
-            "dXNpb25zU2VydmljZRJUChBHZXRFeGNsdWRlZFBhdGhzEhYuZ29vZ2xlLnBy",
-            "b3RvYnVmLkVtcHR5GigucG9pbnR3aWxkLnNkay5jb21tb24uU3RyaW5nTGlz",
-            "dFJlc3BvbnNlElAKD0FkZEV4Y2x1ZGVkUGF0aBIlLnBvaW50d2lsZC5zZGsu",
-            "Y29tbW9uLkZpbGVQYXRoUmVxdWVzdBoWLmdvb2dsZS5wcm90b2J1Zi5FbXB0",
-            "eRJTChJSZW1vdmVFeGNsdWRlZFBhdGgSJS5wb2ludHdpbGQuc2RrLmNvbW1v",
-            "bi5GaWxlUGF0aFJlcXVlc3QaFi5nb29nbGUucHJvdG9idWYuRW1wdHkSWAoU",
-            "R2V0RXhjbHVkZWRQcm9jZXNzZXMSFi5nb29nbGUucHJvdG9idWYuRW1wdHka",
-            "KC5wb2ludHdpbGQuc2RrLmNvbW1vbi5TdHJpbmdMaXN0UmVzcG9uc2USUwoS",
-            "QWRkRXhjbHVkZWRQcm9jZXNzEiUucG9pbnR3aWxkLnNkay5jb21tb24uRmls",
-            "ZVBhdGhSZXF1ZXN0GhYuZ29vZ2xlLnByb3RvYnVmLkVtcHR5ElYKFVJlbW92",
-            "ZUV4Y2x1ZGVkUHJvY2VzcxIlLnBvaW50d2lsZC5zZGsuY29tbW9uLkZpbGVQ",
-            "YXRoUmVxdWVzdBoWLmdvb2dsZS5wcm90b2J1Zi5FbXB0eWIGcHJvdG8z"));
+            "CiZjb21tYW5kcy9zY2FuX2V4Y2x1c2lvbnNfc2VydmljZS5wcm90bxIbdG9y",
+            "cm9yZW4uc2RrLnNjYW5leGNsdXNpb25zGhtnb29nbGUvcHJvdG9idWYvZW1w",
+            "dHkucHJvdG8aFWNvbW1hbmRzL2NvbW1vbi5wcm90bzKVBAoVU2NhbkV4Y2x1",
+            "c2lvbnNTZXJ2aWNlElMKEEdldEV4Y2x1ZGVkUGF0aHMSFi5nb29nbGUucHJv",
+            "dG9idWYuRW1wdHkaJy50b3Jyb3Jlbi5zZGsuY29tbW9uLlN0cmluZ0xpc3RS",
+            "ZXNwb25zZRJPCg9BZGRFeGNsdWRlZFBhdGgSJC50b3Jyb3Jlbi5zZGsuY29t",
+            "bW9uLkZpbGVQYXRoUmVxdWVzdBoWLmdvb2dsZS5wcm90b2J1Zi5FbXB0eRJS",
+            "ChJSZW1vdmVFeGNsdWRlZFBhdGgSJC50b3Jyb3Jlbi5zZGsuY29tbW9uLkZp",
+            "bGVQYXRoUmVxdWVzdBoWLmdvb2dsZS5wcm90b2J1Zi5FbXB0eRJXChRHZXRF",
+            "eGNsdWRlZFByb2Nlc3NlcxIWLmdvb2dsZS5wcm90b2J1Zi5FbXB0eRonLnRv",
+            "cnJvcmVuLnNkay5jb21tb24uU3RyaW5nTGlzdFJlc3BvbnNlElIKEkFkZEV4",
+            "Y2x1ZGVkUHJvY2VzcxIkLnRvcnJvcmVuLnNkay5jb21tb24uRmlsZVBhdGhS",
+            "ZXF1ZXN0GhYuZ29vZ2xlLnByb3RvYnVmLkVtcHR5ElUKFVJlbW92ZUV4Y2x1",
+            "ZGVkUHJvY2VzcxIkLnRvcnJvcmVuLnNkay5jb21tb24uRmlsZVBhdGhSZXF1",
+            "ZXN0GhYuZ29vZ2xlLnByb3RvYnVmLkVtcHR5YgZwcm90bzM="));
       // Dependencies must be passed in the order the schema imports them, and their descriptors
       // are built first; the three nulls mean no generated classes, extensions or nested types.
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,

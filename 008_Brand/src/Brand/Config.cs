@@ -63,11 +63,11 @@ namespace Brand
                 switch (BrandID)
                 {
                     case BrandID.Talbelio:
-                        return metric_geezer.MetricBrand.TALBELIO;
+                        return metric_geezer.MetricBrand.Scanguard;
                     case BrandID.PelbeRix:
-                        return metric_geezer.MetricBrand.PELBERIX;
+                        return metric_geezer.MetricBrand.PCProtect;
                     default:                                                                // ZensaRel | MelvaVio
-                        return metric_geezer.MetricBrand.ZENSAREL;
+                        return metric_geezer.MetricBrand.ZensaRel;
                 }
             }
         }
@@ -190,6 +190,7 @@ namespace Brand
 
         #region Installer
         public bool InstallerSuggestWebShieldForUnsupportedPlatform { get; set; }
+        public string InstallPackageName { get; set; }
         #endregion
 
         #region Load/Save

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using Utilizr.WPF.Controls;
+using Toggle = Utilizr.WPF.Controls.Toggle;
 
 namespace GUI.Controls
 {

@@ -35,7 +35,7 @@ namespace SecurityService.Configuration.IpcDtoHelpers
 		}
 
 		internal static Account ToGrpcDto(
-			this SecurityService.Configuration.LocalDisk.Account account, ApiCredentials apiCredentials, AddonStatus addonStatus)
+			this global::SecurityService.Configuration.LocalDisk.Account account, ApiCredentials apiCredentials, AddonStatus addonStatus)
 		{
 			// The tier returned here is stamped on every add-on built below.
 			Dictionary<string, DorveNia.Api.Requests.Addon> addonStatuses = addonStatus.GetAddons(out int tier);

@@ -10,7 +10,7 @@ namespace SecurityService.Configuration.IpcDtoHelpers
 	/// </summary>
 	internal static class UiStateEx
 	{
-		internal static UIState ToGrpcDto(this SecurityService.Configuration.LocalDisk.UIState uiState)
+		internal static UIState ToGrpcDto(this global::SecurityService.Configuration.LocalDisk.UIState uiState)
 		{
 			var result = new UIState
 			{

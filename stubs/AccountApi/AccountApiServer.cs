@@ -1,0 +1,342 @@
+// Stand-in for the account backend (sign-in service) that 002_DorveNiaApi's SSApiClient calls.
+// An HTTP server on 127.0.0.1 that creates accounts (kept in a JSON file), checks their passwords
+// on sign-in, signs requests in with the account token, and answers every purchase and licence
+// question as unpaid/refused.
+using System.Net;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace AccountApi;
+
+public sealed class AccountApiServer : IDisposable
+{
+    public const string WrongCredentialsMessage = "Incorrect email or password.";
+    public const string AccountExistsMessage = "An account with this email address already exists.";
+
+    private readonly HttpListener _listener = new HttpListener();
+    private readonly AccountStore _store;
+    private readonly HashSet<string> _challenges = new HashSet<string>();
+    private readonly object _lock = new object();
+    private Task _loop;
+
+    /// <summary>
+    /// The key handed out for sign-in; the client encrypts the credentials with it.
+    /// </summary>
+    public string LoginKey { get; } = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
+
+    public string BaseUrl { get; }
+
+    public AccountApiServer(int port, string accountsFile)
+    {
+        BaseUrl = $"http://127.0.0.1:{port}/";
+        _listener.Prefixes.Add(BaseUrl);
+        _store = new AccountStore(accountsFile);
+    }
+
+    public void Start()
+    {
+        _listener.Start();
+        _loop = Task.Run(async () =>
+        {
+            while (_listener.IsListening)
+            {
+                HttpListenerContext ctx;
+                try
+                {
+                    ctx = await _listener.GetContextAsync();
+                }
+                catch (Exception) when (!_listener.IsListening)
+                {
+                    return;
+                }
+                catch (HttpListenerException)
+                {
+                    return;
+                }
+                catch (ObjectDisposedException)
+                {
+                    return;
+                }
+
+                _ = Task.Run(() => Handle(ctx));
+            }
+        });
+    }
+
+    public void Dispose()
+    {
+        if (_listener.IsListening)
+            _listener.Stop();
+        _listener.Close();
+    }
+
+    private void Handle(HttpListenerContext ctx)
+    {
+        Reply reply;
+        try
+        {
+            string body;
+            using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+                body = reader.ReadToEnd();
+
+            var path = ctx.Request.Url!.AbsolutePath.Trim('/');
+            lock (_lock)
+                reply = Route(ctx.Request.HttpMethod, path, body, ctx.Request.Headers);
+        }
+        catch (Exception ex)
+        {
+            reply = Reply.Error(HttpStatusCode.InternalServerError, ex.Message);
+        }
+
+        var bytes = Encoding.UTF8.GetBytes(reply.Envelope.ToJsonString());
+        ctx.Response.StatusCode = (int)reply.Status;
+        ctx.Response.ContentType = "application/json";
+        ctx.Response.ContentLength64 = bytes.Length;
+        ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+        ctx.Response.Close();
+    }
+
+    /// <summary>
+    /// The client's base address may end in "/v1" and its endpoints start with "v1/", and the
+    /// endpoints it cannot read are empty (so those requests reach the base address): the route is
+    /// the path without its leading "v1" segments, and requests to the base are told apart by
+    /// method and body.
+    /// </summary>
+    private Reply Route(string method, string path, string body, System.Collections.Specialized.NameValueCollection headers)
+    {
+        var route = path;
+        while (route == "v1" || route.StartsWith("v1/", StringComparison.Ordinal))
+            route = route.Length > 2 ? route.Substring(3) : "";
+
+        var json = string.IsNullOrWhiteSpace(body) ? new JsonObject() : JsonNode.Parse(body) as JsonObject ?? new JsonObject();
+        var account = Authenticate(path, body, headers);
+
+        switch (method, route)
+        {
+            case ("GET", "authenc"):
+                var challenge = Guid.NewGuid().ToString("N");
+                _challenges.Add(challenge);
+                return Reply.Ok(new JsonObject { ["challengeToken"] = challenge });
+
+            case ("POST", "authenc"):
+                return EncryptedLogin((string)json["payload"]);
+
+            case ("GET", ""):
+                // The sign-in key, and any other read from the base address (licences, VPN
+                // account, monitored emails): those get nothing, i.e. no licence.
+                return Reply.Ok(new JsonObject { ["key"] = LoginKey, ["subscribedEmails"] = new JsonArray() }, account);
+
+            case ("POST", "") when json.ContainsKey("challengeToken"):
+                return CreateAccount(json);
+
+            case ("POST", "") when json.ContainsKey("token") && json.Count == 1:
+                var byToken = _store.FindByToken((string)json["token"]);
+                return byToken == null
+                    ? Reply.Error(HttpStatusCode.Unauthorized, "Invalid token.")
+                    : Reply.Ok(new JsonObject { ["token"] = byToken.Token }, byToken);
+
+            case ("POST", "user/recoveremail"):
+                var recovered = _store.FindByToken((string)json["token"]);
+                return recovered == null || recovered.Id != (string)json["userId"]
+                    ? Reply.Error(HttpStatusCode.NotFound, "No such account.")
+                    : Reply.Ok(new JsonObject { ["email"] = recovered.Email });
+
+            case ("GET", "versions"):
+                return Reply.Ok(new JsonObject { ["streams"] = new JsonObject() });
+
+            case ("POST", "analytics/installation"):
+            case ("POST", "analytics/build"):
+                return Reply.Ok(new JsonObject { ["result"] = true });
+        }
+
+        if (account == null)
+            return Reply.Error(HttpStatusCode.Unauthorized, "Authentication failed.");
+
+        switch (method, route)
+        {
+            case ("GET", "plan/addons"):
+                return Reply.Ok(new JsonObject { ["addons"] = new JsonObject(), ["tier"] = 0 }, account);
+
+            case ("POST", "plan/addonbuy"):
+                return Reply.Ok(new JsonObject { ["result"] = false, ["requestPurchaseToken"] = "" }, account);
+
+            case ("GET", "autorenewal/hash"):
+                return Reply.Ok(new JsonObject { ["hash"] = null }, account);
+
+            case ("POST", "V11/trialaccept"):
+                return Reply.Ok(new JsonObject { ["result"] = false }, account);
+
+            case ("POST", "") when json.ContainsKey("lastBreachId"):
+                return Reply.Ok(new JsonObject { ["lastBreachId"] = (long?)json["lastBreachId"] ?? 0, ["breaches"] = new JsonArray() }, account);
+
+            case ("POST", "") when json.ContainsKey("emailAddress"):
+                return Reply.Ok(new JsonObject { ["success"] = true }, account);
+
+            case ("POST", "") when json.ContainsKey("hash"):
+                var now = DateTime.UtcNow.ToString("o");
+                return Reply.Ok(new JsonObject
+                {
+                    ["hash"] = (string)json["hash"],
+                    ["shown"] = now,
+                    ["location"] = json["location"]?.DeepClone(),
+                    ["text"] = json["text"]?.DeepClone(),
+                }, account);
+
+            case ("POST", ""):
+                // Breach look-up of an email: no breaches known here.
+                return Reply.Ok(new JsonObject { ["lastBreachId"] = 0, ["breaches"] = new JsonArray() }, account);
+        }
+
+        return Reply.Error(HttpStatusCode.NotFound, $"No route {method} /{path}");
+    }
+
+    private Reply CreateAccount(JsonObject json)
+    {
+        var challenge = (string)json["challengeToken"];
+        if (challenge == null || !_challenges.Remove(challenge))
+            return Reply.Error(HttpStatusCode.BadRequest, "Invalid challenge token.");
+
+        var email = (string)json["email"];
+        var password = (string)json["password"];
+        if (string.IsNullOrWhiteSpace(email) || string.IsNullOrEmpty(password))
+            return Reply.Error(HttpStatusCode.UnprocessableEntity, "Email and password are required.");
+
+        if (_store.FindByEmail(email) != null)
+            return Reply.Error(HttpStatusCode.Conflict, AccountExistsMessage);
+
+        var account = _store.Create((string)json["name"], email, password);
+        return Reply.Ok(new JsonObject
+        {
+            ["result"] = "created",
+            ["username"] = account.Email,
+            ["authToken"] = account.Token,
+        }, account);
+    }
+
+    private Reply EncryptedLogin(string payload)
+    {
+        var credentials = DecryptPayload(payload);
+        var email = (string)credentials?["email"];
+        var password = (string)credentials?["password"];
+
+        var account = email == null ? null : _store.FindByEmail(email);
+        if (account == null || password == null || !account.CheckPassword(password))
+            return Reply.Error(HttpStatusCode.Unauthorized, WrongCredentialsMessage);
+
+        return Reply.Ok(new JsonObject { ["token"] = account.Token }, account);
+    }
+
+    /// <summary>
+    /// The payload is base64 of the 16-byte IV followed by the AES-CBC ciphertext of
+    /// {"email","password"} under the login key (its UTF-8 bytes; its hex value and its SHA-256
+    /// are tried too).
+    /// </summary>
+    private JsonObject DecryptPayload(string payload)
+    {
+        byte[] data;
+        try
+        {
+            data = Convert.FromBase64String(payload ?? "");
+        }
+        catch (FormatException)
+        {
+            return null;
+        }
+        if (data.Length <= 16)
+            return null;
+
+        var keys = new[]
+        {
+            Encoding.UTF8.GetBytes(LoginKey),
+            Convert.FromHexString(LoginKey),
+            SHA256.HashData(Encoding.UTF8.GetBytes(LoginKey)),
+        };
+
+        foreach (var key in keys)
+        {
+            try
+            {
+                using var aes = Aes.Create();
+                aes.Key = key;
+                var plain = aes.DecryptCbc(data.AsSpan(16), data.AsSpan(0, 16), PaddingMode.PKCS7);
+                if (JsonNode.Parse(Encoding.UTF8.GetString(plain)) is JsonObject obj)
+                    return obj;
+            }
+            catch (Exception)
+            {
+                // try the next reading of the key
+            }
+        }
+
+        return null;
+    }
+
+    /// <summary>
+    /// The account whose email header and request signature (SHA-256 of
+    /// token_desktop_endpoint_body_timestamp) match, or null.
+    /// </summary>
+    private Account Authenticate(string path, string body, System.Collections.Specialized.NameValueCollection headers)
+    {
+        var account = _store.FindByEmail(headers["X-LDS-Email"]);
+        var signature = headers["X-LDS-TOTAPP-Token"];
+        var timestamp = headers["X-LDS-TimeStamp"];
+        if (account == null || signature == null || timestamp == null)
+            return null;
+
+        // The endpoint is the path less the client's base; every suffix of the path is tried.
+        var segments = path.Split('/', StringSplitOptions.RemoveEmptyEntries);
+        for (int i = 0; i <= segments.Length; i++)
+        {
+            var endpoint = string.Join("/", segments.Skip(i));
+            var text = $"{account.Token}_desktop_{endpoint}_{body}_{timestamp}";
+            var expected = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(text)));
+            if (string.Equals(expected, signature, StringComparison.OrdinalIgnoreCase))
+                return account;
+        }
+
+        return null;
+    }
+
+    private sealed class Reply
+    {
+        public HttpStatusCode Status { get; private init; }
+        public JsonObject Envelope { get; private init; }
+
+        public static Reply Ok(JsonObject response, Account account = null)
+        {
+            var data = new JsonObject { ["response"] = response };
+            if (account != null)
+            {
+                data["user"] = account.ToUserJson();
+                data["plan"] = Account.UnpaidPlanJson(account.Created);
+            }
+
+            return new Reply
+            {
+                Status = HttpStatusCode.OK,
+                Envelope = new JsonObject
+                {
+                    ["meta"] = new JsonObject { ["statusCode"] = 200, ["statusMessage"] = "OK" },
+                    ["messages"] = new JsonArray(),
+                    ["data"] = data,
+                },
+            };
+        }
+
+        public static Reply Error(HttpStatusCode status, string message)
+        {
+            return new Reply
+            {
+                Status = status,
+                Envelope = new JsonObject
+                {
+                    ["meta"] = new JsonObject { ["statusCode"] = (int)status, ["statusMessage"] = status.ToString() },
+                    ["messages"] = new JsonArray(new JsonObject { ["text"] = message, ["type"] = "error" }),
+                    ["data"] = null,
+                },
+            };
+        }
+    }
+}

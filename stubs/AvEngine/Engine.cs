@@ -1,0 +1,93 @@
+// Stand-in for the AV engine that MibeRex connects to: the state behind the services.
+
+using Grpc.Core;
+
+namespace AvEngine;
+
+/// <summary>
+/// The engine's state: events, exclusions, quarantine, scanner and the settings the services keep.
+/// </summary>
+public sealed class Engine
+{
+    public Engine(string dataFolder)
+    {
+        Directory.CreateDirectory(dataFolder);
+        Events = new EventHub();
+        Exclusions = new Exclusions(Events);
+        Quarantine = new QuarantineStore(Path.Combine(dataFolder, "quarantine"), Events, Exclusions);
+        Scanner = new Scanner(Events, Quarantine, Exclusions);
+    }
+
+    public EventHub Events { get; }
+
+    public Exclusions Exclusions { get; }
+
+    public QuarantineStore Quarantine { get; }
+
+    public Scanner Scanner { get; }
+
+    /// <summary>
+    /// The key handed out by the last security handshake; request tokens are made from it.
+    /// </summary>
+    public string ServicePubkey { get; private set; }
+
+    public object Lock { get; } = new();
+
+    // Settings the services only keep and report.
+    public bool RealTimeProtectionEnabled { get; set; } = true;
+    public bool BehaviorDetectionsEnabled { get; set; } = true;
+    public bool UrlBackendScanEnabled { get; set; } = true;
+    public bool ProtectionBackendScanEnabled { get; set; } = true;
+    public bool QuarantineEnabled { get; set; } = true;
+    public bool ArchiveScanEnabled { get; set; } = true;
+    public List<string> FilteredFileExtensions { get; set; } = new(DefaultFilteredFileExtensions);
+    public bool NetGuardActive { get; set; }
+    public bool TlsProxyEnabled { get; set; }
+    public bool BackendUrlAnalysisEnabled { get; set; } = true;
+    public HashSet<string> PermittedDomains { get; } = new(StringComparer.OrdinalIgnoreCase);
+    public HashSet<string> PermittedUrls { get; } = new(StringComparer.Ordinal);
+    public string DomainBlockPage { get; set; } = string.Empty;
+    public string MalwareBlockPage { get; set; } = string.Empty;
+    public string CategoryBlockPage { get; set; } = string.Empty;
+    public string ExtraAuthConfig { get; set; } = string.Empty;
+    public bool ExtraAuthSignedIn { get; set; }
+    public string ClientName { get; set; } = string.Empty;
+    public string ClientVersion { get; set; } = string.Empty;
+    public bool AutoUpdateEnabled { get; set; }
+    public int AutoUpdateIntervalMinutes { get; set; }
+    public bool UpdateRunning { get; set; }
+    public DateTime LastLiveUpdate { get; set; } = DateTime.Now;
+    public Torroren.Sdk.LogLevel LogLevel { get; set; } = Torroren.Sdk.LogLevel.Basic;
+    public bool WscRegistered { get; set; }
+    public string WscExpirationDate { get; set; } = string.Empty;
+    public bool FreeFunctionality { get; set; }
+    public HashSet<int> AllowedProcesses { get; } = new();
+
+    public static readonly string[] DefaultFilteredFileExtensions = { ".exe", ".dll", ".com", ".scr", ".bat", ".cmd", ".js", ".vbs", ".ps1", ".zip", ".txt" };
+
+    public const string Version = "1.0.0";
+
+    /// <summary>
+    /// Accepts a device license from the license library and hands out a new service key.
+    /// </summary>
+    public string Handshake(string deviceLicense)
+    {
+        if (string.IsNullOrEmpty(deviceLicense) || !deviceLicense.StartsWith("device:", StringComparison.Ordinal) || deviceLicense.Length == "device:".Length)
+            throw new RpcException(new Status(StatusCode.PermissionDenied, "Invalid device license."));
+
+        lock (Lock)
+        {
+            ServicePubkey = Convert.ToHexString(System.Security.Cryptography.RandomNumberGenerator.GetBytes(32));
+            return ServicePubkey;
+        }
+    }
+
+    /// <summary>
+    /// True when the Authorization header carries the token made from the current service key.
+    /// </summary>
+    public bool IsAuthorized(string authorization)
+    {
+        var key = ServicePubkey;
+        return key != null && authorization == "Bearer jwt." + key;
+    }
+}
