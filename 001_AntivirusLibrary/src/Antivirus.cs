@@ -490,12 +490,10 @@ public class Antivirus
             // Only Successful, NoNeedToUpdate or no result go on to the version comparison; any
             // other result decides the state directly.
             if (result.HasValue &&
-                result.Value != UpdateResult.Successful &&
-                result.Value != UpdateResult.NoNeedToUpdate)
+                result.Value != UpdateResult.Success &&
+                result.Value != UpdateResult.SuccessReloadNeeded)
             {
-                if (result.Value == UpdateResult.UpdateAlreadyInProgress ||
-                    result.Value == UpdateResult.UpdatePromoted ||
-                    result.Value == UpdateResult.UpdateStartedBySignal)
+                if (result.Value == UpdateResult.UpdateAlreadyRunning)
                 {
                     return VirusDefinitionState.UpdateCheckedWhileInProgress;
                 }
@@ -556,7 +554,7 @@ public class Antivirus
 
             var props = new Dictionary<string, object>
             {
-                {"success", result == UpdateResult.Successful || result == UpdateResult.NoNeedToUpdate},
+                {"success", result == UpdateResult.Success || result == UpdateResult.SuccessReloadNeeded},
                 {"result_type", result.ToLowerSnakeCase()},
                 {"trigger_type", triggerType.ToLowerSnakeCase()}
             };
@@ -718,10 +716,10 @@ public class Antivirus
                                        EventBufferCapacity = 10_000,
                                        EventFilterConfig = new Dictionary<AvEventType, TimeSpan>
                                                            {
-                                                               { AvEventType.DriveThreatDetected, TimeSpan.FromSeconds(1) },
-                                                               { AvEventType.NetProtectionThreatDetected, TimeSpan.FromSeconds(1) },
-                                                               { AvEventType.FileCreate, TimeSpan.FromSeconds(1) },
-                                                               { AvEventType.FileExecuted, TimeSpan.FromSeconds(1) }
+                                                               { AvEventType.MalwareDetected, TimeSpan.FromSeconds(1) },
+                                                               { AvEventType.DomainBlacklisted, TimeSpan.FromSeconds(1) },
+                                                               { AvEventType.FileAccessBlocked, TimeSpan.FromSeconds(1) },
+                                                               { AvEventType.BehaviorDetection, TimeSpan.FromSeconds(1) }
                                                            },
                                        ExtraAuthParameters = null,
                                        LicenseLogFileLocation = Path.Combine(AppInfo.LogDirectory, "renmerio-qualera/license.audit.log")

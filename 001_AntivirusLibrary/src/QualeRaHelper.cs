@@ -14,7 +14,6 @@ using MibeRex.Common;
 using Brand;
 using Ipc;
 using Ipc.Protos.Antivirus;
-using Ipc.Util;
 using Utilizr;
 using Utilizr.Async;
 using Utilizr.Crypto;

@@ -6,6 +6,13 @@ namespace AntivirusLibrary
     /// </summary>
     public class QualeRaInstallException : Exception
     {
+        public QualeRaInstallException(Ipc.Protos.Antivirus.QualeRaInstallError error, int? exitCode = null, string message = null, Exception innerException = null)
+            : base(message, innerException)
+        {
+            Error = error;
+            ExitCode = exitCode;
+        }
+
         public int? ExitCode { get; set; }
         public Ipc.Protos.Antivirus.QualeRaInstallError Error { get; set; }
     }

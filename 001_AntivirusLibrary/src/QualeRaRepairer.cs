@@ -1,5 +1,4 @@
 using AntivirusLibrary.SelfProtection;
-using MibeRex.Exceptions;
 using Utilizr.Logging;
 
 namespace AntivirusLibrary

@@ -6,7 +6,7 @@ using Brand;
 using GUI.Util;
 using GUI.ViewModel;
 using Ipc.Protos.SSApp;
-using SecurityService.SSApp;
+using static SecurityService.SSApp;
 using Utilizr.Info;
 using Utilizr.Logging;
 using Utilizr.Util;

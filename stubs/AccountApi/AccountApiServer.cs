@@ -166,7 +166,51 @@ public sealed class AccountApiServer : IDisposable
                 return Reply.Ok(new JsonObject { ["hash"] = null }, account);
 
             case ("POST", "V11/trialaccept"):
+            case ("POST", "user/trial/revert"):
                 return Reply.Ok(new JsonObject { ["result"] = false }, account);
+
+            case ("GET", "user"):
+                return Reply.Ok(account.ToUserJson(), account);
+
+            case ("GET", "user/lastupdate"):
+                return Reply.Ok(new JsonObject { ["lastUpdateTime"] = new DateTimeOffset(account.Created).ToUnixTimeSeconds(), ["recheckInterval"] = 300 }, account);
+
+            case ("GET", "user/licences"):
+                return Reply.Ok(new JsonObject { ["totalLicenses"] = 0, ["usedLicenses"] = 0, ["hasUnlimitedLicenses"] = false }, account);
+
+            case ("POST", "user/licence/consume"):
+                return Reply.Ok(new JsonObject { ["status"] = false }, account);
+
+            case ("POST", "user/licence/email"):
+            case ("POST", "user/elsato/provision"):
+                return Reply.Ok(new JsonObject { ["success"] = false }, account);
+
+            case ("POST", "plan/addonpurchase"):
+                return Reply.Ok(new JsonObject { ["result"] = false }, account);
+
+            case ("GET", "vpn/credentials"):
+                return Reply.Error(HttpStatusCode.PaymentRequired, "The account has no VPN subscription.");
+
+            case ("POST", "user/trial"):
+                return Reply.Ok(new JsonObject { ["result"] = false, ["message"] = "No trial is available for this account." }, account);
+
+            case ("GET", "user/trial/length"):
+                return Reply.Ok(new JsonObject { ["days"] = 0 }, account);
+
+            case ("GET", "user/elsato"):
+                return Reply.Ok(new JsonObject { ["purchased"] = null }, account);
+
+            case ("GET", "user/splittest"):
+                return Reply.Ok(new JsonObject(), account);
+
+            case ("POST", "user/verifylink"):
+                return Reply.Ok(new JsonObject { ["status"] = false }, account);
+
+            case ("POST", "user/datastore"):
+                return Reply.Ok(new JsonObject { ["result"] = true }, account);
+
+            case ("POST", "databreach/unsubscribe"):
+                return Reply.Ok(new JsonObject { ["success"] = true }, account);
 
             case ("POST", "") when json.ContainsKey("lastBreachId"):
                 return Reply.Ok(new JsonObject { ["lastBreachId"] = (long?)json["lastBreachId"] ?? 0, ["breaches"] = new JsonArray() }, account);

@@ -1,7 +1,5 @@
 // Stand-in for the AV engine that MibeRex connects to: the state behind the services.
 
-using Grpc.Core;
-
 namespace AvEngine;
 
 /// <summary>
@@ -25,11 +23,6 @@ public sealed class Engine
     public QuarantineStore Quarantine { get; }
 
     public Scanner Scanner { get; }
-
-    /// <summary>
-    /// The key handed out by the last security handshake; request tokens are made from it.
-    /// </summary>
-    public string ServicePubkey { get; private set; }
 
     public object Lock { get; } = new();
 
@@ -66,28 +59,4 @@ public sealed class Engine
     public static readonly string[] DefaultFilteredFileExtensions = { ".exe", ".dll", ".com", ".scr", ".bat", ".cmd", ".js", ".vbs", ".ps1", ".zip", ".txt" };
 
     public const string Version = "1.0.0";
-
-    /// <summary>
-    /// Accepts a device license from the license library and hands out a new service key.
-    /// </summary>
-    public string Handshake(string deviceLicense)
-    {
-        if (string.IsNullOrEmpty(deviceLicense) || !deviceLicense.StartsWith("device:", StringComparison.Ordinal) || deviceLicense.Length == "device:".Length)
-            throw new RpcException(new Status(StatusCode.PermissionDenied, "Invalid device license."));
-
-        lock (Lock)
-        {
-            ServicePubkey = Convert.ToHexString(System.Security.Cryptography.RandomNumberGenerator.GetBytes(32));
-            return ServicePubkey;
-        }
-    }
-
-    /// <summary>
-    /// True when the Authorization header carries the token made from the current service key.
-    /// </summary>
-    public bool IsAuthorized(string authorization)
-    {
-        var key = ServicePubkey;
-        return key != null && authorization == "Bearer jwt." + key;
-    }
 }

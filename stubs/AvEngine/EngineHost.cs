@@ -38,7 +38,7 @@ public sealed class EngineHost : IAsyncDisposable
         builder.WebHost.ConfigureKestrel(options =>
             options.ListenUnixSocket(socketPath, listen => listen.Protocols = HttpProtocols.Http2));
         builder.Services.AddSingleton(engine);
-        builder.Services.AddGrpc(options => options.Interceptors.Add<TokenInterceptor>());
+        builder.Services.AddGrpc();
 
         var health = new HealthServiceImpl();
         health.SetStatus(string.Empty, HealthCheckResponse.Types.ServingStatus.Serving);

@@ -193,8 +193,11 @@ public sealed class Scanner(EventHub events, QuarantineStore quarantine, Exclusi
 
         var end = stop.IsCancellationRequested ? ScanStatus.Stopped : ScanStatus.Finished;
         summary.EndScanStatus = end;
+        // The status changes before the session is reported, so a client may start the next scan
+        // as soon as it hears of this one's end.
+        lock (_lock) _status = end;
         events.Publish(new Event { ScanSessionFinished = new EventScanSessionFinished { ScanStatistic = summary } });
-        lock (_lock) SetStatus(end);
+        events.Publish(new Event { ScanStatusChanged = new EventScanStatusChanged { Status = end } });
     }
 
     private void Remediate(string file, ScanSettings settings, ScanSummary summary)
@@ -245,7 +248,18 @@ public sealed class Scanner(EventHub events, QuarantineStore quarantine, Exclusi
 
         foreach (var entry in entries)
         {
-            var attributes = File.GetAttributes(entry);
+            FileAttributes attributes;
+            try
+            {
+                attributes = File.GetAttributes(entry);
+            }
+            catch (Exception ex) when (ex is IOException or UnauthorizedAccessException)
+            {
+                summary.ScanErrorFilesCount++;
+                continue;
+            }
+
+            // Links are not followed, so a scan never leaves its folders or loops.
             if (attributes.HasFlag(FileAttributes.ReparsePoint))
                 continue;
             Collect(entry, files, summary);

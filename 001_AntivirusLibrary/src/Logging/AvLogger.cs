@@ -10,6 +10,7 @@ using Utilizr.Logging.Handlers;
 using Utilizr.Logging.Interfaces;
 using Utilizr.Logging.Loggers;
 using LoggingLevel = Utilizr.Logging.LoggingLevel;
+using LogLevel = Microsoft.Extensions.Logging.LogLevel;
 
 namespace AntivirusLibrary.Logging;
 

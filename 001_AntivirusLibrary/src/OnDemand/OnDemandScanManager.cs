@@ -395,10 +395,9 @@ public class OnDemandScanManager
             IsRebootNeeded = scanner.ScanSummary.IsRebootNeeded,
             ScanStatus = scanner.ScanSummary.EndScanStatus switch
             {
-                MibeRex.Common.ScanStatus.Completed => ScanStatus.Completed,
-                MibeRex.Common.ScanStatus.Interrupted => ScanStatus.Cancelled,
-                MibeRex.Common.ScanStatus.Crashed => ScanStatus.Errored,
-                MibeRex.Common.ScanStatus.Terminated => ScanStatus.Killed,
+                MibeRex.Common.ScanStatus.Finished => ScanStatus.Completed,
+                MibeRex.Common.ScanStatus.Stopped => ScanStatus.Cancelled,
+                MibeRex.Common.ScanStatus.Error => ScanStatus.Errored,
                 _ => ScanStatus.Unknown
             },
             ScanType = scanner.ScanType,

@@ -249,7 +249,7 @@ namespace AntivirusLibrary.OnDemand
         {
             Log.Info(_logCat, $"{ScannerId} ScanStatus:{e}");
 
-            if(e == ScanStatus.ScanInitializing) _scanStarted = true;
+            if(e == ScanStatus.Running) _scanStarted = true;
         }
 
         private void Scanner_RemediationFinished(object sender, RemediationItem e)
@@ -318,7 +318,7 @@ namespace AntivirusLibrary.OnDemand
             // scan, 1 turns it on.
             scanSettings.EnableCpuThrottling = (ulong)(ScanRequest.PerformFasterScanningWithMoreCpu ? 0 : 1);
 
-            scanSettings.FileScanPolicy =  ScanRequest.ExtraOptions.FilesToScan == AvFileTypesToScan.AllTypesAvFileTypes ? FileScanPolicy.ScanEverything : FileScanPolicy.ScanByFileExtensions;
+            scanSettings.FileScanPolicy =  ScanRequest.ExtraOptions.FilesToScan == AvFileTypesToScan.AllTypesAvFileTypes ? FileScanPolicy.AllFiles : FileScanPolicy.Optimized;
             // Infected files are always deleted; the detection action only decides whether a
             // quarantine copy is kept first.
             scanSettings.DeleteInfectedFile = true;
@@ -443,7 +443,7 @@ namespace AntivirusLibrary.OnDemand
                 Log.Info($"{ScannerId} has been prepared, but scan was not initiated... sending out results");
                 ScanSummary = new ScanSummary()
                 {
-                    EndScanStatus = ScanStatus.ScanStopped
+                    EndScanStatus = ScanStatus.Stopped
                 };
                 OnComplete(ScanSummary);
             }

@@ -14,19 +14,18 @@ public static class PredefinedScanHelper
         // A custom scan uses no templates; only the request's extra paths are scanned.
         if (scanType.IsCustomScan()) return [];
 
-        // Every other type scans running processes and the well-known malware storage, and then
-        // adds the templates for its type.
-        List<ScanTemplates> scans = [ScanTemplates.ScanRunningProcess, ScanTemplates.ScanWellKnownMalwareStorage];
+        // Every other type scans running processes and the well-known malware storage (registry and
+        // tasks), and then adds the templates for its type.
+        List<ScanTemplates> scans = [ScanTemplates.ActiveProcess, ScanTemplates.Registry, ScanTemplates.WindowsTask];
 
         switch (scanType)
         {
-            case OnDemandScanType.QuickScan:
-                scans.AddRange([ScanTemplates.ScanCommonDirectoriesWithFilesFitTemplates]);
+            case OnDemandScanType.Quick:
+                scans.AddRange([ScanTemplates.QuickSystem]);
                 break;
-            // Any non-quick type, such as a full scan, gets the user profile and temp folders.
+            // Any non-quick type, such as a full scan, gets the whole system.
             default:
-                scans.AddRange([ScanTemplates.ScanUserProfileTemp,
-                    ScanTemplates.ScanUserProfileFolder]);
+                scans.AddRange([ScanTemplates.FullSystem]);
                 break;
         }
 

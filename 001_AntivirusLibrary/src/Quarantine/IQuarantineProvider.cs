@@ -21,7 +21,7 @@ public interface IQuarantineProvider : IDisposable
         string userDesktop,
         string restoreFailoverLocation,
         out bool shouldAddToExclusions,
-        RemovableDriveAction? removableDriveAction = null,
+        Quarantine.RemovableDriveAction? removableDriveAction = null,
         bool notifyClient = true
     );
     /// <summary>

@@ -1,6 +1,5 @@
 using Brand;
 using Ipc.Protos.Antivirus;
-using LegacyQuarantine;
 using AntivirusLibrary.Logging;
 using Utilizr.Logging;
 using Utilizr.Util;
@@ -8,7 +7,6 @@ using AntivirusLibrary.Quarantine.LegacyV5;
 using AntivirusLibrary.Quarantine.QualeRaEngine;
 using AntivirusLibrary.Realtime;
 using Microsoft.Extensions.Logging;
-using SavapiWrapper;
 using Utilizr.Win.FileSystem;
 
 namespace AntivirusLibrary.Quarantine;

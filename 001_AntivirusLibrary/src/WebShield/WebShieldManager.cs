@@ -214,7 +214,7 @@ public class WebShieldManager : IWebShieldManager, IVerboseLogging, IDisposable
 
     public void SetVerboseLoggingState(bool isEnabled)
     {
-        TestersLogger = isEnabled ? Antivirus.CreateTestersLogger() : null;
+        TestersLogger = isEnabled ? Antivirus.CreateTestersLogger(_logCat) : null;
     }
 
     public void Initialise(UserPreferences userPreferences)

@@ -14,7 +14,8 @@ namespace GUI.Model
         LastWeek,
         Month,
         LastMonth,
-        Year
+        Year,
+        Older
     }
 
     public static class InboxGroupTitleEx

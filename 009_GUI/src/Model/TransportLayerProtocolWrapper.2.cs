@@ -7,7 +7,7 @@ namespace GUI.Model
     /// <summary>
     /// A VPN transport protocol option with a translatable description.
     /// </summary>
-    public class TransportLayerProtocolWrapper : INotifyPropertyChanged, INarrattable
+    public partial class TransportLayerProtocolWrapper : INotifyPropertyChanged, INarrattable
     {
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -4,7 +4,7 @@ using Utilizr.Logging;
 using Utilizr.Globalisation;
 using Utilizr.WPF.Extension;
 using Antivirus = Ipc.Protos.Antivirus.Antivirus;
-using SecurityService.SSApp;
+using static SecurityService.SSApp;
 
 namespace GUI.Util;
 

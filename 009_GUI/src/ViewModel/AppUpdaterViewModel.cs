@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using ami.bol;
+using static ami.bol;
 using Brand;
 using Grpc.Core;
 using GUI.Controls;

@@ -27,190 +27,256 @@ namespace Ipc.Protos.Antivirus {
       // A malformed Base64 string throws FormatException here. Inside a static constructor, that
       // failure turns every later use of this class into a TypeInitializationException, not just
       // the first one.
-      byte[] descriptorData = global::System.Convert.FromBase64String("<unreadable>");
-      // The enum type order and message type order must match the order in which the serialized
-      // descriptor declares them. Reordering, adding or dropping an entry without regenerating the
-      // descriptor attaches the wrong parser and field names to a message. The Empty descriptor is
-      // passed as a dependency so that types imported from it resolve when this file is built.
+      byte[] descriptorData = global::System.Convert.FromBase64String(
+          string.Concat(
+            "Cg9BbnRpdmlydXMucHJvdG8SFElwYy5Qcm90b3MuQW50aXZpcnVzGhtnb29n",
+            "bGUvcHJvdG9idWYvZW1wdHkucHJvdG8iKwoYR2V0QW50aXZpcnVzU3RhdGVS",
+            "ZXF1ZXN0Eg8KB1VzZXJTaWQYASABKAkixgEKFEFudGl2aXJ1c0VuYWJsZVN0",
+            "YXRlEhkKEUlzUmVhbHRpbWVFbmFibGVkGAEgASgIEhoKEklzV2Vic2hpZWxk",
+            "RW5hYmxlZBgCIAEoCBImCh5Jc0Nsb3VkU2Nhbm5pbmdSZWFsdGltZUVuYWJs",
+            "ZWQYAyABKAgSJwofSXNDbG91ZFNjYW5uaW5nV2ViU2hpZWxkRW5hYmxlZBgE",
+            "IAEoCBImCh5Jc0Nsb3VkU2Nhbm5pbmdPbkRlbWFuZEVuYWJsZWQYBSABKAgi",
+            "lwEKFEFudGl2aXJ1c1ZlcnNpb25JbmZvEhUKDUVuZ2luZVZlcnNpb24YASAB",
+            "KAkSHwoXVmlydXNEZWZpbml0aW9uc1ZlcnNpb24YAiABKAkSIwobRGVmaW5p",
+            "dGlvblJlbGVhc2VkVGltZXN0YW1wGAMgASgDEiIKGkRlZmluaXRpb25DaGVj",
+            "a2VkVGltZXN0YW1wGAQgASgDImEKFUFudGl2aXJ1c1NjYW5PdmVydmlldxJI",
+            "ChBMYXN0T25EZW1hbmRTY2FuGAEgASgLMi4uSXBjLlByb3Rvcy5BbnRpdmly",
+            "dXMuTGFzdE9uRGVtYW5kU2Nhbk92ZXJ2aWV3IpICChJBbnRpdmlydXNGdWxs",
+            "U3RhdGUSOQoFU3RhdGUYASABKAsyKi5JcGMuUHJvdG9zLkFudGl2aXJ1cy5B",
+            "bnRpdmlydXNFbmFibGVTdGF0ZRI8CghWZXJzaW9ucxgCIAEoCzIqLklwYy5Q",
+            "cm90b3MuQW50aXZpcnVzLkFudGl2aXJ1c1ZlcnNpb25JbmZvEkEKDFNjYW5P",
+            "dmVydmlldxgDIAEoCzIrLklwYy5Qcm90b3MuQW50aXZpcnVzLkFudGl2aXJ1",
+            "c1NjYW5PdmVydmlldxIjChtBdkVuZ2luZVJlbW92ZWRGb3JBcHBVcGRhdGUY",
+            "BCABKAgSGwoTTWFjaGluZVJlYm9vdE5lZWRlZBgFIAEoCCKCAQoYTGFzdE9u",
+            "RGVtYW5kU2Nhbk92ZXJ2aWV3EhQKDENvbXBsZXRlZFV0YxgBIAEoAxIWCg5E",
+            "ZXRlY3Rpb25Db3VudBgCIAEoBBI4CghTY2FuVHlwZRgDIAEoDjImLklwYy5Q",
+            "cm90b3MuQW50aXZpcnVzLk9uRGVtYW5kU2NhblR5cGUiFAoSQWN0aXZlU2Nh",
+            "bk92ZXJ2aWV3IloKIURvd25sb2FkQW5kSW5zdGFsbEF2RW5naW5lUmVxdWVz",
+            "dBIZChFEb0Fub255bW91c1NpZ251cBgBIAEoCBIaChJVc2VUb2tlbkxvZ2lu",
+            "Rmlyc3QYAiABKAki3AEKKkRvd25sb2FkQW5kSW5zdGFsbEF2RW5naW5lUHJv",
+            "Z3Jlc3NSZXNwb25zZRJCCgZTdGF0dXMYASABKA4yMi5JcGMuUHJvdG9zLkFu",
+            "dGl2aXJ1cy5Eb3dubG9hZEluc3RhbGxQcm9ncmVzc1N0YXRlEhYKDlN0YXR1",
+            "c1Byb2dyZXNzGAIgASgBEjgKBUVycm9yGAMgASgOMikuSXBjLlByb3Rvcy5B",
+            "bnRpdmlydXMuUXVhbGVSYUluc3RhbGxFcnJvchIYChBEaWZmZXJlbnRBY2Nv",
+            "dW50GAQgASgIIoQBChVDaGFuZ2VBdkVuZ2luZVJlcXVlc3QSPAoKQ2hhbmdl",
+            "VHlwZRgBIAEoDjIoLklwYy5Qcm90b3MuQW50aXZpcnVzLkNoYW5nZUF2RW5n",
+            "aW5lVHlwZRItCiVLZWVwSW5zdGFsbGVyT25EaXNrSW5JbnN0YWxsRGlyZWN0",
+            "b3J5GAIgASgIIj0KFkNoYW5nZUF2RW5naW5lUmVzcG9uc2USEQoJSXNSdW5u",
+            "aW5nGAEgASgIEhAKCEV4aXRDb2RlGAIgASgFIhwKGlJlcGFpckF2RW5naW5l",
+            "U3RhdGVSZXF1ZXN0IpwBCh5SZXBhaXJBdkVuZ2luZVByb2dyZXNzUmVzcG9u",
+            "c2USQAoFU3RhdGUYASABKA4yMS5JcGMuUHJvdG9zLkFudGl2aXJ1cy5SZXBh",
+            "aXJBdkVuZ2luZVByb2dyZXNzU3RhdGUSOAoFRXJyb3IYAiABKA4yKS5JcGMu",
+            "UHJvdG9zLkFudGl2aXJ1cy5RdWFsZVJhSW5zdGFsbEVycm9yIqgCChNPbkRl",
+            "bWFuZFNjYW5SZXF1ZXN0EhEKCVNjYW5uZXJJZBgBIAEoCRI4CghTY2FuVHlw",
+            "ZRgCIAEoDjImLklwYy5Qcm90b3MuQW50aXZpcnVzLk9uRGVtYW5kU2NhblR5",
+            "cGUSJQodUGVyZm9ybURlZmluaXRpb25VcGRhdGVzQ2hlY2sYAyABKAgSPQoM",
+            "RXh0cmFPcHRpb25zGAQgASgLMicuSXBjLlByb3Rvcy5BbnRpdmlydXMuQ3Vz",
+            "dG9tU2NhbkRldGFpbHMSFwoPSXNTY2hlZHVsZWRTY2FuGAUgASgIEhsKE0Fu",
+            "YWx5dGljc1NjYW5Tb3VyY2UYBiABKAkSKAogUGVyZm9ybUZhc3RlclNjYW5u",
+            "aW5nV2l0aE1vcmVDcHUYByABKAgitQIKGk9uRGVtYW5kU2NhblByb2dyZXNz",
+            "VXBkYXRlEhEKCVNjYW5uZXJJZBgBIAEoCRISCgpQZXJjZW50YWdlGAIgASgB",
+            "EhYKDkRldGVjdGlvbkNvdW50GAUgASgFEhAKCElzUGF1c2VkGAYgASgIEkQK",
+            "B1Jlc3VsdHMYAyABKAsyMS5JcGMuUHJvdG9zLkFudGl2aXJ1cy5PbkRlbWFu",
+            "ZFNjYW5Qcm9ncmVzc1N1bW1hcnlIABI+CgRGaWxlGAQgASgLMi4uSXBjLlBy",
+            "b3Rvcy5BbnRpdmlydXMuT25EZW1hbmRTY2FuUHJvZ3Jlc3NGaWxlSAASNgoU",
+            "U3RhcnRSZW1lZGlhdGlvbldhaXQYByABKAsyFi5nb29nbGUucHJvdG9idWYu",
+            "RW1wdHlIAEIICgZVcGRhdGUiLAoYT25EZW1hbmRTY2FuUHJvZ3Jlc3NGaWxl",
+            "EhAKCE5leHRGaWxlGAEgASgJIq0EChtPbkRlbWFuZFNjYW5Qcm9ncmVzc1N1",
+            "bW1hcnkSRQoSSW5pdGlhbFNjYW5SZXF1ZXN0GAEgASgLMikuSXBjLlByb3Rv",
+            "cy5BbnRpdmlydXMuT25EZW1hbmRTY2FuUmVxdWVzdBI8CgpTY2FuU3RhdHVz",
+            "GAIgASgOMiguSXBjLlByb3Rvcy5BbnRpdmlydXMuT25EZW1hbmRTY2FuU3Rh",
+            "dHVzEhIKClN0YXJ0ZWRVdGMYAyABKAMSGwoTQW5hbHl0aWNzU2NhblNvdXJj",
+            "ZRgEIAEoCRIXCg9Jc1NjaGVkdWxlZFNjYW4YBSABKAgSOAoIU2NhblR5cGUY",
+            "BiABKA4yJi5JcGMuUHJvdG9zLkFudGl2aXJ1cy5PbkRlbWFuZFNjYW5UeXBl",
+            "EkkKFlNjYW5uZXJEZXRlY3Rpb25BY3Rpb24YByABKA4yKS5JcGMuUHJvdG9z",
+            "LkFudGl2aXJ1cy5WaXJ1c0RldGVjdGVkQWN0aW9uEhgKEEZpbGVTY2FubmVk",
+            "Q291bnQYCCABKAUSGAoQRmlsZXNUb1NjYW5Db3VudBgJIAEoBRIVCg1EZXRl",
+            "Y3RlZENvdW50GAogASgFEh8KF1JlbWVkaWF0aW9uU3VjY2Vzc0NvdW50GAsg",
+            "ASgFEiAKGFJlcGFpcmVkRW5naW5lRmlsZXNDb3VudBgMIAEoBRIWCg5Jc1Jl",
+            "Ym9vdE5lZWRlZBgNIAEoCBIUCgxDb21wbGV0ZWRVdGMYDiABKAMiZgoZU3Rh",
+            "cnRPbkRlbWFuZFNjYW5SZXNwb25zZRIRCglTY2FubmVySWQYASABKAkSNgoF",
+            "U3RhdGUYAiABKA4yJy5JcGMuUHJvdG9zLkFudGl2aXJ1cy5TY2FuU3RhcnRp",
+            "bmdTdGF0ZSIuChlHZXRTY2FuU3RhdGVTdHJlYW1SZXF1ZXN0EhEKCVNjYW5u",
+            "ZXJJZBgBIAEoCSIbChlRdWFsZVJhRW5naW5lVXBkYXRlU3RhdHVzInQKC01h",
+            "bHdhcmVJdGVtEhAKCEZpbGVQYXRoGAEgASgJEhMKC01hbHdhcmVOYW1lGAIg",
+            "ASgJEj4KC0FjdGlvblRha2VuGAMgASgOMikuSXBjLlByb3Rvcy5BbnRpdmly",
+            "dXMuVmlydXNEZXRlY3RlZEFjdGlvbiIrChdSZWFsVGltZVNjYW5Nb2RlUmVx",
+            "dWVzdBIQCghJc0FjdGl2ZRgBIAEoCCIsChhSZWFsVGltZVNjYW5Nb2RlUmVz",
+            "cG9uc2USEAoISXNBY3RpdmUYASABKAgiKAoUV2ViU2hpZWxkTW9kZVJlcXVl",
+            "c3QSEAoISXNBY3RpdmUYASABKAgiKQoVV2ViU2hpZWxkTW9kZVJlc3BvbnNl",
+            "EhAKCElzQWN0aXZlGAEgASgIIksKGkdldFF1YXJhbnRpbmVkSXRlbXNSZXF1",
+            "ZXN0EhoKElRpbWVzdGFtcFRocmVzaG9sZBgBIAEoAxIRCglDaHVua1NpemUY",
+            "AiABKAUi0gEKG0dldFF1YXJhbnRpbmVkSXRlbXNSZXNwb25zZRIpCgdMb2Fk",
+            "aW5nGAEgASgLMhYuZ29vZ2xlLnByb3RvYnVmLkVtcHR5SAASPgoMQ2h1bmtl",
+            "ZEl0ZW1zGAIgASgLMiYuSXBjLlByb3Rvcy5BbnRpdmlydXMuUXVhcmFudGlu",
+            "ZWRJdGVtc0gAEj4KBUVycm9yGAMgASgLMi0uSXBjLlByb3Rvcy5BbnRpdmly",
+            "dXMuUXVhcmFudGluZVByb3ZpZGVyRXJyb3JIAEIICgZVcGRhdGUiSAoQUXVh",
+            "cmFudGluZWRJdGVtcxI0CgVJdGVtcxgBIAMoCzIlLklwYy5Qcm90b3MuQW50",
+            "aXZpcnVzLlF1YXJhbnRpbmVkSXRlbSKyAQoPUXVhcmFudGluZWRJdGVtEhgK",
+            "EE9yaWdpbmFsTG9jYXRpb24YASABKAkSHwoXUXVhcmFudGluZWRUaW1lc3Rh",
+            "bXBVdGMYAiABKAMSEAoIQ2F0ZWdvcnkYAyABKAkSCgoCSWQYBCABKAkSRgoO",
+            "SW1wbGVtZW50YXRpb24YBSABKA4yLi5JcGMuUHJvdG9zLkFudGl2aXJ1cy5R",
+            "dWFyYW50aW5lSW1wbGVtZW50YXRpb24iYQoXUXVhcmFudGluZVByb3ZpZGVy",
+            "RXJyb3ISRgoOSW1wbGVtZW50YXRpb24YASABKA4yLi5JcGMuUHJvdG9zLkFu",
+            "dGl2aXJ1cy5RdWFyYW50aW5lSW1wbGVtZW50YXRpb24ibgocUmVzdG9yZVF1",
+            "YXJhbnRpbmVJdGVtUmVxdWVzdBIzCgRJdGVtGAEgASgLMiUuSXBjLlByb3Rv",
+            "cy5BbnRpdmlydXMuUXVhcmFudGluZWRJdGVtEhkKEVVzZXJEZXNrdG9wRm9s",
+            "ZGVyGAIgASgJInYKIVJlc3RvcmVRdWFyYW50aW5lUHJvZ3Jlc3NSZXNwb25z",
+            "ZRIzCgRJdGVtGAEgASgLMiUuSXBjLlByb3Rvcy5BbnRpdmlydXMuUXVhcmFu",
+            "dGluZWRJdGVtEhwKFFN1Y2Nlc3NmdWxseVJlc3RvcmVkGAIgASgIIlMKHERl",
+            "bGV0ZVF1YXJhbnRpbmVJdGVtc1JlcXVlc3QSMwoESXRlbRgBIAEoCzIlLklw",
+            "Yy5Qcm90b3MuQW50aXZpcnVzLlF1YXJhbnRpbmVkSXRlbSJ0CiBEZWxldGVR",
+            "dWFyYW50aW5lUHJvZ3Jlc3NSZXNwb25zZRIzCgRJdGVtGAEgASgLMiUuSXBj",
+            "LlByb3Rvcy5BbnRpdmlydXMuUXVhcmFudGluZWRJdGVtEhsKE1N1Y2Nlc3Nm",
+            "dWxseURlbGV0ZWQYAiABKAgiyAEKFlByb3RlY3Rpb25TdGF0ZVJlcXVlc3QS",
+            "JgoeSXNDbG91ZFNjYW5uaW5nRW5hYmxlZE9uRGVtYW5kGAEgASgIEiYKHklz",
+            "Q2xvdWRTY2FubmluZ0VuYWJsZWRSZWFsdGltZRgCIAEoCBInCh9Jc0Nsb3Vk",
+            "U2Nhbm5pbmdFbmFibGVkV2ViU2hpZWxkGAMgASgIEhkKEUlzUmVhbHRpbWVF",
+            "bmFibGVkGAQgASgIEhoKEklzV2Vic2hpZWxkRW5hYmxlZBgFIAEoCCIzChhS",
+            "ZWluc3RhbGxBdkVuZ2luZVJlcXVlc3QSFwoPSXNQb3N0QXBwVXBkYXRlGAEg",
+            "ASgIIrUBChdQcm90ZWN0aW9uU3RhdGVSZXNwb25zZRIiChpDbG91ZFNjYW5u",
+            "aW5nUmVhbHRpbWVTdGF0ZRgBIAEoCBIjChtDbG91ZFNjYW5uaW5nV2ViU2hp",
+            "ZWxkU3RhdGUYAiABKAgSIgoaQ2xvdWRTY2FubmluZ09uRGVtYW5kU3RhdGUY",
+            "AyABKAgSFQoNUmVhbHRpbWVTdGF0ZRgEIAEoCBIWCg5XZWJTaGllbGRTdGF0",
+            "ZRgFIAEoCCJDCh5DaGFuZ2VPbkRlbWFuZFNjYW5TdGF0ZVJlcXVlc3QSDgoG",
+            "QWN0aW9uGAEgASgJEhEKCVNjYW5uZXJJZBgCIAEoCSLlAQoRQ3VzdG9tU2Nh",
+            "bkRldGFpbHMSFgoOQ3VzdG9tU2Nhbk5hbWUYASABKAkSFgoOSW5jbHVkZUFy",
+            "Y2hpdmUYAiABKAgSQgoPRGV0ZWN0aW9uQWN0aW9uGAMgASgOMikuSXBjLlBy",
+            "b3Rvcy5BbnRpdmlydXMuVmlydXNEZXRlY3RlZEFjdGlvbhI8CgtGaWxlc1Rv",
+            "U2NhbhgEIAEoDjInLklwYy5Qcm90b3MuQW50aXZpcnVzLkF2RmlsZVR5cGVz",
+            "VG9TY2FuEg8KB0ZvbGRlcnMYBSADKAkSDQoFRmlsZXMYBiADKAkqwAIKHERv",
+            "d25sb2FkSW5zdGFsbFByb2dyZXNzU3RhdGUSDwoLTk9UX1NUQVJURUQQABIU",
+            "ChBDTEFJTUlOR19MSUNFTkNFEAESFAoQQ1JFQVRJTkdfQUNDT1VOVBACEg8K",
+            "C1RPS0VOX0xPR0lOEAMSGwoXVE9LRU5fTE9HSU5fU1VDQ0VTU0ZVTEwQBBIg",
+            "ChxBQ0NPVU5UX0NSRUFURURfU1VDQ0VTU0ZVTExZEAUSFgoSRE9XTkxPQURJ",
+            "TkdfRU5HSU5FEAYSFQoRSU5TVEFMTElOR19FTkdJTkUQBxIXChNJTklUSUFM",
+            "SVNJTkdfRU5HSU5FEAgSGgoWUkVNT1ZJTkdfTEVHQUNZX0VOR0lORRAJEhYK",
+            "ElJFU1RBUlRJTkdfU0VSVklDRRAKEhcKE1RPS0VOX0xPR0lOX0ZBSUxVUkUQ",
+            "CyrPAgoTUXVhbGVSYUluc3RhbGxFcnJvchIMCghOT19FUlJPUhAAEgsKB0xJ",
+            "Q0VOQ0UQARIPCgtDT05GSUdfRklMRRACEh0KGVNVQ0NFU1NfQlVUX1JFQk9P",
+            "VF9ORUVERUQQAxIdChlGQUlMVVJFX0FORF9SRUJPT1RfTkVFREVEEAQSDwoL",
+            "Tk9fSU5URVJORVQQBRIZChVOT1RfRU5PVUdIX0RJU0tfU1BBQ0UQBhIjCh9B",
+            "Q1NfQ09ERV9TSUdOSU5HX1VQREFURV9NSVNTSU5HEAcSGwoXRkFJTEVEX0RV",
+            "RV9UT19TQUZFX01PREUQCBIbChdDT05GTElDVElOR19BVl9EQUxST1RJQRAJ",
+            "EhoKFkNPTkZMSUNUSU5HX0FWX1VOS05PV04QChIJCgVPVEhFUhALEhwKGElO",
+            "U1RBTExFUl9MQVVOQ0hfRkFJTFVSRRAMKmQKG1JlcGFpckF2RW5naW5lUHJv",
+            "Z3Jlc3NTdGF0ZRIWChJSRVBBSVJfTk9UX1JVTk5JTkcQABISCg5SRVBBSVJf",
+            "UlVOTklORxABEhkKFVJFUEFJUl9DSEVDS19GSU5JU0hFRBACKk4KGFF1YXJh",
+            "bnRpbmVJbXBsZW1lbnRhdGlvbhIbChdVTkRFRklORURfSU1QTEVNRU5BVElP",
+            "ThAAEgkKBVBXX0FWEAESCgoGU0FWQVBJEAIqlwEKGU9uRGVtYW5kU2NhblN0",
+            "YXJ0aW5nU3RhdGUSEwoPVU5ERUZJTkVEX1NUQVRFEAASEAoMSU5JVElBTElT",
+            "SU5HEAESFgoSREVGSU5JVElPTlNfVVBEQVRFEAISEQoNUkVBRFlfVE9fU0NB",
+            "ThADEhAKDFNDQU5fUlVOTklORxAEEhYKElNDQU5fRkFJTEVEX1RPX1JVThAF",
+            "KowBChBPbkRlbWFuZFNjYW5UeXBlEhIKDlVOREVGSU5FRF9TQ0FOEAASCQoF",
+            "UVVJQ0sQARIKCgZTWVNURU0QAhINCglDVVNUT01fVUkQAxIgChxDVVNUT01f",
+            "RVhQTE9SRVJfQ09OVEVYVF9NRU5VEAQSHAoYQ1VTVE9NX0NPTU1BTkRfTElO",
+            "RV9BUkdTEAUqXQoST25EZW1hbmRTY2FuU3RhdHVzEhQKEFVOREVGSU5FRF9T",
+            "VEFUVVMQABILCgdSVU5OSU5HEAESCwoHU1RPUFBFRBACEgwKCEZJTklTSEVE",
+            "EAMSCQoFRVJST1IQBConChFBdkZpbGVUeXBlc1RvU2NhbhIJCgVTTUFSVBAA",
+            "EgcKA0FMTBABKjEKE1ZpcnVzRGV0ZWN0ZWRBY3Rpb24SDgoKUVVBUkFOVElO",
+            "RRAAEgoKBkRFTEVURRABKoIBChdEZWZpbml0aW9uc1VwZGF0ZVBlcmlvZBIQ",
+            "CgxGSVZFX01JTlVURVMQABIMCghPTkVfSE9VUhABEg8KC1RIUkVFX0hPVVJT",
+            "EAMSDQoJU0lYX0hPVVJTEAYSEAoMVFdFTFZFX0hPVVJTEAwSFQoRVFdFTlRZ",
+            "X0ZPVVJfSE9VUlMQGCo2ChNTY2FuU3VwcG9ydGVkQWN0aW9uEgkKBVBBVVNF",
+            "EAASCgoGUkVTVU1FEAESCAoEU1RPUBACKloKEVNjYW5TdGFydGluZ1N0YXRl",
+            "EhEKDVNDQU5ORVJfU0VUVVAQABITCg9TQ0FOTkVSX1NUQVJURUQQARIdChlT",
+            "Q0FOTkVSX0VSUk9SX05PVF9TVEFSVEVEEAIqbAoSQ2hhbmdlQXZFbmdpbmVU",
+            "eXBlEiAKHEFWX1VOSU5TVEFMTF9SRU1PVkVfQUxMX0RBVEEQABIeChpBVl9V",
+            "TklOU1RBTExfS0VFUF9BTExfREFUQRABEhQKEEFWX0NMRUFSX0xJQ0VOQ0UQ",
+            "AjKeEAoJQW50aXZpcnVzEpkBChpEb3dubG9hZEFuZEluc3RhbGxBdkVuZ2lu",
+            "ZRI3LklwYy5Qcm90b3MuQW50aXZpcnVzLkRvd25sb2FkQW5kSW5zdGFsbEF2",
+            "RW5naW5lUmVxdWVzdBpALklwYy5Qcm90b3MuQW50aXZpcnVzLkRvd25sb2Fk",
+            "QW5kSW5zdGFsbEF2RW5naW5lUHJvZ3Jlc3NSZXNwb25zZTABEm0KDkNoYW5n",
+            "ZUF2RW5naW5lEisuSXBjLlByb3Rvcy5BbnRpdmlydXMuQ2hhbmdlQXZFbmdp",
+            "bmVSZXF1ZXN0GiwuSXBjLlByb3Rvcy5BbnRpdmlydXMuQ2hhbmdlQXZFbmdp",
+            "bmVSZXNwb25zZTABElsKEVJlaW5zdGFsbEF2RW5naW5lEi4uSXBjLlByb3Rv",
+            "cy5BbnRpdmlydXMuUmVpbnN0YWxsQXZFbmdpbmVSZXF1ZXN0GhYuZ29vZ2xl",
+            "LnByb3RvYnVmLkVtcHR5EoYBChpDdXJyZW50UmVwYWlyQXZFbmdpbmVTdGF0",
+            "ZRIwLklwYy5Qcm90b3MuQW50aXZpcnVzLlJlcGFpckF2RW5naW5lU3RhdGVS",
+            "ZXF1ZXN0GjQuSXBjLlByb3Rvcy5BbnRpdmlydXMuUmVwYWlyQXZFbmdpbmVQ",
+            "cm9ncmVzc1Jlc3BvbnNlMAESdQoXR2V0QW50aXZpcnVzRW5hYmxlU3RhdGUS",
+            "Li5JcGMuUHJvdG9zLkFudGl2aXJ1cy5HZXRBbnRpdmlydXNTdGF0ZVJlcXVl",
+            "c3QaKi5JcGMuUHJvdG9zLkFudGl2aXJ1cy5BbnRpdmlydXNFbmFibGVTdGF0",
+            "ZRJ1ChdHZXRBbnRpdmlydXNWZXJzaW9uSW5mbxIuLklwYy5Qcm90b3MuQW50",
+            "aXZpcnVzLkdldEFudGl2aXJ1c1N0YXRlUmVxdWVzdBoqLklwYy5Qcm90b3Mu",
+            "QW50aXZpcnVzLkFudGl2aXJ1c1ZlcnNpb25JbmZvEncKGEdldEFudGl2aXJ1",
+            "c1NjYW5PdmVydmlldxIuLklwYy5Qcm90b3MuQW50aXZpcnVzLkdldEFudGl2",
+            "aXJ1c1N0YXRlUmVxdWVzdBorLklwYy5Qcm90b3MuQW50aXZpcnVzLkFudGl2",
+            "aXJ1c1NjYW5PdmVydmlldxJ2ChpHZXRBbnRpdmlydXNGdWxsU3RhdGVTdGF0",
+            "ZRIuLklwYy5Qcm90b3MuQW50aXZpcnVzLkdldEFudGl2aXJ1c1N0YXRlUmVx",
+            "dWVzdBooLklwYy5Qcm90b3MuQW50aXZpcnVzLkFudGl2aXJ1c0Z1bGxTdGF0",
+            "ZRJxChFTdGFydE9uRGVtYW5kU2NhbhIpLklwYy5Qcm90b3MuQW50aXZpcnVz",
+            "Lk9uRGVtYW5kU2NhblJlcXVlc3QaLy5JcGMuUHJvdG9zLkFudGl2aXJ1cy5T",
+            "dGFydE9uRGVtYW5kU2NhblJlc3BvbnNlMAESeQoSR2V0U2NhblN0YXRlU3Ry",
+            "ZWFtEi8uSXBjLlByb3Rvcy5BbnRpdmlydXMuR2V0U2NhblN0YXRlU3RyZWFt",
+            "UmVxdWVzdBowLklwYy5Qcm90b3MuQW50aXZpcnVzLk9uRGVtYW5kU2NhblBy",
+            "b2dyZXNzVXBkYXRlMAESfAoTR2V0UXVhcmFudGluZWRJdGVtcxIwLklwYy5Q",
+            "cm90b3MuQW50aXZpcnVzLkdldFF1YXJhbnRpbmVkSXRlbXNSZXF1ZXN0GjEu",
+            "SXBjLlByb3Rvcy5BbnRpdmlydXMuR2V0UXVhcmFudGluZWRJdGVtc1Jlc3Bv",
+            "bnNlMAESigEKF1Jlc3RvcmVRdWFyYW50aW5lZEl0ZW1zEjIuSXBjLlByb3Rv",
+            "cy5BbnRpdmlydXMuUmVzdG9yZVF1YXJhbnRpbmVJdGVtUmVxdWVzdBo3Lklw",
+            "Yy5Qcm90b3MuQW50aXZpcnVzLlJlc3RvcmVRdWFyYW50aW5lUHJvZ3Jlc3NS",
+            "ZXNwb25zZSgBMAESiAEKFkRlbGV0ZVF1YXJhbnRpbmVkSXRlbXMSMi5JcGMu",
+            "UHJvdG9zLkFudGl2aXJ1cy5EZWxldGVRdWFyYW50aW5lSXRlbXNSZXF1ZXN0",
+            "GjYuSXBjLlByb3Rvcy5BbnRpdmlydXMuRGVsZXRlUXVhcmFudGluZVByb2dy",
+            "ZXNzUmVzcG9uc2UoATABEnQKE1NldFJlYWxUaW1lU2Nhbk1vZGUSLS5JcGMu",
+            "UHJvdG9zLkFudGl2aXJ1cy5SZWFsVGltZVNjYW5Nb2RlUmVxdWVzdBouLklw",
+            "Yy5Qcm90b3MuQW50aXZpcnVzLlJlYWxUaW1lU2Nhbk1vZGVSZXNwb25zZRJr",
+            "ChBTZXRXZWJTaGllbGRNb2RlEiouSXBjLlByb3Rvcy5BbnRpdmlydXMuV2Vi",
+            "U2hpZWxkTW9kZVJlcXVlc3QaKy5JcGMuUHJvdG9zLkFudGl2aXJ1cy5XZWJT",
+            "aGllbGRNb2RlUmVzcG9uc2UScQoSU2V0UHJvdGVjdGlvblN0YXRlEiwuSXBj",
+            "LlByb3Rvcy5BbnRpdmlydXMuUHJvdGVjdGlvblN0YXRlUmVxdWVzdBotLklw",
+            "Yy5Qcm90b3MuQW50aXZpcnVzLlByb3RlY3Rpb25TdGF0ZVJlc3BvbnNlEmcK",
+            "F0NoYW5nZU9uRGVtYW5kU2NhblN0YXRlEjQuSXBjLlByb3Rvcy5BbnRpdmly",
+            "dXMuQ2hhbmdlT25EZW1hbmRTY2FuU3RhdGVSZXF1ZXN0GhYuZ29vZ2xlLnBy",
+            "b3RvYnVmLkVtcHR5YgZwcm90bzM="));
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
           new pbr::FileDescriptor[] { global::Google.Protobuf.WellKnownTypes.EmptyReflection.Descriptor, },
           new pbr::GeneratedClrTypeInfo(new[] {typeof(global::Ipc.Protos.Antivirus.DownloadInstallProgressState), typeof(global::Ipc.Protos.Antivirus.QualeRaInstallError), typeof(global::Ipc.Protos.Antivirus.RepairAvEngineProgressState), typeof(global::Ipc.Protos.Antivirus.QuarantineImplementation), typeof(global::Ipc.Protos.Antivirus.OnDemandScanStartingState), typeof(global::Ipc.Protos.Antivirus.OnDemandScanType), typeof(global::Ipc.Protos.Antivirus.OnDemandScanStatus), typeof(global::Ipc.Protos.Antivirus.AvFileTypesToScan), typeof(global::Ipc.Protos.Antivirus.VirusDetectedAction), typeof(global::Ipc.Protos.Antivirus.DefinitionsUpdatePeriod), typeof(global::Ipc.Protos.Antivirus.ScanSupportedAction), typeof(global::Ipc.Protos.Antivirus.ScanStartingState), typeof(global::Ipc.Protos.Antivirus.ChangeAvEngineType), }, null, new pbr::GeneratedClrTypeInfo[] {
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.GetAntivirusStateRequest), global::Ipc.Protos.Antivirus.GetAntivirusStateRequest.Parser, new[]{ "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.AntivirusEnableState), global::Ipc.Protos.Antivirus.AntivirusEnableState.Parser, new[]{ "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.AntivirusVersionInfo), global::Ipc.Protos.Antivirus.AntivirusVersionInfo.Parser, new[]{ "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.AntivirusScanOverview), global::Ipc.Protos.Antivirus.AntivirusScanOverview.Parser, new[]{ "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.AntivirusFullState), global::Ipc.Protos.Antivirus.AntivirusFullState.Parser, new[]{ "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.LastOnDemandScanOverview), global::Ipc.Protos.Antivirus.LastOnDemandScanOverview.Parser, new[]{ "<unreadable>", "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.ActiveScanOverview), global::Ipc.Protos.Antivirus.ActiveScanOverview.Parser, new[]{ "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.DownloadAndInstallAvEngineRequest), global::Ipc.Protos.Antivirus.DownloadAndInstallAvEngineRequest.Parser, new[]{ "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.DownloadAndInstallAvEngineProgressResponse), global::Ipc.Protos.Antivirus.DownloadAndInstallAvEngineProgressResponse.Parser, new[]{ "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.ChangeAvEngineRequest), global::Ipc.Protos.Antivirus.ChangeAvEngineRequest.Parser, new[]{ "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.ChangeAvEngineResponse), global::Ipc.Protos.Antivirus.ChangeAvEngineResponse.Parser, new[]{ "<unreadable>", "<unreadable>" }, new[]{ "<unreadable>" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.GetAntivirusStateRequest), global::Ipc.Protos.Antivirus.GetAntivirusStateRequest.Parser, new[]{ "UserSid" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.AntivirusEnableState), global::Ipc.Protos.Antivirus.AntivirusEnableState.Parser, new[]{ "IsRealtimeEnabled", "IsWebshieldEnabled", "IsCloudScanningRealtimeEnabled", "IsCloudScanningWebShieldEnabled", "IsCloudScanningOnDemandEnabled" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.AntivirusVersionInfo), global::Ipc.Protos.Antivirus.AntivirusVersionInfo.Parser, new[]{ "EngineVersion", "VirusDefinitionsVersion", "DefinitionReleasedTimestamp", "DefinitionCheckedTimestamp" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.AntivirusScanOverview), global::Ipc.Protos.Antivirus.AntivirusScanOverview.Parser, new[]{ "LastOnDemandScan" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.AntivirusFullState), global::Ipc.Protos.Antivirus.AntivirusFullState.Parser, new[]{ "State", "Versions", "ScanOverview", "AvEngineRemovedForAppUpdate", "MachineRebootNeeded" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.LastOnDemandScanOverview), global::Ipc.Protos.Antivirus.LastOnDemandScanOverview.Parser, new[]{ "CompletedUtc", "DetectionCount", "ScanType" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.ActiveScanOverview), global::Ipc.Protos.Antivirus.ActiveScanOverview.Parser, null, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.DownloadAndInstallAvEngineRequest), global::Ipc.Protos.Antivirus.DownloadAndInstallAvEngineRequest.Parser, new[]{ "DoAnonymousSignup", "UseTokenLoginFirst" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.DownloadAndInstallAvEngineProgressResponse), global::Ipc.Protos.Antivirus.DownloadAndInstallAvEngineProgressResponse.Parser, new[]{ "Status", "StatusProgress", "Error", "DifferentAccount" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.ChangeAvEngineRequest), global::Ipc.Protos.Antivirus.ChangeAvEngineRequest.Parser, new[]{ "ChangeType", "KeepInstallerOnDiskInInstallDirectory" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.ChangeAvEngineResponse), global::Ipc.Protos.Antivirus.ChangeAvEngineResponse.Parser, new[]{ "IsRunning", "ExitCode" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.RepairAvEngineStateRequest), global::Ipc.Protos.Antivirus.RepairAvEngineStateRequest.Parser, null, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.RepairAvEngineProgressResponse), global::Ipc.Protos.Antivirus.RepairAvEngineProgressResponse.Parser, new[]{ "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.OnDemandScanRequest), global::Ipc.Protos.Antivirus.OnDemandScanRequest.Parser, new[]{ "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.OnDemandScanProgressUpdate), global::Ipc.Protos.Antivirus.OnDemandScanProgressUpdate.Parser, new[]{ "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>" }, new[]{ "<unreadable>" }, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.OnDemandScanProgressFile), global::Ipc.Protos.Antivirus.OnDemandScanProgressFile.Parser, new[]{ "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.OnDemandScanProgressSummary), global::Ipc.Protos.Antivirus.OnDemandScanProgressSummary.Parser, new[]{ "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.StartOnDemandScanResponse), global::Ipc.Protos.Antivirus.StartOnDemandScanResponse.Parser, new[]{ "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.GetScanStateStreamRequest), global::Ipc.Protos.Antivirus.GetScanStateStreamRequest.Parser, new[]{ "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.QualeRaEngineUpdateStatus), global::Ipc.Protos.Antivirus.QualeRaEngineUpdateStatus.Parser, new[]{ "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.MalwareItem), global::Ipc.Protos.Antivirus.MalwareItem.Parser, new[]{ "<unreadable>", "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.RealTimeScanModeRequest), global::Ipc.Protos.Antivirus.RealTimeScanModeRequest.Parser, new[]{ "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.RealTimeScanModeResponse), global::Ipc.Protos.Antivirus.RealTimeScanModeResponse.Parser, new[]{ "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.WebShieldModeRequest), global::Ipc.Protos.Antivirus.WebShieldModeRequest.Parser, new[]{ "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.WebShieldModeResponse), global::Ipc.Protos.Antivirus.WebShieldModeResponse.Parser, new[]{ "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.GetQuarantinedItemsRequest), global::Ipc.Protos.Antivirus.GetQuarantinedItemsRequest.Parser, new[]{ "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.GetQuarantinedItemsResponse), global::Ipc.Protos.Antivirus.GetQuarantinedItemsResponse.Parser, new[]{ "<unreadable>", "<unreadable>", "<unreadable>" }, new[]{ "<unreadable>" }, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.QuarantinedItems), global::Ipc.Protos.Antivirus.QuarantinedItems.Parser, new[]{ "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.QuarantinedItem), global::Ipc.Protos.Antivirus.QuarantinedItem.Parser, new[]{ "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.QuarantineProviderError), global::Ipc.Protos.Antivirus.QuarantineProviderError.Parser, new[]{ "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.RestoreQuarantineItemRequest), global::Ipc.Protos.Antivirus.RestoreQuarantineItemRequest.Parser, new[]{ "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.RestoreQuarantineProgressResponse), global::Ipc.Protos.Antivirus.RestoreQuarantineProgressResponse.Parser, new[]{ "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.DeleteQuarantineItemsRequest), global::Ipc.Protos.Antivirus.DeleteQuarantineItemsRequest.Parser, new[]{ "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.DeleteQuarantineProgressResponse), global::Ipc.Protos.Antivirus.DeleteQuarantineProgressResponse.Parser, new[]{ "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.ProtectionStateRequest), global::Ipc.Protos.Antivirus.ProtectionStateRequest.Parser, new[]{ "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.ReinstallAvEngineRequest), global::Ipc.Protos.Antivirus.ReinstallAvEngineRequest.Parser, new[]{ "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.ProtectionStateResponse), global::Ipc.Protos.Antivirus.ProtectionStateResponse.Parser, new[]{ "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.ChangeOnDemandScanStateRequest), global::Ipc.Protos.Antivirus.ChangeOnDemandScanStateRequest.Parser, new[]{ "<unreadable>", "<unreadable>" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.CustomScanDetails), global::Ipc.Protos.Antivirus.CustomScanDetails.Parser, new[]{ "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>", "<unreadable>" }, null, null, null, null)
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.RepairAvEngineProgressResponse), global::Ipc.Protos.Antivirus.RepairAvEngineProgressResponse.Parser, new[]{ "State", "Error" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.OnDemandScanRequest), global::Ipc.Protos.Antivirus.OnDemandScanRequest.Parser, new[]{ "ScannerId", "ScanType", "PerformDefinitionUpdatesCheck", "ExtraOptions", "IsScheduledScan", "AnalyticsScanSource", "PerformFasterScanningWithMoreCpu" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.OnDemandScanProgressUpdate), global::Ipc.Protos.Antivirus.OnDemandScanProgressUpdate.Parser, new[]{ "ScannerId", "Percentage", "DetectionCount", "IsPaused", "Results", "File", "StartRemediationWait" }, new[]{ "Update" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.OnDemandScanProgressFile), global::Ipc.Protos.Antivirus.OnDemandScanProgressFile.Parser, new[]{ "NextFile" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.OnDemandScanProgressSummary), global::Ipc.Protos.Antivirus.OnDemandScanProgressSummary.Parser, new[]{ "InitialScanRequest", "ScanStatus", "StartedUtc", "AnalyticsScanSource", "IsScheduledScan", "ScanType", "ScannerDetectionAction", "FileScannedCount", "FilesToScanCount", "DetectedCount", "RemediationSuccessCount", "RepairedEngineFilesCount", "IsRebootNeeded", "CompletedUtc" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.StartOnDemandScanResponse), global::Ipc.Protos.Antivirus.StartOnDemandScanResponse.Parser, new[]{ "ScannerId", "State" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.GetScanStateStreamRequest), global::Ipc.Protos.Antivirus.GetScanStateStreamRequest.Parser, new[]{ "ScannerId" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.QualeRaEngineUpdateStatus), global::Ipc.Protos.Antivirus.QualeRaEngineUpdateStatus.Parser, null, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.MalwareItem), global::Ipc.Protos.Antivirus.MalwareItem.Parser, new[]{ "FilePath", "MalwareName", "ActionTaken" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.RealTimeScanModeRequest), global::Ipc.Protos.Antivirus.RealTimeScanModeRequest.Parser, new[]{ "IsActive" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.RealTimeScanModeResponse), global::Ipc.Protos.Antivirus.RealTimeScanModeResponse.Parser, new[]{ "IsActive" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.WebShieldModeRequest), global::Ipc.Protos.Antivirus.WebShieldModeRequest.Parser, new[]{ "IsActive" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.WebShieldModeResponse), global::Ipc.Protos.Antivirus.WebShieldModeResponse.Parser, new[]{ "IsActive" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.GetQuarantinedItemsRequest), global::Ipc.Protos.Antivirus.GetQuarantinedItemsRequest.Parser, new[]{ "TimestampThreshold", "ChunkSize" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.GetQuarantinedItemsResponse), global::Ipc.Protos.Antivirus.GetQuarantinedItemsResponse.Parser, new[]{ "Loading", "ChunkedItems", "Error" }, new[]{ "Update" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.QuarantinedItems), global::Ipc.Protos.Antivirus.QuarantinedItems.Parser, new[]{ "Items" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.QuarantinedItem), global::Ipc.Protos.Antivirus.QuarantinedItem.Parser, new[]{ "OriginalLocation", "QuarantinedTimestampUtc", "Category", "Id", "Implementation" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.QuarantineProviderError), global::Ipc.Protos.Antivirus.QuarantineProviderError.Parser, new[]{ "Implementation" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.RestoreQuarantineItemRequest), global::Ipc.Protos.Antivirus.RestoreQuarantineItemRequest.Parser, new[]{ "Item", "UserDesktopFolder" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.RestoreQuarantineProgressResponse), global::Ipc.Protos.Antivirus.RestoreQuarantineProgressResponse.Parser, new[]{ "Item", "SuccessfullyRestored" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.DeleteQuarantineItemsRequest), global::Ipc.Protos.Antivirus.DeleteQuarantineItemsRequest.Parser, new[]{ "Item" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.DeleteQuarantineProgressResponse), global::Ipc.Protos.Antivirus.DeleteQuarantineProgressResponse.Parser, new[]{ "Item", "SuccessfullyDeleted" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.ProtectionStateRequest), global::Ipc.Protos.Antivirus.ProtectionStateRequest.Parser, new[]{ "IsCloudScanningEnabledOnDemand", "IsCloudScanningEnabledRealtime", "IsCloudScanningEnabledWebShield", "IsRealtimeEnabled", "IsWebshieldEnabled" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.ReinstallAvEngineRequest), global::Ipc.Protos.Antivirus.ReinstallAvEngineRequest.Parser, new[]{ "IsPostAppUpdate" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.ProtectionStateResponse), global::Ipc.Protos.Antivirus.ProtectionStateResponse.Parser, new[]{ "CloudScanningRealtimeState", "CloudScanningWebShieldState", "CloudScanningOnDemandState", "RealtimeState", "WebShieldState" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.ChangeOnDemandScanStateRequest), global::Ipc.Protos.Antivirus.ChangeOnDemandScanStateRequest.Parser, new[]{ "Action", "ScannerId" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Antivirus.CustomScanDetails), global::Ipc.Protos.Antivirus.CustomScanDetails.Parser, new[]{ "CustomScanName", "IncludeArchive", "DetectionAction", "FilesToScan", "Folders", "Files" }, null, null, null, null)
           }));
     }
     #endregion
 
   }
-
-  #region Enums
-
-  /// <summary>
-  /// The numbers are what travels on the wire, and the client and the service must agree on them.
-  /// Renaming a C# member is harmless, but renumbering or reusing a value breaks messages exchanged
-  /// with an older peer. A number this build does not know is kept as a raw int cast to the enum,
-  /// so switches need a default branch.
-  /// </summary>
-  public enum DownloadInstallProgressState {
-    /// <summary>
-    /// Because this state is 0, a progress message with the state field left out reads as
-    /// Countdown.
-    /// </summary>
-    [pbr::OriginalName("DownloadInstallProgressCountdown")] DownloadInstallProgressCountdown = 0,
-    [pbr::OriginalName("DownloadInstallProgressDownloading")] DownloadInstallProgressDownloading = 1,
-    [pbr::OriginalName("DownloadInstallProgressInstalling")] DownloadInstallProgressInstalling = 2,
-    [pbr::OriginalName("DownloadInstallProgressFinishing")] DownloadInstallProgressFinishing = 3,
-    [pbr::OriginalName("DownloadInstallProgressNetworkOffline")] DownloadInstallProgressNetworkOffline = 4,
-    [pbr::OriginalName("DownloadInstallProgressRetrying")] DownloadInstallProgressRetrying = 5,
-  }
-
-  /// <summary>
-  /// Unknown is 0, so a response carrying no error code reads as Unknown and not as any specific
-  /// cause.
-  /// </summary>
-  public enum QualeRaInstallError {
-    [pbr::OriginalName("QualeRaInstallErrorUnknown")] QualeRaInstallErrorUnknown = 0,
-    [pbr::OriginalName("QualeRaInstallErrorUnsupportedHardware")] QualeRaInstallErrorUnsupportedHardware = 1,
-    [pbr::OriginalName("QualeRaInstallErrorLowDisk")] QualeRaInstallErrorLowDisk = 2,
-    [pbr::OriginalName("QualeRaInstallErrorLowMemory")] QualeRaInstallErrorLowMemory = 3,
-    [pbr::OriginalName("QualeRaInstallErrorActivationFailure")] QualeRaInstallErrorActivationFailure = 4,
-  }
-
-  /// <summary>
-  /// Countdown is 0, so an unset state reads as Countdown, the same way
-  /// DownloadInstallProgressState does.
-  /// </summary>
-  public enum RepairAvEngineProgressState {
-    [pbr::OriginalName("RepairAvEngineProgressCountdown")] RepairAvEngineProgressCountdown = 0,
-    [pbr::OriginalName("RepairAvEngineProgressActivating")] RepairAvEngineProgressActivating = 1,
-    [pbr::OriginalName("RepairAvEngineProgressReinstalling")] RepairAvEngineProgressReinstalling = 2,
-  }
-
-  public enum QuarantineImplementation {
-    /// <summary>
-    /// A field that was never set reads as this zero value. Code choosing a quarantine route must
-    /// handle the zero case explicitly rather than treat it as a usable choice.
-    /// </summary>
-    [pbr::OriginalName("QuarantineImplementationDangerousUnknown")] QuarantineImplementationDangerousUnknown = 0,
-    [pbr::OriginalName("QuarantineImplementationUsePrivacyWizard")] QuarantineImplementationUsePrivacyWizard = 1,
-    [pbr::OriginalName("QuarantineImplementationDoNotQuarantine")] QuarantineImplementationDoNotQuarantine = 2,
-  }
-
-  /// <summary>
-  /// Zero is Busy, and zero is also what an unset or missing field reads as in proto3. A reply that
-  /// leaves this field out is therefore seen as busy, not as running.
-  /// </summary>
-  public enum OnDemandScanStartingState {
-    [pbr::OriginalName("OnDemandScanStateBusy")] OnDemandScanStateBusy = 0,
-    [pbr::OriginalName("OnDemandScanStateSchedCancel")] OnDemandScanStateSchedCancel = 1,
-    [pbr::OriginalName("OnDemandScanStateSchedCancelWhileMetered")] OnDemandScanStateSchedCancelWhileMetered = 2,
-    [pbr::OriginalName("OnDemandScanStateRunning")] OnDemandScanStateRunning = 3,
-  }
-
-  /// <summary>
-  /// Unknown is 0, so a request built without choosing a scan type sends Unknown. Custom (3) is the
-  /// value to pair with custom scan details.
-  /// </summary>
-  public enum OnDemandScanType {
-    [pbr::OriginalName("ScanTypeUnknown")] ScanTypeUnknown = 0,
-    [pbr::OriginalName("ScanTypeQuick")] ScanTypeQuick = 1,
-    [pbr::OriginalName("ScanTypeFull")] ScanTypeFull = 2,
-    [pbr::OriginalName("ScanTypeCustom")] ScanTypeCustom = 3,
-  }
-
-  /// <summary>
-  /// The engine default is 0 and is therefore what an unset field means. Scanning all files has to
-  /// be requested explicitly with 1.
-  /// </summary>
-  public enum AvFileTypesToScan {
-    [pbr::OriginalName("AvFileTypesToScanJustEngineDefault")] AvFileTypesToScanJustEngineDefault = 0,
-    [pbr::OriginalName("AvFileTypesToScanAllFiles")] AvFileTypesToScanAllFiles = 1,
-  }
-
-  /// <summary>
-  /// Unknown is 0, so an unset action reads as neither ignore nor quarantine and must be resolved
-  /// by the receiver.
-  /// </summary>
-  public enum VirusDetectedAction {
-    [pbr::OriginalName("VirusDetectedActionUnknown")] VirusDetectedActionUnknown = 0,
-    [pbr::OriginalName("VirusDetectedActionIgnore")] VirusDetectedActionIgnore = 1,
-    [pbr::OriginalName("VirusDetectedActionQuarantine")] VirusDetectedActionQuarantine = 2,
-  }
-
-  /// <summary>
-  /// The values are ordinals, not durations: Hour is 2, not 60. Map each member to a time span
-  /// explicitly. Unknown (0) is what an unset period reads as.
-  /// </summary>
-  public enum DefinitionsUpdatePeriod {
-    [pbr::OriginalName("DefinitionsUpdatePeriodUnknown")] DefinitionsUpdatePeriodUnknown = 0,
-    [pbr::OriginalName("DefinitionsUpdatePeriodFifteenMinutes")] DefinitionsUpdatePeriodFifteenMinutes = 1,
-    [pbr::OriginalName("DefinitionsUpdatePeriodHour")] DefinitionsUpdatePeriodHour = 2,
-    [pbr::OriginalName("DefinitionsUpdatePeriodSixHours")] DefinitionsUpdatePeriodSixHours = 3,
-    [pbr::OriginalName("DefinitionsUpdatePeriodTwelveHours")] DefinitionsUpdatePeriodTwelveHours = 4,
-  }
-
-  /// <summary>
-  /// Static is 0 and is the value an unset field carries, so a message that names no action reads
-  /// as Static.
-  /// </summary>
-  public enum ScanSupportedAction {
-    [pbr::OriginalName("ScanSupportedActionStatic")] ScanSupportedActionStatic = 0,
-    [pbr::OriginalName("ScanSupportedActionHttpResponse")] ScanSupportedActionHttpResponse = 1,
-    [pbr::OriginalName("ScanSupportedActionHttpsResponse")] ScanSupportedActionHttpsResponse = 2,
-  }
-
-  /// <summary>
-  /// This enum numbers its states differently from OnDemandScanStartingState: Running is 4 here and
-  /// 3 there, and value 3 here is ExternalDrivesNotScanned. Convert between the two by name, never
-  /// by casting the integer.
-  /// </summary>
-  public enum ScanStartingState {
-    [pbr::OriginalName("ScanStartingBusy")] ScanStartingBusy = 0,
-    [pbr::OriginalName("ScanStartingSchedCancel")] ScanStartingSchedCancel = 1,
-    [pbr::OriginalName("ScanStartingSchedCancelWhileMetered")] ScanStartingSchedCancelWhileMetered = 2,
-    [pbr::OriginalName("ScanStartingExternalDrivesNotScanned")] ScanStartingExternalDrivesNotScanned = 3,
-    [pbr::OriginalName("ScanStartingRunning")] ScanStartingRunning = 4,
-  }
-
-  #endregion
-
 }
 
 #endregion Designer generated code

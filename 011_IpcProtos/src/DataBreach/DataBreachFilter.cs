@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using DorveNia.Api.Requests;
 
 namespace Ipc.Protos.DataBreach;

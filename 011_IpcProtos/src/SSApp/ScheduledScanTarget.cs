@@ -31,7 +31,7 @@ namespace Ipc.Protos.SSApp {
       }
     }
     public OnDemandScanType GetOnDemandScanType() {
-      return ScanType == ScheduleScanType.Quick
+      return ScanType == ScheduleScanType.AntivirusScan
         ? OnDemandScanType.Quick
         : OnDemandScanType.System;
     }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using vpn.wrapper.Model;
-using vpn.wrapper.Model.Remote;
 
 namespace vpn.wrapper
 {

@@ -6,7 +6,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
-using uuid;
 using Utilizr;
 using Utilizr.Extensions;
 using Utilizr.Logging;

@@ -1,5 +1,3 @@
-using IPC;
-using IPC.Model;
 using System.Collections.ObjectModel;
 using l0hn.uuid;
 using UnifiedSDK;
@@ -8,7 +6,6 @@ using UnifiedSDK.Core.Model.Enums;
 using UnifiedSDK.Core.Model.EventArgs;
 using UnifiedSDK.Core.RPC;
 using UnifiedSDK.Core.RPC.Bypass;
-using UnifiedSDK.Core.RPC.Firewall;
 using UnifiedSDK.Core.RPC.RouteViaVpn;
 using UnifiedSDK.Core.RPC.Vpn;
 using Utilizr.Crypto;

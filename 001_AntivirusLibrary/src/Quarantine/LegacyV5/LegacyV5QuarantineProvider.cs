@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using Ipc.Protos.Antivirus;
-using LegacyQuarantine;
 using AntivirusLibrary.Logging;
 using Newtonsoft.Json;
 using Utilizr.Win.FileSystem;

@@ -7,9 +7,9 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ami = GUI.LangRes.Asl.View.LightBox.AccessJustOnceLightbox;
 
 namespace GUI.View.LightBox;
+using ami = GUI.LangRes.Asl.View.LightBox.AccessJustOnceLightbox;
 
 public partial class AccessJustOnceLightbox : UserControl, INotifyPropertyChanged, IDisposable
 {

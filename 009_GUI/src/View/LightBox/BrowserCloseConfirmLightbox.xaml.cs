@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Utilizr.Globalisation;
 using Utilizr.WPF;
-using ami = GUI.LangRes.Asl.View.LightBox.BrowserCloseConfirmLightbox;
 using Utilizr.Util;
 using Utilizr.WPF.Model;
 using System.Collections.Generic;
@@ -13,6 +12,7 @@ using System;
 
 namespace GUI.View.LightBox
 {
+    using ami = GUI.LangRes.Asl.View.LightBox.BrowserCloseConfirmLightbox;
     public partial class BrowserCloseConfirmLightbox : UserControl
     {
         public List<CloseBrowserConfirm> Browsers { get; }

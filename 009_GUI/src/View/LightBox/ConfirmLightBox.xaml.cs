@@ -8,9 +8,9 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ami = GUI.LangRes.Asl.View.LightBox.ConfirmLightBox;
 
 namespace GUI.View.LightBox;
+using ami = GUI.LangRes.Asl.View.LightBox.ConfirmLightBox;
 
 public partial class ConfirmLightBox : UserControl, INotifyPropertyChanged
 {

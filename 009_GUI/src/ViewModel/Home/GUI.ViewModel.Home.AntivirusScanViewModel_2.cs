@@ -34,12 +34,12 @@ public class AntivirusScanFlyoutMenuViewModel : ParentViewModel, INavigationBarF
         // The view is built on first display, and showing or removing it attaches or detaches the
         // scan view model's service event handlers.
         AvContainerView = new LazyUI(
-           onCreate: () => new View.Home.AntivirusScan()
+           lazyUiInit: () => new View.Home.AntivirusScan()
            {
                DataContext = AntivirusScanViewModel
            },
-           onShow: (UIElement) => { AntivirusScanViewModel.BeforeUiShown(); },
-           onRemove: () => { AntivirusScanViewModel.BeforeUiRemoved(); }
+           onUiInit: (UIElement) => { AntivirusScanViewModel.BeforeUiShown(); },
+           onUiRelease: () => { AntivirusScanViewModel.BeforeUiRemoved(); }
         );
         NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(
            RevisitParams.FeatureType.HomeUIAntivirus,

@@ -8,13 +8,13 @@ using Utilizr.Logging;
 using Utilizr.WPF;
 using Utilizr.WPF.Extension;
 using Utilizr.WPF.Util;
-using ami = AMI.Generated.Constants.AMIConstants;
 using IO = AMI.Generated.ViewConstants.ViewConstants.IO;
 using HW = AMI.Generated.ViewConstants.ViewConstants.HW;
 using Brand;
 using Utilizr.Util;
 
 namespace GUI.ViewModel.Home;
+using ami = AMI.Generated.Constants.AMIConstants;
 
 public class PasswordFlyoutMenuViewModel : ParentViewModel, INavigationBarFlyoutMenuItemProvider<INavigationBarDefaultFlyoutMenuItemViewEntry>
 {

@@ -5,7 +5,6 @@ using Ipc.Protos.SSApp;
 using metric_geezer;
 using Utilizr.Globalisation;
 using Utilizr.WPF;
-using ami = AMI.Generated.Constants.AMIConstants;
 using GUI.Util;
 using HelperClient;
 using Utilizr.Logging;
@@ -15,6 +14,7 @@ using Grpc.Core;
 using Google.Protobuf.WellKnownTypes;
 
 namespace GUI.ViewModel.Home;
+using ami = AMI.Generated.Constants.AMIConstants;
 
 /// <summary>
 /// Drives the vault upgrade flow: Changing, then Unlock once the account has a vault, with

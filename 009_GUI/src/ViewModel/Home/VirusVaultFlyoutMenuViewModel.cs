@@ -33,9 +33,9 @@ namespace GUI.ViewModel.Home
             // The same LazyUI instance is handed to the menu entry and exposed publicly, so the
             // show and remove hooks run whichever path displays the vault.
             VirusVaultContainerView = new LazyUI(
-                viewFactory: () => new VirusVault { DataContext = VirusVaultViewModel },
-                beforeUiShown: ui => VirusVaultViewModel.BeforeUiShown(),
-                beforeUiRemoved: () => VirusVaultViewModel.BeforeUiRemoved()
+                lazyUiInit: () => new VirusVault { DataContext = VirusVaultViewModel },
+                onUiInit: ui => VirusVaultViewModel.BeforeUiShown(),
+                onUiRelease: () => VirusVaultViewModel.BeforeUiRemoved()
             );
 
             NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(

@@ -11,7 +11,7 @@ using GUI.Controls;
 using GUI.Util;
 using Ipc.Protos.Browser;
 using Ipc.Protos.MetricGeezer;
-using MetricGeezer.Schema;
+using metric_geezer.Schema;
 using Utilizr.Globalisation;
 using Utilizr.Win;
 using WebLink = GUI.Util.WebLink;

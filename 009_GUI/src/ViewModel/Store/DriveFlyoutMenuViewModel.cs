@@ -8,8 +8,8 @@ using Utilizr.WPF.Util;
 using Brand;
 using GUI.Controls;
 using Utilizr.Globalisation;
-using MetricGeezer.Constants;
-using MetricGeezer.Schema;
+using metric_geezer.Constants;
+using metric_geezer.Schema;
 
 namespace GUI.ViewModel.Store
 {

@@ -54,7 +54,7 @@ namespace SecurityService.Services.Antivirus
         {
             try
             {
-                string logPath = Path.Combine(AppInfo.LogDirectory, SecurityServiceShared.Constants.GAME_MODE_MONITOR_LOG_FILE_NAME);
+                string logPath = Path.Combine(AppInfo.LogDirectory, Constants.GAME_MODE_MONITOR_LOG_FILE_NAME);
                 Logger = new Utilizr.Logging.Loggers.Logger("GameModeMonitor");
                 Logger.Handlers.Add(
                     new RotatingFileHandler(logPath, 1024 * 1024 * 100, 2, true, false));

@@ -21,7 +21,7 @@ namespace SystemTools.DiskCleaner.Cleaners
     /// </summary>
     public class TemporaryFileCleaner : AbstractDiskCleaner
     {
-        public override JunkCleanerType CleanerType { get; } = JunkCleanerType.TempFile;
+        public override JunkCleanerType CleanerType { get; } = JunkCleanerType.TemporaryFiles;
 
         const string TempInternetEndpoint_Win8Plus = @"Microsoft\Windows\INetCache";
         private const string LocalService = @"ServiceProfiles\LocalService\AppData\Local\Temp";

@@ -35,7 +35,7 @@ public class WindowsCachedUpdateCleaner : AbstractDiskCleaner
 
     #region Properties
 
-    public override JunkCleanerType CleanerType { get; } = JunkCleanerType.WinCacheUpdates;
+    public override JunkCleanerType CleanerType { get; } = JunkCleanerType.WindowsCachedUpdates;
 
     #endregion
 

@@ -61,7 +61,7 @@ public class WindowsErrorReportingFilesCleaner : AbstractDiskCleaner
         }
     }
 
-    public override JunkCleanerType CleanerType { get; } = JunkCleanerType.WinErrorReportingFiles;
+    public override JunkCleanerType CleanerType { get; } = JunkCleanerType.WindowsErrorReportingFiles;
 
     #endregion
 
@@ -99,7 +99,7 @@ public class WindowsErrorReportingFilesCleaner : AbstractDiskCleaner
         }
         catch (Exception ex)
         {
-            Log.Exception($"{DiskCleanerManager.LogCat}{ea.fz.ab()}{JunkCleanerType.WinErrorReportingFiles}", ex, "Threw an exception");
+            Log.Exception($"{DiskCleanerManager.LogCat}{ea.fz.ab()}{JunkCleanerType.WindowsErrorReportingFiles}", ex, "Threw an exception");
         }
         return directories;
     }

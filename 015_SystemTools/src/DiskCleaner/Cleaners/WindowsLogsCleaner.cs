@@ -15,7 +15,7 @@ namespace SystemTools.DiskCleaner.Cleaners
 {
     public class WindowsLogsCleaner : AbstractDiskCleaner
     {
-        public override JunkCleanerType CleanerType { get; } = JunkCleanerType.JUNK_CLEANER_TYPE_WINDOWS_LOGS;
+        public override JunkCleanerType CleanerType { get; } = JunkCleanerType.WindowsLogs;
 
         private const string MicrosoftDir = "Microsoft";
         private const string MicrosoftNet = "Microsoft.NET";

@@ -457,7 +457,7 @@ public class EdgeData : AbstractWebData
             return updatedRowTotal;
         }
 
-        if (cookie.CookieType == CookieStorage.File)
+        if (cookie.CookieType == CookieStorage.Folders)
         {
             try
             {

@@ -1,0 +1,287 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using GUI.Util;
+using GUI.ViewModel.Account;
+using GUI.ViewModel.Home;
+using GUI.ViewModel.Inbox;
+using GUI.ViewModel.Navigation;
+using GUI.ViewModel.Settings;
+using GUI.ViewModel.Store;
+using GUI.ViewModel.Windows;
+using Ipc.Protos.SSApp;
+using Microsoft.Win32;
+using Utilizr.Logging;
+using Utilizr.WPF;
+using Utilizr.WPF.Extension;
+using Utilizr.WPF.Model;
+using Utilizr.WPF.Util;
+
+namespace GUI.ViewModel
+{
+    /// <summary>
+    /// The view model of the main window: owns the pages of the navigation bar, the light box,
+    /// the tray icon and the notifications, and opens the app's other windows.
+    /// </summary>
+    public partial class MainWindowViewModel : ParentViewModel
+    {
+        private const string LogCat = "MainWindowViewModel";
+
+        private static readonly object SINGLETON_LOCK = new object();
+        private static MainWindowViewModel _instance;
+
+        public static bool SingletonCreated => _instance != null;
+
+        /// <summary>
+        /// The one main window view model; created on first use, on the UI thread.
+        /// </summary>
+        public static MainWindowViewModel Instance
+        {
+            get
+            {
+                lock (SINGLETON_LOCK)
+                {
+                    return _instance ??= new MainWindowViewModel();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Raised after the UI theme was applied.
+        /// </summary>
+        public static event Action ThemeUpdated;
+
+        /// <summary>
+        /// The theme in effect: Light or Dark (Default follows Windows' app theme).
+        /// </summary>
+        public static UITheme AppliedTheme { get; private set; } = UITheme.Dark;
+
+        public event Action AppNowReady;
+        public event Action<WindowState> WindowStateChanged;
+        public event Action<bool> WindowVisibilityChanged;
+
+        public TrayIcon TrayIcon { get; }
+        public NotificationHelper Notifications { get; }
+        public LaunchingViewModel LaunchingViewModel { get; }
+
+        public HomeViewModel HomeViewModel { get; private set; }
+        public SettingsViewModel SettingsViewModel { get; private set; }
+        public StoreViewModel StoreViewModel { get; private set; }
+        public InboxViewModel InboxViewModel { get; private set; }
+        public AccountViewModel AccountViewModel { get; private set; }
+        public OnboardingScanViewModel OnboardingScanViewModel { get; private set; }
+
+        /// <summary>
+        /// The buttons of the navigation bar, in order.
+        /// </summary>
+        public List<INavigationBarButton> RootButtons { get; private set; }
+
+        public INavigationBarButton ActiveNavigationButton { get; set; }
+        public INavigationBarFlyoutMenuItem ActiveNavigationFlyoutMenuItem { get; set; }
+        public LazyUI CurrentView { get; set; }
+        public bool IsNavigationBarEnabled { get; set; } = true;
+
+        /// <summary>
+        /// A page that covers the navigation while it is set (setup, repair, update, licence,
+        /// complete-your-setup); null shows the navigation and its current view.
+        /// </summary>
+        public LazyUI FullPageView { get; set; }
+        public bool HasFullPageView => FullPageView != null;
+
+        public LightBoxInfo CurrentLightBox { get; set; }
+
+        public bool IsAppReady { get; private set; }
+        public bool IsAppUpdateInProgress { get; set; }
+        public bool IsInRepairMode { get; private set; }
+        public bool IsOnboardingScanInProgress => OnboardingScanViewModel?.UiState == OnboardingScanViewModel.OnboardingScanState.Scanning && !OnboardingScanViewModel.IsComplete;
+
+        private bool _isMainWindowVisible;
+        public bool IsMainWindowVisible
+        {
+            get => _isMainWindowVisible;
+            set
+            {
+                if (_isMainWindowVisible == value)
+                    return;
+                _isMainWindowVisible = value;
+                Application.Current?.Dispatcher.SafeInvoke(() =>
+                {
+                    var window = Application.Current.MainWindow;
+                    if (window == null)
+                        return;
+                    if (value)
+                        window.Show();
+                    else
+                        window.Hide();
+                });
+                OnPropertyChanged(nameof(IsMainWindowVisible));
+            }
+        }
+
+        private MainWindowViewModel()
+        {
+            _instance = this;
+            TrayIcon = new TrayIcon(this);
+            Notifications = new NotificationHelper(this);
+            LaunchingViewModel = new LaunchingViewModel(OnServiceConnected);
+        }
+
+        /// <summary>
+        /// Runs once the service answers: builds the pages, shows the first one and tells the
+        /// window the app is ready.
+        /// </summary>
+        private void OnServiceConnected()
+        {
+            Application.Current.Dispatcher.SafeInvoke(() =>
+            {
+                try
+                {
+                    HomeViewModel = new HomeViewModel(this);
+                    SettingsViewModel = new SettingsViewModel(this);
+                    StoreViewModel = new StoreViewModel(this);
+                    InboxViewModel = new InboxViewModel(this);
+                    AccountViewModel = new AccountViewModel(this);
+                    OnboardingScanViewModel = new OnboardingScanViewModel(this);
+
+                    RootButtons = new INavigationBarButtonProvider[] { HomeViewModel, StoreViewModel, InboxViewModel, SettingsViewModel, AccountViewModel }
+                        .Select(p => p.NavigationBarButton)
+                        .Where(p => p != null)
+                        .ToList();
+                    for (int i = 0; i < RootButtons.Count; i++)
+                        RootButtons[i].Index = i;
+
+                    if (ServiceState.IsAvEngineRepairRequired)
+                        EnterAvEngineRepairMode(false, null, "Startup");
+                    else if (!ServiceState.IsLoggedIn || !ServiceState.IsAvEngineInstalledAndReady)
+                        FullPageView = new LazyUI(() => new View.InitialSetup { DataContext = new InitialSetupViewModel(this) });
+                    else
+                        UpdateView(false, HomeViewModel, HomeViewModel.StatusFlyoutMenuViewModel);
+
+                    IsAppReady = true;
+                    AppNowReady?.Invoke();
+                }
+                catch (Exception ex)
+                {
+                    Log.Exception(LogCat, ex, "Failed to set up the main window");
+                }
+            });
+        }
+
+        /// <summary>
+        /// Shows the page of a flyout menu item under its navigation button.
+        /// </summary>
+        public void UpdateView<T>(bool userInitiated, INavigationBarButtonProvider buttonProvider, INavigationBarFlyoutMenuItemProvider<T> itemProvider)
+            where T : INavigationBarFlyoutMenuItem
+        {
+            Application.Current.Dispatcher.SafeInvoke(() =>
+            {
+                FullPageView = null;
+                if (buttonProvider?.NavigationBarButton != null)
+                    ActiveNavigationButton = buttonProvider.NavigationBarButton;
+
+                if (itemProvider?.NavigationBarMenuItem != null)
+                {
+                    ActiveNavigationButton?.FlyoutMenu?.SetActiveMenuItem(itemProvider.NavigationBarMenuItem);
+                    ActiveNavigationFlyoutMenuItem = itemProvider.NavigationBarMenuItem;
+                }
+
+                Log.Info(LogCat, $"View changed (user initiated: {userInitiated}) to {itemProvider?.NavigationBarMenuItem?.GetType().Name}");
+            });
+        }
+
+        /// <summary>
+        /// Leaves any full page and shows the status page.
+        /// </summary>
+        public void ShowStatus(bool userInitiated)
+        {
+            UpdateView(userInitiated, HomeViewModel, HomeViewModel.StatusFlyoutMenuViewModel);
+        }
+
+        public void UpdateNavigationBarButtonEnableState(bool isEnabled)
+        {
+            Application.Current.Dispatcher.SafeInvoke(() =>
+            {
+                IsNavigationBarEnabled = isEnabled;
+                RootButtons?.ForEach(p => p.IsEnabled = isEnabled);
+            });
+        }
+
+        /// <summary>
+        /// Shows the main window, restores it when minimised and brings it to the front. Unless
+        /// forced, nothing opens before the app is ready.
+        /// </summary>
+        public void OpenWindowAndBringIntoFocus(object parameter = null, bool force = false)
+        {
+            if (!force && !IsAppReady)
+                return;
+
+            Application.Current.Dispatcher.SafeInvoke(() =>
+            {
+                var window = Application.Current.MainWindow;
+                if (window == null)
+                    return;
+
+                IsMainWindowVisible = true;
+                window.Show();
+                if (window.WindowState == WindowState.Minimized)
+                    window.WindowState = WindowState.Normal;
+                window.Activate();
+                window.Topmost = true;
+                window.Topmost = false;
+                window.Focus();
+            });
+        }
+
+        public void RaiseWindowStateChanged(WindowState windowState)
+        {
+            WindowStateChanged?.Invoke(windowState);
+        }
+
+        public void RaiseWindowVisibilityChanged(bool isVisible)
+        {
+            _isMainWindowVisible = isVisible;
+            WindowVisibilityChanged?.Invoke(isVisible);
+        }
+
+        /// <summary>
+        /// Applies a theme; null takes the one cached for the GUI. Default follows the Windows
+        /// app theme, which is re-read when Windows reports a change.
+        /// </summary>
+        public static void SetUiTheme(UITheme? theme, bool fromSystemChange)
+        {
+            try
+            {
+                var requested = theme ?? Utilizr.Util.Loadable<SecurityService.SSApp.CachedSettings>.Instance.Theme;
+                if (fromSystemChange && requested != UITheme.Default)
+                    return;
+
+                var applied = requested == UITheme.Default
+                    ? (WindowsUsesLightTheme() ? UITheme.Light : UITheme.Dark)
+                    : requested;
+
+                AppliedTheme = applied;
+                Application.Current?.Dispatcher.SafeInvoke(() => ThemeUpdated?.Invoke());
+            }
+            catch (Exception ex)
+            {
+                Log.Exception(LogCat, ex, "Failed to set the UI theme");
+            }
+        }
+
+        private static bool WindowsUsesLightTheme()
+        {
+            using var key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Themes\Personalize");
+            return key?.GetValue("AppsUseLightTheme") is int value && value > 0;
+        }
+
+        /// <summary>
+        /// True when the foreground window covers its whole screen (a game or a video), so that
+        /// notifications stay quiet.
+        /// </summary>
+        public bool HasDetectedFullScreenApp()
+        {
+            return Utilizr.Win.Util.WinUtil.IsForegroundFullScreen();
+        }
+    }
+}

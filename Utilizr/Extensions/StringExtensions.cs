@@ -1,0 +1,54 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Security;
+
+namespace Utilizr.Extensions
+{
+    public static class StringExtensions
+    {
+        public static bool IsNullOrEmpty(this string value) => string.IsNullOrEmpty(value);
+
+        public static bool IsNotNullOrEmpty(this string value) => !string.IsNullOrEmpty(value);
+
+        /// <summary>
+        /// Lower-case hex SHA-256 of the UTF-8 text.
+        /// </summary>
+        public static string HashSHA256(this string value) => Crypto.Hash.SHA256(value);
+
+        /// <summary>
+        /// A read-only SecureString holding the text; null for null.
+        /// </summary>
+        public static SecureString ToSecureString(this string value)
+        {
+            if (value == null)
+                return null;
+
+            var secure = new SecureString();
+            foreach (var c in value)
+                secure.AppendChar(c);
+            secure.MakeReadOnly();
+            return secure;
+        }
+
+        /// <summary>
+        /// The plain text of the SecureString; null for null.
+        /// </summary>
+        public static string ToUnsecureString(this SecureString value)
+        {
+            if (value == null)
+                return null;
+
+            IntPtr ptr = IntPtr.Zero;
+            try
+            {
+                ptr = Marshal.SecureStringToGlobalAllocUnicode(value);
+                return Marshal.PtrToStringUni(ptr);
+            }
+            finally
+            {
+                if (ptr != IntPtr.Zero)
+                    Marshal.ZeroFreeGlobalAllocUnicode(ptr);
+            }
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+
+namespace Utilizr.Globalisation
+{
+    /// <summary>
+    /// Translatables made from source texts: <c>"Monthly"._I()</c>.
+    /// </summary>
+    public static class TranslatableStringExtensions
+    {
+        public static ITranslatable _I(this string text) => L._I(text);
+
+        public static ITranslatable _I(this string text, Func<object[]> args) => L._I(text, args);
+
+        public static ITranslatable _IP(this string singular, string plural, Func<long> n, Func<object[]> args = null) => L._IP(singular, plural, n, args);
+
+        /// <summary>
+        /// A translatable whose text is the string itself, untranslated (e.g. text from a server).
+        /// </summary>
+        public static ITranslatable WrapAsTranslatable(this string text) => new FixedTranslatable(text);
+
+        private class FixedTranslatable : ITranslatable
+        {
+            private readonly string _text;
+
+            public FixedTranslatable(string text)
+            {
+                _text = text;
+            }
+
+            public string Translation => _text;
+            public string English => _text;
+            public override string ToString() => _text;
+        }
+    }
+}
