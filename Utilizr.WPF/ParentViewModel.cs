@@ -9,6 +9,11 @@ namespace Utilizr.WPF
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>
+        /// Log category of the view model: its class name.
+        /// </summary>
+        protected string LogCat => GetType().Name;
+
         protected virtual void OnPropertyChanged(string propertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

@@ -249,7 +249,7 @@ public class Antivirus
         WebShield = new WebShieldManager(this, userPreferences, checkWebShieldPermissionsDelegate, account);
         // The on-demand manager gets the raw callback, so checks it starts do not update
         // _lastDefinitionCheckTimestamp.
-        OnDemandScanManager = new OnDemandScanManager(this, userPreferences, checkingForUpdatesCallback, OnDemandScanner.Create);
+        OnDemandScanManager = new OnDemandScanManager(this, userPreferences, checkingForUpdatesCallback, OnDemand.OnDemandScanner.Create);
 
         // The quick scan skips the definition check so a high-risk detection is not delayed by an
         // update.
@@ -970,8 +970,8 @@ public class Antivirus
     
     public void UpdatePreferences(AdvancedPreferences newPreferences)
     {
-        Realtime.UpdateAdvancedSettings(newPreferences);
-        WebShield.UpdateAdvancedSettings(newPreferences);
+        Realtime.UpdateAdvancedSettings(newPreferences, false);
+        WebShield.UpdateAdvancedSettings(newPreferences, false);
         // waitForAnyUpdate is false so saving preferences does not block behind a definition
         // update.
         SetCloudScanning(newPreferences.EnableCloudScanningRealtime, newPreferences.EnableCloudScanningWebShield,
@@ -1002,7 +1002,7 @@ public class Antivirus
     {
         try
         {
-            var level = isVerbose ? LogLevel.Debug : LogLevel.Info;
+            var level = isVerbose ? LogLevel.Verbose : LogLevel.Basic;
             Log.Info(_logCat, $"The log level is changing to {level}");
         }
         catch (Exception e)
@@ -1013,8 +1013,8 @@ public class Antivirus
 
     public void SetCloudScanning(bool isEnabledRealtime, bool isEnabledWebShield, bool isEnabledOnDemand, bool waitForAnyUpdate)
     {
-        Realtime.SetCloudScanMode(isEnabledRealtime, waitForAnyUpdate);
-        WebShield.SetCloudScanMode(isEnabledWebShield, waitForAnyUpdate);
+        Realtime.SetCloudScanMode(isEnabledRealtime, waitForAnyUpdate, false);
+        WebShield.SetCloudScanMode(isEnabledWebShield, waitForAnyUpdate, false);
         OnDemandScanManager.SetCloudScanMode(isEnabledOnDemand, waitForAnyUpdate);
         OnEnableStateChanged();
     }

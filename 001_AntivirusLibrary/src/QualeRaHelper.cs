@@ -190,7 +190,7 @@ namespace AntivirusLibrary
 
             string url = UrlForPlatform();
             Log.Info(LOG_CAT, $"DownloadAndInstall, Downloading {fileName} ...");
-            progressCallback?.Invoke(DownloadInstallProgressState.Downloading, 0);
+            progressCallback?.Invoke(DownloadInstallProgressState.DownloadingEngine, 0);
 
             bool installerAlreadyMatchesDownload = false;
             try
@@ -216,7 +216,7 @@ namespace AntivirusLibrary
             if (installerAlreadyMatchesDownload)
             {
                 // installer already present
-                progressCallback?.Invoke(DownloadInstallProgressState.Downloading, 1);
+                progressCallback?.Invoke(DownloadInstallProgressState.DownloadingEngine, 1);
             }
             else
             {
@@ -235,10 +235,10 @@ namespace AntivirusLibrary
                                 progressRateLimiter.ExecuteActionDrop(() =>
                                 {
                                     double p = (double)read / totalSize;
-                                    progressCallback?.Invoke(DownloadInstallProgressState.Downloading, p);
+                                    progressCallback?.Invoke(DownloadInstallProgressState.DownloadingEngine, p);
                                 });
                             }).Wait(); //wait for the download to complete
-                        progressCallback?.Invoke(DownloadInstallProgressState.Downloading, 1);
+                        progressCallback?.Invoke(DownloadInstallProgressState.DownloadingEngine, 1);
 
                         Log.Info(LOG_CAT, $"DownloadAndInstall, finished downloading {fileName}");
                         break;
@@ -252,7 +252,7 @@ namespace AntivirusLibrary
                         {
                             if (!haveWorkingInternetConnection)
                             {
-                                throw new QualeRaInstallException(QualeRaInstallError.DownloadFailedNoInternet, innerException: ex);
+                                throw new QualeRaInstallException(QualeRaInstallError.NoInternet, innerException: ex);
                             }
 
                             throw;
@@ -276,7 +276,7 @@ namespace AntivirusLibrary
 
             RunEngineInstaller(isRepairingEngine, progressCallback, beforeEngineInstallerStated, installerRanCallback, installSwitchedToRepairCallback, isPostAppUpdate);
 
-            progressCallback?.Invoke(DownloadInstallProgressState.Done, 1);
+            progressCallback?.Invoke(DownloadInstallProgressState.InitialisingEngine, 1);
         }
 
         private static void RunEngineInstaller(bool forceRepair = false
@@ -296,7 +296,7 @@ namespace AntivirusLibrary
             Log.Info(LOG_CAT, "RunEngineInstaller, verifying installer configuration file ...");
             if (!File.Exists(avAppExecutablePath))
             {
-                throw new QualeRaInstallException(QualeRaInstallError.InstallerNotDownloaded, 
+                throw new QualeRaInstallException(QualeRaInstallError.ConfigFile, 
                     message: $"QualeRaHelper: installer {avAppExecutablePath} does not exist");
             }
 
@@ -324,7 +324,7 @@ namespace AntivirusLibrary
 
             if (forceRepair) arguments.Add("/repair");
 
-            if (progressCallback != null) progressCallback.Invoke(DownloadInstallProgressState.Installing, 1);
+            if (progressCallback != null) progressCallback.Invoke(DownloadInstallProgressState.InstallingEngine, 1);
 
             var previousSuccessfulInstall = LastQualeRaEngineInstallerSuccessfullyExecutedUtc;
             for (int i = 0; i < retryAttempts; i++)
@@ -352,10 +352,10 @@ namespace AntivirusLibrary
                     var pwInstallEx = ex as QualeRaInstallException;
                     if (pwInstallEx != null)
                     {
-                        if (pwInstallEx.Error == QualeRaInstallError.InstallerFailedStart) throw;
-                        if (pwInstallEx.Error == QualeRaInstallError.InstallerErrorRebootRequired) throw;
-                        if (pwInstallEx.Error == QualeRaInstallError.InstallerSuccessRebootRequired) throw;
-                        if (pwInstallEx.Error == QualeRaInstallError.InstallerSameInstalledFailure
+                        if (pwInstallEx.Error == QualeRaInstallError.InstallerLaunchFailure) throw;
+                        if (pwInstallEx.Error == QualeRaInstallError.FailureAndRebootNeeded) throw;
+                        if (pwInstallEx.Error == QualeRaInstallError.SuccessButRebootNeeded) throw;
+                        if (pwInstallEx.ExitCode == QUALERA_SETUP_PROCESS_FAILED_SAME_VERSION
                         )
                         {
                             if (forceRepairBool) throw;
@@ -384,35 +384,35 @@ namespace AntivirusLibrary
             if (exitCode == QUALERA_TAV_CUSTOM_FAILED_TO_LAUNCH_INSTALLER)
             {
                 Log.Info(LOG_CAT, "QualeRaHelper: Installer exit code: -1");
-                throw new QualeRaInstallException(QualeRaInstallError.InstallerFailedStart, exitCode);
+                throw new QualeRaInstallException(QualeRaInstallError.InstallerLaunchFailure, exitCode);
             }
 
             if (IsSuccessRebootRequiredExitCode(exitCode))
             {
                 Log.Info(LOG_CAT, "QualeRaHelper: QUALERA_SETUP_PROCESS_RESTART_REQUIRED 100005");
                 QualeRaRepairer.UpdateBrokenInstallState(true);
-                throw new QualeRaInstallException(QualeRaInstallError.InstallerSuccessRebootRequired, exitCode);
+                throw new QualeRaInstallException(QualeRaInstallError.SuccessButRebootNeeded, exitCode);
             }
 
             if (IsErrorRebootRequiredExitCode(exitCode))
             {
                 Log.Info(LOG_CAT, "QualeRaHelper: QUALERA_DRIVER_INSTALL_UNINSTALL_RESTART_REQUIRED 101009");
                 QualeRaRepairer.UpdateBrokenInstallState(true);
-                throw new QualeRaInstallException(QualeRaInstallError.InstallerErrorRebootRequired, exitCode);
+                throw new QualeRaInstallException(QualeRaInstallError.FailureAndRebootNeeded, exitCode);
             }
             
             if (exitCode == QUALERA_SETUP_PROCESS_FAILED_SAME_VERSION)
             {
                 Log.Info(LOG_CAT, $"QualeRaHelper: Was already installed: {IsQualeraInstalled}");
                 Log.Info(LOG_CAT, "QualeRaHelper: Exit code: 100006 \"Same version installed , repair required\"");
-                throw new QualeRaInstallException(QualeRaInstallError.InstallerSameInstalledFailure,
+                throw new QualeRaInstallException(QualeRaInstallError.Other,
                     exitCode);
             }
 
             if (exitCode == QUALERA_SETUP_PROCESS_LOW_DISK_SPACE)
             {
                 Log.Info(LOG_CAT, $"QualeRaHelper: Exit code: {QUALERA_SETUP_PROCESS_LOW_DISK_SPACE} low disk space");
-                throw new QualeRaInstallException(QualeRaInstallError.InsufficientDiskSpace,
+                throw new QualeRaInstallException(QualeRaInstallError.NotEnoughDiskSpace,
                     exitCode);
             }
 
@@ -420,7 +420,7 @@ namespace AntivirusLibrary
             {
                 Log.Info(LOG_CAT, $"QualeRaHelper: Exit code: {exitCode}");
                 // something else went wrong
-                throw new QualeRaInstallException(QualeRaInstallError.InstallerFailedMisc,
+                throw new QualeRaInstallException(QualeRaInstallError.Other,
                     exitCode,
                     $"{QUALERA_INSTALLER_NAME_PERSISTENT} exit code: {exitCode}");
             }
@@ -525,7 +525,7 @@ namespace AntivirusLibrary
                 if (!_repairAvEngineWaitHandle.SafeWaitOne(0))
                 {
                     // Inform UI that the installation is in progress
-                    progressDelegate?.Invoke(RepairAvEngineProgressState.Checking, QualeRaInstallError.Success);
+                    progressDelegate?.Invoke(RepairAvEngineProgressState.RepairRunning, QualeRaInstallError.NoError);
                     Log.Info(LOG_CAT, $"QualeRaRepairer: repair already in progress - waiting till finish");
                     _repairAvEngineWaitHandle.SafeWaitOne();
                 }
@@ -535,17 +535,17 @@ namespace AntivirusLibrary
 
                 QualeRaHelper.ThrowEngineInstallExceptionOnFailureExitCode(exitCode);
 
-                progressDelegate?.Invoke(RepairAvEngineProgressState.Done, QualeRaInstallError.Success);
+                progressDelegate?.Invoke(RepairAvEngineProgressState.RepairCheckFinished, QualeRaInstallError.NoError);
             }
             catch (QualeRaInstallException ex)
             {
                 Log.Exception(LOG_CAT, ex);
-                progressDelegate?.Invoke(RepairAvEngineProgressState.Done, ex.Error);
+                progressDelegate?.Invoke(RepairAvEngineProgressState.RepairCheckFinished, ex.Error);
             }
             catch (Exception ex)
             {
                 Log.Exception(LOG_CAT, ex);
-                progressDelegate?.Invoke(RepairAvEngineProgressState.Done, QualeRaInstallError.InstallerFailedMisc);
+                progressDelegate?.Invoke(RepairAvEngineProgressState.RepairCheckFinished, QualeRaInstallError.Other);
             }
         }
 

@@ -3,36 +3,23 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using SecurityService.Configuration;
-using SecurityService.Configuration.Application;
 using SecurityService.Configuration.LocalDisk;
-using SecurityService.Logic.Helpers;
 using SecurityService.Services;
 using SecurityService.Services.Vpn;
 using SecurityService.Update;
 using SecurityService.Util;
-using SecurityService.Vpn;
-using API.LiteDb;
 using AntivirusLibrary;
-using AntivirusLibrary.Configuration;
 using AntivirusLibrary.Realtime;
-using AntivirusLibrary.Scanning.Backends;
-using AntivirusLibrary.Scanning.Backends.KProcess;
-using AntivirusLibrary.Scanning.Backends.Legacy;
 using AntivirusLibrary.WebShield;
 using AppMetricSdk.Model;
 using MibeRex;
 using Google.Protobuf.WellKnownTypes;
 using HelperClient;
 using Ipc.Protos.SSApp;
-using IPC.Server;
 using metric_geezer;
-using metric_geezer.Types;
 using Microsoft.Win32;
 using SecurityService.Configuration.IpcDtoHelpers;
 using SecurityService.Services.Antivirus;
-using SecurityService.Services.Antivirus.Backends;
-using SecurityService.Services.Antivirus.Backends.Legacy;
-using SecurityService.Vpn.Builder;
 using DorveNia.Api;
 using DorveNia.Api.Requests;
 using Utilizr.Async;
@@ -50,6 +37,7 @@ using Utilizr.Threading;
 using Utilizr.Util;
 using Utilizr.Util.FlashDialog;
 using Utilizr.Vpn;
+using Account = Ipc.Protos.SSApp.Account;
 using Utilizr.Win;
 using Utilizr.Win.AppUninstaller;
 using Utilizr.Win.Database.Registry;
@@ -58,7 +46,6 @@ using Utilizr.Win.Interop;
 using Utilizr.Win.Power;
 using Utilizr.Win.Sid;
 using vpn.wrapper;
-using vpn.wrapper.api;
 
 namespace SecurityService
 {
@@ -110,7 +97,7 @@ namespace SecurityService
 				Log.Info(LogTag, "Allowing update check");
 				return true;
 			};
-			updateManager.ApplyingUpdate += OnApplyingUpdate;
+			updateManager.ApplyingUpdate += ClientPackageDownloaded;
 
 			updateManager.FailureReport += (currentAppVersion, newAppVersion, isUserInitiated, isRepair) =>
 			{
@@ -213,23 +200,23 @@ namespace SecurityService
 
 		private void SetupAppStateEvents(Antivirus antivirus)
 		{
-			LoggedOut += OnLoggedOut;
-			LoggedIn += OnLoggedIn;
-			AccountExpiredTrial += OnAccountExpiredTrial;
-			AccountExpiredPaid += OnAccountExpiredPaid;
+			LoggedOut += HandleLoggedOut;
+			LoggedIn += HandleLoggedIn;
+			AccountExpiredTrial += OnEvaluationEnded;
+			AccountExpiredPaid += OnAccountExpired;
 			AccountUpgradedToPaid += OnAccountUpgradedToPaid;
-			AccountReactivated += OnAccountReactivated;
-			AccountSwitchedFreeToTrial += OnAccountSwitchedFreeToTrial;
+			AccountReactivated += OnAccountUpgradedToTrial;
+			AccountSwitchedFreeToTrial += OnTrialStarted;
 			AccountCreated += OnAccountCreated;
-			AutoRenewalStateChanged += OnAutoRenewalStateChanged;
-			AccountTypeChanged += OnAccountTypeChanged;
-			DeviceLicenced += OnDeviceLicenced;
-			AccountDataUpdated += OnAccountDetailsUpdated;
-			AllowListUpdated += OnAllowListUpdated;
-			DefinitionUpdateCheck += OnDefinitionUpdateCheck;
-			UIStateUpdated += OnUIStateUpdated;
+			AutoRenewalStateChanged += OnSyncSubscription;
+			AccountTypeChanged += OnIsProStatusChanged;
+			DeviceLicenced += OnLicenceIdentifierChanged;
+			AccountDataUpdated += PrepareAccountStateChangeResponse;
+			AllowListUpdated += OnUserPreferencesInvalidated;
+			DefinitionUpdateCheck += OnAntivirusVersionInfoChanged;
+			UIStateUpdated += OnUiStateInvalidated;
 
-			VpnServiceProvider.LocationsUpdated += OnLocationsFetched;
+			VpnServiceProvider.LocationsUpdated += OnServersUpdated;
 			VpnServiceProvider.InstallProgressChanged += progress =>
 			{
 				var response = new VpnClientInstallProgressResponse(new VpnClientInstallProgressChanged { Progress = progress })
@@ -242,9 +229,9 @@ namespace SecurityService
 				OnQueueSubscriptionResponse(new SubscribeResponse { VpnInstallProgressChanged = response });
 			};
 			
-			TriggerOnDemandScan += OnTriggerOnDemandScan;
-			TriggerFullSystemScan += OnTriggerFullSystemScan;
-			TriggerCleanUpScan += OnTriggerCleanUpScan;
+			TriggerOnDemandScan += OnTriggerCustomScan;
+			TriggerFullSystemScan += OnTriggerDeepScan;
+			TriggerCleanUpScan += OnTriggerScan;
 
 			GameMonitor.GameModeStarted += (sender, args) =>
 			{

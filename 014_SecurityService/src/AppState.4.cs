@@ -443,7 +443,7 @@ namespace SecurityService
             {
                 // The registration key is optional; an unreadable or missing value is sent as an
                 // empty string.
-                using var rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey($@"SOFTWARE\{Branding.BrandUntitled}");
+                using var rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey($@"SOFTWARE\{Brand.Config.Instance.BrandName}");
                 regKey = rk?.GetValue("RegisterKey", null)?.ToString() ?? string.Empty;
             }
             catch

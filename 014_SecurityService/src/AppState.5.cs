@@ -3,17 +3,12 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using AntivirusLibrary;
-using DalrotiaComponentDb;
 using Ipc.Protos.SSApp;
 using SecurityService.Configuration;
-using SecurityService.Configuration.DbModel.Util;
 using SecurityService.Configuration.IpcDtoHelpers;
 using SecurityService.Configuration.LocalDisk;
-using SecurityService.Configuration.Migrations;
-using SecurityService.Gui.BackgroundWorkers.FalseDetectionWorker;
 using SecurityService.Util;
 using DorveNia.Api.Requests;
-using DorveNia.Antivirus.StaticData.Model;
 using DorveNia.Api;
 using Brand;
 using Utilizr;
@@ -30,6 +25,7 @@ using metric_geezer;
 using AppMetricSdk.Model;
 using HelperClient;
 using Ipc.Protos.Inbox;
+using ConfigLoadable = Brand.Config;
 
 namespace SecurityService
 {

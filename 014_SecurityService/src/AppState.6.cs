@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using AntivirusLibrary;
-using AppMetricSdk.Extensions;
 using AppMetricSdk.Model;
 using HelperClient;
 using Ipc.Protos.Inbox;
@@ -12,13 +11,8 @@ using metric_geezer;
 using SecurityService.Configuration;
 using SecurityService.Configuration.IpcDtoHelpers;
 using SecurityService.Configuration.LocalDisk;
-using SecurityService.HttpClient;
-using SecurityService.Notifications;
-using SecurityService.Security;
 using SecurityService.Update;
 using SecurityService.Util;
-using SecurityService.Vpn;
-using SecurityService.WebShield;
 using DorveNia.Api.Requests;
 using Utilizr.Extensions;
 using Utilizr.Logging;
@@ -73,7 +67,7 @@ namespace SecurityService
 			LiteDbManager.Save(ApiCredentials);
 		}
 
-		private void LoggedOut(object s, LogoutEventArgs e)
+		private void HandleLoggedOut(object s, LogoutEventArgs e)
 		{
 			try
 			{
@@ -93,7 +87,7 @@ namespace SecurityService
 			metric_geezer.MetricGeezer.Send(p => p.OnAccountLogout());
 		}
 
-		private void LoggedIn(object s, LoginEventArgs e)
+		private void HandleLoggedIn(object s, LoginEventArgs e)
 		{
 			// Some logins, such as internal re-logins, don't ask for a push, but the inbox timer
 			// and antivirus start-up below still run for them.

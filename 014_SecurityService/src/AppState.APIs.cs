@@ -4,18 +4,12 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using AntivirusLibrary.EventArguments;
-using AntivirusLibrary.Exceptions.WebShield;
-using MibeRex.Models.Antivirus;
 using Brand;
 using Ipc.Protos.SSApp;
 using SecurityService.Configuration.IpcDtoHelpers;
-using SecurityService.Configuration.LocalDisk.RuntimeData;
 using SystemTools;
 using DorveNia.Api;
-using DorveNia.Api.Payloads;
 using DorveNia.Api.Requests;
-using DorveNia.Api.Results;
 using Utilizr;
 using Utilizr.Extensions;
 using Utilizr.Logging;
@@ -23,7 +17,6 @@ using Utilizr.NetFramework;
 using Utilizr.Rest.Client;
 using Utilizr.Win.Extensions;
 using VPN;
-using MetricGeezer;
 using static SecurityService.Configuration.LiteDbManager;
 using Account = SecurityService.Configuration.LocalDisk.Account;
 using ApiCredentials = SecurityService.Configuration.LocalDisk.ApiCredentials;
@@ -31,8 +24,6 @@ using LiteDbManager = SecurityService.Configuration.LiteDbManager;
 using UIState = SecurityService.Configuration.LocalDisk.UIState;
 using UserPreferences = SecurityService.Configuration.LocalDisk.UserPreferences;
 using Api.WebShield.Requests;
-using SecurityService.Protos.Shared;
-using SecurityService.Protos.Extensions;
 using Requests = DorveNia.Api.Requests;
 
 namespace SecurityService;
@@ -62,19 +53,19 @@ public partial class AppState
     APIClient.AddCustomRequestCompleteHook<AuthEncRequest, BaseResponse<AuthEncResponse>>((request, response) =>
     {
       Log.Info($"Hook for request: {request.Endpoint}");
-      UserLoggedIn(response.Result.Token, response.Data.User);
+      UpdateUserFields(response.Result.Token, response.Data.User);
     });
 
     APIClient.AddCustomRequestCompleteHook<CreateAccountRequest, BaseResponse<CreateAccountResponse>>((request, response) =>
     {
       Log.Info($"Hook for request: {request.Endpoint}");
-      UserLoggedIn(response.Result.AuthToken, response.Data.User);
+      UpdateUserFields(response.Result.AuthToken, response.Data.User);
     });
 
     APIClient.AddCustomRequestCompleteHook<AuthTokenRequest, BaseResponse<AuthTokenResponse>>((request, response) =>
     {
       Log.Info($"Hook for request: {request.Endpoint}");
-      UserLoggedIn(response.Result.ApiToken, response.Data.User);
+      UpdateUserFields(response.Result.ApiToken, response.Data.User);
     });
 
     APIClient.AddCustomRequestCompleteHook<AutoLoginRequest, BaseResponse<AutoLoginResponse>>((request, response) =>

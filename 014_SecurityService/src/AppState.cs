@@ -27,7 +27,6 @@ using SecurityService.Configuration.IpcDtoHelpers;
 using SecurityService.Configuration.LocalDisk;
 using SecurityService.Services;
 using SecurityService.Services.Antivirus;
-using SecurityService.Services.Inbox;
 using SecurityService.Services.Vpn;
 using SecurityService.Update;
 using SecurityService.Util;
@@ -46,6 +45,10 @@ using Utilizr.Win32.Native.Enums;
 using MonthlyData = SecurityService.Configuration.LocalDisk.MonthlyData;
 using SecuritySSApp = DorveNia.Api.Response.SecuritySSApp;
 using UpdateChannel = SecurityService.Configuration.LocalDisk.UpdateChannel;
+using UIState = SecurityService.Configuration.LocalDisk.UIState;
+using UserPreferences = SecurityService.Configuration.LocalDisk.UserPreferences;
+using Account = SecurityService.Configuration.LocalDisk.Account;
+using Antivirus = AntivirusLibrary.Antivirus;
 
 namespace SecurityService
 {
@@ -470,7 +473,7 @@ namespace SecurityService
 
 			// Both loops use LongRunning so they get dedicated threads instead of holding
 			// thread-pool threads for the service lifetime.
-			_pollTask = new Task(PollAccountLastUpdate, TaskCreationOptions.LongRunning);
+			_pollTask = new Task(UpdateLoop, TaskCreationOptions.LongRunning);
 			_pollTask.Start();
 
 			_heartBeatTask = new Task(HeartBeat, TaskCreationOptions.LongRunning);

@@ -1,4 +1,3 @@
-using IPC.Protos.DeviceDetails;
 using SecurityService.Configuration;
 using Utilizr.Logging;
 

@@ -16,7 +16,6 @@ using Brand;
 using metric_geezer;
 using Microsoft.Win32;
 using SecurityService.Configuration.LocalDisk;
-using SecurityService.HelperAPI.Impl;
 using SecurityService.Services;
 using SecurityService.Services.Vpn;
 using SecurityService.Update;

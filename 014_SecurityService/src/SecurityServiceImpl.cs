@@ -31,10 +31,10 @@ using VPN;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
-using SecurityService.Util.Logging;
 using Microsoft.Extensions.Logging;
 using SecurityService.Configuration.IpcDtoHelpers;
 using SecurityService.Services.Antivirus;
+using Account = Ipc.Protos.SSApp.Account;
 
 namespace SecurityService
 {
@@ -99,7 +99,7 @@ namespace SecurityService
             // The parent's signing thumbprint must equal the brand certificate; otherwise the
             // process reports the mismatch and exits with code 1.
             CertificateHelper.GetDigitalCertificate(parentFilename, out var parentFileCert);
-            if (parentFileCert != Brand.SSAppCertificateThumbprint)
+            if (parentFileCert != Constants.SSAppCertificateThumbprint)
             {
                 Utilizr.Logging.Log.Info(LOG_CAT, $"parent process exe ({parentFilename}) certificate did not match service cert; exiting");
                 var props = new Dictionary<string, object>
@@ -179,7 +179,7 @@ namespace SecurityService
                         Utilizr.Logging.Log.Info(LOG_CAT, "waiting for service to be in OS started state..");
                         // Despite the log text, this blocks until the service is stopping, so a
                         // service shutdown also releases the main thread.
-                        new ServiceController(Brand.SSAppNameInternal).WaitForStatus(ServiceControllerStatus.StopPending);
+                        new ServiceController(Brand.ServiceConfig.SERVICE_NAME).WaitForStatus(ServiceControllerStatus.StopPending);
                         Utilizr.Logging.Log.Info(LOG_CAT, "waiting for for service to be in OS started state.. DONE");
                     }
                     catch (Exception ex)

@@ -33,5 +33,17 @@ namespace SecurityService
 
         public const string Connecting = "Connecting";
         public const string KillingAllOpenVpnProcesses = "Killing all OpenVPN processes";
+        public const string FailedAsTryingToConnect = "Failed while trying to connect";
+
+        /// <summary>
+        /// Registry key (under HKLM) and value holding the DNS servers the VPN's address is moved
+        /// to the front of.
+        /// </summary>
+        public const string InterfacesRegKey = @"SYSTEM\CurrentControlSet\Services\Tcpip\Parameters";
+        public const string NameserverKey = "NameServer";
+        /// <summary>
+        /// DNS server address the VPN tunnel hands out.
+        /// </summary>
+        public const string VpnDnsIp = "10.8.0.1";
     }
 }

@@ -1,7 +1,5 @@
 using Ipc.Protos.SSApp;
-using Scheduler.Interfaces;
 using Google.Protobuf.WellKnownTypes;
-using Scheduler.Definitions;
 using AntivirusLibrary;
 
 namespace SecurityService;

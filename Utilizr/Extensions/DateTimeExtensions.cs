@@ -12,5 +12,23 @@ namespace Utilizr.Extensions
             var utc = dateTime.Kind == DateTimeKind.Local ? dateTime.ToUniversalTime() : dateTime;
             return (long)(utc - DateTime.UnixEpoch).TotalSeconds;
         }
+
+        /// <summary>
+        /// The DateTime of a unix timestamp (seconds), as UTC, or converted to local time for
+        /// DateTimeKind.Local.
+        /// </summary>
+        public static DateTime ToDateTime(this long unixTimestamp, DateTimeKind kind = DateTimeKind.Utc)
+        {
+            var utc = DateTime.UnixEpoch.AddSeconds(unixTimestamp);
+            switch (kind)
+            {
+                case DateTimeKind.Local:
+                    return utc.ToLocalTime();
+                case DateTimeKind.Unspecified:
+                    return DateTime.SpecifyKind(utc, DateTimeKind.Unspecified);
+                default:
+                    return utc;
+            }
+        }
     }
 }

@@ -11,6 +11,40 @@ namespace Utilizr.Extensions
         public static bool IsNotNullOrEmpty(this string value) => !string.IsNullOrEmpty(value);
 
         /// <summary>
+        /// The text in double quotes: abc becomes "abc".
+        /// </summary>
+        public static string Quote(this string value) => "\"" + value + "\"";
+
+        /// <summary>
+        /// The last segment of a path (the file or folder's own name), ignoring a trailing separator.
+        /// </summary>
+        public static string GetFirstName(this string path)
+        {
+            if (string.IsNullOrEmpty(path))
+                return path;
+            var trimmed = path.TrimEnd('\\', '/');
+            var index = trimmed.LastIndexOfAny(new[] { '\\', '/' });
+            return index < 0 ? trimmed : trimmed.Substring(index + 1);
+        }
+
+        /// <summary>
+        /// The text reversed by user-perceived characters (grapheme clusters), so combined
+        /// characters and surrogate pairs stay intact.
+        /// </summary>
+        public static string ReverseGraphemeClusters(this string value)
+        {
+            if (string.IsNullOrEmpty(value))
+                return value;
+
+            var elements = new System.Collections.Generic.List<string>();
+            var enumerator = System.Globalization.StringInfo.GetTextElementEnumerator(value);
+            while (enumerator.MoveNext())
+                elements.Add(enumerator.GetTextElement());
+            elements.Reverse();
+            return string.Concat(elements);
+        }
+
+        /// <summary>
         /// Lower-case hex SHA-256 of the UTF-8 text.
         /// </summary>
         public static string HashSHA256(this string value) => Crypto.Hash.SHA256(value);

@@ -49,7 +49,7 @@ namespace AntivirusLibrary.Legacy
 
             // Progress only reaches 0.5 here; the web filter uninstall reports the remaining step
             // up to 1.
-            progressCallback?.Invoke(DownloadInstallProgressState.Uninstalling, 0);
+            progressCallback?.Invoke(DownloadInstallProgressState.RemovingLegacyEngine, 0);
 
             try
             {
@@ -63,7 +63,7 @@ namespace AntivirusLibrary.Legacy
                 Log.Exception(_logCat, ex);
             }
 
-            progressCallback?.Invoke(DownloadInstallProgressState.Uninstalling, 0.5);
+            progressCallback?.Invoke(DownloadInstallProgressState.RemovingLegacyEngine, 0.5);
         }
 
         public static void UninstallOADriver(out bool requiresReboot)

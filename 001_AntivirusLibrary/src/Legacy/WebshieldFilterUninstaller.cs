@@ -119,7 +119,7 @@ namespace AntivirusLibrary.Legacy
             }
 
             // Progress is reported only when the driver was found and a stop was attempted.
-            progressCallback?.Invoke(DownloadInstallProgressState.Uninstalling, 1);
+            progressCallback?.Invoke(DownloadInstallProgressState.RemovingLegacyEngine, 1);
         }
     }
 }

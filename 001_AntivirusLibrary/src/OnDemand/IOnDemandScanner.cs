@@ -2,6 +2,7 @@ using Ipc.Protos.Antivirus;
 using MibeRex.Common;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
+using MalwareItem = MibeRex.Common.MalwareItem;
 
 namespace AntivirusLibrary.OnDemand;
 

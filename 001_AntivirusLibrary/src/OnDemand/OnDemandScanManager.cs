@@ -9,7 +9,6 @@ using Utilizr.Util;
 using Utilizr.Win.Extensions;
 using MibeRex;
 using MibeRex.Common;
-using SystemTools.Win;
 using ScanStatus = Ipc.Protos.Antivirus.OnDemandScanStatus;
 using MalwareItem = MibeRex.Common.MalwareItem;
 
@@ -114,17 +113,17 @@ public class OnDemandScanManager
             return;
         }
 
-        if (newState == ScanSupportedAction.StopSupport)
+        if (newState == ScanSupportedAction.Stop)
         {
             Log.Info(_logCat, $"Stopping on-demand scan state {scannerId}");
             activeScanner.Stop();
         }
-        else if (newState == ScanSupportedAction.ResumeSupport)
+        else if (newState == ScanSupportedAction.Resume)
         {
             Log.Info(_logCat, $"Resuming on-demand scan state {scannerId}");
             activeScanner.Resume();
         }
-        else if (newState == ScanSupportedAction.PauseSupport)
+        else if (newState == ScanSupportedAction.Pause)
         {
             Log.Info(_logCat, $"Pausing on-demand scan state {scannerId}");
             activeScanner.Pause();
@@ -372,7 +371,7 @@ public class OnDemandScanManager
         var results = new OnDemandScanProgressSummary
         {
             InitialScanRequest = scanner.ScanRequest,
-            ScanStatus = ScanStatus.InProgress,
+            ScanStatus = ScanStatus.Running,
             StartedUtc = scanner.StartedUtc?.ToUnixTimestamp() ?? 0,
             AnalyticsScanSource = scanner.AnalyticsScanSource,
             IsScheduledScan = scanner.IsScheduledScan,
@@ -387,18 +386,18 @@ public class OnDemandScanManager
         var results = new OnDemandScanProgressSummary
         {
             InitialScanRequest = scanner.ScanRequest,
-            FileScannedCount = scanner.ScanSummary.ScannedFilesCount,
-            FilesToScanCount = scanner.ScanSummary.TotalAmountOfFilesToBeScanned,
-            DetectedCount = scanner.ScanSummary.DetectedFilesCount,
-            RemediationSuccessCount = scanner.ScanSummary.RemediationSuccessCount,
-            RepairedEngineFilesCount = scanner.ScanSummary.RepairedEngineFilesCount,
+            FileScannedCount = (int)scanner.ScanSummary.ScannedFilesCount,
+            FilesToScanCount = (int)scanner.ScanSummary.TotalAmountOfFilesToBeScanned,
+            DetectedCount = (int)scanner.ScanSummary.DetectedFilesCount,
+            RemediationSuccessCount = (int)scanner.ScanSummary.RemediationSuccessCount,
+            RepairedEngineFilesCount = (int)scanner.ScanSummary.RepairedEngineFilesCount,
             IsRebootNeeded = scanner.ScanSummary.IsRebootNeeded,
             ScanStatus = scanner.ScanSummary.EndScanStatus switch
             {
-                MibeRex.Common.ScanStatus.Finished => ScanStatus.Completed,
-                MibeRex.Common.ScanStatus.Stopped => ScanStatus.Cancelled,
-                MibeRex.Common.ScanStatus.Error => ScanStatus.Errored,
-                _ => ScanStatus.Unknown
+                MibeRex.Common.ScanStatus.Finished => ScanStatus.Finished,
+                MibeRex.Common.ScanStatus.Stopped => ScanStatus.Stopped,
+                MibeRex.Common.ScanStatus.Error => ScanStatus.Error,
+                _ => ScanStatus.UndefinedStatus
             },
             ScanType = scanner.ScanType,
             StartedUtc = scanner.StartedUtc?.ToUnixTimestamp() ?? 0,

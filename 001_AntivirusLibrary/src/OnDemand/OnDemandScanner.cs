@@ -10,6 +10,7 @@ using HelperClient.Loggers;
 using Utilizr.Logging;
 using Utilizr.Util;
 using Utilizr.Win.Extensions;
+using MalwareItem = MibeRex.Common.MalwareItem;
 
 namespace AntivirusLibrary.OnDemand
 {
@@ -273,7 +274,7 @@ namespace AntivirusLibrary.OnDemand
             OnDemandScanManager.TestersLogger?.Info($"{ScannerId}, {e.FilePath}, {e.ScanResult}");
 
             // Raise clean or false positive raise only when dust is settled
-            if (e.ScanResult == FileScanResult.Infected) return;
+            if (e.ScanResult == FileScanResult.Repaired) return;
 
             // Notify callback
             OnProgress(e.FilePath);
@@ -318,7 +319,7 @@ namespace AntivirusLibrary.OnDemand
             // scan, 1 turns it on.
             scanSettings.EnableCpuThrottling = (ulong)(ScanRequest.PerformFasterScanningWithMoreCpu ? 0 : 1);
 
-            scanSettings.FileScanPolicy =  ScanRequest.ExtraOptions.FilesToScan == AvFileTypesToScan.AllTypesAvFileTypes ? FileScanPolicy.AllFiles : FileScanPolicy.Optimized;
+            scanSettings.FileScanPolicy =  ScanRequest.ExtraOptions.FilesToScan == AvFileTypesToScan.All ? FileScanPolicy.AllFiles : FileScanPolicy.Optimized;
             // Infected files are always deleted; the detection action only decides whether a
             // quarantine copy is kept first.
             scanSettings.DeleteInfectedFile = true;
@@ -337,21 +338,21 @@ namespace AntivirusLibrary.OnDemand
             IsScanning = true;
 
             List<ScanTemplates> scans = PredefinedScanHelper.GetPredefinedScans(ScanRequest.ScanType);
-            OnStartupState(OnDemandScanStartingState.ScanStartingStateConnectingToSdk);
-            OnStartupState(OnDemandScanStartingState.ScanStartingStateSendingInitialDataToEngine);
+            OnStartupState(OnDemandScanStartingState.Initialising);
+            OnStartupState(OnDemandScanStartingState.ReadyToScan);
 
             try
             {
                 StartedUtc = DateTime.UtcNow;
                 _scanner.StartCustomized(scans, ScanRequest.AllExtraPaths, scanSettings);
 
-                OnStartupState(OnDemandScanStartingState.ScanStartingStateInitiatedSdkScanning);
+                OnStartupState(OnDemandScanStartingState.ScanRunning);
             }
             catch (Exception ex)
             {
                 Log.Exception(_logCat, ex);
 
-                OnStartupState(OnDemandScanStartingState.ScanStartingStateConnectionToSdkFailed);
+                OnStartupState(OnDemandScanStartingState.ScanFailedToRun);
             }
         }
 

@@ -6,9 +6,7 @@ using System.Linq;
 using MibeRex;
 using MibeRex.Common;
 using Brand;
-using Ipc.Extensions;
 using Ipc.Protos.Antivirus;
-using Ipc.Protos.Db;
 using Ipc.Protos.SSApp;
 using Utilizr.Async;
 using Utilizr.Info;
@@ -400,7 +398,7 @@ namespace AntivirusLibrary.Realtime
                 // Any other AvFileTypesToScan value leaves the engine's extension filter
                 // unchanged. Both branches compare as sets, so ordering differences do not cause a
                 // rewrite.
-                if (preferences.AvFileTypesToScan == AvFileTypesToScan.AvDefaults)
+                if (preferences.AvFileTypesToScan == AvFileTypesToScan.Smart)
                 {
                     var defaultFilteredFileExtensions = _realTimeProtection.GetDefaultFilteredFileExtensions();
                     
@@ -411,7 +409,7 @@ namespace AntivirusLibrary.Realtime
                         _realTimeProtection.SetFilteredFileExtensions(defaultFilteredFileExtensions);
                     }
                 }
-                else if (preferences.AvFileTypesToScan == AvFileTypesToScan.AllFiles)
+                else if (preferences.AvFileTypesToScan == AvFileTypesToScan.All)
                 {
                     // A single blank extension entry is passed to select every file type, and it
                     // is compared as a one-element set.

@@ -26,7 +26,7 @@ namespace AntivirusLibrary.WebShield;
 public class WebShieldManager : IWebShieldManager, IVerboseLogging, IDisposable
 {
     private const string _logCat = "webshield-manager";
-    public static Logger ThreatLogger { get; private set; } = Antivirus.CreateThreatsLogger();
+    public static Logger ThreatLogger { get; private set; } = Antivirus.CreateThreatsLogger(_logCat);
     public static Logger TestersLogger { get; private set; }
     private bool? _cachedBackendUrlAnalysis;
     private NetGuard _netGuard;
@@ -122,7 +122,7 @@ public class WebShieldManager : IWebShieldManager, IVerboseLogging, IDisposable
                     {"total", totalBlocked}
                 };
 
-                metric_geezer.MetricGeezer.Send(p => p.OnFeatureEvent(prodasv: ProductIds.App, prodname: ProductIds.Name, prodfeat: ProductIds.WebShield, method: "urlblocked", props: props));
+                metric_geezer.MetricGeezer.Send(p => p.OnFeatureEvent(feature_type: ProductIds.WebShield, feature_name: "urlblocked", type: ProductIds.App, event_name: ProductIds.Name, additionalProperties: props));
                 _blockedAnalyticsTotals = null;
             }
         });
@@ -595,7 +595,7 @@ public class WebShieldManager : IWebShieldManager, IVerboseLogging, IDisposable
             // The handle is kept in the dictionary, and the page is shared for read only. Other
             // processes can read the page but cannot write it or delete it while this manager
             // runs.
-            _blockedHtmlInjectHandlePages[blockPageType] = PathHelper.GetCreateFileForWrite(htmlPath, Kernel32.Flags.FileShareRightsFlags.FILE_SHARE_READ);
+            _blockedHtmlInjectHandlePages[blockPageType] = PathHelper.GetCreateFileForWrite(htmlPath, Utilizr.Win32.Kernel32.Flags.FileShareRightsFlags.FILE_SHARE_READ);
 
             string blockLink = $"<a href='{injectiframe}'>{injectiframe}</a>";
 
@@ -887,7 +887,7 @@ public class WebShieldManager : IWebShieldManager, IVerboseLogging, IDisposable
     private void NetGuard_StatusChanged(object sender, ProtectionStatus e)
     {
         Log.Info(_logCat, $"webshield-manager received StatusChange event from QUALERA: {e}");
-        OnWebShieldProtectionStatusChanged(e == ProtectionStatus.On);
+        OnWebShieldProtectionStatusChanged(e == ProtectionStatus.Active);
     }
 
     protected virtual void OnWebShieldProtectionStatusChanged(bool isEnabled)

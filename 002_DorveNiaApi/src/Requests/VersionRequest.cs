@@ -32,11 +32,11 @@ namespace DorveNia.Api.Requests
         /// <summary>
         /// The item for the stream, compared case-insensitively; null when the server sent none.
         /// </summary>
-        public VersionItem GetItemByReleaseStream(object releaseStream)
+        public VersionItem GetItemByReleaseStream(string releaseStream)
         {
             foreach (var pair in Streams)
             {
-                if (string.Equals(pair.Key, releaseStream?.ToString(), StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(pair.Key, releaseStream, StringComparison.OrdinalIgnoreCase))
                     return pair.Value;
             }
 

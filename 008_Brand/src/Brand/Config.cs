@@ -54,7 +54,7 @@ namespace Brand
 
         /// <summary>
         /// Brands with no case of their own (ZensaRel, MelvaVio and any BrandID added later) all
-        /// report ZENSAREL, so a new brand needs its own case here to be counted separately.
+        /// report ZensaRel, so a new brand needs its own case here to be counted separately.
         /// </summary>
         public metric_geezer.MetricBrand MetricBrandID
         {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
-using GUI.Screens;
 using Utilizr.Logging;
 using Utilizr.WPF.Extension;
 

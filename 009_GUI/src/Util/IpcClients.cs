@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using GUI.ViewModel;
-using GUI.ViewModel.Modal.Notification;
 using Utilizr.Extensions;
 using Utilizr.WPF.Extension;
 using Grpc.Net.Client;

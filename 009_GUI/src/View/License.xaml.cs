@@ -1,5 +1,4 @@
 using Brand;
-using GUI.Helper;
 using Utilizr;
 using Utilizr.Globalisation;
 using Utilizr.Logging;

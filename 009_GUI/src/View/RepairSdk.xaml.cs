@@ -1,4 +1,3 @@
-using GUI.Dispatcher;
 using System.Net.Http;
 using System.Windows;
 using System.Windows.Controls;
@@ -9,7 +8,6 @@ using Utilizr;
 using Utilizr.Helpers;
 using PasswordManager.Tools;
 using metric_geezer.AppMetric;
-using GUI.Helper;
 using Utilizr.Extensions;
 
 namespace GUI.View

@@ -330,7 +330,7 @@ namespace GUI.ViewModel
             var uiState = ServiceState.UIState;
             if (!force && uiState != null)
             {
-                if (uiState.ReviewSubmitted)
+                if (uiState.IsReviewSubmitted)
                     return;
 
                 var lastShown = DateTimeOffset.FromUnixTimeSeconds(uiState.RateUsShownUtc).UtcDateTime;

@@ -53,7 +53,7 @@ namespace GUI.ViewModel
         public static event Action ThemeUpdated;
 
         /// <summary>
-        /// The theme in effect: Light or Dark (Default follows Windows' app theme).
+        /// The theme in effect: Light or Dark (Automatic follows Windows' app theme).
         /// </summary>
         public static UITheme AppliedTheme { get; private set; } = UITheme.Dark;
 
@@ -180,13 +180,14 @@ namespace GUI.ViewModel
                 if (buttonProvider?.NavigationBarButton != null)
                     ActiveNavigationButton = buttonProvider.NavigationBarButton;
 
-                if (itemProvider?.NavigationBarMenuItem != null)
+                INavigationBarFlyoutMenuItem menuItem = itemProvider == null ? null : itemProvider.NavigationBarMenuItem;
+                if (menuItem != null)
                 {
-                    ActiveNavigationButton?.FlyoutMenu?.SetActiveMenuItem(itemProvider.NavigationBarMenuItem);
-                    ActiveNavigationFlyoutMenuItem = itemProvider.NavigationBarMenuItem;
+                    ActiveNavigationButton?.FlyoutMenu?.SetActiveMenuItem(menuItem);
+                    ActiveNavigationFlyoutMenuItem = menuItem;
                 }
 
-                Log.Info(LogCat, $"View changed (user initiated: {userInitiated}) to {itemProvider?.NavigationBarMenuItem?.GetType().Name}");
+                Log.Info(LogCat, $"View changed (user initiated: {userInitiated}) to {menuItem?.GetType().Name}");
             });
         }
 
@@ -252,11 +253,11 @@ namespace GUI.ViewModel
         {
             try
             {
-                var requested = theme ?? Utilizr.Util.Loadable<SecurityService.SSApp.CachedSettings>.Instance.Theme;
-                if (fromSystemChange && requested != UITheme.Default)
+                UITheme requested = theme ?? (UITheme)(int)Utilizr.Util.Loadable<SecurityService.SSApp.CachedSettings>.Instance.Theme;
+                if (fromSystemChange && requested != UITheme.Automatic)
                     return;
 
-                var applied = requested == UITheme.Default
+                var applied = requested == UITheme.Automatic
                     ? (WindowsUsesLightTheme() ? UITheme.Light : UITheme.Dark)
                     : requested;
 
@@ -281,7 +282,7 @@ namespace GUI.ViewModel
         /// </summary>
         public bool HasDetectedFullScreenApp()
         {
-            return Utilizr.Win.Util.WinUtil.IsForegroundFullScreen();
+            return NativeMethods.IsForegroundWindowFullScreen();
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using GUI.Controls;
 using GUI.Model;
-using GUI.UIElement;
 using GUI.View.Home;
 using GUI.ViewModel.Home;
 using Microsoft.Win32;

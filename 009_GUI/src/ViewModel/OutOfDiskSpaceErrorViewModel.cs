@@ -6,8 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using GUI.Controls;
 using GUI.Model;
-using GUI.UI.Element;
-using GUI.UIElement;
 using GUI.Util;
 using GUI.ViewModel.Home;
 using Ipc.Protos;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Input;
-using GUI.Extensions;
 using GUI.Model;
 using Utilizr.Globalisation;
 using Utilizr.WPF;

@@ -250,6 +250,7 @@ namespace Ipc.Protos.Antivirus {
       isCloudScanningRealtimeEnabled_ = other.isCloudScanningRealtimeEnabled_;
       isCloudScanningWebShieldEnabled_ = other.isCloudScanningWebShieldEnabled_;
       isCloudScanningOnDemandEnabled_ = other.isCloudScanningOnDemandEnabled_;
+      initialised_ = other.initialised_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -319,6 +320,18 @@ namespace Ipc.Protos.Antivirus {
       }
     }
 
+    /// <summary>Field number for the "Initialised" field.</summary>
+    public const int InitialisedFieldNumber = 6;
+    private bool initialised_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool Initialised {
+      get { return initialised_; }
+      set {
+        initialised_ = value;
+      }
+    }
+
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override bool Equals(object other) {
@@ -339,6 +352,7 @@ namespace Ipc.Protos.Antivirus {
       if (IsCloudScanningRealtimeEnabled != other.IsCloudScanningRealtimeEnabled) return false;
       if (IsCloudScanningWebShieldEnabled != other.IsCloudScanningWebShieldEnabled) return false;
       if (IsCloudScanningOnDemandEnabled != other.IsCloudScanningOnDemandEnabled) return false;
+      if (Initialised != other.Initialised) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -351,6 +365,7 @@ namespace Ipc.Protos.Antivirus {
       if (IsCloudScanningRealtimeEnabled != false) hash ^= IsCloudScanningRealtimeEnabled.GetHashCode();
       if (IsCloudScanningWebShieldEnabled != false) hash ^= IsCloudScanningWebShieldEnabled.GetHashCode();
       if (IsCloudScanningOnDemandEnabled != false) hash ^= IsCloudScanningOnDemandEnabled.GetHashCode();
+      if (Initialised != false) hash ^= Initialised.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -389,6 +404,10 @@ namespace Ipc.Protos.Antivirus {
         output.WriteRawTag(40);
         output.WriteBool(IsCloudScanningOnDemandEnabled);
       }
+      if (Initialised != false) {
+        output.WriteRawTag(48);
+        output.WriteBool(Initialised);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
       }
@@ -419,6 +438,10 @@ namespace Ipc.Protos.Antivirus {
         output.WriteRawTag(40);
         output.WriteBool(IsCloudScanningOnDemandEnabled);
       }
+      if (Initialised != false) {
+        output.WriteRawTag(48);
+        output.WriteBool(Initialised);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
       }
@@ -442,6 +465,9 @@ namespace Ipc.Protos.Antivirus {
         size += 1 + 1;
       }
       if (IsCloudScanningOnDemandEnabled != false) {
+        size += 1 + 1;
+      }
+      if (Initialised != false) {
         size += 1 + 1;
       }
       if (_unknownFields != null) {
@@ -470,6 +496,9 @@ namespace Ipc.Protos.Antivirus {
       }
       if (other.IsCloudScanningOnDemandEnabled != false) {
         IsCloudScanningOnDemandEnabled = other.IsCloudScanningOnDemandEnabled;
+      }
+      if (other.Initialised != false) {
+        Initialised = other.Initialised;
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
@@ -510,6 +539,10 @@ namespace Ipc.Protos.Antivirus {
             IsCloudScanningOnDemandEnabled = input.ReadBool();
             break;
           }
+          case 48: {
+            Initialised = input.ReadBool();
+            break;
+          }
         }
       }
     #endif
@@ -547,6 +580,10 @@ namespace Ipc.Protos.Antivirus {
           }
           case 40: {
             IsCloudScanningOnDemandEnabled = input.ReadBool();
+            break;
+          }
+          case 48: {
+            Initialised = input.ReadBool();
             break;
           }
         }
@@ -4462,6 +4499,9 @@ namespace Ipc.Protos.Antivirus {
       repairedEngineFilesCount_ = other.repairedEngineFilesCount_;
       isRebootNeeded_ = other.isRebootNeeded_;
       completedUtc_ = other.completedUtc_;
+      detections_ = other.detections_.Clone();
+      malwareCount_ = other.malwareCount_;
+      puaCount_ = other.puaCount_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -4639,6 +4679,41 @@ namespace Ipc.Protos.Antivirus {
       }
     }
 
+    /// <summary>Field number for the "Detections" field.</summary>
+    public const int DetectionsFieldNumber = 15;
+    private static readonly pb::FieldCodec<global::Ipc.Protos.Antivirus.MalwareItem> _repeated_detections_codec
+        = pb::FieldCodec.ForMessage(122, global::Ipc.Protos.Antivirus.MalwareItem.Parser);
+    private readonly pbc::RepeatedField<global::Ipc.Protos.Antivirus.MalwareItem> detections_ = new pbc::RepeatedField<global::Ipc.Protos.Antivirus.MalwareItem>();
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public pbc::RepeatedField<global::Ipc.Protos.Antivirus.MalwareItem> Detections {
+      get { return detections_; }
+    }
+
+    /// <summary>Field number for the "MalwareCount" field.</summary>
+    public const int MalwareCountFieldNumber = 16;
+    private int malwareCount_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int MalwareCount {
+      get { return malwareCount_; }
+      set {
+        malwareCount_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "PuaCount" field.</summary>
+    public const int PuaCountFieldNumber = 17;
+    private int puaCount_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int PuaCount {
+      get { return puaCount_; }
+      set {
+        puaCount_ = value;
+      }
+    }
+
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override bool Equals(object other) {
@@ -4668,6 +4743,9 @@ namespace Ipc.Protos.Antivirus {
       if (RepairedEngineFilesCount != other.RepairedEngineFilesCount) return false;
       if (IsRebootNeeded != other.IsRebootNeeded) return false;
       if (CompletedUtc != other.CompletedUtc) return false;
+      if(!detections_.Equals(other.detections_)) return false;
+      if (MalwareCount != other.MalwareCount) return false;
+      if (PuaCount != other.PuaCount) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -4689,6 +4767,9 @@ namespace Ipc.Protos.Antivirus {
       if (RepairedEngineFilesCount != 0) hash ^= RepairedEngineFilesCount.GetHashCode();
       if (IsRebootNeeded != false) hash ^= IsRebootNeeded.GetHashCode();
       if (CompletedUtc != 0L) hash ^= CompletedUtc.GetHashCode();
+      hash ^= detections_.GetHashCode();
+      if (MalwareCount != 0) hash ^= MalwareCount.GetHashCode();
+      if (PuaCount != 0) hash ^= PuaCount.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -4763,6 +4844,15 @@ namespace Ipc.Protos.Antivirus {
         output.WriteRawTag(112);
         output.WriteInt64(CompletedUtc);
       }
+      detections_.WriteTo(output, _repeated_detections_codec);
+      if (MalwareCount != 0) {
+        output.WriteRawTag(128, 1);
+        output.WriteInt32(MalwareCount);
+      }
+      if (PuaCount != 0) {
+        output.WriteRawTag(136, 1);
+        output.WriteInt32(PuaCount);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
       }
@@ -4829,6 +4919,15 @@ namespace Ipc.Protos.Antivirus {
         output.WriteRawTag(112);
         output.WriteInt64(CompletedUtc);
       }
+      detections_.WriteTo(ref output, _repeated_detections_codec);
+      if (MalwareCount != 0) {
+        output.WriteRawTag(128, 1);
+        output.WriteInt32(MalwareCount);
+      }
+      if (PuaCount != 0) {
+        output.WriteRawTag(136, 1);
+        output.WriteInt32(PuaCount);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
       }
@@ -4880,6 +4979,13 @@ namespace Ipc.Protos.Antivirus {
       }
       if (CompletedUtc != 0L) {
         size += 1 + pb::CodedOutputStream.ComputeInt64Size(CompletedUtc);
+      }
+      size += detections_.CalculateSize(_repeated_detections_codec);
+      if (MalwareCount != 0) {
+        size += 2 + pb::CodedOutputStream.ComputeInt32Size(MalwareCount);
+      }
+      if (PuaCount != 0) {
+        size += 2 + pb::CodedOutputStream.ComputeInt32Size(PuaCount);
       }
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
@@ -4937,6 +5043,13 @@ namespace Ipc.Protos.Antivirus {
       }
       if (other.CompletedUtc != 0L) {
         CompletedUtc = other.CompletedUtc;
+      }
+      detections_.Add(other.detections_);
+      if (other.MalwareCount != 0) {
+        MalwareCount = other.MalwareCount;
+      }
+      if (other.PuaCount != 0) {
+        PuaCount = other.PuaCount;
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
@@ -5016,6 +5129,18 @@ namespace Ipc.Protos.Antivirus {
             CompletedUtc = input.ReadInt64();
             break;
           }
+          case 122: {
+            detections_.AddEntriesFrom(input, _repeated_detections_codec);
+            break;
+          }
+          case 128: {
+            MalwareCount = input.ReadInt32();
+            break;
+          }
+          case 136: {
+            PuaCount = input.ReadInt32();
+            break;
+          }
         }
       }
     #endif
@@ -5092,6 +5217,18 @@ namespace Ipc.Protos.Antivirus {
           }
           case 112: {
             CompletedUtc = input.ReadInt64();
+            break;
+          }
+          case 122: {
+            detections_.AddEntriesFrom(ref input, _repeated_detections_codec);
+            break;
+          }
+          case 128: {
+            MalwareCount = input.ReadInt32();
+            break;
+          }
+          case 136: {
+            PuaCount = input.ReadInt32();
             break;
           }
         }
@@ -9949,25 +10086,19 @@ namespace Ipc.Protos.Antivirus {
 
     /// <summary>Field number for the "Action" field.</summary>
     public const int ActionFieldNumber = 1;
-    private string action_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    private global::Ipc.Protos.Antivirus.ScanSupportedAction action_ = global::Ipc.Protos.Antivirus.ScanSupportedAction.Pause;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string Action {
+    public global::Ipc.Protos.Antivirus.ScanSupportedAction Action {
       get { return action_; }
       set {
-        action_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        action_ = value;
       }
     }
 
     /// <summary>Field number for the "ScannerId" field.</summary>
     public const int ScannerIdFieldNumber = 2;
     private string scannerId_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string ScannerId {
@@ -10001,7 +10132,7 @@ namespace Ipc.Protos.Antivirus {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (Action.Length != 0) hash ^= Action.GetHashCode();
+      if (Action != global::Ipc.Protos.Antivirus.ScanSupportedAction.Pause) hash ^= Action.GetHashCode();
       if (ScannerId.Length != 0) hash ^= ScannerId.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
@@ -10021,9 +10152,9 @@ namespace Ipc.Protos.Antivirus {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (Action.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(Action);
+      if (Action != global::Ipc.Protos.Antivirus.ScanSupportedAction.Pause) {
+        output.WriteRawTag(8);
+        output.WriteEnum((int) Action);
       }
       if (ScannerId.Length != 0) {
         output.WriteRawTag(18);
@@ -10039,9 +10170,9 @@ namespace Ipc.Protos.Antivirus {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (Action.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(Action);
+      if (Action != global::Ipc.Protos.Antivirus.ScanSupportedAction.Pause) {
+        output.WriteRawTag(8);
+        output.WriteEnum((int) Action);
       }
       if (ScannerId.Length != 0) {
         output.WriteRawTag(18);
@@ -10057,8 +10188,8 @@ namespace Ipc.Protos.Antivirus {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (Action.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Action);
+      if (Action != global::Ipc.Protos.Antivirus.ScanSupportedAction.Pause) {
+        size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Action);
       }
       if (ScannerId.Length != 0) {
         size += 1 + pb::CodedOutputStream.ComputeStringSize(ScannerId);
@@ -10075,7 +10206,7 @@ namespace Ipc.Protos.Antivirus {
       if (other == null) {
         return;
       }
-      if (other.Action.Length != 0) {
+      if (other.Action != global::Ipc.Protos.Antivirus.ScanSupportedAction.Pause) {
         Action = other.Action;
       }
       if (other.ScannerId.Length != 0) {
@@ -10100,8 +10231,8 @@ namespace Ipc.Protos.Antivirus {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
-          case 10: {
-            Action = input.ReadString();
+          case 8: {
+            Action = (global::Ipc.Protos.Antivirus.ScanSupportedAction) input.ReadEnum();
             break;
           }
           case 18: {
@@ -10127,8 +10258,8 @@ namespace Ipc.Protos.Antivirus {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
-          case 10: {
-            Action = input.ReadString();
+          case 8: {
+            Action = (global::Ipc.Protos.Antivirus.ScanSupportedAction) input.ReadEnum();
             break;
           }
           case 18: {

@@ -36,15 +36,23 @@ namespace Ipc.Protos.Applications {
             "dGlvbnMuVW5pbnN0YWxsSW5mbyJ3ChFVbmluc3RhbGxSZXNwb25zZRJECgtV",
             "cGRhdGVTdGF0ZRgBIAEoDjIvLklwYy5Qcm90b3MuQXBwbGljYXRpb25zLlVu",
             "aW5zdGFsbFByb2dyZXNzU3RhdGUSHAoUVW5pbnN0YWxsRGlzcGxheU5hbWUY",
-            "AiABKAkiIwoQU3RhcnRTY2FuUmVxdWVzdBIPCgdVc2VyU2lkGAEgASgJIhUK",
-            "E0FwcFNjYW5Qcm9ncmVzc0l0ZW0qTgoWVW5pbnN0YWxsUHJvZ3Jlc3NTdGF0",
-            "ZRINCglVTkRFRklORUQQABIMCghTVEFSVElORxABEgsKB1JFTU9WRUQQAhIK",
-            "CgZGQUlMRUQQAzLpAQoWQXBwbGljYXRpb25Vbmluc3RhbGxlchJnCgxVbmlu",
-            "c3RhbGxBcHASKS5JcGMuUHJvdG9zLkFwcGxpY2F0aW9ucy5Vbmluc3RhbGxS",
-            "ZXF1ZXN0GiouSXBjLlByb3Rvcy5BcHBsaWNhdGlvbnMuVW5pbnN0YWxsUmVz",
-            "cG9uc2UwARJmCglTdGFydFNjYW4SKS5JcGMuUHJvdG9zLkFwcGxpY2F0aW9u",
-            "cy5TdGFydFNjYW5SZXF1ZXN0GiwuSXBjLlByb3Rvcy5BcHBsaWNhdGlvbnMu",
-            "QXBwU2NhblByb2dyZXNzSXRlbTABYgZwcm90bzM="));
+            "AiABKAkiIwoQU3RhcnRTY2FuUmVxdWVzdBIPCgdVc2VyU2lkGAEgASgJIugC",
+            "ChNBcHBTY2FuUHJvZ3Jlc3NJdGVtEhQKDFJlZ2lzdHJ5UGF0aBgBIAEoCRIX",
+            "Cg9Vc2UzMkJpdFJlZ1ZpZXcYAiABKAgSEQoJV2hvbGVQYXRoGAMgASgJEhEK",
+            "CVRhcmdldEV4ZRgEIAEoCRISCgpUYXJnZXRBcmdzGAUgASgJEhUKDUlzUGFj",
+            "a2FnZWRBcHAYBiABKAgSFwoPUGFja2FnZUZ1bGxOYW1lGAcgASgJEhMKC1Bh",
+            "Y2thZ2VOYW1lGAggASgJEhMKC0luc3RhbGxEYXRlGAkgASgJEgwKBFNpemUY",
+            "CiABKAkSFQoNRXN0aW1hdGVkU2l6ZRgLIAEoAxITCgtEaXNwbGF5TmFtZRgM",
+            "IAEoCRIQCghJY29uUGF0aBgNIAEoCRIXCg9Vbmluc3RhbGxTdHJpbmcYDiAB",
+            "KAkSEAoISXNPdXJBcHAYDyABKAgSFwoPQ2Fubm90VW5pbnN0YWxsGBAgASgI",
+            "Kk4KFlVuaW5zdGFsbFByb2dyZXNzU3RhdGUSDQoJVU5ERUZJTkVEEAASDAoI",
+            "U1RBUlRJTkcQARILCgdSRU1PVkVEEAISCgoGRkFJTEVEEAMy6QEKFkFwcGxp",
+            "Y2F0aW9uVW5pbnN0YWxsZXISZwoMVW5pbnN0YWxsQXBwEikuSXBjLlByb3Rv",
+            "cy5BcHBsaWNhdGlvbnMuVW5pbnN0YWxsUmVxdWVzdBoqLklwYy5Qcm90b3Mu",
+            "QXBwbGljYXRpb25zLlVuaW5zdGFsbFJlc3BvbnNlMAESZgoJU3RhcnRTY2Fu",
+            "EikuSXBjLlByb3Rvcy5BcHBsaWNhdGlvbnMuU3RhcnRTY2FuUmVxdWVzdBos",
+            "LklwYy5Qcm90b3MuQXBwbGljYXRpb25zLkFwcFNjYW5Qcm9ncmVzc0l0ZW0w",
+            "AWIGcHJvdG8z"));
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
           new pbr::FileDescriptor[] { },
           new pbr::GeneratedClrTypeInfo(new[] {typeof(global::Ipc.Protos.Applications.UninstallProgressState), }, null, new pbr::GeneratedClrTypeInfo[] {
@@ -52,7 +60,7 @@ namespace Ipc.Protos.Applications {
             new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Applications.UninstallRequest), global::Ipc.Protos.Applications.UninstallRequest.Parser, new[]{ "UserSid", "UninstallInfo" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Applications.UninstallResponse), global::Ipc.Protos.Applications.UninstallResponse.Parser, new[]{ "UpdateState", "UninstallDisplayName" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Applications.StartScanRequest), global::Ipc.Protos.Applications.StartScanRequest.Parser, new[]{ "UserSid" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Applications.AppScanProgressItem), global::Ipc.Protos.Applications.AppScanProgressItem.Parser, null, null, null, null, null)
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Applications.AppScanProgressItem), global::Ipc.Protos.Applications.AppScanProgressItem.Parser, new[]{ "RegistryPath", "Use32BitRegView", "WholePath", "TargetExe", "TargetArgs", "IsPackagedApp", "PackageFullName", "PackageName", "InstallDate", "Size", "EstimatedSize", "DisplayName", "IconPath", "UninstallString", "IsOurApp", "CannotUninstall" }, null, null, null, null)
           }));
     }
     #endregion
@@ -154,9 +162,6 @@ namespace Ipc.Protos.Applications {
     /// <summary>Field number for the "WholePath" field.</summary>
     public const int WholePathFieldNumber = 4;
     private string wholePath_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string WholePath {
@@ -169,9 +174,6 @@ namespace Ipc.Protos.Applications {
     /// <summary>Field number for the "TargetExe" field.</summary>
     public const int TargetExeFieldNumber = 5;
     private string targetExe_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string TargetExe {
@@ -184,9 +186,6 @@ namespace Ipc.Protos.Applications {
     /// <summary>Field number for the "TargetArgs" field.</summary>
     public const int TargetArgsFieldNumber = 6;
     private string targetArgs_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string TargetArgs {
@@ -1365,6 +1364,22 @@ namespace Ipc.Protos.Applications {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public AppScanProgressItem(AppScanProgressItem other) : this() {
+      registryPath_ = other.registryPath_;
+      use32BitRegView_ = other.use32BitRegView_;
+      wholePath_ = other.wholePath_;
+      targetExe_ = other.targetExe_;
+      targetArgs_ = other.targetArgs_;
+      isPackagedApp_ = other.isPackagedApp_;
+      packageFullName_ = other.packageFullName_;
+      packageName_ = other.packageName_;
+      installDate_ = other.installDate_;
+      size_ = other.size_;
+      estimatedSize_ = other.estimatedSize_;
+      displayName_ = other.displayName_;
+      iconPath_ = other.iconPath_;
+      uninstallString_ = other.uninstallString_;
+      isOurApp_ = other.isOurApp_;
+      cannotUninstall_ = other.cannotUninstall_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -1372,6 +1387,198 @@ namespace Ipc.Protos.Applications {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public AppScanProgressItem Clone() {
       return new AppScanProgressItem(this);
+    }
+
+    /// <summary>Field number for the "RegistryPath" field.</summary>
+    public const int RegistryPathFieldNumber = 1;
+    private string registryPath_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string RegistryPath {
+      get { return registryPath_; }
+      set {
+        registryPath_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "Use32BitRegView" field.</summary>
+    public const int Use32BitRegViewFieldNumber = 2;
+    private bool use32BitRegView_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool Use32BitRegView {
+      get { return use32BitRegView_; }
+      set {
+        use32BitRegView_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "WholePath" field.</summary>
+    public const int WholePathFieldNumber = 3;
+    private string wholePath_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string WholePath {
+      get { return wholePath_; }
+      set {
+        wholePath_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "TargetExe" field.</summary>
+    public const int TargetExeFieldNumber = 4;
+    private string targetExe_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string TargetExe {
+      get { return targetExe_; }
+      set {
+        targetExe_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "TargetArgs" field.</summary>
+    public const int TargetArgsFieldNumber = 5;
+    private string targetArgs_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string TargetArgs {
+      get { return targetArgs_; }
+      set {
+        targetArgs_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "IsPackagedApp" field.</summary>
+    public const int IsPackagedAppFieldNumber = 6;
+    private bool isPackagedApp_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool IsPackagedApp {
+      get { return isPackagedApp_; }
+      set {
+        isPackagedApp_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "PackageFullName" field.</summary>
+    public const int PackageFullNameFieldNumber = 7;
+    private string packageFullName_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string PackageFullName {
+      get { return packageFullName_; }
+      set {
+        packageFullName_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "PackageName" field.</summary>
+    public const int PackageNameFieldNumber = 8;
+    private string packageName_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string PackageName {
+      get { return packageName_; }
+      set {
+        packageName_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "InstallDate" field.</summary>
+    public const int InstallDateFieldNumber = 9;
+    private string installDate_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string InstallDate {
+      get { return installDate_; }
+      set {
+        installDate_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "Size" field.</summary>
+    public const int SizeFieldNumber = 10;
+    private string size_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string Size {
+      get { return size_; }
+      set {
+        size_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "EstimatedSize" field.</summary>
+    public const int EstimatedSizeFieldNumber = 11;
+    private long estimatedSize_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public long EstimatedSize {
+      get { return estimatedSize_; }
+      set {
+        estimatedSize_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "DisplayName" field.</summary>
+    public const int DisplayNameFieldNumber = 12;
+    private string displayName_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string DisplayName {
+      get { return displayName_; }
+      set {
+        displayName_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "IconPath" field.</summary>
+    public const int IconPathFieldNumber = 13;
+    private string iconPath_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string IconPath {
+      get { return iconPath_; }
+      set {
+        iconPath_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "UninstallString" field.</summary>
+    public const int UninstallStringFieldNumber = 14;
+    private string uninstallString_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string UninstallString {
+      get { return uninstallString_; }
+      set {
+        uninstallString_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "IsOurApp" field.</summary>
+    public const int IsOurAppFieldNumber = 15;
+    private bool isOurApp_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool IsOurApp {
+      get { return isOurApp_; }
+      set {
+        isOurApp_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "CannotUninstall" field.</summary>
+    public const int CannotUninstallFieldNumber = 16;
+    private bool cannotUninstall_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool CannotUninstall {
+      get { return cannotUninstall_; }
+      set {
+        cannotUninstall_ = value;
+      }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -1389,6 +1596,22 @@ namespace Ipc.Protos.Applications {
       if (ReferenceEquals(other, this)) {
         return true;
       }
+      if (RegistryPath != other.RegistryPath) return false;
+      if (Use32BitRegView != other.Use32BitRegView) return false;
+      if (WholePath != other.WholePath) return false;
+      if (TargetExe != other.TargetExe) return false;
+      if (TargetArgs != other.TargetArgs) return false;
+      if (IsPackagedApp != other.IsPackagedApp) return false;
+      if (PackageFullName != other.PackageFullName) return false;
+      if (PackageName != other.PackageName) return false;
+      if (InstallDate != other.InstallDate) return false;
+      if (Size != other.Size) return false;
+      if (EstimatedSize != other.EstimatedSize) return false;
+      if (DisplayName != other.DisplayName) return false;
+      if (IconPath != other.IconPath) return false;
+      if (UninstallString != other.UninstallString) return false;
+      if (IsOurApp != other.IsOurApp) return false;
+      if (CannotUninstall != other.CannotUninstall) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -1396,6 +1619,22 @@ namespace Ipc.Protos.Applications {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
+      if (RegistryPath.Length != 0) hash ^= RegistryPath.GetHashCode();
+      if (Use32BitRegView != false) hash ^= Use32BitRegView.GetHashCode();
+      if (WholePath.Length != 0) hash ^= WholePath.GetHashCode();
+      if (TargetExe.Length != 0) hash ^= TargetExe.GetHashCode();
+      if (TargetArgs.Length != 0) hash ^= TargetArgs.GetHashCode();
+      if (IsPackagedApp != false) hash ^= IsPackagedApp.GetHashCode();
+      if (PackageFullName.Length != 0) hash ^= PackageFullName.GetHashCode();
+      if (PackageName.Length != 0) hash ^= PackageName.GetHashCode();
+      if (InstallDate.Length != 0) hash ^= InstallDate.GetHashCode();
+      if (Size.Length != 0) hash ^= Size.GetHashCode();
+      if (EstimatedSize != 0L) hash ^= EstimatedSize.GetHashCode();
+      if (DisplayName.Length != 0) hash ^= DisplayName.GetHashCode();
+      if (IconPath.Length != 0) hash ^= IconPath.GetHashCode();
+      if (UninstallString.Length != 0) hash ^= UninstallString.GetHashCode();
+      if (IsOurApp != false) hash ^= IsOurApp.GetHashCode();
+      if (CannotUninstall != false) hash ^= CannotUninstall.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -1414,6 +1653,70 @@ namespace Ipc.Protos.Applications {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
+      if (RegistryPath.Length != 0) {
+        output.WriteRawTag(10);
+        output.WriteString(RegistryPath);
+      }
+      if (Use32BitRegView != false) {
+        output.WriteRawTag(16);
+        output.WriteBool(Use32BitRegView);
+      }
+      if (WholePath.Length != 0) {
+        output.WriteRawTag(26);
+        output.WriteString(WholePath);
+      }
+      if (TargetExe.Length != 0) {
+        output.WriteRawTag(34);
+        output.WriteString(TargetExe);
+      }
+      if (TargetArgs.Length != 0) {
+        output.WriteRawTag(42);
+        output.WriteString(TargetArgs);
+      }
+      if (IsPackagedApp != false) {
+        output.WriteRawTag(48);
+        output.WriteBool(IsPackagedApp);
+      }
+      if (PackageFullName.Length != 0) {
+        output.WriteRawTag(58);
+        output.WriteString(PackageFullName);
+      }
+      if (PackageName.Length != 0) {
+        output.WriteRawTag(66);
+        output.WriteString(PackageName);
+      }
+      if (InstallDate.Length != 0) {
+        output.WriteRawTag(74);
+        output.WriteString(InstallDate);
+      }
+      if (Size.Length != 0) {
+        output.WriteRawTag(82);
+        output.WriteString(Size);
+      }
+      if (EstimatedSize != 0L) {
+        output.WriteRawTag(88);
+        output.WriteInt64(EstimatedSize);
+      }
+      if (DisplayName.Length != 0) {
+        output.WriteRawTag(98);
+        output.WriteString(DisplayName);
+      }
+      if (IconPath.Length != 0) {
+        output.WriteRawTag(106);
+        output.WriteString(IconPath);
+      }
+      if (UninstallString.Length != 0) {
+        output.WriteRawTag(114);
+        output.WriteString(UninstallString);
+      }
+      if (IsOurApp != false) {
+        output.WriteRawTag(120);
+        output.WriteBool(IsOurApp);
+      }
+      if (CannotUninstall != false) {
+        output.WriteRawTag(128, 1);
+        output.WriteBool(CannotUninstall);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
       }
@@ -1424,6 +1727,70 @@ namespace Ipc.Protos.Applications {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      if (RegistryPath.Length != 0) {
+        output.WriteRawTag(10);
+        output.WriteString(RegistryPath);
+      }
+      if (Use32BitRegView != false) {
+        output.WriteRawTag(16);
+        output.WriteBool(Use32BitRegView);
+      }
+      if (WholePath.Length != 0) {
+        output.WriteRawTag(26);
+        output.WriteString(WholePath);
+      }
+      if (TargetExe.Length != 0) {
+        output.WriteRawTag(34);
+        output.WriteString(TargetExe);
+      }
+      if (TargetArgs.Length != 0) {
+        output.WriteRawTag(42);
+        output.WriteString(TargetArgs);
+      }
+      if (IsPackagedApp != false) {
+        output.WriteRawTag(48);
+        output.WriteBool(IsPackagedApp);
+      }
+      if (PackageFullName.Length != 0) {
+        output.WriteRawTag(58);
+        output.WriteString(PackageFullName);
+      }
+      if (PackageName.Length != 0) {
+        output.WriteRawTag(66);
+        output.WriteString(PackageName);
+      }
+      if (InstallDate.Length != 0) {
+        output.WriteRawTag(74);
+        output.WriteString(InstallDate);
+      }
+      if (Size.Length != 0) {
+        output.WriteRawTag(82);
+        output.WriteString(Size);
+      }
+      if (EstimatedSize != 0L) {
+        output.WriteRawTag(88);
+        output.WriteInt64(EstimatedSize);
+      }
+      if (DisplayName.Length != 0) {
+        output.WriteRawTag(98);
+        output.WriteString(DisplayName);
+      }
+      if (IconPath.Length != 0) {
+        output.WriteRawTag(106);
+        output.WriteString(IconPath);
+      }
+      if (UninstallString.Length != 0) {
+        output.WriteRawTag(114);
+        output.WriteString(UninstallString);
+      }
+      if (IsOurApp != false) {
+        output.WriteRawTag(120);
+        output.WriteBool(IsOurApp);
+      }
+      if (CannotUninstall != false) {
+        output.WriteRawTag(128, 1);
+        output.WriteBool(CannotUninstall);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
       }
@@ -1434,6 +1801,54 @@ namespace Ipc.Protos.Applications {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
+      if (RegistryPath.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(RegistryPath);
+      }
+      if (Use32BitRegView != false) {
+        size += 1 + 1;
+      }
+      if (WholePath.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(WholePath);
+      }
+      if (TargetExe.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(TargetExe);
+      }
+      if (TargetArgs.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(TargetArgs);
+      }
+      if (IsPackagedApp != false) {
+        size += 1 + 1;
+      }
+      if (PackageFullName.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(PackageFullName);
+      }
+      if (PackageName.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(PackageName);
+      }
+      if (InstallDate.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(InstallDate);
+      }
+      if (Size.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(Size);
+      }
+      if (EstimatedSize != 0L) {
+        size += 1 + pb::CodedOutputStream.ComputeInt64Size(EstimatedSize);
+      }
+      if (DisplayName.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(DisplayName);
+      }
+      if (IconPath.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(IconPath);
+      }
+      if (UninstallString.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(UninstallString);
+      }
+      if (IsOurApp != false) {
+        size += 1 + 1;
+      }
+      if (CannotUninstall != false) {
+        size += 2 + 1;
+      }
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
       }
@@ -1445,6 +1860,54 @@ namespace Ipc.Protos.Applications {
     public void MergeFrom(AppScanProgressItem other) {
       if (other == null) {
         return;
+      }
+      if (other.RegistryPath.Length != 0) {
+        RegistryPath = other.RegistryPath;
+      }
+      if (other.Use32BitRegView != false) {
+        Use32BitRegView = other.Use32BitRegView;
+      }
+      if (other.WholePath.Length != 0) {
+        WholePath = other.WholePath;
+      }
+      if (other.TargetExe.Length != 0) {
+        TargetExe = other.TargetExe;
+      }
+      if (other.TargetArgs.Length != 0) {
+        TargetArgs = other.TargetArgs;
+      }
+      if (other.IsPackagedApp != false) {
+        IsPackagedApp = other.IsPackagedApp;
+      }
+      if (other.PackageFullName.Length != 0) {
+        PackageFullName = other.PackageFullName;
+      }
+      if (other.PackageName.Length != 0) {
+        PackageName = other.PackageName;
+      }
+      if (other.InstallDate.Length != 0) {
+        InstallDate = other.InstallDate;
+      }
+      if (other.Size.Length != 0) {
+        Size = other.Size;
+      }
+      if (other.EstimatedSize != 0L) {
+        EstimatedSize = other.EstimatedSize;
+      }
+      if (other.DisplayName.Length != 0) {
+        DisplayName = other.DisplayName;
+      }
+      if (other.IconPath.Length != 0) {
+        IconPath = other.IconPath;
+      }
+      if (other.UninstallString.Length != 0) {
+        UninstallString = other.UninstallString;
+      }
+      if (other.IsOurApp != false) {
+        IsOurApp = other.IsOurApp;
+      }
+      if (other.CannotUninstall != false) {
+        CannotUninstall = other.CannotUninstall;
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
@@ -1465,6 +1928,70 @@ namespace Ipc.Protos.Applications {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
+          case 10: {
+            RegistryPath = input.ReadString();
+            break;
+          }
+          case 16: {
+            Use32BitRegView = input.ReadBool();
+            break;
+          }
+          case 26: {
+            WholePath = input.ReadString();
+            break;
+          }
+          case 34: {
+            TargetExe = input.ReadString();
+            break;
+          }
+          case 42: {
+            TargetArgs = input.ReadString();
+            break;
+          }
+          case 48: {
+            IsPackagedApp = input.ReadBool();
+            break;
+          }
+          case 58: {
+            PackageFullName = input.ReadString();
+            break;
+          }
+          case 66: {
+            PackageName = input.ReadString();
+            break;
+          }
+          case 74: {
+            InstallDate = input.ReadString();
+            break;
+          }
+          case 82: {
+            Size = input.ReadString();
+            break;
+          }
+          case 88: {
+            EstimatedSize = input.ReadInt64();
+            break;
+          }
+          case 98: {
+            DisplayName = input.ReadString();
+            break;
+          }
+          case 106: {
+            IconPath = input.ReadString();
+            break;
+          }
+          case 114: {
+            UninstallString = input.ReadString();
+            break;
+          }
+          case 120: {
+            IsOurApp = input.ReadBool();
+            break;
+          }
+          case 128: {
+            CannotUninstall = input.ReadBool();
+            break;
+          }
         }
       }
     #endif
@@ -1484,6 +2011,70 @@ namespace Ipc.Protos.Applications {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
+          case 10: {
+            RegistryPath = input.ReadString();
+            break;
+          }
+          case 16: {
+            Use32BitRegView = input.ReadBool();
+            break;
+          }
+          case 26: {
+            WholePath = input.ReadString();
+            break;
+          }
+          case 34: {
+            TargetExe = input.ReadString();
+            break;
+          }
+          case 42: {
+            TargetArgs = input.ReadString();
+            break;
+          }
+          case 48: {
+            IsPackagedApp = input.ReadBool();
+            break;
+          }
+          case 58: {
+            PackageFullName = input.ReadString();
+            break;
+          }
+          case 66: {
+            PackageName = input.ReadString();
+            break;
+          }
+          case 74: {
+            InstallDate = input.ReadString();
+            break;
+          }
+          case 82: {
+            Size = input.ReadString();
+            break;
+          }
+          case 88: {
+            EstimatedSize = input.ReadInt64();
+            break;
+          }
+          case 98: {
+            DisplayName = input.ReadString();
+            break;
+          }
+          case 106: {
+            IconPath = input.ReadString();
+            break;
+          }
+          case 114: {
+            UninstallString = input.ReadString();
+            break;
+          }
+          case 120: {
+            IsOurApp = input.ReadBool();
+            break;
+          }
+          case 128: {
+            CannotUninstall = input.ReadBool();
+            break;
+          }
         }
       }
     }

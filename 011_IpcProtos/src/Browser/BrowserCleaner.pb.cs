@@ -47,7 +47,7 @@ namespace Ipc.Protos.Browser {
             "c2VyLkNvb2tpZUluZm9IABJDCgdTdW1tYXJ5GAUgASgLMjAuSXBjLlByb3Rv",
             "cy5Ccm93c2VyLlJlbW92ZVRyYWNraW5nQ29va2llc1N1bW1hcnlIAEIICgZV",
             "cGRhdGUiTwocUmVtb3ZlVHJhY2tpbmdDb29raWVzU3VtbWFyeRITCgtEZWxl",
-            "dGVDb3VudBgBIAEoBRIaChJEZWxldGVDb3VudEZhaWx1cmUYAiABKAkiPQoX",
+            "dGVDb3VudBgBIAEoBRIaChJEZWxldGVDb3VudEZhaWx1cmUYAiABKAUiPQoX",
             "U3RhcnRCcm93c2VyU2NhblJlcXVlc3QSEQoJU2Nhbm5lcklkGAEgASgJEg8K",
             "B1VzZXJTaWQYAiABKAkiwAEKGUJyb3dzZXJTY2FuUHJvZ3Jlc3NVcGRhdGUS",
             "EQoJU2Nhbm5lcklkGAEgASgJEkMKEENhdGVnb3J5UHJvZ3Jlc3MYAiABKAsy",
@@ -66,54 +66,54 @@ namespace Ipc.Protos.Browser {
             "LlByb3Rvcy5Ccm93c2VyLkJyb3dzZXJJdGVtQ2F0ZWdvcnkSQQoQRG93bmxv",
             "YWRDYXRlZ29yeRgFIAEoCzInLklwYy5Qcm90b3MuQnJvd3Nlci5Ccm93c2Vy",
             "SXRlbUNhdGVnb3J5Ej8KDkxvZ2luc0NhdGVnb3J5GAYgASgLMicuSXBjLlBy",
-            "b3Rvcy5Ccm93c2VyLkJyb3dzZXJJdGVtQ2F0ZWdvcnkiDQoLSGlzdG9yeUlu",
-            "Zm8ivAMKE0Jyb3dzZXJJdGVtQ2F0ZWdvcnkSLAoHQnJvd3NlchgBIAEoDjIb",
-            "LklwYy5Qcm90b3MuQnJvd3Nlci5Ccm93c2VyEjUKCENhdGVnb3J5GAIgASgO",
-            "MiMuSXBjLlByb3Rvcy5Ccm93c2VyLkJyb3dzZXJDYXRlZ29yeRINCgVDb3Vu",
-            "dBgDIAEoAxI+Cg5IaXN0b3J5V3JhcHBlchgEIAEoCzImLklwYy5Qcm90b3Mu",
-            "QnJvd3Nlci5IaXN0b3J5SW5mb1dyYXBwZXISPQoOQ29va2llc1dyYXBwZXIY",
-            "BSABKAsyJS5JcGMuUHJvdG9zLkJyb3dzZXIuQ29va2llSW5mb1dyYXBwZXIS",
-            "NgoMQ2FjaGVXcmFwcGVyGAYgASgLMiAuSXBjLlByb3Rvcy5Ccm93c2VyLkNh",
-            "Y2hlV3JhcHBlchI9ChBEb3dubG9hZHNXcmFwcGVyGAcgASgLMiMuSXBjLlBy",
-            "b3Rvcy5Ccm93c2VyLkRvd25sb2FkV3JhcHBlchI7Cg1Mb2dpbnNXcmFwcGVy",
-            "GAggASgLMiQuSXBjLlByb3Rvcy5Ccm93c2VyLkxvZ2luSW5mb1dyYXBwZXIi",
-            "RgoSSGlzdG9yeUluZm9XcmFwcGVyEjAKB0VudHJpZXMYASADKAsyHy5JcGMu",
-            "UHJvdG9zLkJyb3dzZXIuSGlzdG9yeUluZm8iRAoRQ29va2llSW5mb1dyYXBw",
-            "ZXISLwoHQ29va2llcxgBIAMoCzIeLklwYy5Qcm90b3MuQnJvd3Nlci5Db29r",
-            "aWVJbmZvIh0KDENhY2hlV3JhcHBlchINCgVDYWNoZRgBIAMoCSIkCg9Eb3du",
-            "bG9hZFdyYXBwZXISEQoJRG93bmxvYWRzGAEgAygJIkEKEExvZ2luSW5mb1dy",
-            "YXBwZXISLQoGTG9naW5zGAEgAygLMh0uSXBjLlByb3Rvcy5Ccm93c2VyLkxv",
-            "Z2luSW5mbyIuCglMb2dpbkluZm8SDwoHV2Vic2l0ZRgBIAEoCRIQCghVc2Vy",
-            "bmFtZRgCIAEoCSKxAQoYU3RhcnRCcm93c2VyQ2xlYW5SZXF1ZXN0EhEKCVNj",
-            "YW5uZXJJZBgBIAEoCRIPCgdVc2VyU2lkGAIgASgJEjkKCFRvUmVtb3ZlGAMg",
-            "AygLMicuSXBjLlByb3Rvcy5Ccm93c2VyLkJyb3dzZXJJdGVtQ2F0ZWdvcnkS",
-            "NgoRQXV0aG9yaXNlZFRvQ2xvc2UYBCADKA4yGy5JcGMuUHJvdG9zLkJyb3dz",
-            "ZXIuQnJvd3NlciKJAQoaQnJvd3NlckNsZWFuUHJvZ3Jlc3NVcGRhdGUSEQoJ",
-            "U2Nhbm5lcklkGAEgASgJEhIKCFByb2dyZXNzGAIgASgBSAASOgoHU3VtbWFy",
-            "eRgDIAEoCzInLklwYy5Qcm90b3MuQnJvd3Nlci5Ccm93c2VyQ2xlYW5TdW1t",
-            "YXJ5SABCCAoGVXBkYXRlIp8BChNCcm93c2VyQ2xlYW5TdW1tYXJ5EiEKGUhp",
-            "c3RvcnlEZWxldGVTdWNjZXNzQ291bnQYASABKAUSIQoZSGlzdG9yeURlbGV0",
-            "ZUZhaWx1cmVDb3VudBgCIAEoBRIgChhDb29raWVEZWxldGVTdWNjZXNzQ291",
-            "bnQYAyABKAUSIAoYQ29va2llRGVsZXRlRmFpbHVyZUNvdW50GAQgASgFKloK",
-            "B0Jyb3dzZXISFQoRVU5ERUZJTkVEX0JST1dTRVIQABIKCgZDSFJPTUUQARII",
-            "CgRFREdFEAISCwoHRklSRUZPWBADEgkKBU9QRVJBEAQSCgoGU0FGQVJJEAUq",
-            "dgoPQnJvd3NlckNhdGVnb3J5EhYKElVOREVGSU5FRF9DQVRFR09SWRAAEgsK",
-            "B0hJU1RPUlkQARILCgdDT09LSUVTEAISDQoJRE9XTkxPQURTEAMSEAoMQ0FD",
-            "SEVEX0lURU1TEAQSEAoMU0FWRURfTE9HSU5TEAUqUQoNQ29va2llU3RvcmFn",
-            "ZRIaChZVTktOT1dOX0NPT0tJRV9TVE9SQUdFEAASCwoHRk9MREVSUxABEgsK",
-            "B1dJTklORVQQAhIKCgZTUUxJVEUQAzL9AwoOQnJvd3NlckNsZWFuZXISfQoX",
-            "U3RhcnRUcmFja2luZ0Nvb2tpZVNjYW4SLi5JcGMuUHJvdG9zLkJyb3dzZXIu",
-            "U3RhcnRUcmFja2luZ0Nvb2tpZVJlcXVlc3QaMC5JcGMuUHJvdG9zLkJyb3dz",
-            "ZXIuVHJhY2tpbmdDb29raWVQcm9ncmVzc1VwZGF0ZTABEoQBChVSZW1vdmVU",
-            "cmFja2luZ0Nvb2tpZXMSMC5JcGMuUHJvdG9zLkJyb3dzZXIuUmVtb3ZlVHJh",
-            "Y2tpbmdDb29raWVzUmVxdWVzdBo3LklwYy5Qcm90b3MuQnJvd3Nlci5SZW1v",
-            "dmVUcmFja2luZ0Nvb2tpZXNQcm9ncmVzc1VwZGF0ZTABEnAKEFN0YXJ0QnJv",
-            "d3NlclNjYW4SKy5JcGMuUHJvdG9zLkJyb3dzZXIuU3RhcnRCcm93c2VyU2Nh",
-            "blJlcXVlc3QaLS5JcGMuUHJvdG9zLkJyb3dzZXIuQnJvd3NlclNjYW5Qcm9n",
-            "cmVzc1VwZGF0ZTABEnMKEVN0YXJ0QnJvd3NlckNsZWFuEiwuSXBjLlByb3Rv",
-            "cy5Ccm93c2VyLlN0YXJ0QnJvd3NlckNsZWFuUmVxdWVzdBouLklwYy5Qcm90",
-            "b3MuQnJvd3Nlci5Ccm93c2VyQ2xlYW5Qcm9ncmVzc1VwZGF0ZTABYgZwcm90",
-            "bzM="));
+            "b3Rvcy5Ccm93c2VyLkJyb3dzZXJJdGVtQ2F0ZWdvcnkiGgoLSGlzdG9yeUlu",
+            "Zm8SCwoDVXJsGAEgASgJIrwDChNCcm93c2VySXRlbUNhdGVnb3J5EiwKB0Jy",
+            "b3dzZXIYASABKA4yGy5JcGMuUHJvdG9zLkJyb3dzZXIuQnJvd3NlchI1CghD",
+            "YXRlZ29yeRgCIAEoDjIjLklwYy5Qcm90b3MuQnJvd3Nlci5Ccm93c2VyQ2F0",
+            "ZWdvcnkSDQoFQ291bnQYAyABKAMSPgoOSGlzdG9yeVdyYXBwZXIYBCABKAsy",
+            "Ji5JcGMuUHJvdG9zLkJyb3dzZXIuSGlzdG9yeUluZm9XcmFwcGVyEj0KDkNv",
+            "b2tpZXNXcmFwcGVyGAUgASgLMiUuSXBjLlByb3Rvcy5Ccm93c2VyLkNvb2tp",
+            "ZUluZm9XcmFwcGVyEjYKDENhY2hlV3JhcHBlchgGIAEoCzIgLklwYy5Qcm90",
+            "b3MuQnJvd3Nlci5DYWNoZVdyYXBwZXISPQoQRG93bmxvYWRzV3JhcHBlchgH",
+            "IAEoCzIjLklwYy5Qcm90b3MuQnJvd3Nlci5Eb3dubG9hZFdyYXBwZXISOwoN",
+            "TG9naW5zV3JhcHBlchgIIAEoCzIkLklwYy5Qcm90b3MuQnJvd3Nlci5Mb2dp",
+            "bkluZm9XcmFwcGVyIkYKEkhpc3RvcnlJbmZvV3JhcHBlchIwCgdFbnRyaWVz",
+            "GAEgAygLMh8uSXBjLlByb3Rvcy5Ccm93c2VyLkhpc3RvcnlJbmZvIkQKEUNv",
+            "b2tpZUluZm9XcmFwcGVyEi8KB0Nvb2tpZXMYASADKAsyHi5JcGMuUHJvdG9z",
+            "LkJyb3dzZXIuQ29va2llSW5mbyIdCgxDYWNoZVdyYXBwZXISDQoFQ2FjaGUY",
+            "ASADKAkiJAoPRG93bmxvYWRXcmFwcGVyEhEKCURvd25sb2FkcxgBIAMoCSJB",
+            "ChBMb2dpbkluZm9XcmFwcGVyEi0KBkxvZ2lucxgBIAMoCzIdLklwYy5Qcm90",
+            "b3MuQnJvd3Nlci5Mb2dpbkluZm8iLgoJTG9naW5JbmZvEg8KB1dlYnNpdGUY",
+            "ASABKAkSEAoIVXNlcm5hbWUYAiABKAkisQEKGFN0YXJ0QnJvd3NlckNsZWFu",
+            "UmVxdWVzdBIRCglTY2FubmVySWQYASABKAkSDwoHVXNlclNpZBgCIAEoCRI5",
+            "CghUb1JlbW92ZRgDIAMoCzInLklwYy5Qcm90b3MuQnJvd3Nlci5Ccm93c2Vy",
+            "SXRlbUNhdGVnb3J5EjYKEUF1dGhvcmlzZWRUb0Nsb3NlGAQgAygOMhsuSXBj",
+            "LlByb3Rvcy5Ccm93c2VyLkJyb3dzZXIiiQEKGkJyb3dzZXJDbGVhblByb2dy",
+            "ZXNzVXBkYXRlEhEKCVNjYW5uZXJJZBgBIAEoCRISCghQcm9ncmVzcxgCIAEo",
+            "AUgAEjoKB1N1bW1hcnkYAyABKAsyJy5JcGMuUHJvdG9zLkJyb3dzZXIuQnJv",
+            "d3NlckNsZWFuU3VtbWFyeUgAQggKBlVwZGF0ZSKfAQoTQnJvd3NlckNsZWFu",
+            "U3VtbWFyeRIhChlIaXN0b3J5RGVsZXRlU3VjY2Vzc0NvdW50GAEgASgFEiEK",
+            "GUhpc3RvcnlEZWxldGVGYWlsdXJlQ291bnQYAiABKAUSIAoYQ29va2llRGVs",
+            "ZXRlU3VjY2Vzc0NvdW50GAMgASgFEiAKGENvb2tpZURlbGV0ZUZhaWx1cmVD",
+            "b3VudBgEIAEoBSpaCgdCcm93c2VyEhUKEVVOREVGSU5FRF9CUk9XU0VSEAAS",
+            "CgoGQ0hST01FEAESCAoERURHRRACEgsKB0ZJUkVGT1gQAxIJCgVPUEVSQRAE",
+            "EgoKBlNBRkFSSRAFKnYKD0Jyb3dzZXJDYXRlZ29yeRIWChJVTkRFRklORURf",
+            "Q0FURUdPUlkQABILCgdISVNUT1JZEAESCwoHQ09PS0lFUxACEg0KCURPV05M",
+            "T0FEUxADEhAKDENBQ0hFRF9JVEVNUxAEEhAKDFNBVkVEX0xPR0lOUxAFKlEK",
+            "DUNvb2tpZVN0b3JhZ2USGgoWVU5LTk9XTl9DT09LSUVfU1RPUkFHRRAAEgsK",
+            "B0ZPTERFUlMQARILCgdXSU5JTkVUEAISCgoGU1FMSVRFEAMy/QMKDkJyb3dz",
+            "ZXJDbGVhbmVyEn0KF1N0YXJ0VHJhY2tpbmdDb29raWVTY2FuEi4uSXBjLlBy",
+            "b3Rvcy5Ccm93c2VyLlN0YXJ0VHJhY2tpbmdDb29raWVSZXF1ZXN0GjAuSXBj",
+            "LlByb3Rvcy5Ccm93c2VyLlRyYWNraW5nQ29va2llUHJvZ3Jlc3NVcGRhdGUw",
+            "ARKEAQoVUmVtb3ZlVHJhY2tpbmdDb29raWVzEjAuSXBjLlByb3Rvcy5Ccm93",
+            "c2VyLlJlbW92ZVRyYWNraW5nQ29va2llc1JlcXVlc3QaNy5JcGMuUHJvdG9z",
+            "LkJyb3dzZXIuUmVtb3ZlVHJhY2tpbmdDb29raWVzUHJvZ3Jlc3NVcGRhdGUw",
+            "ARJwChBTdGFydEJyb3dzZXJTY2FuEisuSXBjLlByb3Rvcy5Ccm93c2VyLlN0",
+            "YXJ0QnJvd3NlclNjYW5SZXF1ZXN0Gi0uSXBjLlByb3Rvcy5Ccm93c2VyLkJy",
+            "b3dzZXJTY2FuUHJvZ3Jlc3NVcGRhdGUwARJzChFTdGFydEJyb3dzZXJDbGVh",
+            "bhIsLklwYy5Qcm90b3MuQnJvd3Nlci5TdGFydEJyb3dzZXJDbGVhblJlcXVl",
+            "c3QaLi5JcGMuUHJvdG9zLkJyb3dzZXIuQnJvd3NlckNsZWFuUHJvZ3Jlc3NV",
+            "cGRhdGUwAWIGcHJvdG8z"));
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
           new pbr::FileDescriptor[] { },
           new pbr::GeneratedClrTypeInfo(new[] {typeof(global::Ipc.Protos.Browser.Browser), typeof(global::Ipc.Protos.Browser.BrowserCategory), typeof(global::Ipc.Protos.Browser.CookieStorage), }, null, new pbr::GeneratedClrTypeInfo[] {
@@ -128,7 +128,7 @@ namespace Ipc.Protos.Browser {
             new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Browser.BrowserScanProgressUpdate), global::Ipc.Protos.Browser.BrowserScanProgressUpdate.Parser, new[]{ "ScannerId", "CategoryProgress", "Summary" }, new[]{ "Update" }, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Browser.BrowserScanProgressSummary), global::Ipc.Protos.Browser.BrowserScanProgressSummary.Parser, new[]{ "TotalHistoryItems", "TotalCookies", "TotalCachedItems", "TotalDownloads", "TotalLogins", "Error", "ScanDurationSeconds" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Browser.BrowserItem), global::Ipc.Protos.Browser.BrowserItem.Parser, new[]{ "WebBrowser", "HistoryCategory", "CookiesCategory", "CacheCategory", "DownloadCategory", "LoginsCategory" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Browser.HistoryInfo), global::Ipc.Protos.Browser.HistoryInfo.Parser, null, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Browser.HistoryInfo), global::Ipc.Protos.Browser.HistoryInfo.Parser, new[]{ "Url" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Browser.BrowserItemCategory), global::Ipc.Protos.Browser.BrowserItemCategory.Parser, new[]{ "Browser", "Category", "Count", "HistoryWrapper", "CookiesWrapper", "CacheWrapper", "DownloadsWrapper", "LoginsWrapper" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Browser.HistoryInfoWrapper), global::Ipc.Protos.Browser.HistoryInfoWrapper.Parser, new[]{ "Entries" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Browser.CookieInfoWrapper), global::Ipc.Protos.Browser.CookieInfoWrapper.Parser, new[]{ "Cookies" }, null, null, null, null),
@@ -2147,16 +2147,13 @@ namespace Ipc.Protos.Browser {
 
     /// <summary>Field number for the "DeleteCountFailure" field.</summary>
     public const int DeleteCountFailureFieldNumber = 2;
-    private string deleteCountFailure_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    private int deleteCountFailure_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string DeleteCountFailure {
+    public int DeleteCountFailure {
       get { return deleteCountFailure_; }
       set {
-        deleteCountFailure_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        deleteCountFailure_ = value;
       }
     }
 
@@ -2185,7 +2182,7 @@ namespace Ipc.Protos.Browser {
     public override int GetHashCode() {
       int hash = 1;
       if (DeleteCount != 0) hash ^= DeleteCount.GetHashCode();
-      if (DeleteCountFailure.Length != 0) hash ^= DeleteCountFailure.GetHashCode();
+      if (DeleteCountFailure != 0) hash ^= DeleteCountFailure.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -2208,9 +2205,9 @@ namespace Ipc.Protos.Browser {
         output.WriteRawTag(8);
         output.WriteInt32(DeleteCount);
       }
-      if (DeleteCountFailure.Length != 0) {
-        output.WriteRawTag(18);
-        output.WriteString(DeleteCountFailure);
+      if (DeleteCountFailure != 0) {
+        output.WriteRawTag(16);
+        output.WriteInt32(DeleteCountFailure);
       }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
@@ -2226,9 +2223,9 @@ namespace Ipc.Protos.Browser {
         output.WriteRawTag(8);
         output.WriteInt32(DeleteCount);
       }
-      if (DeleteCountFailure.Length != 0) {
-        output.WriteRawTag(18);
-        output.WriteString(DeleteCountFailure);
+      if (DeleteCountFailure != 0) {
+        output.WriteRawTag(16);
+        output.WriteInt32(DeleteCountFailure);
       }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
@@ -2243,8 +2240,8 @@ namespace Ipc.Protos.Browser {
       if (DeleteCount != 0) {
         size += 1 + pb::CodedOutputStream.ComputeInt32Size(DeleteCount);
       }
-      if (DeleteCountFailure.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(DeleteCountFailure);
+      if (DeleteCountFailure != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeInt32Size(DeleteCountFailure);
       }
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
@@ -2261,7 +2258,7 @@ namespace Ipc.Protos.Browser {
       if (other.DeleteCount != 0) {
         DeleteCount = other.DeleteCount;
       }
-      if (other.DeleteCountFailure.Length != 0) {
+      if (other.DeleteCountFailure != 0) {
         DeleteCountFailure = other.DeleteCountFailure;
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
@@ -2287,8 +2284,8 @@ namespace Ipc.Protos.Browser {
             DeleteCount = input.ReadInt32();
             break;
           }
-          case 18: {
-            DeleteCountFailure = input.ReadString();
+          case 16: {
+            DeleteCountFailure = input.ReadInt32();
             break;
           }
         }
@@ -2314,8 +2311,8 @@ namespace Ipc.Protos.Browser {
             DeleteCount = input.ReadInt32();
             break;
           }
-          case 18: {
-            DeleteCountFailure = input.ReadString();
+          case 16: {
+            DeleteCountFailure = input.ReadInt32();
             break;
           }
         }
@@ -3774,6 +3771,7 @@ namespace Ipc.Protos.Browser {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public HistoryInfo(HistoryInfo other) : this() {
+      url_ = other.url_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -3781,6 +3779,18 @@ namespace Ipc.Protos.Browser {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public HistoryInfo Clone() {
       return new HistoryInfo(this);
+    }
+
+    /// <summary>Field number for the "Url" field.</summary>
+    public const int UrlFieldNumber = 1;
+    private string url_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string Url {
+      get { return url_; }
+      set {
+        url_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -3798,6 +3808,7 @@ namespace Ipc.Protos.Browser {
       if (ReferenceEquals(other, this)) {
         return true;
       }
+      if (Url != other.Url) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -3805,6 +3816,7 @@ namespace Ipc.Protos.Browser {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
+      if (Url.Length != 0) hash ^= Url.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -3823,6 +3835,10 @@ namespace Ipc.Protos.Browser {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
+      if (Url.Length != 0) {
+        output.WriteRawTag(10);
+        output.WriteString(Url);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
       }
@@ -3833,6 +3849,10 @@ namespace Ipc.Protos.Browser {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      if (Url.Length != 0) {
+        output.WriteRawTag(10);
+        output.WriteString(Url);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
       }
@@ -3843,6 +3863,9 @@ namespace Ipc.Protos.Browser {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
+      if (Url.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(Url);
+      }
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
       }
@@ -3854,6 +3877,9 @@ namespace Ipc.Protos.Browser {
     public void MergeFrom(HistoryInfo other) {
       if (other == null) {
         return;
+      }
+      if (other.Url.Length != 0) {
+        Url = other.Url;
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
@@ -3874,6 +3900,10 @@ namespace Ipc.Protos.Browser {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
+          case 10: {
+            Url = input.ReadString();
+            break;
+          }
         }
       }
     #endif
@@ -3893,6 +3923,10 @@ namespace Ipc.Protos.Browser {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
+          case 10: {
+            Url = input.ReadString();
+            break;
+          }
         }
       }
     }
@@ -4884,9 +4918,6 @@ namespace Ipc.Protos.Browser {
     /// <summary>Field number for the "Website" field.</summary>
     public const int WebsiteFieldNumber = 1;
     private string website_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string Website {

@@ -798,9 +798,6 @@ namespace Ipc.Protos.DataBreach {
     /// <summary>Field number for the "Email" field.</summary>
     public const int EmailFieldNumber = 1;
     private string email_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string Email {
@@ -813,9 +810,6 @@ namespace Ipc.Protos.DataBreach {
     /// <summary>Field number for the "Language" field.</summary>
     public const int LanguageFieldNumber = 2;
     private string language_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string Language {

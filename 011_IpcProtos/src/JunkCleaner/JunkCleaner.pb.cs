@@ -48,8 +48,8 @@ namespace Ipc.Protos.JunkCleaner {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public JunkCleanerItem(JunkCleanerItem other) : this() {
       filePath_ = other.filePath_;
-      cleanerType_ = other.cleanerType_;
       bytes_ = other.bytes_;
+      cleanerType_ = other.cleanerType_;
       represents_ = other.represents_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
@@ -72,20 +72,8 @@ namespace Ipc.Protos.JunkCleaner {
       }
     }
 
-    /// <summary>Field number for the "CleanerType" field.</summary>
-    public const int CleanerTypeFieldNumber = 2;
-    private global::Ipc.Protos.JunkCleaner.JunkCleanerType cleanerType_ = global::Ipc.Protos.JunkCleaner.JunkCleanerType.Undefied;
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public global::Ipc.Protos.JunkCleaner.JunkCleanerType CleanerType {
-      get { return cleanerType_; }
-      set {
-        cleanerType_ = value;
-      }
-    }
-
     /// <summary>Field number for the "Bytes" field.</summary>
-    public const int BytesFieldNumber = 3;
+    public const int BytesFieldNumber = 2;
     private long bytes_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -93,6 +81,18 @@ namespace Ipc.Protos.JunkCleaner {
       get { return bytes_; }
       set {
         bytes_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "CleanerType" field.</summary>
+    public const int CleanerTypeFieldNumber = 3;
+    private global::Ipc.Protos.JunkCleaner.JunkCleanerType cleanerType_ = global::Ipc.Protos.JunkCleaner.JunkCleanerType.Undefied;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public global::Ipc.Protos.JunkCleaner.JunkCleanerType CleanerType {
+      get { return cleanerType_; }
+      set {
+        cleanerType_ = value;
       }
     }
 
@@ -124,8 +124,8 @@ namespace Ipc.Protos.JunkCleaner {
         return true;
       }
       if (FilePath != other.FilePath) return false;
-      if (CleanerType != other.CleanerType) return false;
       if (Bytes != other.Bytes) return false;
+      if (CleanerType != other.CleanerType) return false;
       if (Represents != other.Represents) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
@@ -135,8 +135,8 @@ namespace Ipc.Protos.JunkCleaner {
     public override int GetHashCode() {
       int hash = 1;
       if (FilePath.Length != 0) hash ^= FilePath.GetHashCode();
-      if (CleanerType != global::Ipc.Protos.JunkCleaner.JunkCleanerType.Undefied) hash ^= CleanerType.GetHashCode();
       if (Bytes != 0L) hash ^= Bytes.GetHashCode();
+      if (CleanerType != global::Ipc.Protos.JunkCleaner.JunkCleanerType.Undefied) hash ^= CleanerType.GetHashCode();
       if (Represents != 0L) hash ^= Represents.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
@@ -160,13 +160,13 @@ namespace Ipc.Protos.JunkCleaner {
         output.WriteRawTag(10);
         output.WriteString(FilePath);
       }
-      if (CleanerType != global::Ipc.Protos.JunkCleaner.JunkCleanerType.Undefied) {
-        output.WriteRawTag(16);
-        output.WriteEnum((int) CleanerType);
-      }
       if (Bytes != 0L) {
-        output.WriteRawTag(24);
+        output.WriteRawTag(16);
         output.WriteInt64(Bytes);
+      }
+      if (CleanerType != global::Ipc.Protos.JunkCleaner.JunkCleanerType.Undefied) {
+        output.WriteRawTag(24);
+        output.WriteEnum((int) CleanerType);
       }
       if (Represents != 0L) {
         output.WriteRawTag(32);
@@ -186,13 +186,13 @@ namespace Ipc.Protos.JunkCleaner {
         output.WriteRawTag(10);
         output.WriteString(FilePath);
       }
-      if (CleanerType != global::Ipc.Protos.JunkCleaner.JunkCleanerType.Undefied) {
-        output.WriteRawTag(16);
-        output.WriteEnum((int) CleanerType);
-      }
       if (Bytes != 0L) {
-        output.WriteRawTag(24);
+        output.WriteRawTag(16);
         output.WriteInt64(Bytes);
+      }
+      if (CleanerType != global::Ipc.Protos.JunkCleaner.JunkCleanerType.Undefied) {
+        output.WriteRawTag(24);
+        output.WriteEnum((int) CleanerType);
       }
       if (Represents != 0L) {
         output.WriteRawTag(32);
@@ -211,11 +211,11 @@ namespace Ipc.Protos.JunkCleaner {
       if (FilePath.Length != 0) {
         size += 1 + pb::CodedOutputStream.ComputeStringSize(FilePath);
       }
-      if (CleanerType != global::Ipc.Protos.JunkCleaner.JunkCleanerType.Undefied) {
-        size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) CleanerType);
-      }
       if (Bytes != 0L) {
         size += 1 + pb::CodedOutputStream.ComputeInt64Size(Bytes);
+      }
+      if (CleanerType != global::Ipc.Protos.JunkCleaner.JunkCleanerType.Undefied) {
+        size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) CleanerType);
       }
       if (Represents != 0L) {
         size += 1 + pb::CodedOutputStream.ComputeInt64Size(Represents);
@@ -235,11 +235,11 @@ namespace Ipc.Protos.JunkCleaner {
       if (other.FilePath.Length != 0) {
         FilePath = other.FilePath;
       }
-      if (other.CleanerType != global::Ipc.Protos.JunkCleaner.JunkCleanerType.Undefied) {
-        CleanerType = other.CleanerType;
-      }
       if (other.Bytes != 0L) {
         Bytes = other.Bytes;
+      }
+      if (other.CleanerType != global::Ipc.Protos.JunkCleaner.JunkCleanerType.Undefied) {
+        CleanerType = other.CleanerType;
       }
       if (other.Represents != 0L) {
         Represents = other.Represents;
@@ -268,11 +268,11 @@ namespace Ipc.Protos.JunkCleaner {
             break;
           }
           case 16: {
-            CleanerType = (global::Ipc.Protos.JunkCleaner.JunkCleanerType) input.ReadEnum();
+            Bytes = input.ReadInt64();
             break;
           }
           case 24: {
-            Bytes = input.ReadInt64();
+            CleanerType = (global::Ipc.Protos.JunkCleaner.JunkCleanerType) input.ReadEnum();
             break;
           }
           case 32: {
@@ -303,11 +303,11 @@ namespace Ipc.Protos.JunkCleaner {
             break;
           }
           case 16: {
-            CleanerType = (global::Ipc.Protos.JunkCleaner.JunkCleanerType) input.ReadEnum();
+            Bytes = input.ReadInt64();
             break;
           }
           case 24: {
-            Bytes = input.ReadInt64();
+            CleanerType = (global::Ipc.Protos.JunkCleaner.JunkCleanerType) input.ReadEnum();
             break;
           }
           case 32: {
@@ -1794,10 +1794,10 @@ namespace Ipc.Protos.JunkCleaner {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public JunkCleanerScannerSummary(JunkCleanerScannerSummary other) : this() {
       scannerType_ = other.scannerType_;
-      foundBytes_ = other.foundBytes_;
-      foundCount_ = other.foundCount_;
       scannedCount_ = other.scannedCount_;
       scannedBytes_ = other.scannedBytes_;
+      foundCount_ = other.foundCount_;
+      foundBytes_ = other.foundBytes_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -1819,32 +1819,8 @@ namespace Ipc.Protos.JunkCleaner {
       }
     }
 
-    /// <summary>Field number for the "FoundBytes" field.</summary>
-    public const int FoundBytesFieldNumber = 2;
-    private long foundBytes_;
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public long FoundBytes {
-      get { return foundBytes_; }
-      set {
-        foundBytes_ = value;
-      }
-    }
-
-    /// <summary>Field number for the "FoundCount" field.</summary>
-    public const int FoundCountFieldNumber = 3;
-    private long foundCount_;
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public long FoundCount {
-      get { return foundCount_; }
-      set {
-        foundCount_ = value;
-      }
-    }
-
     /// <summary>Field number for the "ScannedCount" field.</summary>
-    public const int ScannedCountFieldNumber = 4;
+    public const int ScannedCountFieldNumber = 2;
     private long scannedCount_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -1856,7 +1832,7 @@ namespace Ipc.Protos.JunkCleaner {
     }
 
     /// <summary>Field number for the "ScannedBytes" field.</summary>
-    public const int ScannedBytesFieldNumber = 5;
+    public const int ScannedBytesFieldNumber = 3;
     private long scannedBytes_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -1864,6 +1840,30 @@ namespace Ipc.Protos.JunkCleaner {
       get { return scannedBytes_; }
       set {
         scannedBytes_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "FoundCount" field.</summary>
+    public const int FoundCountFieldNumber = 4;
+    private long foundCount_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public long FoundCount {
+      get { return foundCount_; }
+      set {
+        foundCount_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "FoundBytes" field.</summary>
+    public const int FoundBytesFieldNumber = 5;
+    private long foundBytes_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public long FoundBytes {
+      get { return foundBytes_; }
+      set {
+        foundBytes_ = value;
       }
     }
 
@@ -1883,10 +1883,10 @@ namespace Ipc.Protos.JunkCleaner {
         return true;
       }
       if (ScannerType != other.ScannerType) return false;
-      if (FoundBytes != other.FoundBytes) return false;
-      if (FoundCount != other.FoundCount) return false;
       if (ScannedCount != other.ScannedCount) return false;
       if (ScannedBytes != other.ScannedBytes) return false;
+      if (FoundCount != other.FoundCount) return false;
+      if (FoundBytes != other.FoundBytes) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -1895,10 +1895,10 @@ namespace Ipc.Protos.JunkCleaner {
     public override int GetHashCode() {
       int hash = 1;
       if (ScannerType != global::Ipc.Protos.JunkCleaner.JunkCleanerType.Undefied) hash ^= ScannerType.GetHashCode();
-      if (FoundBytes != 0L) hash ^= FoundBytes.GetHashCode();
-      if (FoundCount != 0L) hash ^= FoundCount.GetHashCode();
       if (ScannedCount != 0L) hash ^= ScannedCount.GetHashCode();
       if (ScannedBytes != 0L) hash ^= ScannedBytes.GetHashCode();
+      if (FoundCount != 0L) hash ^= FoundCount.GetHashCode();
+      if (FoundBytes != 0L) hash ^= FoundBytes.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -1921,21 +1921,21 @@ namespace Ipc.Protos.JunkCleaner {
         output.WriteRawTag(8);
         output.WriteEnum((int) ScannerType);
       }
-      if (FoundBytes != 0L) {
-        output.WriteRawTag(16);
-        output.WriteInt64(FoundBytes);
-      }
-      if (FoundCount != 0L) {
-        output.WriteRawTag(24);
-        output.WriteInt64(FoundCount);
-      }
       if (ScannedCount != 0L) {
-        output.WriteRawTag(32);
+        output.WriteRawTag(16);
         output.WriteInt64(ScannedCount);
       }
       if (ScannedBytes != 0L) {
-        output.WriteRawTag(40);
+        output.WriteRawTag(24);
         output.WriteInt64(ScannedBytes);
+      }
+      if (FoundCount != 0L) {
+        output.WriteRawTag(32);
+        output.WriteInt64(FoundCount);
+      }
+      if (FoundBytes != 0L) {
+        output.WriteRawTag(40);
+        output.WriteInt64(FoundBytes);
       }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
@@ -1951,21 +1951,21 @@ namespace Ipc.Protos.JunkCleaner {
         output.WriteRawTag(8);
         output.WriteEnum((int) ScannerType);
       }
-      if (FoundBytes != 0L) {
-        output.WriteRawTag(16);
-        output.WriteInt64(FoundBytes);
-      }
-      if (FoundCount != 0L) {
-        output.WriteRawTag(24);
-        output.WriteInt64(FoundCount);
-      }
       if (ScannedCount != 0L) {
-        output.WriteRawTag(32);
+        output.WriteRawTag(16);
         output.WriteInt64(ScannedCount);
       }
       if (ScannedBytes != 0L) {
-        output.WriteRawTag(40);
+        output.WriteRawTag(24);
         output.WriteInt64(ScannedBytes);
+      }
+      if (FoundCount != 0L) {
+        output.WriteRawTag(32);
+        output.WriteInt64(FoundCount);
+      }
+      if (FoundBytes != 0L) {
+        output.WriteRawTag(40);
+        output.WriteInt64(FoundBytes);
       }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
@@ -1980,17 +1980,17 @@ namespace Ipc.Protos.JunkCleaner {
       if (ScannerType != global::Ipc.Protos.JunkCleaner.JunkCleanerType.Undefied) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ScannerType);
       }
-      if (FoundBytes != 0L) {
-        size += 1 + pb::CodedOutputStream.ComputeInt64Size(FoundBytes);
-      }
-      if (FoundCount != 0L) {
-        size += 1 + pb::CodedOutputStream.ComputeInt64Size(FoundCount);
-      }
       if (ScannedCount != 0L) {
         size += 1 + pb::CodedOutputStream.ComputeInt64Size(ScannedCount);
       }
       if (ScannedBytes != 0L) {
         size += 1 + pb::CodedOutputStream.ComputeInt64Size(ScannedBytes);
+      }
+      if (FoundCount != 0L) {
+        size += 1 + pb::CodedOutputStream.ComputeInt64Size(FoundCount);
+      }
+      if (FoundBytes != 0L) {
+        size += 1 + pb::CodedOutputStream.ComputeInt64Size(FoundBytes);
       }
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
@@ -2007,17 +2007,17 @@ namespace Ipc.Protos.JunkCleaner {
       if (other.ScannerType != global::Ipc.Protos.JunkCleaner.JunkCleanerType.Undefied) {
         ScannerType = other.ScannerType;
       }
-      if (other.FoundBytes != 0L) {
-        FoundBytes = other.FoundBytes;
-      }
-      if (other.FoundCount != 0L) {
-        FoundCount = other.FoundCount;
-      }
       if (other.ScannedCount != 0L) {
         ScannedCount = other.ScannedCount;
       }
       if (other.ScannedBytes != 0L) {
         ScannedBytes = other.ScannedBytes;
+      }
+      if (other.FoundCount != 0L) {
+        FoundCount = other.FoundCount;
+      }
+      if (other.FoundBytes != 0L) {
+        FoundBytes = other.FoundBytes;
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
@@ -2043,19 +2043,19 @@ namespace Ipc.Protos.JunkCleaner {
             break;
           }
           case 16: {
-            FoundBytes = input.ReadInt64();
-            break;
-          }
-          case 24: {
-            FoundCount = input.ReadInt64();
-            break;
-          }
-          case 32: {
             ScannedCount = input.ReadInt64();
             break;
           }
-          case 40: {
+          case 24: {
             ScannedBytes = input.ReadInt64();
+            break;
+          }
+          case 32: {
+            FoundCount = input.ReadInt64();
+            break;
+          }
+          case 40: {
+            FoundBytes = input.ReadInt64();
             break;
           }
         }
@@ -2082,19 +2082,19 @@ namespace Ipc.Protos.JunkCleaner {
             break;
           }
           case 16: {
-            FoundBytes = input.ReadInt64();
-            break;
-          }
-          case 24: {
-            FoundCount = input.ReadInt64();
-            break;
-          }
-          case 32: {
             ScannedCount = input.ReadInt64();
             break;
           }
-          case 40: {
+          case 24: {
             ScannedBytes = input.ReadInt64();
+            break;
+          }
+          case 32: {
+            FoundCount = input.ReadInt64();
+            break;
+          }
+          case 40: {
+            FoundBytes = input.ReadInt64();
             break;
           }
         }
@@ -3125,6 +3125,7 @@ namespace Ipc.Protos.JunkCleaner {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public JunkCleanerRemovalSummary(JunkCleanerRemovalSummary other) : this() {
+      scannerId_ = other.scannerId_;
       removedCount_ = other.removedCount_;
       removedBytes_ = other.removedBytes_;
       removedFailureCount_ = other.removedFailureCount_;
@@ -3138,12 +3139,24 @@ namespace Ipc.Protos.JunkCleaner {
       return new JunkCleanerRemovalSummary(this);
     }
 
-    /// <summary>Field number for the "RemovedCount" field.</summary>
-    public const int RemovedCountFieldNumber = 1;
-    private int removedCount_;
+    /// <summary>Field number for the "ScannerId" field.</summary>
+    public const int ScannerIdFieldNumber = 1;
+    private string scannerId_ = "";
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public int RemovedCount {
+    public string ScannerId {
+      get { return scannerId_; }
+      set {
+        scannerId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "RemovedCount" field.</summary>
+    public const int RemovedCountFieldNumber = 2;
+    private long removedCount_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public long RemovedCount {
       get { return removedCount_; }
       set {
         removedCount_ = value;
@@ -3151,7 +3164,7 @@ namespace Ipc.Protos.JunkCleaner {
     }
 
     /// <summary>Field number for the "RemovedBytes" field.</summary>
-    public const int RemovedBytesFieldNumber = 2;
+    public const int RemovedBytesFieldNumber = 3;
     private long removedBytes_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -3163,11 +3176,11 @@ namespace Ipc.Protos.JunkCleaner {
     }
 
     /// <summary>Field number for the "RemovedFailureCount" field.</summary>
-    public const int RemovedFailureCountFieldNumber = 3;
-    private int removedFailureCount_;
+    public const int RemovedFailureCountFieldNumber = 4;
+    private long removedFailureCount_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public int RemovedFailureCount {
+    public long RemovedFailureCount {
       get { return removedFailureCount_; }
       set {
         removedFailureCount_ = value;
@@ -3175,7 +3188,7 @@ namespace Ipc.Protos.JunkCleaner {
     }
 
     /// <summary>Field number for the "RemovedFailureBytes" field.</summary>
-    public const int RemovedFailureBytesFieldNumber = 4;
+    public const int RemovedFailureBytesFieldNumber = 5;
     private long removedFailureBytes_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -3201,6 +3214,7 @@ namespace Ipc.Protos.JunkCleaner {
       if (ReferenceEquals(other, this)) {
         return true;
       }
+      if (ScannerId != other.ScannerId) return false;
       if (RemovedCount != other.RemovedCount) return false;
       if (RemovedBytes != other.RemovedBytes) return false;
       if (RemovedFailureCount != other.RemovedFailureCount) return false;
@@ -3212,9 +3226,10 @@ namespace Ipc.Protos.JunkCleaner {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (RemovedCount != 0) hash ^= RemovedCount.GetHashCode();
+      if (ScannerId.Length != 0) hash ^= ScannerId.GetHashCode();
+      if (RemovedCount != 0L) hash ^= RemovedCount.GetHashCode();
       if (RemovedBytes != 0L) hash ^= RemovedBytes.GetHashCode();
-      if (RemovedFailureCount != 0) hash ^= RemovedFailureCount.GetHashCode();
+      if (RemovedFailureCount != 0L) hash ^= RemovedFailureCount.GetHashCode();
       if (RemovedFailureBytes != 0L) hash ^= RemovedFailureBytes.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
@@ -3234,20 +3249,24 @@ namespace Ipc.Protos.JunkCleaner {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (RemovedCount != 0) {
-        output.WriteRawTag(8);
-        output.WriteInt32(RemovedCount);
+      if (ScannerId.Length != 0) {
+        output.WriteRawTag(10);
+        output.WriteString(ScannerId);
+      }
+      if (RemovedCount != 0L) {
+        output.WriteRawTag(16);
+        output.WriteInt64(RemovedCount);
       }
       if (RemovedBytes != 0L) {
-        output.WriteRawTag(16);
+        output.WriteRawTag(24);
         output.WriteInt64(RemovedBytes);
       }
-      if (RemovedFailureCount != 0) {
-        output.WriteRawTag(24);
-        output.WriteInt32(RemovedFailureCount);
+      if (RemovedFailureCount != 0L) {
+        output.WriteRawTag(32);
+        output.WriteInt64(RemovedFailureCount);
       }
       if (RemovedFailureBytes != 0L) {
-        output.WriteRawTag(32);
+        output.WriteRawTag(40);
         output.WriteInt64(RemovedFailureBytes);
       }
       if (_unknownFields != null) {
@@ -3260,20 +3279,24 @@ namespace Ipc.Protos.JunkCleaner {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (RemovedCount != 0) {
-        output.WriteRawTag(8);
-        output.WriteInt32(RemovedCount);
+      if (ScannerId.Length != 0) {
+        output.WriteRawTag(10);
+        output.WriteString(ScannerId);
+      }
+      if (RemovedCount != 0L) {
+        output.WriteRawTag(16);
+        output.WriteInt64(RemovedCount);
       }
       if (RemovedBytes != 0L) {
-        output.WriteRawTag(16);
+        output.WriteRawTag(24);
         output.WriteInt64(RemovedBytes);
       }
-      if (RemovedFailureCount != 0) {
-        output.WriteRawTag(24);
-        output.WriteInt32(RemovedFailureCount);
+      if (RemovedFailureCount != 0L) {
+        output.WriteRawTag(32);
+        output.WriteInt64(RemovedFailureCount);
       }
       if (RemovedFailureBytes != 0L) {
-        output.WriteRawTag(32);
+        output.WriteRawTag(40);
         output.WriteInt64(RemovedFailureBytes);
       }
       if (_unknownFields != null) {
@@ -3286,14 +3309,17 @@ namespace Ipc.Protos.JunkCleaner {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (RemovedCount != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(RemovedCount);
+      if (ScannerId.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(ScannerId);
+      }
+      if (RemovedCount != 0L) {
+        size += 1 + pb::CodedOutputStream.ComputeInt64Size(RemovedCount);
       }
       if (RemovedBytes != 0L) {
         size += 1 + pb::CodedOutputStream.ComputeInt64Size(RemovedBytes);
       }
-      if (RemovedFailureCount != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(RemovedFailureCount);
+      if (RemovedFailureCount != 0L) {
+        size += 1 + pb::CodedOutputStream.ComputeInt64Size(RemovedFailureCount);
       }
       if (RemovedFailureBytes != 0L) {
         size += 1 + pb::CodedOutputStream.ComputeInt64Size(RemovedFailureBytes);
@@ -3310,13 +3336,16 @@ namespace Ipc.Protos.JunkCleaner {
       if (other == null) {
         return;
       }
-      if (other.RemovedCount != 0) {
+      if (other.ScannerId.Length != 0) {
+        ScannerId = other.ScannerId;
+      }
+      if (other.RemovedCount != 0L) {
         RemovedCount = other.RemovedCount;
       }
       if (other.RemovedBytes != 0L) {
         RemovedBytes = other.RemovedBytes;
       }
-      if (other.RemovedFailureCount != 0) {
+      if (other.RemovedFailureCount != 0L) {
         RemovedFailureCount = other.RemovedFailureCount;
       }
       if (other.RemovedFailureBytes != 0L) {
@@ -3341,19 +3370,23 @@ namespace Ipc.Protos.JunkCleaner {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
-          case 8: {
-            RemovedCount = input.ReadInt32();
+          case 10: {
+            ScannerId = input.ReadString();
             break;
           }
           case 16: {
-            RemovedBytes = input.ReadInt64();
+            RemovedCount = input.ReadInt64();
             break;
           }
           case 24: {
-            RemovedFailureCount = input.ReadInt32();
+            RemovedBytes = input.ReadInt64();
             break;
           }
           case 32: {
+            RemovedFailureCount = input.ReadInt64();
+            break;
+          }
+          case 40: {
             RemovedFailureBytes = input.ReadInt64();
             break;
           }
@@ -3376,19 +3409,23 @@ namespace Ipc.Protos.JunkCleaner {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
-          case 8: {
-            RemovedCount = input.ReadInt32();
+          case 10: {
+            ScannerId = input.ReadString();
             break;
           }
           case 16: {
-            RemovedBytes = input.ReadInt64();
+            RemovedCount = input.ReadInt64();
             break;
           }
           case 24: {
-            RemovedFailureCount = input.ReadInt32();
+            RemovedBytes = input.ReadInt64();
             break;
           }
           case 32: {
+            RemovedFailureCount = input.ReadInt64();
+            break;
+          }
+          case 40: {
             RemovedFailureBytes = input.ReadInt64();
             break;
           }

@@ -302,7 +302,23 @@ namespace Ipc.Protos.SSApp
         [OriginalName("ERROR_DOWNLOAD")]
         ErrorDownload,
         [OriginalName("ERROR")]
-        Error
+        Error,
+        [OriginalName("NOT_INSTALLED")]
+        NotInstalled,
+        [OriginalName("UNKNOWN")]
+        Unknown,
+        [OriginalName("UPDATING")]
+        Updating,
+        [OriginalName("RECEIVED")]
+        Received,
+        [OriginalName("UPDATED")]
+        Updated,
+        [OriginalName("UP_TO_DATE")]
+        UpToDate,
+        [OriginalName("UPDATE_CHECKED_WHILE_IN_PROGRESS")]
+        UpdateCheckedWhileInProgress,
+        [OriginalName("ERRORED")]
+        Errored
     }
 }
 

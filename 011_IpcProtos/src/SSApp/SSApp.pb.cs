@@ -73,31 +73,25 @@ namespace Ipc.Protos.SSApp {
 
     /// <summary>Field number for the "TotalSteps" field.</summary>
     public const int TotalStepsFieldNumber = 2;
-    private string totalSteps_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    private int totalSteps_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string TotalSteps {
+    public int TotalSteps {
       get { return totalSteps_; }
       set {
-        totalSteps_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        totalSteps_ = value;
       }
     }
 
     /// <summary>Field number for the "CurrentStep" field.</summary>
     public const int CurrentStepFieldNumber = 3;
-    private string currentStep_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    private int currentStep_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string CurrentStep {
+    public int CurrentStep {
       get { return currentStep_; }
       set {
-        currentStep_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        currentStep_ = value;
       }
     }
 
@@ -127,8 +121,8 @@ namespace Ipc.Protos.SSApp {
     public override int GetHashCode() {
       int hash = 1;
       if (DefinitionState != global::Ipc.Protos.SSApp.VirusDefinitionState.NotStarted) hash ^= DefinitionState.GetHashCode();
-      if (TotalSteps.Length != 0) hash ^= TotalSteps.GetHashCode();
-      if (CurrentStep.Length != 0) hash ^= CurrentStep.GetHashCode();
+      if (TotalSteps != 0) hash ^= TotalSteps.GetHashCode();
+      if (CurrentStep != 0) hash ^= CurrentStep.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -151,13 +145,13 @@ namespace Ipc.Protos.SSApp {
         output.WriteRawTag(8);
         output.WriteEnum((int) DefinitionState);
       }
-      if (TotalSteps.Length != 0) {
-        output.WriteRawTag(18);
-        output.WriteString(TotalSteps);
+      if (TotalSteps != 0) {
+        output.WriteRawTag(16);
+        output.WriteInt32(TotalSteps);
       }
-      if (CurrentStep.Length != 0) {
-        output.WriteRawTag(26);
-        output.WriteString(CurrentStep);
+      if (CurrentStep != 0) {
+        output.WriteRawTag(24);
+        output.WriteInt32(CurrentStep);
       }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
@@ -173,13 +167,13 @@ namespace Ipc.Protos.SSApp {
         output.WriteRawTag(8);
         output.WriteEnum((int) DefinitionState);
       }
-      if (TotalSteps.Length != 0) {
-        output.WriteRawTag(18);
-        output.WriteString(TotalSteps);
+      if (TotalSteps != 0) {
+        output.WriteRawTag(16);
+        output.WriteInt32(TotalSteps);
       }
-      if (CurrentStep.Length != 0) {
-        output.WriteRawTag(26);
-        output.WriteString(CurrentStep);
+      if (CurrentStep != 0) {
+        output.WriteRawTag(24);
+        output.WriteInt32(CurrentStep);
       }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
@@ -194,11 +188,11 @@ namespace Ipc.Protos.SSApp {
       if (DefinitionState != global::Ipc.Protos.SSApp.VirusDefinitionState.NotStarted) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) DefinitionState);
       }
-      if (TotalSteps.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(TotalSteps);
+      if (TotalSteps != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeInt32Size(TotalSteps);
       }
-      if (CurrentStep.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(CurrentStep);
+      if (CurrentStep != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeInt32Size(CurrentStep);
       }
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
@@ -215,10 +209,10 @@ namespace Ipc.Protos.SSApp {
       if (other.DefinitionState != global::Ipc.Protos.SSApp.VirusDefinitionState.NotStarted) {
         DefinitionState = other.DefinitionState;
       }
-      if (other.TotalSteps.Length != 0) {
+      if (other.TotalSteps != 0) {
         TotalSteps = other.TotalSteps;
       }
-      if (other.CurrentStep.Length != 0) {
+      if (other.CurrentStep != 0) {
         CurrentStep = other.CurrentStep;
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
@@ -244,12 +238,12 @@ namespace Ipc.Protos.SSApp {
             DefinitionState = (global::Ipc.Protos.SSApp.VirusDefinitionState) input.ReadEnum();
             break;
           }
-          case 18: {
-            TotalSteps = input.ReadString();
+          case 16: {
+            TotalSteps = input.ReadInt32();
             break;
           }
-          case 26: {
-            CurrentStep = input.ReadString();
+          case 24: {
+            CurrentStep = input.ReadInt32();
             break;
           }
         }
@@ -275,12 +269,12 @@ namespace Ipc.Protos.SSApp {
             DefinitionState = (global::Ipc.Protos.SSApp.VirusDefinitionState) input.ReadEnum();
             break;
           }
-          case 18: {
-            TotalSteps = input.ReadString();
+          case 16: {
+            TotalSteps = input.ReadInt32();
             break;
           }
-          case 26: {
-            CurrentStep = input.ReadString();
+          case 24: {
+            CurrentStep = input.ReadInt32();
             break;
           }
         }
@@ -523,13 +517,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public UpdateNotificationsSettingsRequest(UpdateNotificationsSettingsRequest other) : this() {
-      ppAccessDetectedNotification_ = other.ppAccessDetectedNotification_;
-      ppConnectionNotSecureNotification_ = other.ppConnectionNotSecureNotification_;
-      notifications_ = other.notifications_;
-      trackLoginNotification_ = other.trackLoginNotification_;
-      trackSignUpNotification_ = other.trackSignUpNotification_;
-      categoryIncludingBrandNotification_ = other.categoryIncludingBrandNotification_;
-      vpnRequiredForcedNotification_ = other.vpnRequiredForcedNotification_;
       silentMode_ = other.silentMode_;
       avStartFinishScan_ = other.avStartFinishScan_;
       vpn_ = other.vpn_;
@@ -546,113 +533,8 @@ namespace Ipc.Protos.SSApp {
       return new UpdateNotificationsSettingsRequest(this);
     }
 
-    /// <summary>Field number for the "PpAccessDetectedNotification" field.</summary>
-    public const int PpAccessDetectedNotificationFieldNumber = 1;
-    private string ppAccessDetectedNotification_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string PpAccessDetectedNotification {
-      get { return ppAccessDetectedNotification_; }
-      set {
-        ppAccessDetectedNotification_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
-    /// <summary>Field number for the "PpConnectionNotSecureNotification" field.</summary>
-    public const int PpConnectionNotSecureNotificationFieldNumber = 2;
-    private string ppConnectionNotSecureNotification_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string PpConnectionNotSecureNotification {
-      get { return ppConnectionNotSecureNotification_; }
-      set {
-        ppConnectionNotSecureNotification_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
-    /// <summary>Field number for the "Notifications" field.</summary>
-    public const int NotificationsFieldNumber = 3;
-    private string notifications_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string Notifications {
-      get { return notifications_; }
-      set {
-        notifications_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
-    /// <summary>Field number for the "TrackLoginNotification" field.</summary>
-    public const int TrackLoginNotificationFieldNumber = 4;
-    private string trackLoginNotification_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string TrackLoginNotification {
-      get { return trackLoginNotification_; }
-      set {
-        trackLoginNotification_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
-    /// <summary>Field number for the "TrackSignUpNotification" field.</summary>
-    public const int TrackSignUpNotificationFieldNumber = 5;
-    private string trackSignUpNotification_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string TrackSignUpNotification {
-      get { return trackSignUpNotification_; }
-      set {
-        trackSignUpNotification_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
-    /// <summary>Field number for the "CategoryIncludingBrandNotification" field.</summary>
-    public const int CategoryIncludingBrandNotificationFieldNumber = 6;
-    private string categoryIncludingBrandNotification_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string CategoryIncludingBrandNotification {
-      get { return categoryIncludingBrandNotification_; }
-      set {
-        categoryIncludingBrandNotification_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
-    /// <summary>Field number for the "VpnRequiredForcedNotification" field.</summary>
-    public const int VpnRequiredForcedNotificationFieldNumber = 7;
-    private string vpnRequiredForcedNotification_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string VpnRequiredForcedNotification {
-      get { return vpnRequiredForcedNotification_; }
-      set {
-        vpnRequiredForcedNotification_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
     /// <summary>Field number for the "SilentMode" field.</summary>
-    public const int SilentModeFieldNumber = 8;
+    public const int SilentModeFieldNumber = 1;
     private bool silentMode_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -664,7 +546,7 @@ namespace Ipc.Protos.SSApp {
     }
 
     /// <summary>Field number for the "AvStartFinishScan" field.</summary>
-    public const int AvStartFinishScanFieldNumber = 9;
+    public const int AvStartFinishScanFieldNumber = 2;
     private bool avStartFinishScan_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -676,7 +558,7 @@ namespace Ipc.Protos.SSApp {
     }
 
     /// <summary>Field number for the "Vpn" field.</summary>
-    public const int VpnFieldNumber = 10;
+    public const int VpnFieldNumber = 3;
     private bool vpn_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -688,7 +570,7 @@ namespace Ipc.Protos.SSApp {
     }
 
     /// <summary>Field number for the "Wifi" field.</summary>
-    public const int WifiFieldNumber = 11;
+    public const int WifiFieldNumber = 4;
     private bool wifi_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -700,7 +582,7 @@ namespace Ipc.Protos.SSApp {
     }
 
     /// <summary>Field number for the "Offers" field.</summary>
-    public const int OffersFieldNumber = 12;
+    public const int OffersFieldNumber = 5;
     private bool offers_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -712,7 +594,7 @@ namespace Ipc.Protos.SSApp {
     }
 
     /// <summary>Field number for the "ShowBadgeSecurityRoundup" field.</summary>
-    public const int ShowBadgeSecurityRoundupFieldNumber = 13;
+    public const int ShowBadgeSecurityRoundupFieldNumber = 6;
     private bool showBadgeSecurityRoundup_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -724,7 +606,7 @@ namespace Ipc.Protos.SSApp {
     }
 
     /// <summary>Field number for the "PasswordVaultAutoLock" field.</summary>
-    public const int PasswordVaultAutoLockFieldNumber = 14;
+    public const int PasswordVaultAutoLockFieldNumber = 7;
     private bool passwordVaultAutoLock_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -750,13 +632,6 @@ namespace Ipc.Protos.SSApp {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (PpAccessDetectedNotification != other.PpAccessDetectedNotification) return false;
-      if (PpConnectionNotSecureNotification != other.PpConnectionNotSecureNotification) return false;
-      if (Notifications != other.Notifications) return false;
-      if (TrackLoginNotification != other.TrackLoginNotification) return false;
-      if (TrackSignUpNotification != other.TrackSignUpNotification) return false;
-      if (CategoryIncludingBrandNotification != other.CategoryIncludingBrandNotification) return false;
-      if (VpnRequiredForcedNotification != other.VpnRequiredForcedNotification) return false;
       if (SilentMode != other.SilentMode) return false;
       if (AvStartFinishScan != other.AvStartFinishScan) return false;
       if (Vpn != other.Vpn) return false;
@@ -771,13 +646,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (PpAccessDetectedNotification.Length != 0) hash ^= PpAccessDetectedNotification.GetHashCode();
-      if (PpConnectionNotSecureNotification.Length != 0) hash ^= PpConnectionNotSecureNotification.GetHashCode();
-      if (Notifications.Length != 0) hash ^= Notifications.GetHashCode();
-      if (TrackLoginNotification.Length != 0) hash ^= TrackLoginNotification.GetHashCode();
-      if (TrackSignUpNotification.Length != 0) hash ^= TrackSignUpNotification.GetHashCode();
-      if (CategoryIncludingBrandNotification.Length != 0) hash ^= CategoryIncludingBrandNotification.GetHashCode();
-      if (VpnRequiredForcedNotification.Length != 0) hash ^= VpnRequiredForcedNotification.GetHashCode();
       if (SilentMode != false) hash ^= SilentMode.GetHashCode();
       if (AvStartFinishScan != false) hash ^= AvStartFinishScan.GetHashCode();
       if (Vpn != false) hash ^= Vpn.GetHashCode();
@@ -803,60 +671,32 @@ namespace Ipc.Protos.SSApp {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (PpAccessDetectedNotification.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(PpAccessDetectedNotification);
-      }
-      if (PpConnectionNotSecureNotification.Length != 0) {
-        output.WriteRawTag(18);
-        output.WriteString(PpConnectionNotSecureNotification);
-      }
-      if (Notifications.Length != 0) {
-        output.WriteRawTag(26);
-        output.WriteString(Notifications);
-      }
-      if (TrackLoginNotification.Length != 0) {
-        output.WriteRawTag(34);
-        output.WriteString(TrackLoginNotification);
-      }
-      if (TrackSignUpNotification.Length != 0) {
-        output.WriteRawTag(42);
-        output.WriteString(TrackSignUpNotification);
-      }
-      if (CategoryIncludingBrandNotification.Length != 0) {
-        output.WriteRawTag(50);
-        output.WriteString(CategoryIncludingBrandNotification);
-      }
-      if (VpnRequiredForcedNotification.Length != 0) {
-        output.WriteRawTag(58);
-        output.WriteString(VpnRequiredForcedNotification);
-      }
       if (SilentMode != false) {
-        output.WriteRawTag(64);
+        output.WriteRawTag(8);
         output.WriteBool(SilentMode);
       }
       if (AvStartFinishScan != false) {
-        output.WriteRawTag(72);
+        output.WriteRawTag(16);
         output.WriteBool(AvStartFinishScan);
       }
       if (Vpn != false) {
-        output.WriteRawTag(80);
+        output.WriteRawTag(24);
         output.WriteBool(Vpn);
       }
       if (Wifi != false) {
-        output.WriteRawTag(88);
+        output.WriteRawTag(32);
         output.WriteBool(Wifi);
       }
       if (Offers != false) {
-        output.WriteRawTag(96);
+        output.WriteRawTag(40);
         output.WriteBool(Offers);
       }
       if (ShowBadgeSecurityRoundup != false) {
-        output.WriteRawTag(104);
+        output.WriteRawTag(48);
         output.WriteBool(ShowBadgeSecurityRoundup);
       }
       if (PasswordVaultAutoLock != false) {
-        output.WriteRawTag(112);
+        output.WriteRawTag(56);
         output.WriteBool(PasswordVaultAutoLock);
       }
       if (_unknownFields != null) {
@@ -869,60 +709,32 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (PpAccessDetectedNotification.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(PpAccessDetectedNotification);
-      }
-      if (PpConnectionNotSecureNotification.Length != 0) {
-        output.WriteRawTag(18);
-        output.WriteString(PpConnectionNotSecureNotification);
-      }
-      if (Notifications.Length != 0) {
-        output.WriteRawTag(26);
-        output.WriteString(Notifications);
-      }
-      if (TrackLoginNotification.Length != 0) {
-        output.WriteRawTag(34);
-        output.WriteString(TrackLoginNotification);
-      }
-      if (TrackSignUpNotification.Length != 0) {
-        output.WriteRawTag(42);
-        output.WriteString(TrackSignUpNotification);
-      }
-      if (CategoryIncludingBrandNotification.Length != 0) {
-        output.WriteRawTag(50);
-        output.WriteString(CategoryIncludingBrandNotification);
-      }
-      if (VpnRequiredForcedNotification.Length != 0) {
-        output.WriteRawTag(58);
-        output.WriteString(VpnRequiredForcedNotification);
-      }
       if (SilentMode != false) {
-        output.WriteRawTag(64);
+        output.WriteRawTag(8);
         output.WriteBool(SilentMode);
       }
       if (AvStartFinishScan != false) {
-        output.WriteRawTag(72);
+        output.WriteRawTag(16);
         output.WriteBool(AvStartFinishScan);
       }
       if (Vpn != false) {
-        output.WriteRawTag(80);
+        output.WriteRawTag(24);
         output.WriteBool(Vpn);
       }
       if (Wifi != false) {
-        output.WriteRawTag(88);
+        output.WriteRawTag(32);
         output.WriteBool(Wifi);
       }
       if (Offers != false) {
-        output.WriteRawTag(96);
+        output.WriteRawTag(40);
         output.WriteBool(Offers);
       }
       if (ShowBadgeSecurityRoundup != false) {
-        output.WriteRawTag(104);
+        output.WriteRawTag(48);
         output.WriteBool(ShowBadgeSecurityRoundup);
       }
       if (PasswordVaultAutoLock != false) {
-        output.WriteRawTag(112);
+        output.WriteRawTag(56);
         output.WriteBool(PasswordVaultAutoLock);
       }
       if (_unknownFields != null) {
@@ -935,27 +747,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (PpAccessDetectedNotification.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(PpAccessDetectedNotification);
-      }
-      if (PpConnectionNotSecureNotification.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(PpConnectionNotSecureNotification);
-      }
-      if (Notifications.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Notifications);
-      }
-      if (TrackLoginNotification.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(TrackLoginNotification);
-      }
-      if (TrackSignUpNotification.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(TrackSignUpNotification);
-      }
-      if (CategoryIncludingBrandNotification.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(CategoryIncludingBrandNotification);
-      }
-      if (VpnRequiredForcedNotification.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(VpnRequiredForcedNotification);
-      }
       if (SilentMode != false) {
         size += 1 + 1;
       }
@@ -988,27 +779,6 @@ namespace Ipc.Protos.SSApp {
     public void MergeFrom(UpdateNotificationsSettingsRequest other) {
       if (other == null) {
         return;
-      }
-      if (other.PpAccessDetectedNotification.Length != 0) {
-        PpAccessDetectedNotification = other.PpAccessDetectedNotification;
-      }
-      if (other.PpConnectionNotSecureNotification.Length != 0) {
-        PpConnectionNotSecureNotification = other.PpConnectionNotSecureNotification;
-      }
-      if (other.Notifications.Length != 0) {
-        Notifications = other.Notifications;
-      }
-      if (other.TrackLoginNotification.Length != 0) {
-        TrackLoginNotification = other.TrackLoginNotification;
-      }
-      if (other.TrackSignUpNotification.Length != 0) {
-        TrackSignUpNotification = other.TrackSignUpNotification;
-      }
-      if (other.CategoryIncludingBrandNotification.Length != 0) {
-        CategoryIncludingBrandNotification = other.CategoryIncludingBrandNotification;
-      }
-      if (other.VpnRequiredForcedNotification.Length != 0) {
-        VpnRequiredForcedNotification = other.VpnRequiredForcedNotification;
       }
       if (other.SilentMode != false) {
         SilentMode = other.SilentMode;
@@ -1050,59 +820,31 @@ namespace Ipc.Protos.SSApp {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
-          case 10: {
-            PpAccessDetectedNotification = input.ReadString();
-            break;
-          }
-          case 18: {
-            PpConnectionNotSecureNotification = input.ReadString();
-            break;
-          }
-          case 26: {
-            Notifications = input.ReadString();
-            break;
-          }
-          case 34: {
-            TrackLoginNotification = input.ReadString();
-            break;
-          }
-          case 42: {
-            TrackSignUpNotification = input.ReadString();
-            break;
-          }
-          case 50: {
-            CategoryIncludingBrandNotification = input.ReadString();
-            break;
-          }
-          case 58: {
-            VpnRequiredForcedNotification = input.ReadString();
-            break;
-          }
-          case 64: {
+          case 8: {
             SilentMode = input.ReadBool();
             break;
           }
-          case 72: {
+          case 16: {
             AvStartFinishScan = input.ReadBool();
             break;
           }
-          case 80: {
+          case 24: {
             Vpn = input.ReadBool();
             break;
           }
-          case 88: {
+          case 32: {
             Wifi = input.ReadBool();
             break;
           }
-          case 96: {
+          case 40: {
             Offers = input.ReadBool();
             break;
           }
-          case 104: {
+          case 48: {
             ShowBadgeSecurityRoundup = input.ReadBool();
             break;
           }
-          case 112: {
+          case 56: {
             PasswordVaultAutoLock = input.ReadBool();
             break;
           }
@@ -1125,59 +867,31 @@ namespace Ipc.Protos.SSApp {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
-          case 10: {
-            PpAccessDetectedNotification = input.ReadString();
-            break;
-          }
-          case 18: {
-            PpConnectionNotSecureNotification = input.ReadString();
-            break;
-          }
-          case 26: {
-            Notifications = input.ReadString();
-            break;
-          }
-          case 34: {
-            TrackLoginNotification = input.ReadString();
-            break;
-          }
-          case 42: {
-            TrackSignUpNotification = input.ReadString();
-            break;
-          }
-          case 50: {
-            CategoryIncludingBrandNotification = input.ReadString();
-            break;
-          }
-          case 58: {
-            VpnRequiredForcedNotification = input.ReadString();
-            break;
-          }
-          case 64: {
+          case 8: {
             SilentMode = input.ReadBool();
             break;
           }
-          case 72: {
+          case 16: {
             AvStartFinishScan = input.ReadBool();
             break;
           }
-          case 80: {
+          case 24: {
             Vpn = input.ReadBool();
             break;
           }
-          case 88: {
+          case 32: {
             Wifi = input.ReadBool();
             break;
           }
-          case 96: {
+          case 40: {
             Offers = input.ReadBool();
             break;
           }
-          case 104: {
+          case 48: {
             ShowBadgeSecurityRoundup = input.ReadBool();
             break;
           }
-          case 112: {
+          case 56: {
             PasswordVaultAutoLock = input.ReadBool();
             break;
           }
@@ -2202,7 +1916,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public CheckEmailLicenseRequest(CheckEmailLicenseRequest other) : this() {
-      emailAddressHash_ = other.emailAddressHash_;
       email_ = other.email_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
@@ -2213,23 +1926,8 @@ namespace Ipc.Protos.SSApp {
       return new CheckEmailLicenseRequest(this);
     }
 
-    /// <summary>Field number for the "EmailAddressHash" field.</summary>
-    public const int EmailAddressHashFieldNumber = 1;
-    private string emailAddressHash_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string EmailAddressHash {
-      get { return emailAddressHash_; }
-      set {
-        emailAddressHash_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
     /// <summary>Field number for the "Email" field.</summary>
-    public const int EmailFieldNumber = 2;
+    public const int EmailFieldNumber = 1;
     private string email_ = "";
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -2255,7 +1953,6 @@ namespace Ipc.Protos.SSApp {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (EmailAddressHash != other.EmailAddressHash) return false;
       if (Email != other.Email) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
@@ -2264,7 +1961,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (EmailAddressHash.Length != 0) hash ^= EmailAddressHash.GetHashCode();
       if (Email.Length != 0) hash ^= Email.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
@@ -2284,12 +1980,8 @@ namespace Ipc.Protos.SSApp {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (EmailAddressHash.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(EmailAddressHash);
-      }
       if (Email.Length != 0) {
-        output.WriteRawTag(18);
+        output.WriteRawTag(10);
         output.WriteString(Email);
       }
       if (_unknownFields != null) {
@@ -2302,12 +1994,8 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (EmailAddressHash.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(EmailAddressHash);
-      }
       if (Email.Length != 0) {
-        output.WriteRawTag(18);
+        output.WriteRawTag(10);
         output.WriteString(Email);
       }
       if (_unknownFields != null) {
@@ -2320,9 +2008,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (EmailAddressHash.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(EmailAddressHash);
-      }
       if (Email.Length != 0) {
         size += 1 + pb::CodedOutputStream.ComputeStringSize(Email);
       }
@@ -2337,9 +2022,6 @@ namespace Ipc.Protos.SSApp {
     public void MergeFrom(CheckEmailLicenseRequest other) {
       if (other == null) {
         return;
-      }
-      if (other.EmailAddressHash.Length != 0) {
-        EmailAddressHash = other.EmailAddressHash;
       }
       if (other.Email.Length != 0) {
         Email = other.Email;
@@ -2364,10 +2046,6 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
           case 10: {
-            EmailAddressHash = input.ReadString();
-            break;
-          }
-          case 18: {
             Email = input.ReadString();
             break;
           }
@@ -2391,10 +2069,6 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
           case 10: {
-            EmailAddressHash = input.ReadString();
-            break;
-          }
-          case 18: {
             Email = input.ReadString();
             break;
           }
@@ -3778,7 +3452,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public CheckEmailLicenseResponse(CheckEmailLicenseResponse other) : this() {
-      emailAllowed_ = other.emailAllowed_;
       isSuccess_ = other.isSuccess_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
@@ -3789,23 +3462,8 @@ namespace Ipc.Protos.SSApp {
       return new CheckEmailLicenseResponse(this);
     }
 
-    /// <summary>Field number for the "EmailAllowed" field.</summary>
-    public const int EmailAllowedFieldNumber = 1;
-    private string emailAllowed_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string EmailAllowed {
-      get { return emailAllowed_; }
-      set {
-        emailAllowed_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
     /// <summary>Field number for the "IsSuccess" field.</summary>
-    public const int IsSuccessFieldNumber = 2;
+    public const int IsSuccessFieldNumber = 1;
     private bool isSuccess_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -3831,7 +3489,6 @@ namespace Ipc.Protos.SSApp {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (EmailAllowed != other.EmailAllowed) return false;
       if (IsSuccess != other.IsSuccess) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
@@ -3840,7 +3497,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (EmailAllowed.Length != 0) hash ^= EmailAllowed.GetHashCode();
       if (IsSuccess != false) hash ^= IsSuccess.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
@@ -3860,12 +3516,8 @@ namespace Ipc.Protos.SSApp {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (EmailAllowed.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(EmailAllowed);
-      }
       if (IsSuccess != false) {
-        output.WriteRawTag(16);
+        output.WriteRawTag(8);
         output.WriteBool(IsSuccess);
       }
       if (_unknownFields != null) {
@@ -3878,12 +3530,8 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (EmailAllowed.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(EmailAllowed);
-      }
       if (IsSuccess != false) {
-        output.WriteRawTag(16);
+        output.WriteRawTag(8);
         output.WriteBool(IsSuccess);
       }
       if (_unknownFields != null) {
@@ -3896,9 +3544,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (EmailAllowed.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(EmailAllowed);
-      }
       if (IsSuccess != false) {
         size += 1 + 1;
       }
@@ -3913,9 +3558,6 @@ namespace Ipc.Protos.SSApp {
     public void MergeFrom(CheckEmailLicenseResponse other) {
       if (other == null) {
         return;
-      }
-      if (other.EmailAllowed.Length != 0) {
-        EmailAllowed = other.EmailAllowed;
       }
       if (other.IsSuccess != false) {
         IsSuccess = other.IsSuccess;
@@ -3939,11 +3581,7 @@ namespace Ipc.Protos.SSApp {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
-          case 10: {
-            EmailAllowed = input.ReadString();
-            break;
-          }
-          case 16: {
+          case 8: {
             IsSuccess = input.ReadBool();
             break;
           }
@@ -3966,11 +3604,7 @@ namespace Ipc.Protos.SSApp {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
-          case 10: {
-            EmailAllowed = input.ReadString();
-            break;
-          }
-          case 16: {
+          case 8: {
             IsSuccess = input.ReadBool();
             break;
           }
@@ -4228,9 +3862,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "PlanCode" field.</summary>
     public const int PlanCodeFieldNumber = 1;
     private string planCode_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string PlanCode {
@@ -4434,6 +4065,7 @@ namespace Ipc.Protos.SSApp {
   {
     private static readonly pb::MessageParser<AgreedTerms> _parser = new pb::MessageParser<AgreedTerms>(() => new AgreedTerms());
     private pb::UnknownFieldSet _unknownFields;
+    private int _hasBits0;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public static pb::MessageParser<AgreedTerms> Parser { get { return _parser; } }
@@ -4461,11 +4093,15 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public AgreedTerms(AgreedTerms other) : this() {
-      isAgreed_ = other.isAgreed_;
-      shownText_ = other.shownText_;
-      agreedTimestamp_ = other.agreedTimestamp_;
-      version_ = other.version_;
-      locale_ = other.locale_;
+      _hasBits0 = other._hasBits0;
+      location_ = other.location_;
+      text_ = other.text_;
+      shownTimestamp_ = other.shownTimestamp_;
+      checkedTimestamp_ = other.checkedTimestamp_;
+      uncheckedTimestamp_ = other.uncheckedTimestamp_;
+      deltaShown_ = other.deltaShown_;
+      deltaChecked_ = other.deltaChecked_;
+      deltaUnchecked_ = other.deltaUnchecked_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -4475,79 +4111,130 @@ namespace Ipc.Protos.SSApp {
       return new AgreedTerms(this);
     }
 
-    /// <summary>Field number for the "IsAgreed" field.</summary>
-    public const int IsAgreedFieldNumber = 1;
-    private bool isAgreed_;
-    /// <summary>
-    /// ?
-    /// </summary>
+    /// <summary>Field number for the "Location" field.</summary>
+    public const int LocationFieldNumber = 1;
+    private string location_ = "";
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public bool IsAgreed {
-      get { return isAgreed_; }
+    public string Location {
+      get { return location_; }
       set {
-        isAgreed_ = value;
+        location_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
       }
     }
 
-    /// <summary>Field number for the "ShownText" field.</summary>
-    public const int ShownTextFieldNumber = 2;
-    private string shownText_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    /// <summary>Field number for the "Text" field.</summary>
+    public const int TextFieldNumber = 2;
+    private string text_ = "";
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string ShownText {
-      get { return shownText_; }
+    public string Text {
+      get { return text_; }
       set {
-        shownText_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        text_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
       }
     }
 
-    /// <summary>Field number for the "AgreedTimestamp" field.</summary>
-    public const int AgreedTimestampFieldNumber = 3;
-    private long agreedTimestamp_;
-    /// <summary>
-    /// ?
-    /// </summary>
+    /// <summary>Field number for the "ShownTimestamp" field.</summary>
+    public const int ShownTimestampFieldNumber = 3;
+    private long shownTimestamp_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public long AgreedTimestamp {
-      get { return agreedTimestamp_; }
+    public long ShownTimestamp {
+      get { return shownTimestamp_; }
       set {
-        agreedTimestamp_ = value;
+        shownTimestamp_ = value;
       }
     }
 
-    /// <summary>Field number for the "Version" field.</summary>
-    public const int VersionFieldNumber = 4;
-    private string version_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    /// <summary>Field number for the "CheckedTimestamp" field.</summary>
+    public const int CheckedTimestampFieldNumber = 4;
+    private long checkedTimestamp_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string Version {
-      get { return version_; }
+    public long CheckedTimestamp {
+      get { return checkedTimestamp_; }
       set {
-        version_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        checkedTimestamp_ = value;
       }
     }
 
-    /// <summary>Field number for the "Locale" field.</summary>
-    public const int LocaleFieldNumber = 5;
-    private string locale_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    /// <summary>Field number for the "UncheckedTimestamp" field.</summary>
+    public const int UncheckedTimestampFieldNumber = 5;
+    private long uncheckedTimestamp_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string Locale {
-      get { return locale_; }
+    public long UncheckedTimestamp {
+      get { return uncheckedTimestamp_; }
       set {
-        locale_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        uncheckedTimestamp_ = value;
       }
+    }
+
+    /// <summary>Field number for the "DeltaShown" field.</summary>
+    public const int DeltaShownFieldNumber = 6;
+    private int deltaShown_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int DeltaShown {
+      get { return deltaShown_; }
+      set {
+        deltaShown_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "DeltaChecked" field.</summary>
+    public const int DeltaCheckedFieldNumber = 7;
+    private readonly static int DeltaCheckedDefaultValue = 0;
+
+    private int deltaChecked_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int DeltaChecked {
+      get { if ((_hasBits0 & 1) != 0) { return deltaChecked_; } else { return DeltaCheckedDefaultValue; } }
+      set {
+        _hasBits0 |= 1;
+        deltaChecked_ = value;
+      }
+    }
+    /// <summary>Gets whether the "DeltaChecked" field is set</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool HasDeltaChecked {
+      get { return (_hasBits0 & 1) != 0; }
+    }
+    /// <summary>Clears the value of the "DeltaChecked" field</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void ClearDeltaChecked() {
+      _hasBits0 &= ~1;
+    }
+
+    /// <summary>Field number for the "DeltaUnchecked" field.</summary>
+    public const int DeltaUncheckedFieldNumber = 8;
+    private readonly static int DeltaUncheckedDefaultValue = 0;
+
+    private int deltaUnchecked_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int DeltaUnchecked {
+      get { if ((_hasBits0 & 2) != 0) { return deltaUnchecked_; } else { return DeltaUncheckedDefaultValue; } }
+      set {
+        _hasBits0 |= 2;
+        deltaUnchecked_ = value;
+      }
+    }
+    /// <summary>Gets whether the "DeltaUnchecked" field is set</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool HasDeltaUnchecked {
+      get { return (_hasBits0 & 2) != 0; }
+    }
+    /// <summary>Clears the value of the "DeltaUnchecked" field</summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void ClearDeltaUnchecked() {
+      _hasBits0 &= ~2;
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -4565,11 +4252,14 @@ namespace Ipc.Protos.SSApp {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (IsAgreed != other.IsAgreed) return false;
-      if (ShownText != other.ShownText) return false;
-      if (AgreedTimestamp != other.AgreedTimestamp) return false;
-      if (Version != other.Version) return false;
-      if (Locale != other.Locale) return false;
+      if (Location != other.Location) return false;
+      if (Text != other.Text) return false;
+      if (ShownTimestamp != other.ShownTimestamp) return false;
+      if (CheckedTimestamp != other.CheckedTimestamp) return false;
+      if (UncheckedTimestamp != other.UncheckedTimestamp) return false;
+      if (DeltaShown != other.DeltaShown) return false;
+      if (DeltaChecked != other.DeltaChecked) return false;
+      if (DeltaUnchecked != other.DeltaUnchecked) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -4577,11 +4267,14 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (IsAgreed != false) hash ^= IsAgreed.GetHashCode();
-      if (ShownText.Length != 0) hash ^= ShownText.GetHashCode();
-      if (AgreedTimestamp != 0L) hash ^= AgreedTimestamp.GetHashCode();
-      if (Version.Length != 0) hash ^= Version.GetHashCode();
-      if (Locale.Length != 0) hash ^= Locale.GetHashCode();
+      if (Location.Length != 0) hash ^= Location.GetHashCode();
+      if (Text.Length != 0) hash ^= Text.GetHashCode();
+      if (ShownTimestamp != 0L) hash ^= ShownTimestamp.GetHashCode();
+      if (CheckedTimestamp != 0L) hash ^= CheckedTimestamp.GetHashCode();
+      if (UncheckedTimestamp != 0L) hash ^= UncheckedTimestamp.GetHashCode();
+      if (DeltaShown != 0) hash ^= DeltaShown.GetHashCode();
+      if (HasDeltaChecked) hash ^= DeltaChecked.GetHashCode();
+      if (HasDeltaUnchecked) hash ^= DeltaUnchecked.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -4600,25 +4293,37 @@ namespace Ipc.Protos.SSApp {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (IsAgreed != false) {
-        output.WriteRawTag(8);
-        output.WriteBool(IsAgreed);
+      if (Location.Length != 0) {
+        output.WriteRawTag(10);
+        output.WriteString(Location);
       }
-      if (ShownText.Length != 0) {
+      if (Text.Length != 0) {
         output.WriteRawTag(18);
-        output.WriteString(ShownText);
+        output.WriteString(Text);
       }
-      if (AgreedTimestamp != 0L) {
+      if (ShownTimestamp != 0L) {
         output.WriteRawTag(24);
-        output.WriteInt64(AgreedTimestamp);
+        output.WriteInt64(ShownTimestamp);
       }
-      if (Version.Length != 0) {
-        output.WriteRawTag(34);
-        output.WriteString(Version);
+      if (CheckedTimestamp != 0L) {
+        output.WriteRawTag(32);
+        output.WriteInt64(CheckedTimestamp);
       }
-      if (Locale.Length != 0) {
-        output.WriteRawTag(42);
-        output.WriteString(Locale);
+      if (UncheckedTimestamp != 0L) {
+        output.WriteRawTag(40);
+        output.WriteInt64(UncheckedTimestamp);
+      }
+      if (DeltaShown != 0) {
+        output.WriteRawTag(48);
+        output.WriteInt32(DeltaShown);
+      }
+      if (HasDeltaChecked) {
+        output.WriteRawTag(56);
+        output.WriteInt32(DeltaChecked);
+      }
+      if (HasDeltaUnchecked) {
+        output.WriteRawTag(64);
+        output.WriteInt32(DeltaUnchecked);
       }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
@@ -4630,25 +4335,37 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (IsAgreed != false) {
-        output.WriteRawTag(8);
-        output.WriteBool(IsAgreed);
+      if (Location.Length != 0) {
+        output.WriteRawTag(10);
+        output.WriteString(Location);
       }
-      if (ShownText.Length != 0) {
+      if (Text.Length != 0) {
         output.WriteRawTag(18);
-        output.WriteString(ShownText);
+        output.WriteString(Text);
       }
-      if (AgreedTimestamp != 0L) {
+      if (ShownTimestamp != 0L) {
         output.WriteRawTag(24);
-        output.WriteInt64(AgreedTimestamp);
+        output.WriteInt64(ShownTimestamp);
       }
-      if (Version.Length != 0) {
-        output.WriteRawTag(34);
-        output.WriteString(Version);
+      if (CheckedTimestamp != 0L) {
+        output.WriteRawTag(32);
+        output.WriteInt64(CheckedTimestamp);
       }
-      if (Locale.Length != 0) {
-        output.WriteRawTag(42);
-        output.WriteString(Locale);
+      if (UncheckedTimestamp != 0L) {
+        output.WriteRawTag(40);
+        output.WriteInt64(UncheckedTimestamp);
+      }
+      if (DeltaShown != 0) {
+        output.WriteRawTag(48);
+        output.WriteInt32(DeltaShown);
+      }
+      if (HasDeltaChecked) {
+        output.WriteRawTag(56);
+        output.WriteInt32(DeltaChecked);
+      }
+      if (HasDeltaUnchecked) {
+        output.WriteRawTag(64);
+        output.WriteInt32(DeltaUnchecked);
       }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
@@ -4660,20 +4377,29 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (IsAgreed != false) {
-        size += 1 + 1;
+      if (Location.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(Location);
       }
-      if (ShownText.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(ShownText);
+      if (Text.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(Text);
       }
-      if (AgreedTimestamp != 0L) {
-        size += 1 + pb::CodedOutputStream.ComputeInt64Size(AgreedTimestamp);
+      if (ShownTimestamp != 0L) {
+        size += 1 + pb::CodedOutputStream.ComputeInt64Size(ShownTimestamp);
       }
-      if (Version.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Version);
+      if (CheckedTimestamp != 0L) {
+        size += 1 + pb::CodedOutputStream.ComputeInt64Size(CheckedTimestamp);
       }
-      if (Locale.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Locale);
+      if (UncheckedTimestamp != 0L) {
+        size += 1 + pb::CodedOutputStream.ComputeInt64Size(UncheckedTimestamp);
+      }
+      if (DeltaShown != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeInt32Size(DeltaShown);
+      }
+      if (HasDeltaChecked) {
+        size += 1 + pb::CodedOutputStream.ComputeInt32Size(DeltaChecked);
+      }
+      if (HasDeltaUnchecked) {
+        size += 1 + pb::CodedOutputStream.ComputeInt32Size(DeltaUnchecked);
       }
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
@@ -4687,20 +4413,29 @@ namespace Ipc.Protos.SSApp {
       if (other == null) {
         return;
       }
-      if (other.IsAgreed != false) {
-        IsAgreed = other.IsAgreed;
+      if (other.Location.Length != 0) {
+        Location = other.Location;
       }
-      if (other.ShownText.Length != 0) {
-        ShownText = other.ShownText;
+      if (other.Text.Length != 0) {
+        Text = other.Text;
       }
-      if (other.AgreedTimestamp != 0L) {
-        AgreedTimestamp = other.AgreedTimestamp;
+      if (other.ShownTimestamp != 0L) {
+        ShownTimestamp = other.ShownTimestamp;
       }
-      if (other.Version.Length != 0) {
-        Version = other.Version;
+      if (other.CheckedTimestamp != 0L) {
+        CheckedTimestamp = other.CheckedTimestamp;
       }
-      if (other.Locale.Length != 0) {
-        Locale = other.Locale;
+      if (other.UncheckedTimestamp != 0L) {
+        UncheckedTimestamp = other.UncheckedTimestamp;
+      }
+      if (other.DeltaShown != 0) {
+        DeltaShown = other.DeltaShown;
+      }
+      if (other.HasDeltaChecked) {
+        DeltaChecked = other.DeltaChecked;
+      }
+      if (other.HasDeltaUnchecked) {
+        DeltaUnchecked = other.DeltaUnchecked;
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
@@ -4721,24 +4456,36 @@ namespace Ipc.Protos.SSApp {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
-          case 8: {
-            IsAgreed = input.ReadBool();
+          case 10: {
+            Location = input.ReadString();
             break;
           }
           case 18: {
-            ShownText = input.ReadString();
+            Text = input.ReadString();
             break;
           }
           case 24: {
-            AgreedTimestamp = input.ReadInt64();
+            ShownTimestamp = input.ReadInt64();
             break;
           }
-          case 34: {
-            Version = input.ReadString();
+          case 32: {
+            CheckedTimestamp = input.ReadInt64();
             break;
           }
-          case 42: {
-            Locale = input.ReadString();
+          case 40: {
+            UncheckedTimestamp = input.ReadInt64();
+            break;
+          }
+          case 48: {
+            DeltaShown = input.ReadInt32();
+            break;
+          }
+          case 56: {
+            DeltaChecked = input.ReadInt32();
+            break;
+          }
+          case 64: {
+            DeltaUnchecked = input.ReadInt32();
             break;
           }
         }
@@ -4760,24 +4507,36 @@ namespace Ipc.Protos.SSApp {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
-          case 8: {
-            IsAgreed = input.ReadBool();
+          case 10: {
+            Location = input.ReadString();
             break;
           }
           case 18: {
-            ShownText = input.ReadString();
+            Text = input.ReadString();
             break;
           }
           case 24: {
-            AgreedTimestamp = input.ReadInt64();
+            ShownTimestamp = input.ReadInt64();
             break;
           }
-          case 34: {
-            Version = input.ReadString();
+          case 32: {
+            CheckedTimestamp = input.ReadInt64();
             break;
           }
-          case 42: {
-            Locale = input.ReadString();
+          case 40: {
+            UncheckedTimestamp = input.ReadInt64();
+            break;
+          }
+          case 48: {
+            DeltaShown = input.ReadInt32();
+            break;
+          }
+          case 56: {
+            DeltaChecked = input.ReadInt32();
+            break;
+          }
+          case 64: {
+            DeltaUnchecked = input.ReadInt32();
             break;
           }
         }
@@ -16009,7 +15768,7 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public PreferencesResponse(PreferencesResponse other) : this() {
-      userPreferences_ = other.userPreferences_;
+      userPreferences_ = other.userPreferences_ != null ? other.userPreferences_.Clone() : null;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -16021,16 +15780,13 @@ namespace Ipc.Protos.SSApp {
 
     /// <summary>Field number for the "UserPreferences" field.</summary>
     public const int UserPreferencesFieldNumber = 1;
-    private string userPreferences_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    private global::Ipc.Protos.SSApp.UserPreferences userPreferences_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string UserPreferences {
+    public global::Ipc.Protos.SSApp.UserPreferences UserPreferences {
       get { return userPreferences_; }
       set {
-        userPreferences_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        userPreferences_ = value;
       }
     }
 
@@ -16049,7 +15805,7 @@ namespace Ipc.Protos.SSApp {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (UserPreferences != other.UserPreferences) return false;
+      if (!object.Equals(UserPreferences, other.UserPreferences)) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -16057,7 +15813,7 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (UserPreferences.Length != 0) hash ^= UserPreferences.GetHashCode();
+      if (userPreferences_ != null) hash ^= UserPreferences.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -16076,9 +15832,9 @@ namespace Ipc.Protos.SSApp {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (UserPreferences.Length != 0) {
+      if (userPreferences_ != null) {
         output.WriteRawTag(10);
-        output.WriteString(UserPreferences);
+        output.WriteMessage(UserPreferences);
       }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
@@ -16090,9 +15846,9 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (UserPreferences.Length != 0) {
+      if (userPreferences_ != null) {
         output.WriteRawTag(10);
-        output.WriteString(UserPreferences);
+        output.WriteMessage(UserPreferences);
       }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
@@ -16104,8 +15860,8 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (UserPreferences.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(UserPreferences);
+      if (userPreferences_ != null) {
+        size += 1 + pb::CodedOutputStream.ComputeMessageSize(UserPreferences);
       }
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
@@ -16119,8 +15875,11 @@ namespace Ipc.Protos.SSApp {
       if (other == null) {
         return;
       }
-      if (other.UserPreferences.Length != 0) {
-        UserPreferences = other.UserPreferences;
+      if (other.userPreferences_ != null) {
+        if (userPreferences_ == null) {
+          UserPreferences = new global::Ipc.Protos.SSApp.UserPreferences();
+        }
+        UserPreferences.MergeFrom(other.UserPreferences);
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
@@ -16142,7 +15901,10 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
           case 10: {
-            UserPreferences = input.ReadString();
+            if (userPreferences_ == null) {
+              UserPreferences = new global::Ipc.Protos.SSApp.UserPreferences();
+            }
+            input.ReadMessage(UserPreferences);
             break;
           }
         }
@@ -16165,7 +15927,10 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
           case 10: {
-            UserPreferences = input.ReadString();
+            if (userPreferences_ == null) {
+              UserPreferences = new global::Ipc.Protos.SSApp.UserPreferences();
+            }
+            input.ReadMessage(UserPreferences);
             break;
           }
         }
@@ -16371,7 +16136,7 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public UiStateResponse(UiStateResponse other) : this() {
-      uiState_ = other.uiState_;
+      uiState_ = other.uiState_ != null ? other.uiState_.Clone() : null;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -16383,16 +16148,13 @@ namespace Ipc.Protos.SSApp {
 
     /// <summary>Field number for the "UiState" field.</summary>
     public const int UiStateFieldNumber = 1;
-    private string uiState_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    private global::Ipc.Protos.SSApp.UIState uiState_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string UiState {
+    public global::Ipc.Protos.SSApp.UIState UiState {
       get { return uiState_; }
       set {
-        uiState_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        uiState_ = value;
       }
     }
 
@@ -16411,7 +16173,7 @@ namespace Ipc.Protos.SSApp {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (UiState != other.UiState) return false;
+      if (!object.Equals(UiState, other.UiState)) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -16419,7 +16181,7 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (UiState.Length != 0) hash ^= UiState.GetHashCode();
+      if (uiState_ != null) hash ^= UiState.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -16438,9 +16200,9 @@ namespace Ipc.Protos.SSApp {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (UiState.Length != 0) {
+      if (uiState_ != null) {
         output.WriteRawTag(10);
-        output.WriteString(UiState);
+        output.WriteMessage(UiState);
       }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
@@ -16452,9 +16214,9 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (UiState.Length != 0) {
+      if (uiState_ != null) {
         output.WriteRawTag(10);
-        output.WriteString(UiState);
+        output.WriteMessage(UiState);
       }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
@@ -16466,8 +16228,8 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (UiState.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(UiState);
+      if (uiState_ != null) {
+        size += 1 + pb::CodedOutputStream.ComputeMessageSize(UiState);
       }
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
@@ -16481,8 +16243,11 @@ namespace Ipc.Protos.SSApp {
       if (other == null) {
         return;
       }
-      if (other.UiState.Length != 0) {
-        UiState = other.UiState;
+      if (other.uiState_ != null) {
+        if (uiState_ == null) {
+          UiState = new global::Ipc.Protos.SSApp.UIState();
+        }
+        UiState.MergeFrom(other.UiState);
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
@@ -16504,7 +16269,10 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
           case 10: {
-            UiState = input.ReadString();
+            if (uiState_ == null) {
+              UiState = new global::Ipc.Protos.SSApp.UIState();
+            }
+            input.ReadMessage(UiState);
             break;
           }
         }
@@ -16527,7 +16295,10 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
           case 10: {
-            UiState = input.ReadString();
+            if (uiState_ == null) {
+              UiState = new global::Ipc.Protos.SSApp.UIState();
+            }
+            input.ReadMessage(UiState);
             break;
           }
         }
@@ -18111,7 +17882,7 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public LoginSignupResponse(LoginSignupResponse other) : this() {
-      account_ = other.account_;
+      account_ = other.account_ != null ? other.account_.Clone() : null;
       success_ = other.success_;
       wasSignUp_ = other.wasSignUp_;
       error_ = other.error_;
@@ -18126,16 +17897,13 @@ namespace Ipc.Protos.SSApp {
 
     /// <summary>Field number for the "Account" field.</summary>
     public const int AccountFieldNumber = 1;
-    private string account_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    private global::Ipc.Protos.SSApp.Account account_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string Account {
+    public global::Ipc.Protos.SSApp.Account Account {
       get { return account_; }
       set {
-        account_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        account_ = value;
       }
     }
 
@@ -18166,9 +17934,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "Error" field.</summary>
     public const int ErrorFieldNumber = 4;
     private string error_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string Error {
@@ -18193,7 +17958,7 @@ namespace Ipc.Protos.SSApp {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (Account != other.Account) return false;
+      if (!object.Equals(Account, other.Account)) return false;
       if (Success != other.Success) return false;
       if (WasSignUp != other.WasSignUp) return false;
       if (Error != other.Error) return false;
@@ -18204,7 +17969,7 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (Account.Length != 0) hash ^= Account.GetHashCode();
+      if (account_ != null) hash ^= Account.GetHashCode();
       if (Success != false) hash ^= Success.GetHashCode();
       if (WasSignUp != false) hash ^= WasSignUp.GetHashCode();
       if (Error.Length != 0) hash ^= Error.GetHashCode();
@@ -18226,9 +17991,9 @@ namespace Ipc.Protos.SSApp {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (Account.Length != 0) {
+      if (account_ != null) {
         output.WriteRawTag(10);
-        output.WriteString(Account);
+        output.WriteMessage(Account);
       }
       if (Success != false) {
         output.WriteRawTag(16);
@@ -18252,9 +18017,9 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (Account.Length != 0) {
+      if (account_ != null) {
         output.WriteRawTag(10);
-        output.WriteString(Account);
+        output.WriteMessage(Account);
       }
       if (Success != false) {
         output.WriteRawTag(16);
@@ -18278,8 +18043,8 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (Account.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Account);
+      if (account_ != null) {
+        size += 1 + pb::CodedOutputStream.ComputeMessageSize(Account);
       }
       if (Success != false) {
         size += 1 + 1;
@@ -18302,8 +18067,11 @@ namespace Ipc.Protos.SSApp {
       if (other == null) {
         return;
       }
-      if (other.Account.Length != 0) {
-        Account = other.Account;
+      if (other.account_ != null) {
+        if (account_ == null) {
+          Account = new global::Ipc.Protos.SSApp.Account();
+        }
+        Account.MergeFrom(other.Account);
       }
       if (other.Success != false) {
         Success = other.Success;
@@ -18334,7 +18102,10 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
           case 10: {
-            Account = input.ReadString();
+            if (account_ == null) {
+              Account = new global::Ipc.Protos.SSApp.Account();
+            }
+            input.ReadMessage(Account);
             break;
           }
           case 16: {
@@ -18369,7 +18140,10 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
           case 10: {
-            Account = input.ReadString();
+            if (account_ == null) {
+              Account = new global::Ipc.Protos.SSApp.Account();
+            }
+            input.ReadMessage(Account);
             break;
           }
           case 16: {
@@ -18624,8 +18398,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public RateWindowShownRequest(RateWindowShownRequest other) : this() {
-      rateWindowShownCount_ = other.rateWindowShownCount_;
-      rateWindowShownUtc_ = other.rateWindowShownUtc_;
       rateUsShowCount_ = other.rateUsShowCount_;
       rateUsShownUtc_ = other.rateUsShownUtc_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
@@ -18637,38 +18409,8 @@ namespace Ipc.Protos.SSApp {
       return new RateWindowShownRequest(this);
     }
 
-    /// <summary>Field number for the "RateWindowShownCount" field.</summary>
-    public const int RateWindowShownCountFieldNumber = 1;
-    private int rateWindowShownCount_;
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public int RateWindowShownCount {
-      get { return rateWindowShownCount_; }
-      set {
-        rateWindowShownCount_ = value;
-      }
-    }
-
-    /// <summary>Field number for the "RateWindowShownUtc" field.</summary>
-    public const int RateWindowShownUtcFieldNumber = 2;
-    private long rateWindowShownUtc_;
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public long RateWindowShownUtc {
-      get { return rateWindowShownUtc_; }
-      set {
-        rateWindowShownUtc_ = value;
-      }
-    }
-
     /// <summary>Field number for the "RateUsShowCount" field.</summary>
-    public const int RateUsShowCountFieldNumber = 3;
+    public const int RateUsShowCountFieldNumber = 1;
     private int rateUsShowCount_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -18680,7 +18422,7 @@ namespace Ipc.Protos.SSApp {
     }
 
     /// <summary>Field number for the "RateUsShownUtc" field.</summary>
-    public const int RateUsShownUtcFieldNumber = 4;
+    public const int RateUsShownUtcFieldNumber = 2;
     private long rateUsShownUtc_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -18706,8 +18448,6 @@ namespace Ipc.Protos.SSApp {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (RateWindowShownCount != other.RateWindowShownCount) return false;
-      if (RateWindowShownUtc != other.RateWindowShownUtc) return false;
       if (RateUsShowCount != other.RateUsShowCount) return false;
       if (RateUsShownUtc != other.RateUsShownUtc) return false;
       return Equals(_unknownFields, other._unknownFields);
@@ -18717,8 +18457,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (RateWindowShownCount != 0) hash ^= RateWindowShownCount.GetHashCode();
-      if (RateWindowShownUtc != 0L) hash ^= RateWindowShownUtc.GetHashCode();
       if (RateUsShowCount != 0) hash ^= RateUsShowCount.GetHashCode();
       if (RateUsShownUtc != 0L) hash ^= RateUsShownUtc.GetHashCode();
       if (_unknownFields != null) {
@@ -18739,20 +18477,12 @@ namespace Ipc.Protos.SSApp {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (RateWindowShownCount != 0) {
-        output.WriteRawTag(8);
-        output.WriteInt32(RateWindowShownCount);
-      }
-      if (RateWindowShownUtc != 0L) {
-        output.WriteRawTag(16);
-        output.WriteInt64(RateWindowShownUtc);
-      }
       if (RateUsShowCount != 0) {
-        output.WriteRawTag(24);
+        output.WriteRawTag(8);
         output.WriteInt32(RateUsShowCount);
       }
       if (RateUsShownUtc != 0L) {
-        output.WriteRawTag(32);
+        output.WriteRawTag(16);
         output.WriteInt64(RateUsShownUtc);
       }
       if (_unknownFields != null) {
@@ -18765,20 +18495,12 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (RateWindowShownCount != 0) {
-        output.WriteRawTag(8);
-        output.WriteInt32(RateWindowShownCount);
-      }
-      if (RateWindowShownUtc != 0L) {
-        output.WriteRawTag(16);
-        output.WriteInt64(RateWindowShownUtc);
-      }
       if (RateUsShowCount != 0) {
-        output.WriteRawTag(24);
+        output.WriteRawTag(8);
         output.WriteInt32(RateUsShowCount);
       }
       if (RateUsShownUtc != 0L) {
-        output.WriteRawTag(32);
+        output.WriteRawTag(16);
         output.WriteInt64(RateUsShownUtc);
       }
       if (_unknownFields != null) {
@@ -18791,12 +18513,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (RateWindowShownCount != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(RateWindowShownCount);
-      }
-      if (RateWindowShownUtc != 0L) {
-        size += 1 + pb::CodedOutputStream.ComputeInt64Size(RateWindowShownUtc);
-      }
       if (RateUsShowCount != 0) {
         size += 1 + pb::CodedOutputStream.ComputeInt32Size(RateUsShowCount);
       }
@@ -18814,12 +18530,6 @@ namespace Ipc.Protos.SSApp {
     public void MergeFrom(RateWindowShownRequest other) {
       if (other == null) {
         return;
-      }
-      if (other.RateWindowShownCount != 0) {
-        RateWindowShownCount = other.RateWindowShownCount;
-      }
-      if (other.RateWindowShownUtc != 0L) {
-        RateWindowShownUtc = other.RateWindowShownUtc;
       }
       if (other.RateUsShowCount != 0) {
         RateUsShowCount = other.RateUsShowCount;
@@ -18847,18 +18557,10 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
           case 8: {
-            RateWindowShownCount = input.ReadInt32();
-            break;
-          }
-          case 16: {
-            RateWindowShownUtc = input.ReadInt64();
-            break;
-          }
-          case 24: {
             RateUsShowCount = input.ReadInt32();
             break;
           }
-          case 32: {
+          case 16: {
             RateUsShownUtc = input.ReadInt64();
             break;
           }
@@ -18882,18 +18584,10 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
           case 8: {
-            RateWindowShownCount = input.ReadInt32();
-            break;
-          }
-          case 16: {
-            RateWindowShownUtc = input.ReadInt64();
-            break;
-          }
-          case 24: {
             RateUsShowCount = input.ReadInt32();
             break;
           }
-          case 32: {
+          case 16: {
             RateUsShownUtc = input.ReadInt64();
             break;
           }
@@ -19533,8 +19227,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public SetBreachTimeStampRequest(SetBreachTimeStampRequest other) : this() {
-      breachId_ = other.breachId_;
-      breachUtc_ = other.breachUtc_;
       breachEmail_ = other.breachEmail_;
       breachTimeStamp_ = other.breachTimeStamp_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
@@ -19546,38 +19238,8 @@ namespace Ipc.Protos.SSApp {
       return new SetBreachTimeStampRequest(this);
     }
 
-    /// <summary>Field number for the "BreachId" field.</summary>
-    public const int BreachIdFieldNumber = 1;
-    private string breachId_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string BreachId {
-      get { return breachId_; }
-      set {
-        breachId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
-    /// <summary>Field number for the "BreachUtc" field.</summary>
-    public const int BreachUtcFieldNumber = 2;
-    private long breachUtc_;
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public long BreachUtc {
-      get { return breachUtc_; }
-      set {
-        breachUtc_ = value;
-      }
-    }
-
     /// <summary>Field number for the "BreachEmail" field.</summary>
-    public const int BreachEmailFieldNumber = 3;
+    public const int BreachEmailFieldNumber = 1;
     private string breachEmail_ = "";
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -19589,7 +19251,7 @@ namespace Ipc.Protos.SSApp {
     }
 
     /// <summary>Field number for the "BreachTimeStamp" field.</summary>
-    public const int BreachTimeStampFieldNumber = 4;
+    public const int BreachTimeStampFieldNumber = 2;
     private long breachTimeStamp_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -19615,8 +19277,6 @@ namespace Ipc.Protos.SSApp {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (BreachId != other.BreachId) return false;
-      if (BreachUtc != other.BreachUtc) return false;
       if (BreachEmail != other.BreachEmail) return false;
       if (BreachTimeStamp != other.BreachTimeStamp) return false;
       return Equals(_unknownFields, other._unknownFields);
@@ -19626,8 +19286,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (BreachId.Length != 0) hash ^= BreachId.GetHashCode();
-      if (BreachUtc != 0L) hash ^= BreachUtc.GetHashCode();
       if (BreachEmail.Length != 0) hash ^= BreachEmail.GetHashCode();
       if (BreachTimeStamp != 0L) hash ^= BreachTimeStamp.GetHashCode();
       if (_unknownFields != null) {
@@ -19648,20 +19306,12 @@ namespace Ipc.Protos.SSApp {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (BreachId.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(BreachId);
-      }
-      if (BreachUtc != 0L) {
-        output.WriteRawTag(16);
-        output.WriteInt64(BreachUtc);
-      }
       if (BreachEmail.Length != 0) {
-        output.WriteRawTag(26);
+        output.WriteRawTag(10);
         output.WriteString(BreachEmail);
       }
       if (BreachTimeStamp != 0L) {
-        output.WriteRawTag(32);
+        output.WriteRawTag(16);
         output.WriteInt64(BreachTimeStamp);
       }
       if (_unknownFields != null) {
@@ -19674,20 +19324,12 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (BreachId.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(BreachId);
-      }
-      if (BreachUtc != 0L) {
-        output.WriteRawTag(16);
-        output.WriteInt64(BreachUtc);
-      }
       if (BreachEmail.Length != 0) {
-        output.WriteRawTag(26);
+        output.WriteRawTag(10);
         output.WriteString(BreachEmail);
       }
       if (BreachTimeStamp != 0L) {
-        output.WriteRawTag(32);
+        output.WriteRawTag(16);
         output.WriteInt64(BreachTimeStamp);
       }
       if (_unknownFields != null) {
@@ -19700,12 +19342,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (BreachId.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(BreachId);
-      }
-      if (BreachUtc != 0L) {
-        size += 1 + pb::CodedOutputStream.ComputeInt64Size(BreachUtc);
-      }
       if (BreachEmail.Length != 0) {
         size += 1 + pb::CodedOutputStream.ComputeStringSize(BreachEmail);
       }
@@ -19723,12 +19359,6 @@ namespace Ipc.Protos.SSApp {
     public void MergeFrom(SetBreachTimeStampRequest other) {
       if (other == null) {
         return;
-      }
-      if (other.BreachId.Length != 0) {
-        BreachId = other.BreachId;
-      }
-      if (other.BreachUtc != 0L) {
-        BreachUtc = other.BreachUtc;
       }
       if (other.BreachEmail.Length != 0) {
         BreachEmail = other.BreachEmail;
@@ -19756,18 +19386,10 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
           case 10: {
-            BreachId = input.ReadString();
-            break;
-          }
-          case 16: {
-            BreachUtc = input.ReadInt64();
-            break;
-          }
-          case 26: {
             BreachEmail = input.ReadString();
             break;
           }
-          case 32: {
+          case 16: {
             BreachTimeStamp = input.ReadInt64();
             break;
           }
@@ -19791,18 +19413,10 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
           case 10: {
-            BreachId = input.ReadString();
-            break;
-          }
-          case 16: {
-            BreachUtc = input.ReadInt64();
-            break;
-          }
-          case 26: {
             BreachEmail = input.ReadString();
             break;
           }
-          case 32: {
+          case 16: {
             BreachTimeStamp = input.ReadInt64();
             break;
           }
@@ -23515,8 +23129,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public VerifyLinkEmailRequest(VerifyLinkEmailRequest other) : this() {
-      email_ = other.email_;
-      verificationCode_ = other.verificationCode_;
       sendToPrimaryEmail_ = other.sendToPrimaryEmail_;
       resendVerification_ = other.resendVerification_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
@@ -23528,38 +23140,8 @@ namespace Ipc.Protos.SSApp {
       return new VerifyLinkEmailRequest(this);
     }
 
-    /// <summary>Field number for the "Email" field.</summary>
-    public const int EmailFieldNumber = 1;
-    private string email_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string Email {
-      get { return email_; }
-      set {
-        email_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
-    /// <summary>Field number for the "VerificationCode" field.</summary>
-    public const int VerificationCodeFieldNumber = 2;
-    private string verificationCode_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string VerificationCode {
-      get { return verificationCode_; }
-      set {
-        verificationCode_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
     /// <summary>Field number for the "SendToPrimaryEmail" field.</summary>
-    public const int SendToPrimaryEmailFieldNumber = 3;
+    public const int SendToPrimaryEmailFieldNumber = 1;
     private bool sendToPrimaryEmail_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -23571,7 +23153,7 @@ namespace Ipc.Protos.SSApp {
     }
 
     /// <summary>Field number for the "ResendVerification" field.</summary>
-    public const int ResendVerificationFieldNumber = 4;
+    public const int ResendVerificationFieldNumber = 2;
     private bool resendVerification_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -23597,8 +23179,6 @@ namespace Ipc.Protos.SSApp {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (Email != other.Email) return false;
-      if (VerificationCode != other.VerificationCode) return false;
       if (SendToPrimaryEmail != other.SendToPrimaryEmail) return false;
       if (ResendVerification != other.ResendVerification) return false;
       return Equals(_unknownFields, other._unknownFields);
@@ -23608,8 +23188,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (Email.Length != 0) hash ^= Email.GetHashCode();
-      if (VerificationCode.Length != 0) hash ^= VerificationCode.GetHashCode();
       if (SendToPrimaryEmail != false) hash ^= SendToPrimaryEmail.GetHashCode();
       if (ResendVerification != false) hash ^= ResendVerification.GetHashCode();
       if (_unknownFields != null) {
@@ -23630,20 +23208,12 @@ namespace Ipc.Protos.SSApp {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (Email.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(Email);
-      }
-      if (VerificationCode.Length != 0) {
-        output.WriteRawTag(18);
-        output.WriteString(VerificationCode);
-      }
       if (SendToPrimaryEmail != false) {
-        output.WriteRawTag(24);
+        output.WriteRawTag(8);
         output.WriteBool(SendToPrimaryEmail);
       }
       if (ResendVerification != false) {
-        output.WriteRawTag(32);
+        output.WriteRawTag(16);
         output.WriteBool(ResendVerification);
       }
       if (_unknownFields != null) {
@@ -23656,20 +23226,12 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (Email.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(Email);
-      }
-      if (VerificationCode.Length != 0) {
-        output.WriteRawTag(18);
-        output.WriteString(VerificationCode);
-      }
       if (SendToPrimaryEmail != false) {
-        output.WriteRawTag(24);
+        output.WriteRawTag(8);
         output.WriteBool(SendToPrimaryEmail);
       }
       if (ResendVerification != false) {
-        output.WriteRawTag(32);
+        output.WriteRawTag(16);
         output.WriteBool(ResendVerification);
       }
       if (_unknownFields != null) {
@@ -23682,12 +23244,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (Email.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Email);
-      }
-      if (VerificationCode.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(VerificationCode);
-      }
       if (SendToPrimaryEmail != false) {
         size += 1 + 1;
       }
@@ -23705,12 +23261,6 @@ namespace Ipc.Protos.SSApp {
     public void MergeFrom(VerifyLinkEmailRequest other) {
       if (other == null) {
         return;
-      }
-      if (other.Email.Length != 0) {
-        Email = other.Email;
-      }
-      if (other.VerificationCode.Length != 0) {
-        VerificationCode = other.VerificationCode;
       }
       if (other.SendToPrimaryEmail != false) {
         SendToPrimaryEmail = other.SendToPrimaryEmail;
@@ -23737,19 +23287,11 @@ namespace Ipc.Protos.SSApp {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
-          case 10: {
-            Email = input.ReadString();
-            break;
-          }
-          case 18: {
-            VerificationCode = input.ReadString();
-            break;
-          }
-          case 24: {
+          case 8: {
             SendToPrimaryEmail = input.ReadBool();
             break;
           }
-          case 32: {
+          case 16: {
             ResendVerification = input.ReadBool();
             break;
           }
@@ -23772,19 +23314,11 @@ namespace Ipc.Protos.SSApp {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
-          case 10: {
-            Email = input.ReadString();
-            break;
-          }
-          case 18: {
-            VerificationCode = input.ReadString();
-            break;
-          }
-          case 24: {
+          case 8: {
             SendToPrimaryEmail = input.ReadBool();
             break;
           }
-          case 32: {
+          case 16: {
             ResendVerification = input.ReadBool();
             break;
           }
@@ -23830,9 +23364,9 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public BrowserExtensionInstallRequest(BrowserExtensionInstallRequest other) : this() {
-      source_ = other.source_;
-      browser_ = other.browser_;
-      extensionId_ = other.extensionId_;
+      installWebshield_ = other.installWebshield_;
+      installAdlock_ = other.installAdlock_;
+      userSid_ = other.userSid_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -23842,48 +23376,39 @@ namespace Ipc.Protos.SSApp {
       return new BrowserExtensionInstallRequest(this);
     }
 
-    /// <summary>Field number for the "Source" field.</summary>
-    public const int SourceFieldNumber = 1;
-    private string source_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    /// <summary>Field number for the "InstallWebshield" field.</summary>
+    public const int InstallWebshieldFieldNumber = 1;
+    private bool installWebshield_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string Source {
-      get { return source_; }
+    public bool InstallWebshield {
+      get { return installWebshield_; }
       set {
-        source_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        installWebshield_ = value;
       }
     }
 
-    /// <summary>Field number for the "Browser" field.</summary>
-    public const int BrowserFieldNumber = 2;
-    private string browser_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    /// <summary>Field number for the "InstallAdlock" field.</summary>
+    public const int InstallAdlockFieldNumber = 2;
+    private bool installAdlock_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string Browser {
-      get { return browser_; }
+    public bool InstallAdlock {
+      get { return installAdlock_; }
       set {
-        browser_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        installAdlock_ = value;
       }
     }
 
-    /// <summary>Field number for the "ExtensionId" field.</summary>
-    public const int ExtensionIdFieldNumber = 3;
-    private string extensionId_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    /// <summary>Field number for the "UserSid" field.</summary>
+    public const int UserSidFieldNumber = 3;
+    private string userSid_ = "";
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string ExtensionId {
-      get { return extensionId_; }
+    public string UserSid {
+      get { return userSid_; }
       set {
-        extensionId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        userSid_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
       }
     }
 
@@ -23902,9 +23427,9 @@ namespace Ipc.Protos.SSApp {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (Source != other.Source) return false;
-      if (Browser != other.Browser) return false;
-      if (ExtensionId != other.ExtensionId) return false;
+      if (InstallWebshield != other.InstallWebshield) return false;
+      if (InstallAdlock != other.InstallAdlock) return false;
+      if (UserSid != other.UserSid) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -23912,9 +23437,9 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (Source.Length != 0) hash ^= Source.GetHashCode();
-      if (Browser.Length != 0) hash ^= Browser.GetHashCode();
-      if (ExtensionId.Length != 0) hash ^= ExtensionId.GetHashCode();
+      if (InstallWebshield != false) hash ^= InstallWebshield.GetHashCode();
+      if (InstallAdlock != false) hash ^= InstallAdlock.GetHashCode();
+      if (UserSid.Length != 0) hash ^= UserSid.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -23933,17 +23458,17 @@ namespace Ipc.Protos.SSApp {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (Source.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(Source);
+      if (InstallWebshield != false) {
+        output.WriteRawTag(8);
+        output.WriteBool(InstallWebshield);
       }
-      if (Browser.Length != 0) {
-        output.WriteRawTag(18);
-        output.WriteString(Browser);
+      if (InstallAdlock != false) {
+        output.WriteRawTag(16);
+        output.WriteBool(InstallAdlock);
       }
-      if (ExtensionId.Length != 0) {
+      if (UserSid.Length != 0) {
         output.WriteRawTag(26);
-        output.WriteString(ExtensionId);
+        output.WriteString(UserSid);
       }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
@@ -23955,17 +23480,17 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (Source.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(Source);
+      if (InstallWebshield != false) {
+        output.WriteRawTag(8);
+        output.WriteBool(InstallWebshield);
       }
-      if (Browser.Length != 0) {
-        output.WriteRawTag(18);
-        output.WriteString(Browser);
+      if (InstallAdlock != false) {
+        output.WriteRawTag(16);
+        output.WriteBool(InstallAdlock);
       }
-      if (ExtensionId.Length != 0) {
+      if (UserSid.Length != 0) {
         output.WriteRawTag(26);
-        output.WriteString(ExtensionId);
+        output.WriteString(UserSid);
       }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
@@ -23977,14 +23502,14 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (Source.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Source);
+      if (InstallWebshield != false) {
+        size += 1 + 1;
       }
-      if (Browser.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Browser);
+      if (InstallAdlock != false) {
+        size += 1 + 1;
       }
-      if (ExtensionId.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(ExtensionId);
+      if (UserSid.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(UserSid);
       }
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
@@ -23998,14 +23523,14 @@ namespace Ipc.Protos.SSApp {
       if (other == null) {
         return;
       }
-      if (other.Source.Length != 0) {
-        Source = other.Source;
+      if (other.InstallWebshield != false) {
+        InstallWebshield = other.InstallWebshield;
       }
-      if (other.Browser.Length != 0) {
-        Browser = other.Browser;
+      if (other.InstallAdlock != false) {
+        InstallAdlock = other.InstallAdlock;
       }
-      if (other.ExtensionId.Length != 0) {
-        ExtensionId = other.ExtensionId;
+      if (other.UserSid.Length != 0) {
+        UserSid = other.UserSid;
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
@@ -24026,16 +23551,16 @@ namespace Ipc.Protos.SSApp {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
-          case 10: {
-            Source = input.ReadString();
+          case 8: {
+            InstallWebshield = input.ReadBool();
             break;
           }
-          case 18: {
-            Browser = input.ReadString();
+          case 16: {
+            InstallAdlock = input.ReadBool();
             break;
           }
           case 26: {
-            ExtensionId = input.ReadString();
+            UserSid = input.ReadString();
             break;
           }
         }
@@ -24057,16 +23582,16 @@ namespace Ipc.Protos.SSApp {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
-          case 10: {
-            Source = input.ReadString();
+          case 8: {
+            InstallWebshield = input.ReadBool();
             break;
           }
-          case 18: {
-            Browser = input.ReadString();
+          case 16: {
+            InstallAdlock = input.ReadBool();
             break;
           }
           case 26: {
-            ExtensionId = input.ReadString();
+            UserSid = input.ReadString();
             break;
           }
         }
@@ -24323,9 +23848,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "Hash" field.</summary>
     public const int HashFieldNumber = 1;
     private string hash_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string Hash {
@@ -24791,9 +24313,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public ComplianceTermsShownRequest(ComplianceTermsShownRequest other) : this() {
-      productCode_ = other.productCode_;
-      locale_ = other.locale_;
-      version_ = other.version_;
       hash_ = other.hash_;
       location_ = other.location_;
       text_ = other.text_;
@@ -24806,53 +24325,8 @@ namespace Ipc.Protos.SSApp {
       return new ComplianceTermsShownRequest(this);
     }
 
-    /// <summary>Field number for the "ProductCode" field.</summary>
-    public const int ProductCodeFieldNumber = 1;
-    private string productCode_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string ProductCode {
-      get { return productCode_; }
-      set {
-        productCode_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
-    /// <summary>Field number for the "Locale" field.</summary>
-    public const int LocaleFieldNumber = 2;
-    private string locale_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string Locale {
-      get { return locale_; }
-      set {
-        locale_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
-    /// <summary>Field number for the "Version" field.</summary>
-    public const int VersionFieldNumber = 3;
-    private string version_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string Version {
-      get { return version_; }
-      set {
-        version_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
     /// <summary>Field number for the "Hash" field.</summary>
-    public const int HashFieldNumber = 4;
+    public const int HashFieldNumber = 1;
     private string hash_ = "";
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -24864,7 +24338,7 @@ namespace Ipc.Protos.SSApp {
     }
 
     /// <summary>Field number for the "Location" field.</summary>
-    public const int LocationFieldNumber = 5;
+    public const int LocationFieldNumber = 2;
     private string location_ = "";
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -24876,7 +24350,7 @@ namespace Ipc.Protos.SSApp {
     }
 
     /// <summary>Field number for the "Text" field.</summary>
-    public const int TextFieldNumber = 6;
+    public const int TextFieldNumber = 3;
     private string text_ = "";
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -24902,9 +24376,6 @@ namespace Ipc.Protos.SSApp {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (ProductCode != other.ProductCode) return false;
-      if (Locale != other.Locale) return false;
-      if (Version != other.Version) return false;
       if (Hash != other.Hash) return false;
       if (Location != other.Location) return false;
       if (Text != other.Text) return false;
@@ -24915,9 +24386,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (ProductCode.Length != 0) hash ^= ProductCode.GetHashCode();
-      if (Locale.Length != 0) hash ^= Locale.GetHashCode();
-      if (Version.Length != 0) hash ^= Version.GetHashCode();
       if (Hash.Length != 0) hash ^= Hash.GetHashCode();
       if (Location.Length != 0) hash ^= Location.GetHashCode();
       if (Text.Length != 0) hash ^= Text.GetHashCode();
@@ -24939,28 +24407,16 @@ namespace Ipc.Protos.SSApp {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (ProductCode.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(ProductCode);
-      }
-      if (Locale.Length != 0) {
-        output.WriteRawTag(18);
-        output.WriteString(Locale);
-      }
-      if (Version.Length != 0) {
-        output.WriteRawTag(26);
-        output.WriteString(Version);
-      }
       if (Hash.Length != 0) {
-        output.WriteRawTag(34);
+        output.WriteRawTag(10);
         output.WriteString(Hash);
       }
       if (Location.Length != 0) {
-        output.WriteRawTag(42);
+        output.WriteRawTag(18);
         output.WriteString(Location);
       }
       if (Text.Length != 0) {
-        output.WriteRawTag(50);
+        output.WriteRawTag(26);
         output.WriteString(Text);
       }
       if (_unknownFields != null) {
@@ -24973,28 +24429,16 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (ProductCode.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(ProductCode);
-      }
-      if (Locale.Length != 0) {
-        output.WriteRawTag(18);
-        output.WriteString(Locale);
-      }
-      if (Version.Length != 0) {
-        output.WriteRawTag(26);
-        output.WriteString(Version);
-      }
       if (Hash.Length != 0) {
-        output.WriteRawTag(34);
+        output.WriteRawTag(10);
         output.WriteString(Hash);
       }
       if (Location.Length != 0) {
-        output.WriteRawTag(42);
+        output.WriteRawTag(18);
         output.WriteString(Location);
       }
       if (Text.Length != 0) {
-        output.WriteRawTag(50);
+        output.WriteRawTag(26);
         output.WriteString(Text);
       }
       if (_unknownFields != null) {
@@ -25007,15 +24451,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (ProductCode.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(ProductCode);
-      }
-      if (Locale.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Locale);
-      }
-      if (Version.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Version);
-      }
       if (Hash.Length != 0) {
         size += 1 + pb::CodedOutputStream.ComputeStringSize(Hash);
       }
@@ -25036,15 +24471,6 @@ namespace Ipc.Protos.SSApp {
     public void MergeFrom(ComplianceTermsShownRequest other) {
       if (other == null) {
         return;
-      }
-      if (other.ProductCode.Length != 0) {
-        ProductCode = other.ProductCode;
-      }
-      if (other.Locale.Length != 0) {
-        Locale = other.Locale;
-      }
-      if (other.Version.Length != 0) {
-        Version = other.Version;
       }
       if (other.Hash.Length != 0) {
         Hash = other.Hash;
@@ -25075,26 +24501,14 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
           case 10: {
-            ProductCode = input.ReadString();
-            break;
-          }
-          case 18: {
-            Locale = input.ReadString();
-            break;
-          }
-          case 26: {
-            Version = input.ReadString();
-            break;
-          }
-          case 34: {
             Hash = input.ReadString();
             break;
           }
-          case 42: {
+          case 18: {
             Location = input.ReadString();
             break;
           }
-          case 50: {
+          case 26: {
             Text = input.ReadString();
             break;
           }
@@ -25118,26 +24532,14 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
           case 10: {
-            ProductCode = input.ReadString();
-            break;
-          }
-          case 18: {
-            Locale = input.ReadString();
-            break;
-          }
-          case 26: {
-            Version = input.ReadString();
-            break;
-          }
-          case 34: {
             Hash = input.ReadString();
             break;
           }
-          case 42: {
+          case 18: {
             Location = input.ReadString();
             break;
           }
-          case 50: {
+          case 26: {
             Text = input.ReadString();
             break;
           }
@@ -25183,8 +24585,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public ComplianceTermsCheckedRequest(ComplianceTermsCheckedRequest other) : this() {
-      productCode_ = other.productCode_;
-      checked_ = other.checked_;
       hash_ = other.hash_;
       isChecked_ = other.isChecked_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
@@ -25196,38 +24596,8 @@ namespace Ipc.Protos.SSApp {
       return new ComplianceTermsCheckedRequest(this);
     }
 
-    /// <summary>Field number for the "ProductCode" field.</summary>
-    public const int ProductCodeFieldNumber = 1;
-    private string productCode_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string ProductCode {
-      get { return productCode_; }
-      set {
-        productCode_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
-    /// <summary>Field number for the "Checked" field.</summary>
-    public const int CheckedFieldNumber = 2;
-    private string checked_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string Checked {
-      get { return checked_; }
-      set {
-        checked_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
     /// <summary>Field number for the "Hash" field.</summary>
-    public const int HashFieldNumber = 3;
+    public const int HashFieldNumber = 1;
     private string hash_ = "";
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -25239,7 +24609,7 @@ namespace Ipc.Protos.SSApp {
     }
 
     /// <summary>Field number for the "IsChecked" field.</summary>
-    public const int IsCheckedFieldNumber = 4;
+    public const int IsCheckedFieldNumber = 2;
     private bool isChecked_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -25265,8 +24635,6 @@ namespace Ipc.Protos.SSApp {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (ProductCode != other.ProductCode) return false;
-      if (Checked != other.Checked) return false;
       if (Hash != other.Hash) return false;
       if (IsChecked != other.IsChecked) return false;
       return Equals(_unknownFields, other._unknownFields);
@@ -25276,8 +24644,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (ProductCode.Length != 0) hash ^= ProductCode.GetHashCode();
-      if (Checked.Length != 0) hash ^= Checked.GetHashCode();
       if (Hash.Length != 0) hash ^= Hash.GetHashCode();
       if (IsChecked != false) hash ^= IsChecked.GetHashCode();
       if (_unknownFields != null) {
@@ -25298,20 +24664,12 @@ namespace Ipc.Protos.SSApp {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (ProductCode.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(ProductCode);
-      }
-      if (Checked.Length != 0) {
-        output.WriteRawTag(18);
-        output.WriteString(Checked);
-      }
       if (Hash.Length != 0) {
-        output.WriteRawTag(26);
+        output.WriteRawTag(10);
         output.WriteString(Hash);
       }
       if (IsChecked != false) {
-        output.WriteRawTag(32);
+        output.WriteRawTag(16);
         output.WriteBool(IsChecked);
       }
       if (_unknownFields != null) {
@@ -25324,20 +24682,12 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (ProductCode.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(ProductCode);
-      }
-      if (Checked.Length != 0) {
-        output.WriteRawTag(18);
-        output.WriteString(Checked);
-      }
       if (Hash.Length != 0) {
-        output.WriteRawTag(26);
+        output.WriteRawTag(10);
         output.WriteString(Hash);
       }
       if (IsChecked != false) {
-        output.WriteRawTag(32);
+        output.WriteRawTag(16);
         output.WriteBool(IsChecked);
       }
       if (_unknownFields != null) {
@@ -25350,12 +24700,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (ProductCode.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(ProductCode);
-      }
-      if (Checked.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Checked);
-      }
       if (Hash.Length != 0) {
         size += 1 + pb::CodedOutputStream.ComputeStringSize(Hash);
       }
@@ -25373,12 +24717,6 @@ namespace Ipc.Protos.SSApp {
     public void MergeFrom(ComplianceTermsCheckedRequest other) {
       if (other == null) {
         return;
-      }
-      if (other.ProductCode.Length != 0) {
-        ProductCode = other.ProductCode;
-      }
-      if (other.Checked.Length != 0) {
-        Checked = other.Checked;
       }
       if (other.Hash.Length != 0) {
         Hash = other.Hash;
@@ -25406,18 +24744,10 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
           case 10: {
-            ProductCode = input.ReadString();
-            break;
-          }
-          case 18: {
-            Checked = input.ReadString();
-            break;
-          }
-          case 26: {
             Hash = input.ReadString();
             break;
           }
-          case 32: {
+          case 16: {
             IsChecked = input.ReadBool();
             break;
           }
@@ -25441,18 +24771,10 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
           case 10: {
-            ProductCode = input.ReadString();
-            break;
-          }
-          case 18: {
-            Checked = input.ReadString();
-            break;
-          }
-          case 26: {
             Hash = input.ReadString();
             break;
           }
-          case 32: {
+          case 16: {
             IsChecked = input.ReadBool();
             break;
           }
@@ -25498,7 +24820,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public ComplianceSubmittedRequest(ComplianceSubmittedRequest other) : this() {
-      productCode_ = other.productCode_;
       hash_ = other.hash_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
@@ -25509,23 +24830,8 @@ namespace Ipc.Protos.SSApp {
       return new ComplianceSubmittedRequest(this);
     }
 
-    /// <summary>Field number for the "ProductCode" field.</summary>
-    public const int ProductCodeFieldNumber = 1;
-    private string productCode_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string ProductCode {
-      get { return productCode_; }
-      set {
-        productCode_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
     /// <summary>Field number for the "Hash" field.</summary>
-    public const int HashFieldNumber = 2;
+    public const int HashFieldNumber = 1;
     private string hash_ = "";
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -25551,7 +24857,6 @@ namespace Ipc.Protos.SSApp {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (ProductCode != other.ProductCode) return false;
       if (Hash != other.Hash) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
@@ -25560,7 +24865,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (ProductCode.Length != 0) hash ^= ProductCode.GetHashCode();
       if (Hash.Length != 0) hash ^= Hash.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
@@ -25580,12 +24884,8 @@ namespace Ipc.Protos.SSApp {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (ProductCode.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(ProductCode);
-      }
       if (Hash.Length != 0) {
-        output.WriteRawTag(18);
+        output.WriteRawTag(10);
         output.WriteString(Hash);
       }
       if (_unknownFields != null) {
@@ -25598,12 +24898,8 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (ProductCode.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(ProductCode);
-      }
       if (Hash.Length != 0) {
-        output.WriteRawTag(18);
+        output.WriteRawTag(10);
         output.WriteString(Hash);
       }
       if (_unknownFields != null) {
@@ -25616,9 +24912,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (ProductCode.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(ProductCode);
-      }
       if (Hash.Length != 0) {
         size += 1 + pb::CodedOutputStream.ComputeStringSize(Hash);
       }
@@ -25633,9 +24926,6 @@ namespace Ipc.Protos.SSApp {
     public void MergeFrom(ComplianceSubmittedRequest other) {
       if (other == null) {
         return;
-      }
-      if (other.ProductCode.Length != 0) {
-        ProductCode = other.ProductCode;
       }
       if (other.Hash.Length != 0) {
         Hash = other.Hash;
@@ -25660,10 +24950,6 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
           case 10: {
-            ProductCode = input.ReadString();
-            break;
-          }
-          case 18: {
             Hash = input.ReadString();
             break;
           }
@@ -25687,10 +24973,6 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
           case 10: {
-            ProductCode = input.ReadString();
-            break;
-          }
-          case 18: {
             Hash = input.ReadString();
             break;
           }
@@ -26598,7 +25880,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public DismissCompleteSetupProductRequest(DismissCompleteSetupProductRequest other) : this() {
-      suiteProduct_ = other.suiteProduct_;
       product_ = other.product_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
@@ -26609,23 +25890,8 @@ namespace Ipc.Protos.SSApp {
       return new DismissCompleteSetupProductRequest(this);
     }
 
-    /// <summary>Field number for the "SuiteProduct" field.</summary>
-    public const int SuiteProductFieldNumber = 1;
-    private string suiteProduct_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string SuiteProduct {
-      get { return suiteProduct_; }
-      set {
-        suiteProduct_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
-    }
-
     /// <summary>Field number for the "Product" field.</summary>
-    public const int ProductFieldNumber = 2;
+    public const int ProductFieldNumber = 1;
     private global::Ipc.Protos.SSApp.SuiteProduct product_ = global::Ipc.Protos.SSApp.SuiteProduct.UndefinedSuiteProduct;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -26651,7 +25917,6 @@ namespace Ipc.Protos.SSApp {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (SuiteProduct != other.SuiteProduct) return false;
       if (Product != other.Product) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
@@ -26660,7 +25925,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (SuiteProduct.Length != 0) hash ^= SuiteProduct.GetHashCode();
       if (Product != global::Ipc.Protos.SSApp.SuiteProduct.UndefinedSuiteProduct) hash ^= Product.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
@@ -26680,12 +25944,8 @@ namespace Ipc.Protos.SSApp {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (SuiteProduct.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(SuiteProduct);
-      }
       if (Product != global::Ipc.Protos.SSApp.SuiteProduct.UndefinedSuiteProduct) {
-        output.WriteRawTag(16);
+        output.WriteRawTag(8);
         output.WriteEnum((int) Product);
       }
       if (_unknownFields != null) {
@@ -26698,12 +25958,8 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (SuiteProduct.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(SuiteProduct);
-      }
       if (Product != global::Ipc.Protos.SSApp.SuiteProduct.UndefinedSuiteProduct) {
-        output.WriteRawTag(16);
+        output.WriteRawTag(8);
         output.WriteEnum((int) Product);
       }
       if (_unknownFields != null) {
@@ -26716,9 +25972,6 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (SuiteProduct.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(SuiteProduct);
-      }
       if (Product != global::Ipc.Protos.SSApp.SuiteProduct.UndefinedSuiteProduct) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Product);
       }
@@ -26733,9 +25986,6 @@ namespace Ipc.Protos.SSApp {
     public void MergeFrom(DismissCompleteSetupProductRequest other) {
       if (other == null) {
         return;
-      }
-      if (other.SuiteProduct.Length != 0) {
-        SuiteProduct = other.SuiteProduct;
       }
       if (other.Product != global::Ipc.Protos.SSApp.SuiteProduct.UndefinedSuiteProduct) {
         Product = other.Product;
@@ -26759,11 +26009,7 @@ namespace Ipc.Protos.SSApp {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
-          case 10: {
-            SuiteProduct = input.ReadString();
-            break;
-          }
-          case 16: {
+          case 8: {
             Product = (global::Ipc.Protos.SSApp.SuiteProduct) input.ReadEnum();
             break;
           }
@@ -26786,11 +26032,7 @@ namespace Ipc.Protos.SSApp {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
-          case 10: {
-            SuiteProduct = input.ReadString();
-            break;
-          }
-          case 16: {
+          case 8: {
             Product = (global::Ipc.Protos.SSApp.SuiteProduct) input.ReadEnum();
             break;
           }

@@ -1364,8 +1364,8 @@ namespace Ipc.Protos.StartupPrograms {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public StartupProgramChangeStateRquest(StartupProgramChangeStateRquest other) : this() {
-      newState_ = other.newState_;
       startupProgram_ = other.startupProgram_ != null ? other.startupProgram_.Clone() : null;
+      newState_ = other.newState_;
       userSid_ = other.userSid_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
@@ -1376,20 +1376,8 @@ namespace Ipc.Protos.StartupPrograms {
       return new StartupProgramChangeStateRquest(this);
     }
 
-    /// <summary>Field number for the "NewState" field.</summary>
-    public const int NewStateFieldNumber = 1;
-    private bool newState_;
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public bool NewState {
-      get { return newState_; }
-      set {
-        newState_ = value;
-      }
-    }
-
     /// <summary>Field number for the "StartupProgram" field.</summary>
-    public const int StartupProgramFieldNumber = 2;
+    public const int StartupProgramFieldNumber = 1;
     private global::Ipc.Protos.StartupPrograms.StartupProgram startupProgram_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
@@ -1397,6 +1385,18 @@ namespace Ipc.Protos.StartupPrograms {
       get { return startupProgram_; }
       set {
         startupProgram_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "NewState" field.</summary>
+    public const int NewStateFieldNumber = 2;
+    private bool newState_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool NewState {
+      get { return newState_; }
+      set {
+        newState_ = value;
       }
     }
 
@@ -1427,8 +1427,8 @@ namespace Ipc.Protos.StartupPrograms {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (NewState != other.NewState) return false;
       if (!object.Equals(StartupProgram, other.StartupProgram)) return false;
+      if (NewState != other.NewState) return false;
       if (UserSid != other.UserSid) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
@@ -1437,8 +1437,8 @@ namespace Ipc.Protos.StartupPrograms {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (NewState != false) hash ^= NewState.GetHashCode();
       if (startupProgram_ != null) hash ^= StartupProgram.GetHashCode();
+      if (NewState != false) hash ^= NewState.GetHashCode();
       if (UserSid.Length != 0) hash ^= UserSid.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
@@ -1458,13 +1458,13 @@ namespace Ipc.Protos.StartupPrograms {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (NewState != false) {
-        output.WriteRawTag(8);
-        output.WriteBool(NewState);
-      }
       if (startupProgram_ != null) {
-        output.WriteRawTag(18);
+        output.WriteRawTag(10);
         output.WriteMessage(StartupProgram);
+      }
+      if (NewState != false) {
+        output.WriteRawTag(16);
+        output.WriteBool(NewState);
       }
       if (UserSid.Length != 0) {
         output.WriteRawTag(26);
@@ -1480,13 +1480,13 @@ namespace Ipc.Protos.StartupPrograms {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (NewState != false) {
-        output.WriteRawTag(8);
-        output.WriteBool(NewState);
-      }
       if (startupProgram_ != null) {
-        output.WriteRawTag(18);
+        output.WriteRawTag(10);
         output.WriteMessage(StartupProgram);
+      }
+      if (NewState != false) {
+        output.WriteRawTag(16);
+        output.WriteBool(NewState);
       }
       if (UserSid.Length != 0) {
         output.WriteRawTag(26);
@@ -1502,11 +1502,11 @@ namespace Ipc.Protos.StartupPrograms {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (NewState != false) {
-        size += 1 + 1;
-      }
       if (startupProgram_ != null) {
         size += 1 + pb::CodedOutputStream.ComputeMessageSize(StartupProgram);
+      }
+      if (NewState != false) {
+        size += 1 + 1;
       }
       if (UserSid.Length != 0) {
         size += 1 + pb::CodedOutputStream.ComputeStringSize(UserSid);
@@ -1523,14 +1523,14 @@ namespace Ipc.Protos.StartupPrograms {
       if (other == null) {
         return;
       }
-      if (other.NewState != false) {
-        NewState = other.NewState;
-      }
       if (other.startupProgram_ != null) {
         if (startupProgram_ == null) {
           StartupProgram = new global::Ipc.Protos.StartupPrograms.StartupProgram();
         }
         StartupProgram.MergeFrom(other.StartupProgram);
+      }
+      if (other.NewState != false) {
+        NewState = other.NewState;
       }
       if (other.UserSid.Length != 0) {
         UserSid = other.UserSid;
@@ -1554,15 +1554,15 @@ namespace Ipc.Protos.StartupPrograms {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
-          case 8: {
-            NewState = input.ReadBool();
-            break;
-          }
-          case 18: {
+          case 10: {
             if (startupProgram_ == null) {
               StartupProgram = new global::Ipc.Protos.StartupPrograms.StartupProgram();
             }
             input.ReadMessage(StartupProgram);
+            break;
+          }
+          case 16: {
+            NewState = input.ReadBool();
             break;
           }
           case 26: {
@@ -1588,15 +1588,15 @@ namespace Ipc.Protos.StartupPrograms {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
-          case 8: {
-            NewState = input.ReadBool();
-            break;
-          }
-          case 18: {
+          case 10: {
             if (startupProgram_ == null) {
               StartupProgram = new global::Ipc.Protos.StartupPrograms.StartupProgram();
             }
             input.ReadMessage(StartupProgram);
+            break;
+          }
+          case 16: {
+            NewState = input.ReadBool();
             break;
           }
           case 26: {

@@ -56,8 +56,8 @@ namespace Ipc.Protos.Vpn {
             "b25zZRIVCg1XYXNTdWNjZXNzZnVsGAEgASgIEhQKDEVycm9yTWVzc2FnZRgC",
             "IAEoCRIQCghIb3N0TmFtZRgDIAEoCRITCgtJc0Nvbm5lY3RlZBgEIAEoCCKB",
             "AQoeU3RyZWFtQ29ubmVjdGlvblN0YXR1c1Jlc3BvbnNlEhgKEFJ4Qnl0ZXNQ",
-            "ZXJTZWNvbmQYASABKAkSGAoQVHhCeXRlc1BlclNlY29uZBgCIAEoCRIYChBD",
-            "b25uZWN0ZWRTZWNvbmRzGAMgASgJEhEKCUNvbm5lY3RlZBgEIAEoCSI2ChZJ",
+            "ZXJTZWNvbmQYASABKAMSGAoQVHhCeXRlc1BlclNlY29uZBgCIAEoAxIYChBD",
+            "b25uZWN0ZWRTZWNvbmRzGAMgASgDEhEKCUNvbm5lY3RlZBgEIAEoCCI2ChZJ",
             "bnN0YWxsUHJvZ3Jlc3NSZXF1ZXN0EhwKFFN0YXJ0SWZOb3RJblByb2dyZXNz",
             "GAEgASgIImQKF0luc3RhbGxQcm9ncmVzc1Jlc3BvbnNlEjcKBlVwZGF0ZRgB",
             "IAEoDjInLklwYy5Qcm90b3MuVnBuLlZwbkluc3RhbGxQcm9ncmVzc1N0YXRl",
@@ -3697,61 +3697,49 @@ namespace Ipc.Protos.Vpn {
 
     /// <summary>Field number for the "RxBytesPerSecond" field.</summary>
     public const int RxBytesPerSecondFieldNumber = 1;
-    private string rxBytesPerSecond_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    private long rxBytesPerSecond_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string RxBytesPerSecond {
+    public long RxBytesPerSecond {
       get { return rxBytesPerSecond_; }
       set {
-        rxBytesPerSecond_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        rxBytesPerSecond_ = value;
       }
     }
 
     /// <summary>Field number for the "TxBytesPerSecond" field.</summary>
     public const int TxBytesPerSecondFieldNumber = 2;
-    private string txBytesPerSecond_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    private long txBytesPerSecond_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string TxBytesPerSecond {
+    public long TxBytesPerSecond {
       get { return txBytesPerSecond_; }
       set {
-        txBytesPerSecond_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        txBytesPerSecond_ = value;
       }
     }
 
     /// <summary>Field number for the "ConnectedSeconds" field.</summary>
     public const int ConnectedSecondsFieldNumber = 3;
-    private string connectedSeconds_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    private long connectedSeconds_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string ConnectedSeconds {
+    public long ConnectedSeconds {
       get { return connectedSeconds_; }
       set {
-        connectedSeconds_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        connectedSeconds_ = value;
       }
     }
 
     /// <summary>Field number for the "Connected" field.</summary>
     public const int ConnectedFieldNumber = 4;
-    private string connected_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
+    private bool connected_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string Connected {
+    public bool Connected {
       get { return connected_; }
       set {
-        connected_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+        connected_ = value;
       }
     }
 
@@ -3781,10 +3769,10 @@ namespace Ipc.Protos.Vpn {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (RxBytesPerSecond.Length != 0) hash ^= RxBytesPerSecond.GetHashCode();
-      if (TxBytesPerSecond.Length != 0) hash ^= TxBytesPerSecond.GetHashCode();
-      if (ConnectedSeconds.Length != 0) hash ^= ConnectedSeconds.GetHashCode();
-      if (Connected.Length != 0) hash ^= Connected.GetHashCode();
+      if (RxBytesPerSecond != 0L) hash ^= RxBytesPerSecond.GetHashCode();
+      if (TxBytesPerSecond != 0L) hash ^= TxBytesPerSecond.GetHashCode();
+      if (ConnectedSeconds != 0L) hash ^= ConnectedSeconds.GetHashCode();
+      if (Connected != false) hash ^= Connected.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -3803,21 +3791,21 @@ namespace Ipc.Protos.Vpn {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (RxBytesPerSecond.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(RxBytesPerSecond);
+      if (RxBytesPerSecond != 0L) {
+        output.WriteRawTag(8);
+        output.WriteInt64(RxBytesPerSecond);
       }
-      if (TxBytesPerSecond.Length != 0) {
-        output.WriteRawTag(18);
-        output.WriteString(TxBytesPerSecond);
+      if (TxBytesPerSecond != 0L) {
+        output.WriteRawTag(16);
+        output.WriteInt64(TxBytesPerSecond);
       }
-      if (ConnectedSeconds.Length != 0) {
-        output.WriteRawTag(26);
-        output.WriteString(ConnectedSeconds);
+      if (ConnectedSeconds != 0L) {
+        output.WriteRawTag(24);
+        output.WriteInt64(ConnectedSeconds);
       }
-      if (Connected.Length != 0) {
-        output.WriteRawTag(34);
-        output.WriteString(Connected);
+      if (Connected != false) {
+        output.WriteRawTag(32);
+        output.WriteBool(Connected);
       }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
@@ -3829,21 +3817,21 @@ namespace Ipc.Protos.Vpn {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (RxBytesPerSecond.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(RxBytesPerSecond);
+      if (RxBytesPerSecond != 0L) {
+        output.WriteRawTag(8);
+        output.WriteInt64(RxBytesPerSecond);
       }
-      if (TxBytesPerSecond.Length != 0) {
-        output.WriteRawTag(18);
-        output.WriteString(TxBytesPerSecond);
+      if (TxBytesPerSecond != 0L) {
+        output.WriteRawTag(16);
+        output.WriteInt64(TxBytesPerSecond);
       }
-      if (ConnectedSeconds.Length != 0) {
-        output.WriteRawTag(26);
-        output.WriteString(ConnectedSeconds);
+      if (ConnectedSeconds != 0L) {
+        output.WriteRawTag(24);
+        output.WriteInt64(ConnectedSeconds);
       }
-      if (Connected.Length != 0) {
-        output.WriteRawTag(34);
-        output.WriteString(Connected);
+      if (Connected != false) {
+        output.WriteRawTag(32);
+        output.WriteBool(Connected);
       }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
@@ -3855,17 +3843,17 @@ namespace Ipc.Protos.Vpn {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (RxBytesPerSecond.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(RxBytesPerSecond);
+      if (RxBytesPerSecond != 0L) {
+        size += 1 + pb::CodedOutputStream.ComputeInt64Size(RxBytesPerSecond);
       }
-      if (TxBytesPerSecond.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(TxBytesPerSecond);
+      if (TxBytesPerSecond != 0L) {
+        size += 1 + pb::CodedOutputStream.ComputeInt64Size(TxBytesPerSecond);
       }
-      if (ConnectedSeconds.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(ConnectedSeconds);
+      if (ConnectedSeconds != 0L) {
+        size += 1 + pb::CodedOutputStream.ComputeInt64Size(ConnectedSeconds);
       }
-      if (Connected.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Connected);
+      if (Connected != false) {
+        size += 1 + 1;
       }
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
@@ -3879,16 +3867,16 @@ namespace Ipc.Protos.Vpn {
       if (other == null) {
         return;
       }
-      if (other.RxBytesPerSecond.Length != 0) {
+      if (other.RxBytesPerSecond != 0L) {
         RxBytesPerSecond = other.RxBytesPerSecond;
       }
-      if (other.TxBytesPerSecond.Length != 0) {
+      if (other.TxBytesPerSecond != 0L) {
         TxBytesPerSecond = other.TxBytesPerSecond;
       }
-      if (other.ConnectedSeconds.Length != 0) {
+      if (other.ConnectedSeconds != 0L) {
         ConnectedSeconds = other.ConnectedSeconds;
       }
-      if (other.Connected.Length != 0) {
+      if (other.Connected != false) {
         Connected = other.Connected;
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
@@ -3910,20 +3898,20 @@ namespace Ipc.Protos.Vpn {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
-          case 10: {
-            RxBytesPerSecond = input.ReadString();
+          case 8: {
+            RxBytesPerSecond = input.ReadInt64();
             break;
           }
-          case 18: {
-            TxBytesPerSecond = input.ReadString();
+          case 16: {
+            TxBytesPerSecond = input.ReadInt64();
             break;
           }
-          case 26: {
-            ConnectedSeconds = input.ReadString();
+          case 24: {
+            ConnectedSeconds = input.ReadInt64();
             break;
           }
-          case 34: {
-            Connected = input.ReadString();
+          case 32: {
+            Connected = input.ReadBool();
             break;
           }
         }
@@ -3945,20 +3933,20 @@ namespace Ipc.Protos.Vpn {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
-          case 10: {
-            RxBytesPerSecond = input.ReadString();
+          case 8: {
+            RxBytesPerSecond = input.ReadInt64();
             break;
           }
-          case 18: {
-            TxBytesPerSecond = input.ReadString();
+          case 16: {
+            TxBytesPerSecond = input.ReadInt64();
             break;
           }
-          case 26: {
-            ConnectedSeconds = input.ReadString();
+          case 24: {
+            ConnectedSeconds = input.ReadInt64();
             break;
           }
-          case 34: {
-            Connected = input.ReadString();
+          case 32: {
+            Connected = input.ReadBool();
             break;
           }
         }

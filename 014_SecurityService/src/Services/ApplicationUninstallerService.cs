@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using Grpc.Core;
 using Google.Protobuf;
-using SecurityService.Logging;
 using SecurityService.Util;
 using Google.Protobuf.WellKnownTypes;
 using Ipc.Protos.Applications;

@@ -1,7 +1,6 @@
 using Ipc.Protos.JunkCleaner;
 using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
-using IPC;
 using SystemTools.DiskCleaner;
 using Utilizr.Logging;
 using static SystemTools.DiskCleaner.Cleaners.AbstractDiskCleaner;

@@ -140,7 +140,7 @@ internal class V6AppUpdater : IUpdateHandler
                 Log.Info(_logCat, $"Update engine version: {newVersionUpdateData.QualeRaEngineVersion}");
 
                 var newQualeRaEngVersion = newVersionUpdateData.QualeRaEngineVersion.ToVersionSafe();
-                var currentQualeRaEngVersion = BrandConfig.AntivirusEngineVersion.ToVersionSafe();
+                var currentQualeRaEngVersion = Brand.Config.Instance.AntivirusEngineVersion.ToVersionSafe();
                 
                 if (newQualeRaEngVersion.Major > currentQualeRaEngVersion.Major)
                 {

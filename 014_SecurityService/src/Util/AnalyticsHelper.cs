@@ -10,7 +10,6 @@ using System.Linq.Expressions;
 using Utilizr.Globalisation;
 using Utilizr.Logging;
 using Utilizr.Util;
-using SystemTools.MacAddresses;
 
 
 namespace SecurityService.Util;

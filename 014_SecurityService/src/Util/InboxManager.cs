@@ -5,7 +5,6 @@ using Ipc.Protos.Inbox.Model;
 using Ipc.Protos.JunkCleaner;
 using Microsoft.EntityFrameworkCore;
 using SecurityService.Configuration;
-using SecurityService.Configuration.MappingExtensions;
 using SecurityService.Configuration.SqlLite;
 using DorveNia.Api.Requests;
 using Utilizr.Extensions;

@@ -1,4 +1,3 @@
-using API;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections.Generic;
@@ -12,7 +11,6 @@ using Utilizr.Security.Hash;
 using Utilizr.Time;
 using Utilizr.Util;
 using Ipc.Protos.SSApp;
-using SecurityService.Properties;
 using SecurityService.Configuration.IpcDtoHelpers;
 using DorveNia.Api;
 using Utilizr;
@@ -20,12 +18,10 @@ using Utilizr.Win;
 using System.IO;
 using SecurityService.Configuration;
 using SecurityService.Configuration.LocalDisk;
-using SecurityService.Configuration.Web;
-using SecurityService.IPC.PipelineServices;
 using System.ServiceProcess;
-using Ipc.Services;
 using static SecurityService.Extensions.InterpolatedHandlers.LogHandlerExtensions;
 using Account = Ipc.Protos.SSApp.Account;
+using UIState = SecurityService.Configuration.LocalDisk.UIState;
 using AddonResError = DorveNia.Api.AddonResError;
 using APIClientWrapper = Utilizr.Rest.Client.AbstractRestClient;
 

@@ -1,6 +1,4 @@
 using AntivirusLibrary;
-using API.Rest;
-using API.Rest.Model;
 using Ipc.Protos.SSApp;
 using Mindscape.Raygun4Net.AspNetCore;
 using System;

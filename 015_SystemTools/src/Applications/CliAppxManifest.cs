@@ -10,7 +10,6 @@ using System.Xml;
 using Utilizr.Extensions;
 using Utilizr.Logging;
 using Utilizr.Win32.ShlwApi;
-using Utilizr.Win32.Win10;
 using Utilizr;
 
 namespace SystemTools.Applications

@@ -1,4 +1,3 @@
-using Ipc.Protos.Localization;
 using Ipc.Protos.StartupPrograms;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;

@@ -236,7 +236,7 @@ namespace SystemTools.StartupPrograms
                 // from; the value kind and view are kept so the value can be written back in the
                 // same form.
                 if (TargetValid(data))
-                    AddNewStartupProgram(found, name, key.ToString(), data, StartupProgramType.WriteRegistryHkcuRun, true, foundCallback, RegistryValueKindHelper.ToGrpcDto(key.GetValueKind(name)), is32BitView ? RegistryViewType.Registry32 : RegistryViewType.Registry64);
+                    AddNewStartupProgram(found, name, key.ToString(), data, StartupProgramType.Registry, true, foundCallback, RegistryValueKindHelper.ToGrpcDto(key.GetValueKind(name)), is32BitView ? RegistryViewType.Registry32 : RegistryViewType.Registry64);
             }
         }
 
@@ -307,10 +307,10 @@ namespace SystemTools.StartupPrograms
                     {
                         // examine target
                         if (ShortcutHasValidTarget(fileInfo.FullName))
-                            AddNewStartupProgram(found, fileInfo.Name, folderPath, item, StartupProgramType.WriteFileStartup, true, foundCallback);
+                            AddNewStartupProgram(found, fileInfo.Name, folderPath, item, StartupProgramType.File, true, foundCallback);
                     }
                     else if (TargetValid(fileInfo.FullName))
-                        AddNewStartupProgram(found, fileInfo.Name, folderPath, item, StartupProgramType.WriteFileStartup, true, foundCallback);
+                        AddNewStartupProgram(found, fileInfo.Name, folderPath, item, StartupProgramType.File, true, foundCallback);
                 }
             }
         }
@@ -432,7 +432,7 @@ namespace SystemTools.StartupPrograms
                                         bool isEnabled,
                                         StartupItemFoundDelegate foundCallback,
                                         Ipc.Protos.StartupPrograms.RegistryValueKind type = default,
-                                        RegistryViewType view = RegistryViewType.None)
+                                        RegistryViewType view = RegistryViewType.Default)
         {
             if (found.Any(p => ExecutableExtensionRemover.NamesMatchWithoutExecutableExtension(p.Name, name)))
             {
@@ -619,11 +619,11 @@ namespace SystemTools.StartupPrograms
             // need to update each data
             foreach (StartupProgramData stored in startupProgram.Data)
             {
-                if (stored.SaveType == StartupProgramType.WriteRegistryHkcuRun)
+                if (stored.SaveType == StartupProgramType.Registry)
                 {
                     ret &= RegistryStartupProgram.Enable(startupProgram, stored, userSID);
                 }
-                else if (stored.SaveType == StartupProgramType.WriteFileStartup)
+                else if (stored.SaveType == StartupProgramType.File)
                 {
                     var destinatinDirectory = StartupProgramsState.FileOutputDirectory(false, true);
                     ret &= FileStartupProgram.Enable(startupProgram, stored, destinatinDirectory);
@@ -640,11 +640,11 @@ namespace SystemTools.StartupPrograms
             // need to update each data
             foreach (StartupProgramData stored in startupProgram.Data)
             {
-                if (stored.SaveType == StartupProgramType.WriteRegistryHkcuRun)
+                if (stored.SaveType == StartupProgramType.Registry)
                 {
                     ret &= RegistryStartupProgram.Disable(startupProgram, stored, userSID);
                 }
-                else if (stored.SaveType == StartupProgramType.WriteFileStartup)
+                else if (stored.SaveType == StartupProgramType.File)
                 {
                     var destinatinDirectory = StartupProgramsState.FileOutputDirectory(false, true);
                     ret &= FileStartupProgram.Disable(startupProgram, stored, destinatinDirectory);

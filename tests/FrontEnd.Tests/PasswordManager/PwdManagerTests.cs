@@ -52,6 +52,13 @@ namespace FrontEnd.Tests.PasswordManager
                 var raw = Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(dir, PwdManager.DB_FILE)));
                 Assert.Contains("mail.example.com", raw);
                 Assert.DoesNotContain("correct-horse-42", raw);
+
+                // A new master password re-encrypts the entries; the old one no longer unlocks.
+                PwdManager.ChangePassword("Master-Pass-1".ToSecureString(), "Master-Pass-2".ToSecureString());
+                PwdManager.Lock();
+                Assert.Throws<InvalidCredentialException>(() => PwdManager.Unlock("Master-Pass-1".ToSecureString(), 0));
+                PwdManager.Unlock("Master-Pass-2".ToSecureString(), 0);
+                Assert.Equal("battery-staple-7", PwdManager.GetPasswordForEntry(PwdManager.Search("Bank").Single()).ToUnsecureString());
             }
             finally
             {

@@ -21,7 +21,7 @@ internal class LegacyV5QuarantineProvider : IQuarantineProvider
     public String QuarantineDir { get; }
     public String[] QuarantineDirLinks { get; }
     public string LogCategory { get; } = "LegacySavapiCustomQuarantine";
-    public QuarantineImplementation Implementation { get; } = QuarantineImplementation.LegacySavapiCustomV5;
+    public QuarantineImplementation Implementation { get; } = QuarantineImplementation.Savapi;
     
     public LegacyV5QuarantineProvider(Quarantine quarantine)
         {
@@ -68,7 +68,7 @@ internal class LegacyV5QuarantineProvider : IQuarantineProvider
                         QuarantinedTimestampUtc = quarantineItemV5.QuarantineTimeUtc,
                         Category = quarantineItemV5.MalwareName,
                         Id = quarantineItemV5.Id,
-                        Implementation = QuarantineImplementation.LegacySavapiCustomV5
+                        Implementation = QuarantineImplementation.Savapi
                     };
                 }
             }

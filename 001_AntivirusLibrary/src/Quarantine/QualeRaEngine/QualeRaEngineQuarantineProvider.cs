@@ -23,7 +23,7 @@ internal class QualeRaEngineQuarantineProvider : IQuarantineProvider
     private readonly Quarantine _quarantine;
     private readonly RepeatingTask _batchInvalidate;
     public string LogCategory { get; } = "QualeRaEngineQuarantine";
-    public QuarantineImplementation Implementation { get; } = QuarantineImplementation.PwavenginetemplateV7;
+    public QuarantineImplementation Implementation { get; } = QuarantineImplementation.QualeRa;
     
     private CheckVirusDetectedActionDelegate _virusDetectedAction;
     private readonly object INVALIDATE_LOCK = new object();

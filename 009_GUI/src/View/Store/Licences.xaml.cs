@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Utilizr;
 using Utilizr.Extensions;
-using GUI.Helper;
-using GUI.Helper.Analytics;
 
 namespace GUI.View.Store
 {

@@ -1,4 +1,3 @@
-using GUI.Helper;
 using Utilizr;
 using Utilizr.Extensions;
 using Utilizr.Globalisation;

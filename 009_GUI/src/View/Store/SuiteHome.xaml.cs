@@ -1,5 +1,3 @@
-using GUI.Helper.UI;
-using GUI.Model.SuiteHome;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -29,6 +29,6 @@ public class AdblockFlyoutMenuViewModel : ParentViewModel, INavigationBarFlyoutM
         _mainWindowViewModel = mainWindowViewModel;
         
         NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(identifierId: "Adblock", analyticsViewName: "Adblock", iconName: "Block (Warning)", displayName: Loadable<Brand.Config>.Instance.AdblockBrandDisplayName.WrapAsTranslatable(),
-                new LazyUI(() => new Adblock { DataContext = AdblockViewModel }, beforeUiShownCallback: _ => AdblockViewModel.BeforeUiShown(), beforeUiRemovedCallback: () => AdblockViewModel.BeforeUiRemoved()));
+                new LazyUI(() => new Adblock { DataContext = AdblockViewModel }, onUiInit: _ => AdblockViewModel.BeforeUiShown(), onUiRelease: () => AdblockViewModel.BeforeUiRemoved()));
     }
 }

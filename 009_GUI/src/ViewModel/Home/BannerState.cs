@@ -1,7 +1,4 @@
-using GUI.Logger;
-using GUI.ViewModel.Home.Util;
 using GUI.ViewModel.Navigation;
-using GUI.ViewModel.Util;
 using Utilizr.Globalisation;
 using Utilizr.WPF.Command;
 using Utilizr.WPF.Util;

@@ -8,7 +8,6 @@ using Grpc.Core;
 using GUI.Controls;
 using GUI.Model;
 using GUI.Util;
-using GUI.ViewModel.Key;
 using Ipc.Protos.Browser;
 using Ipc.Protos.JunkCleaner;
 using Ipc.Protos.SSApp;

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using GUI.Controls;
 using GUI.Model;
 using GUI.Util;
-using GUI.View.SettingsPages;
 using Ipc.Protos.SSApp;
 using Utilizr.Globalisation;
 using Utilizr.WPF;

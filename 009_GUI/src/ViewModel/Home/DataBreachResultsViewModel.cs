@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
 using GUI.Shapes;
-using GUI.ViewModel.Home.DataBreach;
 using Ipc.Protos.DataBreach;
 using Utilizr.Extensions;
 using Utilizr.Globalisation;

@@ -1,5 +1,4 @@
 using GUI.Util;
-using GUI.View.Home.Util;
 
 namespace GUI.ViewModel.Home;
 

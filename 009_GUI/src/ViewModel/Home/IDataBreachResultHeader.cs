@@ -1,4 +1,3 @@
-using GUI.View.Home.Util;
 
 namespace GUI.ViewModel.Home;
 

@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using GUI.Model;
-using GUI.ViewModel.Home.Util;
 using Utilizr.Globalisation;
 using Utilizr.WPF.Util;
 

@@ -25,12 +25,8 @@ using GUI.View.Home;
 using GUI.ViewModel.Windows;
 using Brand;
 using AppMetricSdk.Model;
-using GUI.ViewModel.Login;
 using HelperClient;
 using Grpc.Core;
-using GUI.Views.Misc;
-using GUI.Model.OnboardingScan;
-using GUI.Util.Analytics;
 using Utilizr.Cloner;
 
 namespace GUI.ViewModel.Home;

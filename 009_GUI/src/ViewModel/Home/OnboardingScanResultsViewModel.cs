@@ -8,10 +8,8 @@ using System.Windows.Input;
 using AppMetricSdk.Model;
 using GUI.Model;
 using GUI.Util;
-using GUI.View.Popup;
 using GUI.View.LightBox;
 using GUI.View.Notifications;
-using GUI.ViewModel.Tools.Popup;
 using GUI.Shapes;
 using Ipc.Protos;
 using metric_geezer;
@@ -23,7 +21,6 @@ using Utilizr.WPF.Model;
 using Utilizr.WPF.Util;
 using Brand;
 using GUI.View.Home;
-using GUI.ViewModel.Help;
 using Utilizr.Extensions;
 
 

@@ -30,10 +30,10 @@ public class PasswordFlyoutMenuViewModel : ParentViewModel, INavigationBarFlyout
     public PasswordFlyoutMenuViewModel(MainWindowViewModel mainWindowViewModel)
     {
         _mainWindowViewModel = mainWindowViewModel;
-        NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(IO.TITLE_PASSWORD, ami.PANE_VIEW_PASSWORD, HW.NAV_BTN_PASSWORD, Loadable<Config>.Instance.PasswordBrandDisplayName.WrapAsTranslatable(), new LazyUI(() =>  new Password{DataContext = PasswordViewModel}, setDataContext: ui =>
+        NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(IO.TITLE_PASSWORD, ami.PANE_VIEW_PASSWORD, HW.NAV_BTN_PASSWORD, Loadable<Config>.Instance.PasswordBrandDisplayName.WrapAsTranslatable(), new LazyUI(() =>  new Password{DataContext = PasswordViewModel}, onUiInit: ui =>
         {
             PasswordViewModel.BeforeUiShown();
-        }, beforeRemoved: () =>
+        }, onUiRelease: () =>
         {
             PasswordViewModel.BeforeUiRemoved();
         }));

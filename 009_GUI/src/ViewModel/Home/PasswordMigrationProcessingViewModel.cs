@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Brand;
 using GUI.Controls;
 using GUI.Util;
-using GUI.ViewModel.Controls;
 using Ipc.Protos.SSApp;
 using Utilizr.Extensions;
 using Utilizr.Globalisation;

@@ -9,7 +9,6 @@ using Utilizr.WPF.Model;
 using Utilizr.WPF.Util;
 using Utilizr.Globalisation;
 using GUI.View.Home;
-using GUI.ViewModel.Home.HomeAddon;
 using Utilizr.Logging;
 using PasswordManager;
 using Session = Ipc.Protos.SSApp.SSApp.SSAppClient;

@@ -1,15 +1,11 @@
 using API.IpcClient;
 using API.Model;
 using API.Util;
-using GUI.AntivirusScan;
 using GUI.Controls;
-using GUI.Home;
 using GUI.Model;
 using GUI.Shapes;
 using GUI.Util;
 using GUI.ViewModel.Navigation;
-using GUI.ViewModel.ProductConsent;
-using GUI.ViewModel.Response;
 using GUI.Windows;
 using Ipc.Protos.Antivirus;
 using Ipc.Protos.SSApp;

@@ -36,7 +36,7 @@ namespace GUI.ViewModel.Home
                 icon: IconPath.NavGuiNetworkAccountOtherDevices,
                 description: XLoc.NavUninstallerDesc,
                 tooltip: L._I(XLoc.UninstallerMenuTooltip),
-                uiFactory: new LazyUI(viewFactory: () => new Uninstaller { DataContext = UninstallerViewModel })
+                uiFactory: new LazyUI(lazyUiInit: () => new Uninstaller { DataContext = UninstallerViewModel })
             );
         }
     }

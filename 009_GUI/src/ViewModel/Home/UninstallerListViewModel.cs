@@ -11,7 +11,6 @@ using Utilizr.Globalisation;
 using Utilizr.Logging;
 using Utilizr.WPF;
 using Utilizr.WPF.Model;
-using GUI.View.Common;
 using Application = System.Windows.Application;
 
 namespace GUI.ViewModel.Home

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Threading;
 using GUI.Controls;
-using GUI.ViewModel.Localisation;
 using Ipc.Protos.Applications;
 using Microsoft.Win32;
 using Utilizr.Globalisation;
@@ -80,9 +79,9 @@ namespace GUI.ViewModel.Home
         public UninstallerViewModel(MainWindowViewModel mainWindowViewModel)
         {
             _mainWindowViewModel = mainWindowViewModel;
-            _splashView = new LazyUI(viewFactory: () => new UninstallerSplash { DataContext = SplashViewModel });
-            _scanView = new LazyUI(viewFactory: () => new Progress { DataContext = ScanningViewModel });
-            _listView = new LazyUI(viewFactory: () => new UninstallerList { DataContext = ListViewModel });
+            _splashView = new LazyUI(lazyUiInit: () => new UninstallerSplash { DataContext = SplashViewModel });
+            _scanView = new LazyUI(lazyUiInit: () => new Progress { DataContext = ScanningViewModel });
+            _listView = new LazyUI(lazyUiInit: () => new UninstallerList { DataContext = ListViewModel });
 
             // Runs last in the constructor so that all three views exist before one is picked;
             // every new instance opens on the start screen.

@@ -22,6 +22,7 @@ using Utilizr.WPF.Extension;
 using Utilizr.WPF.Model;
 using Utilizr.WPF.Util;
 using MagicStrings = ami.bol;
+using Antivirus = Ipc.Protos.Antivirus.Antivirus;
 using VirusVaultList = GUI.View.Home.VirusVaultList;
 
 namespace GUI.ViewModel.Home;

@@ -5,9 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
-using GUI.Controls.VpnSubscriptions;
 using GUI.Model;
-using GUI.Service.SettingsGen;
 using GUI.Util;
 using Ipc.Protos.Vpn;
 
@@ -249,7 +247,7 @@ public class VpnConnectionViewModel : ParentViewModel
         ConnectFastestCommand = new Utilizr.WPF.RelayCommand(ConnectToFastest);
         PulseButtonButtonClickedCommand = new Utilizr.WPF.RelayCommand(VpnStatusButtonClicked);
         _selectionUI = new Utilizr.WPF.Util.LazyUI(
-            generator: () => new GUI.Controls.VpnServerSelector
+            lazyUiInit: () => new GUI.Controls.VpnServerSelector
             {
                 DataContext = _vpnViewModel.VpnSelectionVM
             }

@@ -1,5 +1,4 @@
 using Brand;
-using GUI.Model.Status.Home;
 using GUI.Util;
 using GUI.View.Home;
 using GUI.ViewModel.Navigation;
@@ -33,7 +32,7 @@ public class VpnFlyoutMenuViewModel : ParentViewModel, INavigationBarFlyoutMenuI
         _mainWindowViewModel = mainViewModel;
 
         NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(ticon.Touch, TopSidebarStatus.TopSidebarStatus_Vpn, nameof(GUI.Icons.navbar.vpn), Loadable<Brand.Config>.Instance.VpnBrandDisplayName.WrapAsTranslatable(),
-            lazyUI: new LazyUI(() => new Vpn { DataContext = VpnViewModel }, uiBeforeShown: ui => VpnViewModel.BeforeUiShown(), beforeUiRemoved: () => VpnViewModel.BeforeUiRemoved())
+            lazyUI: new LazyUI(() => new Vpn { DataContext = VpnViewModel }, onUiInit: ui => VpnViewModel.BeforeUiShown(), onUiRelease: () => VpnViewModel.BeforeUiRemoved())
         );
     }
 }

@@ -168,9 +168,9 @@ public class AllowListAddConfirmViewModel : ParentViewModel
 
                         var lightBoxInfo = new LightBoxInfo(
                             new AllowListAddFailureLightBox { DataContext = _currentFailureVm },
-                            standard: true,
-                            allowManualClose: true,
-                            allowOverlayMenus: false);
+                            showCloseButton: true,
+                            canCloseOnBgClicked: true,
+                            preventNavigation: false);
                         _mainWindowViewModel.CurrentLightBox = lightBoxInfo;
                     }
                     else

@@ -168,9 +168,9 @@ public class AllowListAddItemViewModel : ParentViewModel
         _currentConfirmVm = new AllowListAddConfirmViewModel(_mainViewModel, _allowedListViewModel, SelectedAllowOption);
         var lightBoxInfo = new LightBoxInfo(
             new AllowListAddConfirmLightBox() { DataContext = _currentConfirmVm },
-            standard: true,
-            allowManualClose: true,
-            allowOverlayMenus: false);
+            showCloseButton: true,
+            canCloseOnBgClicked: true,
+            preventNavigation: false);
         
         _mainViewModel.CurrentLightBox = lightBoxInfo;
     }

@@ -1,5 +1,4 @@
 using GUI.View.Settings;
-using GUI.ViewModel.Globalisation;
 using GUI.ViewModel.Navigation;
 using Utilizr.WPF;
 using Utilizr.WPF.Util;
@@ -35,10 +34,10 @@ namespace GUI.ViewModel.Settings
                 iconName: nameof(AdvancedView),
                 labelOverrideTranslatable: GUI.tr.S994(),
                 lazyUiWrapper: new LazyUI(
-                creator: () => new AdvancedView
+                lazyUiInit: () => new AdvancedView
                     { DataContext = AdvancedViewModel },
-                uiShown: ui => AdvancedViewModel.BeforeUiShown(),
-                uiRemoved: () => AdvancedViewModel.BeforeUiRemoved()
+                onUiInit: ui => AdvancedViewModel.BeforeUiShown(),
+                onUiRelease: () => AdvancedViewModel.BeforeUiRemoved()
             ));
         }
     }

@@ -37,8 +37,8 @@ namespace GUI.ViewModel.Settings
                 new NavigationBarFlyoutMenuItemViewEntryViewModel(ImageName.AllowListMenu, LightBoxKeys.EMPTY, ServiceSettingsSectionKeys.ALLOW_LIST,
                     L.I(() => Strings.AllowList_Title),
                     new LazyUI(() => new AllowList {DataContext = AllowListViewModel},
-                        onShow: ui => AllowListViewModel.BeforeUiShown(),
-                        onRemove: () => AllowListViewModel.BeforeUiRemoved()));
+                        onUiInit: ui => AllowListViewModel.BeforeUiShown(),
+                        onUiRelease: () => AllowListViewModel.BeforeUiRemoved()));
         }
     }
 }

@@ -1,15 +1,5 @@
 using GUI.ViewModel.Account;
-using GUI.ViewModel.Email;
-using GUI.ViewModel.Firewall;
-using GUI.ViewModel.GamingMode;
 using GUI.ViewModel.Navigation;
-using GUI.ViewModel.Network;
-using GUI.ViewModel.Performance;
-using GUI.ViewModel.Privacy;
-using GUI.ViewModel.Protection;
-using GUI.ViewModel.Scanning;
-using GUI.ViewModel.System;
-using GUI.ViewModel.Util;
 using GUI.Util;
 using Utilizr.Globalisation;
 using Utilizr.Logging;

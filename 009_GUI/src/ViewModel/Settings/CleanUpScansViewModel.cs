@@ -1,7 +1,6 @@
 using AppMetricSdk.Model;
 using Brand;
 using GUI.Util;
-using GUI.View.Controls;
 using GUI.ViewModel.Navigation;
 using HelperClient;
 using Ipc.Protos.SSApp;

@@ -29,13 +29,13 @@ public class GeneralFlyoutMenuViewModel : ParentViewModel, INavigationBarFlyoutM
             Strings.GS_GENERAL_PAGE_MENU_ITEM_ANALYTICS_NAME(),
             _I(Strings.GS_GENERAL_PAGE_MENU_ITEM_DISPLAYNAME),
             new LazyUI(() => new General() { DataContext = GeneralViewModel },
-                before: ui =>
+                onUiInit: ui =>
                 {
                     // Subscribes to theme and antivirus version events and refreshes the values
                     // each time the page is shown.
                     GeneralViewModel.BeforeUiShown();
                 },
-                after: () =>
+                onUiRelease: () =>
                 {
                     // Unsubscribes the handlers added in BeforeUiShown; the two must stay paired
                     // or the hidden page keeps receiving events.

@@ -259,7 +259,7 @@ public class GeneralViewModel : ParentViewModel
             global::Ipc.Protos.SSApp.UITheme.Dark),
         new ThemeEntry(
             _I(Strings.GS_GENERAL_PAGE_COLOR_SCHEME_DEFAULT),
-            global::Ipc.Protos.SSApp.UITheme.Default)
+            global::Ipc.Protos.SSApp.UITheme.Automatic)
     };
 
     public GeneralFlyoutMenuViewModel FlyoutMenuViewModel { get; }

@@ -30,7 +30,7 @@ public class NotificationsFlyoutMenuViewModel : ParentViewModel, INavigationBarF
             Strings.GS_NOTIFICATIONS_PAGE_MENU_ITEM_ANALYTICS_NAME(),
             _I(Strings.GS_NOTIFICATIONS_PAGE_MENU_ITEM_DISPLAYNAME),
             new LazyUI(() => new Notifications() { DataContext = NotificationsViewModel },                
-                before: ui =>
+                onUiInit: ui =>
                 {
                     // Only a before hook is given here, so nothing is called when this page's view
                     // is removed.

@@ -1,7 +1,6 @@
 using GUI.View.Settings;
 using GUI.ViewModel.Navigation;
 using Brand;
-using GUI.ViewModel.Cmp;
 using Utilizr;
 using Utilizr.Globalisation;
 using Utilizr.WPF;

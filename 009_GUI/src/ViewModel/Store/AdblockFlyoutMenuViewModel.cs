@@ -2,7 +2,6 @@ using System.Windows;
 using Brand;
 using GUI.View.Store;
 using GUI.ViewModel.Navigation;
-using GUI.ViewModel.Store.AddonLoader;
 using GUI.Util;
 using Utilizr.Globalisation;
 using Utilizr.WPF;

@@ -16,7 +16,8 @@ using Utilizr.Globalisation;
 using Utilizr.Win;
 using WebLink = GUI.Util.WebLink;
 using WebLinks = GUI.Util.WebLinks;
-using GoogleAnalytics;
+using Component = metric_geezer.Schema.Component;
+using Control = metric_geezer.Schema.Control;
 
 namespace GUI.ViewModel.Store
 {

@@ -18,7 +18,9 @@ using Utilizr.WPF.Extension;
 using Utilizr.Win;
 using WebLink = GUI.Util.WebLink;
 using WebLinks = GUI.Util.WebLinks;
-using GoogleAnalytics;
+using metric_geezer.Schema;
+using Component = metric_geezer.Schema.Component;
+using Control = metric_geezer.Schema.Control;
 
 namespace GUI.ViewModel.Store
 {

@@ -1,4 +1,3 @@
-using GUI.View.Controls;
 using GUI.ViewModel.Navigation;
 
 namespace GUI.ViewModel.Store;

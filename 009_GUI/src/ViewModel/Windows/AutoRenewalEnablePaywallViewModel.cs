@@ -15,7 +15,7 @@ using GUI.Windows;
 
 using Ipc.Protos.SSApp;
 
-using SecureSuite.AutoRenewal;
+using DorveNia.Api.Requests;
 
 using Utilizr.Globalisation;
 using Utilizr.Globalisation.Extensions;

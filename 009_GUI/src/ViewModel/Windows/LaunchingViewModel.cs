@@ -21,7 +21,7 @@ using static Brand.Config;
 
 namespace GUI.ViewModel.Windows
 {
-    public class LaunchingViewModel : ParentViewModel, IDisposable
+    public partial class LaunchingViewModel : ParentViewModel, IDisposable
     {
         private bool cst;
         private bool csu = true;

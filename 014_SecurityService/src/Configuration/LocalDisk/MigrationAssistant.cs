@@ -10,6 +10,7 @@ using System.Text.Json;
 using Ipc.Protos.Vpn;
 using LiteDB;
 using Ipc.Protos.SSApp;
+using JsonSerializer = System.Text.Json.JsonSerializer;
 
 namespace SecurityService.Configuration.LocalDisk;
 
@@ -189,8 +190,8 @@ internal static class MigrationAssistant
             // live.
             switch (source["releaseChannel"].ToString())
             {
-                case Brand.APP_RELEASE_CHANNEL_BETA:
-                case Brand.APP_RELEASE_CHANNEL_STAGING:
+                case Constants.APP_RELEASE_CHANNEL_BETA:
+                case Constants.APP_RELEASE_CHANNEL_STAGING:
                     userPreferences.ReleaseChannel = ReleaseChannel.RELEASE_CHANNEL_BETA;
                     break;
                 default:

@@ -10,6 +10,7 @@ using Utilizr.FileSystem;
 using Utilizr.Logging;
 using Utilizr.Util;
 using Utilizr.Vpn;
+using ConnectionType = Utilizr.Vpn.ConnectionType;
 
 namespace SecurityService.Configuration.LocalDisk;
 

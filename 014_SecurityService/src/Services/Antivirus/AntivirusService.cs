@@ -1,10 +1,8 @@
 using AntivirusLibrary;
 using AntivirusLibrary.OnDemand;
 using AntivirusLibrary.Quarantine;
-using AntivirusLibrary.Quarantine.DiskSearching;
 using AntivirusLibrary.Realtime;
 using AntivirusLibrary.WebShield;
-using AntivirusLibrary.WebShield.Gateway;
 using AppMetricSdk.Model;
 using MibeRex;
 using Google.Protobuf.WellKnownTypes;
@@ -12,7 +10,6 @@ using Grpc.Core;
 using Ipc.Protos.Antivirus;
 using Ipc.Protos.SSApp;
 using Ipc.Util;
-using IPC.Pipes.Client;
 using metric_geezer;
 using SecurityService.Configuration;
 using SecurityService.Configuration.IpcDtoHelpers;
@@ -20,9 +17,7 @@ using SecurityService.Configuration.LocalDisk;
 using SecurityService.Util;
 using System.Collections.Concurrent;
 using System.Runtime.ExceptionServices;
-using System.Windows.Threading;
 using DorveNia.Api;
-using DorveNia.Api.Caching;
 using DorveNia.Api.Requests;
 using Utilizr;
 using Utilizr.Analytics;
@@ -32,6 +27,7 @@ using Utilizr.Rest.Client;
 using Utilizr.Util;
 using Brand;
 using HelperClient;
+using Features = SecurityService.FeatureNames;
 
 namespace SecurityService.Services.Antivirus
 {

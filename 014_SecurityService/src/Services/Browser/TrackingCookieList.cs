@@ -1,7 +1,6 @@
 #nullable disable
 
 using AntivirusLibrary;
-using BrowserIntegration;
 
 namespace SecurityService.Services.Browser
 {

@@ -1,5 +1,4 @@
 using System.IO;
-using SecurityService.Interface;
 using Utilizr.Info;
 using Utilizr.Logging;
 using Utilizr.Vpn;

@@ -5,7 +5,6 @@ using SecurityService.Configuration;
 using SecurityService.Configuration.IpcDtoHelpers;
 using SecurityService.Configuration.LocalDisk;
 using SecurityService.Util;
-using SSApp;
 using System;
 using System.Linq;
 using System.Net.NetworkInformation;

@@ -17,8 +17,8 @@ public static class RegistryStartupProgram
         bool success = false;
         try
         {
-            bool is64bit = !(toDisableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.View32Bit);
-            if (toDisableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.View64BitPreferred)
+            bool is64bit = !(toDisableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.Registry32);
+            if (toDisableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.Registry64)
             {
                 is64bit = !Platform.Is64BitOS;
             }
@@ -40,8 +40,8 @@ public static class RegistryStartupProgram
         bool success = false;
         try
         {
-            bool is64bit = !(toEnableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.View32Bit);
-            if (toEnableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.View64BitPreferred)
+            bool is64bit = !(toEnableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.Registry32);
+            if (toEnableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.Registry64)
             {
                 is64bit = !Platform.Is64BitOS;
             }

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace GUI.View.Home
+{
+    public partial class VirusVaultList : UserControl
+    {
+        public VirusVaultList()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace GUI.View.Inbox.Messages
+{
+    public partial class RealtimeDetectionEvent : UserControl
+    {
+        public RealtimeDetectionEvent()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ipc.Protos.DataBreach
+{
+    public sealed partial class DataBreachSubscribedEmail
+    {
+        /// <summary>
+        /// A monitored address stays awaiting verification until the service has a verification
+        /// value for it.
+        /// </summary>
+        public bool IsAwaitingVerification => string.IsNullOrEmpty(SubscriptionVerified);
+    }
+}
