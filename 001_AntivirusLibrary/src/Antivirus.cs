@@ -487,7 +487,7 @@ public class Antivirus
         VirusDefinitionState GetUpdatedStateViaVersionChangeOrUpdateResult(Version oldVersion, UpdateResult? result)
         {
             Log.Info(_logCat, $"GetUpdatedStateViaVersionChangeOrUpdateResult: {oldVersion}, {result}");
-            // Only Successful, NoNeedToUpdate or no result go on to the version comparison; any
+            // Only Success, SuccessReloadNeeded or no result go on to the version comparison; any
             // other result decides the state directly.
             if (result.HasValue &&
                 result.Value != UpdateResult.Success &&

@@ -778,6 +778,23 @@ public class EventFactory(System.Version productVersion, MpCollectPostRequestEve
         return ValidateAndCleanEvent(evt);
     }
     
+    public MpCollectPostRequestEventsInner OnMonitorGameMode(string type, IDictionary<string, object>? additionalProperties = null)
+    {
+        MpCollectPostRequestEventsInner evt = DefaultEvent("monitor_game_mode");
+        evt.TimestampMicros = GetTimestampMicros();
+        evt.Params.AdditionalProperties.Add("type", type);
+
+        if (additionalProperties != null)
+        {
+            foreach (string key in additionalProperties.Keys)
+            {
+                evt.Params.AdditionalProperties.Add(key, additionalProperties[key]);
+            }
+        }
+        
+        return ValidateAndCleanEvent(evt);
+    }
+    
     /// <summary>
     /// seconds is always stored, so the default of 0 is sent as a real value rather than left out.
     /// </summary>
@@ -884,6 +901,15 @@ public class EventFactory(System.Version productVersion, MpCollectPostRequestEve
         
         return ValidateAndCleanEvent(evt);
     }
+    
+    /// <summary>
+    /// Callers that pass a number as the type or the issue get it sent as its text.
+    /// </summary>
+    public MpCollectPostRequestEventsInner OnInternalFeatureError(int type, string feature_type, string issue, IDictionary<string, object>? additionalProperties = null)
+        => OnInternalFeatureError(type.ToString(), feature_type, issue, additionalProperties);
+
+    public MpCollectPostRequestEventsInner OnInternalFeatureError(string type, string feature_type, int issue, IDictionary<string, object>? additionalProperties = null)
+        => OnInternalFeatureError(type, feature_type, issue.ToString(), additionalProperties);
     
     public MpCollectPostRequestEventsInner OnInternalPermissionError(string type, string feature_type, string issue, IDictionary<string, object>? additionalProperties = null)
     {

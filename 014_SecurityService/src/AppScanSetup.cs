@@ -1,5 +1,6 @@
 using Ipc.Protos.SSApp;
 using SecurityService.Configuration.LocalDisk;
+using SecurityService.Util;
 using System;
 using System.Linq;
 

@@ -23,28 +23,17 @@ using SecurityService.Services.Antivirus;
 using DorveNia.Api;
 using DorveNia.Api.Requests;
 using Utilizr.Async;
-using Utilizr.Compression;
 using Utilizr.Extensions;
 using Utilizr.Globalisation;
-using Utilizr.Globalisation.Country;
 using Utilizr.Info;
-using Utilizr.IO;
 using Utilizr.Logging;
-using Utilizr.Net;
-using Utilizr.Pango.Api.RestRequests;
 using Utilizr.Rest.Client;
 using Utilizr.Threading;
 using Utilizr.Util;
-using Utilizr.Util.FlashDialog;
 using Utilizr.Vpn;
 using Account = Ipc.Protos.SSApp.Account;
 using Utilizr.Win;
-using Utilizr.Win.AppUninstaller;
-using Utilizr.Win.Database.Registry;
 using Utilizr.Win.Info;
-using Utilizr.Win.Interop;
-using Utilizr.Win.Power;
-using Utilizr.Win.Sid;
 using vpn.wrapper;
 
 namespace SecurityService
@@ -372,7 +361,7 @@ namespace SecurityService
 		/// <summary>
 		/// Safe to call multiple times
 		/// </summary>
-		public async Task InitialiseAntivirusAsync(bool doDefinitionsUpdateCheck)
+		public async Task InitialiseAntivirusAsync(bool doDefinitionsUpdateCheck = false)
 		{
 			Log.Info(LogTag, $"Starting antivirus initalise _antivirus.Initalised:{_antivirus.Initialised} doDefinitionsUpdateCheck{doDefinitionsUpdateCheck}");
 			try
@@ -388,7 +377,7 @@ namespace SecurityService
 				
 				await Task.Run(() =>
 				{
-					_antivirus.Initialise(null, null, default, doDefinitionsUpdateCheck);
+					_antivirus.Initialise(UserPreferences.ToGrpcDto());
 					SetupAvEngineHelperEvents();
 				});
 			}
@@ -475,7 +464,7 @@ namespace SecurityService
 				// stop the other.
 				try
 				{
-					await Task.Run(() => { Antivirus.Realtime.UpdateEnabledStateForAccount(logInfo); });
+					await Task.Run(() => { Antivirus.Realtime.UpdateEnabledStateForAccount(logInfo, true); });
 				}
 				catch (Exception ex)
 				{
@@ -484,7 +473,7 @@ namespace SecurityService
 
 				try
 				{
-					await Task.Run(() => { Antivirus.WebShield.UpdateEnabledStateForAccount(logInfo); });
+					await Task.Run(() => { Antivirus.WebShield.UpdateEnabledStateForAccount(logInfo, true); });
 				}
 				catch (Exception ex)
 				{

@@ -4,6 +4,7 @@ using metric_geezer;
 using Newtonsoft.Json;
 using SecurityService.Configuration;
 using SecurityService.Configuration.IpcDtoHelpers;
+using Ipc.Protos.SSApp;
 using SecurityService.Configuration.LocalDisk;
 using System;
 using System.Collections.Generic;
@@ -16,10 +17,7 @@ using DorveNia.Api.Requests;
 using Utilizr.Extensions;
 using Utilizr.Globalisation;
 using Utilizr.Logging;
-using Utilizr.Rest.Extensions;
 using Utilizr.Util;
-using static SecurityService.Subscription.AvAccountActions;
-using LicenceInfo = SecurityService.Configuration.LocalDisk.LicenceInfo;
 using Task = System.Threading.Tasks.Task;
 
 namespace SecurityService
@@ -196,7 +194,7 @@ namespace SecurityService
             if (Account.AutoRenewalDisabledTimestamp > 0 &&
                 Account.AutoRenewalHashUpdatedUtc.ToDateTime(DateTimeKind.Utc).AddDays(1) < DateTime.UtcNow)
             {
-                responses.Add(APIClient.ExecuteAsync(new SecurityService.Requests.AutoRenewalHashRequest()));
+                responses.Add(APIClient.ExecuteAsync(new DorveNia.Api.Requests.AutoRenewalHashRequest()));
             }
 
             responses.Add(APIClient.ExecuteAsync(new DataBreachSubscribedEmailsRequest()));

@@ -14,7 +14,6 @@ using Brand;
 using Utilizr;
 using Utilizr.Async;
 using Utilizr.Extensions;
-using Utilizr.Json;
 using Utilizr.Logging;
 using Utilizr.Rest.Client;
 using Utilizr.Util;
@@ -476,7 +475,7 @@ namespace SecurityService
                     Log.Info(Module, "Waiting complete - updating definitions");
                     // Definitions are updated before paused scans resume, so resumed scans run
                     // against the new definitions.
-                    _antivirus.DoDefinitionUpdate();
+                    _antivirus.DoDefinitionUpdate(Antivirus.UpdateDefinitionsType.Online);
                     Log.Info(Module, "Performed definition updates after wake from sleep - now resuming scans");
                     await _antivirus.OnDemandScanManager.ResumeAnyPausedScans();
                     Log.Info(Module, "Incrementing paused timeouts - please wait");
@@ -523,7 +522,7 @@ namespace SecurityService
 
         private Task[] FetchApiCalls()
         {
-            return FetchApiCallForSchedule(launchGui: false);
+            return FetchApiCallForSchedule(forceFresh: false);
         }
     }
 

@@ -17,6 +17,7 @@ using DorveNia.Api.Requests;
 using Utilizr.Extensions;
 using Utilizr.Logging;
 using IpcAccountUpdateType = Ipc.Protos.SSApp.AccountUpdateType;
+using Requests = DorveNia.Api.Requests;
 
 namespace SecurityService
 {
@@ -137,7 +138,7 @@ namespace SecurityService
 					_ = Task.Run(async () =>
 					{
 						Log.Info(nameof(AppState), "LoggedIn - Start AV");
-						await InitialiseAntivirusAsync(startBackgroundProcessesInit: false);
+						await InitialiseAntivirusAsync(doDefinitionsUpdateCheck: false);
 						await UpdateAntivirusStateForAccountState(AccountStateChangeAction.DataSynced);
 					});
 				}

@@ -13,7 +13,6 @@ using DorveNia.Api.Requests;
 using Utilizr;
 using Utilizr.Extensions;
 using Utilizr.Logging;
-using Utilizr.NetFramework;
 using Utilizr.Rest.Client;
 using Utilizr.Win.Extensions;
 using VPN;

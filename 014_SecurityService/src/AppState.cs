@@ -33,18 +33,13 @@ using SecurityService.Util;
 using DorveNia.Api;
 using DorveNia.Api.Requests;
 using Utilizr;
-using Utilizr.Environment;
 using Utilizr.Extensions;
 using Utilizr.Logging;
-using Utilizr.Reflection;
 using Utilizr.Util;
 using Utilizr.Vpn;
 using Utilizr.Win;
 using Utilizr.Win.Extensions;
-using Utilizr.Win32.Native.Enums;
 using MonthlyData = SecurityService.Configuration.LocalDisk.MonthlyData;
-using SecuritySSApp = DorveNia.Api.Response.SecuritySSApp;
-using UpdateChannel = SecurityService.Configuration.LocalDisk.UpdateChannel;
 using UIState = SecurityService.Configuration.LocalDisk.UIState;
 using UserPreferences = SecurityService.Configuration.LocalDisk.UserPreferences;
 using Account = SecurityService.Configuration.LocalDisk.Account;
@@ -458,7 +453,7 @@ namespace SecurityService
 				Log.Info(LOG_CAT, Component.SsRepairUi);
 
 				// Clear the safe list version so that it gets another update
-				UIState.WebshieldE3SafelistVersion = 0;
+				UIState.WebshieldE3SafelistVersion = Constants.GeneralDataIE.OriginalE3Version;
 				LiteDbManager.SaveAsync(UIState);
 			};
 
@@ -541,7 +536,7 @@ namespace SecurityService
 				// Store last time the user ran a scan (for In App messages)
 				UIState.LastOnDemandScanCompletedUtc = DateTime.UtcNow.ToUnixTimestamp();
 				UIState.LastOnDemandScanType = scanRequest.ScanType;
-				UIState.LastOnDemandScanDetectionCount = results.DetectedCount;
+				UIState.LastOnDemandScanDetectionCount = (ulong)results.DetectedCount;
 				LiteDbManager.SaveAsync(UIState);
 
 				OnQueueSubscriptionResponse(new SubscribeResponse

@@ -14,7 +14,6 @@ using Utilizr.Info;
 using Utilizr.Rest.Client;
 using System.Net.NetworkInformation;
 using Utilizr.Extensions;
-using Utilizr.Reflection;
 using Utilizr.Util;
 using Utilizr.Vpn;
 using VPN;

@@ -26,6 +26,7 @@ using Utilizr.Win32.Advapi32.Flags;
 using Utilizr.Win32.Advapi32.Structs;
 using Utilizr.Win32.Kernel32;
 using InstallOptions = SecurityService.Configuration.LocalDisk.InstallOptions;
+using LocalDisk = SecurityService.Configuration.LocalDisk;
 
 // ReSharper disable once CheckNamespace
 namespace SecurityService
@@ -275,7 +276,7 @@ namespace SecurityService
       RaygunHelper.SendRaygunError(this._cachedAccountOnStartup, e.ExceptionObject as Exception, dic, null, null);
       // Gives the error report 5 seconds to go out before the forced exit.
       Sleeper.Sleep(5000);
-      MetricGeezer.Shutdown();
+      MetricGeezer.Shutdown(false);
       // The process exits with code 0 even after an unhandled exception.
       Environment.Exit(0);
     }
@@ -733,13 +734,10 @@ namespace SecurityService
         Log.Info(LOG_CAT, $"OnSessionChange: isLoggedOut = {isLoggedOut}, delayGuiOpenForMs: {delayGuiOpenForMs}, DelayStartupGui: {InstallOptions.Instance.DelayStartupGui}, isQualeraUnprocessed: {isQualeraUnprocessed}");
 
         AppLauncher.LaunchAntivirusAppAsync(
-          isTaskbar: true,
-          includeNotrayFlag: false,
-          includeHideToTrayFlag: false,
-          includeConnectOrSettingsFlag: isLoggedOut,
-          includeDelayBeforeOpenMs: true,
-          delayBeforeOpenMs: delayGuiOpenForMs,
-          includeForceReprocessVirusDatabase: isQualeraUnprocessed
+          forStartup: true,
+          hideApp: !isLoggedOut,
+          delayMs: delayGuiOpenForMs,
+          oemSetup: isQualeraUnprocessed
         );
       }
     }

@@ -283,13 +283,12 @@ namespace SecurityService
 
                         Log.Info($"launching app: showGui: {showUi}, postUpdate: {postUpdate}, postUpdateUserInitiated: {postUpdateUserInitiated}, user preference: {delayTimeMs}ms (0 = immediate), DelayStartupGui: {InstallOptions.Instance.DelayStartupGui}, IsSplitTrack: {appIsSplitTrack}");
                         AppLauncher.LaunchAntivirusAppAsync(
-                            startIpcSrv: true,
-                            postUpdate: postUpdate,
-                            postUpdateUserInitiated: postUpdateUserInitiated,
-                            showGui: showUi,
-                            ignoreGuiTimeoutDueToAvLoad: true,
-                            delayTimeMs: delayTimeMs,
-                            isSplitTrack: appIsSplitTrack
+                            forStartup: true,
+                            forPostUpdate: postUpdate,
+                            forPostUpdateUserInitiated: postUpdateUserInitiated,
+                            hideApp: !showUi,
+                            delayMs: delayTimeMs,
+                            oemSetup: appIsSplitTrack
                         );
                     }
                     catch (Exception e)

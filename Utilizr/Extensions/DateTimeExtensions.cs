@@ -2,7 +2,7 @@ using System;
 
 namespace Utilizr.Extensions
 {
-    public static class DateTimeExtensions
+    public static class DateTimeEx
     {
         /// <summary>
         /// Whole seconds since 1970-01-01 UTC (local times are converted to UTC first).
@@ -11,6 +11,34 @@ namespace Utilizr.Extensions
         {
             var utc = dateTime.Kind == DateTimeKind.Local ? dateTime.ToUniversalTime() : dateTime;
             return (long)(utc - DateTime.UnixEpoch).TotalSeconds;
+        }
+
+        /// <summary>
+        /// The unix timestamp (seconds) as text.
+        /// </summary>
+        public static string ToUnixTimestampString(this DateTime dateTime) => ToUnixTimestamp(dateTime).ToString(System.Globalization.CultureInfo.InvariantCulture);
+
+        /// <summary>
+        /// The same day with the given hour, minute and second (null keeps that part; milliseconds are dropped).
+        /// </summary>
+        public static DateTime SetTime(this DateTime dateTime, int? hour, int? minute, int? second)
+        {
+            return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day,
+                hour ?? dateTime.Hour, minute ?? dateTime.Minute, second ?? dateTime.Second, dateTime.Kind);
+        }
+
+        /// <summary>
+        /// The next date falling on that weekday (the date itself counts when includeToday).
+        /// crossedMonth tells whether that date is in a later month.
+        /// </summary>
+        public static DateTime GetNextDay(this DateTime dateTime, DayOfWeek day, bool includeToday, out bool crossedMonth)
+        {
+            int days = ((int)day - (int)dateTime.DayOfWeek + 7) % 7;
+            if (days == 0 && !includeToday)
+                days = 7;
+            var next = dateTime.AddDays(days);
+            crossedMonth = next.Month != dateTime.Month || next.Year != dateTime.Year;
+            return next;
         }
 
         /// <summary>

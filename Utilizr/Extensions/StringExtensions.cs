@@ -11,6 +11,21 @@ namespace Utilizr.Extensions
         public static bool IsNotNullOrEmpty(this string value) => !string.IsNullOrEmpty(value);
 
         /// <summary>
+        /// The text with %VARIABLES% expanded.
+        /// </summary>
+        public static string ExpandVars(this string value) => value == null ? null : Environment.ExpandEnvironmentVariables(value);
+
+        /// <summary>
+        /// The version in the text ("8.1.2"); null when it is not one.
+        /// </summary>
+        public static Version ToVersion(this string value) => Version.TryParse(value?.Trim(), out var version) ? version : null;
+
+        /// <summary>
+        /// The version in the text, or 0.0.0.0 when it is not one.
+        /// </summary>
+        public static Version ToVersionSafe(this string value) => ToVersion(value) ?? new Version(0, 0, 0, 0);
+
+        /// <summary>
         /// The text in double quotes: abc becomes "abc".
         /// </summary>
         public static string Quote(this string value) => "\"" + value + "\"";

@@ -30,7 +30,7 @@ namespace Utilizr.Globalisation
         }
 
         public string Translation => _count == null
-            ? L._(_singular, _args?.Invoke() ?? Array.Empty<object>())
+            ? L.Translate(_singular, _args?.Invoke())
             : L._P(_singular, _plural, _count(), _args?.Invoke() ?? Array.Empty<object>());
 
         public string English
@@ -43,5 +43,32 @@ namespace Utilizr.Globalisation
         }
 
         public override string ToString() => Translation;
+    }
+}
+
+namespace Utilizr.Globalisation
+{
+    /// <summary>
+    /// Text from <see cref="L._(string, object[])"/>: usable as a string, and as an ITranslatable
+    /// that is translated again on every read.
+    /// </summary>
+    public sealed class TranslatedText : ITranslatable
+    {
+        private readonly Func<string> _translate;
+        private readonly Func<string> _english;
+
+        internal TranslatedText(Func<string> translate, Func<string> english)
+        {
+            _translate = translate;
+            _english = english;
+        }
+
+        public string Translation => _translate();
+
+        public string English => _english();
+
+        public override string ToString() => Translation;
+
+        public static implicit operator string(TranslatedText text) => text?.Translation;
     }
 }

@@ -107,6 +107,42 @@ namespace Utilizr.Globalisation
         /// </summary>
         public static string _M(string text) => text;
 
+        /// <summary>Keys of language resource texts (each key is its own name).</summary>
+        public static class Key
+        {
+            public const string BreachedAccount_DataBreachFindNewBreaches = nameof(BreachedAccount_DataBreachFindNewBreaches);
+            public const string BreachedAccount_DataBreachFindNewBreachesHref = nameof(BreachedAccount_DataBreachFindNewBreachesHref);
+            public const string DataBreachList_InfoText = nameof(DataBreachList_InfoText);
+            public const string DataBreachList_InfoTextNoResults = nameof(DataBreachList_InfoTextNoResults);
+            public const string DataBreachList_InfoTextPart1 = nameof(DataBreachList_InfoTextPart1);
+            public const string DataBreachList_InfoTextWithResults = nameof(DataBreachList_InfoTextWithResults);
+            public const string DataBreachList_NewBreaches = nameof(DataBreachList_NewBreaches);
+            public const string DataBreachList_NewBreachesHeaderText = nameof(DataBreachList_NewBreachesHeaderText);
+            public const string DataBreachList_NoNewBreachesHeaderText = nameof(DataBreachList_NoNewBreachesHeaderText);
+            public const string DataBreachList_PreviousBreaches = nameof(DataBreachList_PreviousBreaches);
+            public const string DataBreach_ProgressScreen_MessageText_CheckingDatabase = nameof(DataBreach_ProgressScreen_MessageText_CheckingDatabase);
+            public const string DataBreach_ProgressScreen_MessageText_Done = nameof(DataBreach_ProgressScreen_MessageText_Done);
+            public const string DataBreach_ProgressScreen_MessageText_Finishing = nameof(DataBreach_ProgressScreen_MessageText_Finishing);
+            public const string DataBreach_ProgressScreen_MessageText_ScanningForBreaches = nameof(DataBreach_ProgressScreen_MessageText_ScanningForBreaches);
+            public const string DataBreach_ProgressScreen_MessageText_SystemCheck = nameof(DataBreach_ProgressScreen_MessageText_SystemCheck);
+            public const string DataBreach_ProgressScreen_ProgressBar_Segment_CheckingDatabase = nameof(DataBreach_ProgressScreen_ProgressBar_Segment_CheckingDatabase);
+            public const string DataBreach_ProgressScreen_ProgressBar_Segment_Finished = nameof(DataBreach_ProgressScreen_ProgressBar_Segment_Finished);
+            public const string DataBreach_ProgressScreen_ProgressBar_Segment_Pending = nameof(DataBreach_ProgressScreen_ProgressBar_Segment_Pending);
+            public const string DataBreach_ProgressScreen_ProgressBar_Segment_ScanningForBreaches = nameof(DataBreach_ProgressScreen_ProgressBar_Segment_ScanningForBreaches);
+            public const string DataBreach_ProgressScreen_ProgressBar_Segment_SystemCheck = nameof(DataBreach_ProgressScreen_ProgressBar_Segment_SystemCheck);
+            public const string DataBreach_ScanningTitle = nameof(DataBreach_ScanningTitle);
+        }
+
+        public const string Main_A11y_Description = nameof(Main_A11y_Description);
+        public const string Main_Opt_Antivirus_FriendlyName_Default = nameof(Main_Opt_Antivirus_FriendlyName_Default);
+        public const string Main_Opt_Antivirus_FriendlyName_Executable = nameof(Main_Opt_Antivirus_FriendlyName_Executable);
+        public const string Main_Opt_Antivirus_FriendlyName_Thorough = nameof(Main_Opt_Antivirus_FriendlyName_Thorough);
+        public const string Main_Opt_Antivirus_Mode_Configure = nameof(Main_Opt_Antivirus_Mode_Configure);
+        public const string Main_Opt_Antivirus_Mode_CustomScan_Description = nameof(Main_Opt_Antivirus_Mode_CustomScan_Description);
+        public const string Main_Opt_Antivirus_Mode_FullScan_Description = nameof(Main_Opt_Antivirus_Mode_FullScan_Description);
+        public const string Main_Opt_Antivirus_Mode_QuickScan_Description = nameof(Main_Opt_Antivirus_Mode_QuickScan_Description);
+        public const string Main_Opt_Antivirus_Mode_Run = nameof(Main_Opt_Antivirus_Mode_Run);
+
         /// <summary>Common texts.</summary>
         public static class GENERAL
         {
@@ -139,11 +175,40 @@ namespace Utilizr.Globalisation
         /// <summary>Packs format arguments; used as <c>() =&gt; L.Args(a, b)</c>.</summary>
         public static object[] Args(params object[] args) => args ?? Array.Empty<object>();
 
-        /// <summary>Translates and formats now.</summary>
-        public static string _(string text, params object[] args)
+        /// <summary>
+        /// The translated, formatted text. It converts to string implicitly and, as an
+        /// ITranslatable, is translated again on every read.
+        /// </summary>
+        public static TranslatedText _(string text, params object[] args)
         {
-            return FormatSafe(Lookup(text, 0) ?? text, args);
+            return new TranslatedText(() => Translate(text, args), () => FormatSafe(text, args));
         }
+
+        /// <summary>As <see cref="_(string, object[])"/>, for a key read on every use.</summary>
+        public static TranslatedText _(Func<string> text, params object[] args)
+        {
+            return new TranslatedText(() => Translate(text(), args), () => FormatSafe(text(), args));
+        }
+
+        /// <summary>As <see cref="_(string, object[])"/>, for a numeric text id (its key is the number).</summary>
+        public static TranslatedText _(int id, params object[] args) => _(id.ToString(CultureInfo.InvariantCulture), args);
+
+        /// <summary>A translatable for a numeric text id (its key is the number).</summary>
+        public static ITranslatable _I(int id, Func<object[]> args = null) => _I(id.ToString(CultureInfo.InvariantCulture), args);
+
+        /// <summary>A translatable for a key.</summary>
+        public static ITranslatable I(string key) => _I(key);
+
+        /// <summary>A translatable for a key read on every use.</summary>
+        public static ITranslatable I(Func<string> key) => new TranslatedText(() => Translate(key(), null), key);
+
+        /// <summary>A translatable for a source text.</summary>
+        public static ITranslatable T(string text) => _I(text);
+
+        /// <summary>Joins two texts in one line.</summary>
+        public const string SpacedDash = " - ";
+
+        internal static string Translate(string text, object[] args) => FormatSafe(Lookup(text, 0) ?? text, args);
 
         /// <summary>Translates a plural text for the count n and formats now.</summary>
         public static string _P(string singular, string plural, long n, params object[] args)

@@ -65,6 +65,12 @@ namespace Utilizr.Logging
         public static void Exception(Exception ex, string message, params object[] args) => Exception(LoggingLevel.Error, null, ex, message, args);
         public static void Exception(string category, Exception ex) => Exception(LoggingLevel.Error, category, ex, null);
         public static void Exception(string category, Exception ex, string message, params object[] args) => Exception(LoggingLevel.Error, category, ex, message, args);
+        /// <summary>
+        /// Logs under the source's name: a method's name, otherwise the object's type name.
+        /// </summary>
+        public static void Exception(object source, Exception ex) =>
+            Exception(LoggingLevel.Error, source is System.Reflection.MemberInfo member ? member.Name : source?.GetType().Name, ex, null);
+
         public static void Exception(LoggingLevel level, Exception ex, string message = null, params object[] args) => Exception(level, null, ex, message, args);
 
         public static void Exception(LoggingLevel level, string category, Exception ex, string message = null, params object[] args)

@@ -104,7 +104,10 @@ namespace Utilizr.Util
         /// <summary>
         /// Writes this object's JSON to its file (through CustomSerializeStep).
         /// </summary>
-        public void Save()
+        public void Save() => Save(null);
+
+        /// <param name="context">Who saves; used in the log only.</param>
+        public void Save(string context)
         {
             var text = CustomSerializeStep(JsonConvert.SerializeObject(this, SerializerSettings));
             if (ReadOnly)
@@ -119,6 +122,7 @@ namespace Utilizr.Util
             var tmp = path + ".tmp";
             File.WriteAllText(tmp, text);
             File.Move(tmp, path, true);
+            Log.Debug(nameof(Loadable<T>), "{0} saved{1}", Name, context == null ? "" : " (" + context + ")");
         }
 
         public async Task SaveAsync()

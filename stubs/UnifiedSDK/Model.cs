@@ -1,5 +1,4 @@
 // Stand-in for the vendor's VPN SDK (UnifiedSDK.*): the location and credential models the wrapper reads.
-using System.Collections.Generic;
 using UnifiedSDK.Core.Model.Enums;
 
 namespace UnifiedSDK.Core.Model
@@ -45,7 +44,5 @@ namespace UnifiedSDK.Core.Model
     public class Credentials
     {
         public string Country { get; set; }
-        public string Server { get; set; }
-        public Protocol Protocol { get; set; }
     }
 }

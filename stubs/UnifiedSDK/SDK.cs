@@ -107,7 +107,7 @@ namespace UnifiedSDK
 
             return Task.FromResult(new GetCredentialsResponse
             {
-                Credentials = new Credentials { Country = entry.Country, Server = entry.Name, Protocol = request.Protocol },
+                Credentials = new Credentials { Country = entry.Country },
             });
         }
 

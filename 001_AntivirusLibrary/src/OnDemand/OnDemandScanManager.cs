@@ -4,7 +4,6 @@ using Utilizr.Extensions;
 using Utilizr.Globalisation;
 using Utilizr.Logging;
 using Utilizr.Logging.Loggers;
-using Utilizr.Security;
 using Utilizr.Util;
 using Utilizr.Win.Extensions;
 using MibeRex;

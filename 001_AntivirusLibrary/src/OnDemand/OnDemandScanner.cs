@@ -243,7 +243,7 @@ namespace AntivirusLibrary.OnDemand
         }
 
         /// <summary>
-        /// Only ScanInitializing sets _scanStarted; Stop uses that flag to decide whether the
+        /// Only Running sets _scanStarted; Stop uses that flag to decide whether the
         /// engine will still report completion.
         /// </summary>
         private void Scanner_StatusChanged(object sender, ScanStatus e)
@@ -437,8 +437,8 @@ namespace AntivirusLibrary.OnDemand
                 Log.Exception(_logCat, ex);
             }
 
-            // If the engine never reported ScanInitializing, completion is raised here with a
-            // ScanStopped summary, since the engine will not send one.
+            // If the engine never reported Running, completion is raised here with a
+            // Stopped summary, since the engine will not send one.
             if (!_scanStarted)
             {
                 Log.Info($"{ScannerId} has been prepared, but scan was not initiated... sending out results");

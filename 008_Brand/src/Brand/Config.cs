@@ -38,12 +38,25 @@ namespace Brand
         #endregion
         #endregion
 
+        #region WebShield
+        public WebShieldConfig WebShield { get; set; } = new WebShieldConfig();
+        #endregion
+
+        #region Antivirus Engine
+        public string AntivirusEngineVersion { get; set; } = "1.0.0.0";
+        #endregion
+
         #region Suite Menu
         public bool IncludeSuiteMenu { get; set; }
         public bool HasLegacyPasswordVault { get; set; }
         #endregion
 
         public static bool IncludeAdblockForZensaRel { get; } = true;
+
+        /// <summary>
+        /// The one file extension entry that selects every file type for the real-time filter.
+        /// </summary>
+        public static string BlankExtension { get; } = string.Empty;
 
         #region Brand
         public string BrandUrl { get; set; }
@@ -138,6 +151,9 @@ namespace Brand
         /// </summary>
         [JsonIgnore]
         public static string GuiExecutableName => Config.Instance.BrandName + StringLookup.GetExecutableExtension();
+
+        [JsonIgnore]
+        public static string PasswordExecutableName => Config.Instance.PasswordBrandName + StringLookup.GetExecutableExtension();
         #endregion
 
         #region Chrome/Edge/Opera

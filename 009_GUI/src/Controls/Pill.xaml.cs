@@ -1,5 +1,4 @@
 using Utilizr;
-using Utilizr.WPF.Commands;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -9,8 +8,6 @@ using Utilizr.Globalisation;
 using System.Windows.Media.TextFormatting;
 using System.Runtime.CompilerServices;
 using API.Models;
-using HelperClient.Resources;
-using HelperClient.Services;
 
 namespace GUI.Controls
 {

@@ -11,7 +11,6 @@ using Grpc.Core;
 using Grpc.Core.Interceptors;
 using System.Net.Http;
 using Action = System.Action;
-using Utilizr.Blocks.Util;
 
 using Ipc;
 using Ipc.Protos.Applications;
@@ -26,8 +25,6 @@ using Ipc.Protos.Inbox;
 using Utilizr;
 using Ipc.Interceptors.Client;
 using Utilizr.Async;
-using Utilizr.Firebase.Analytics;
-using Utilizr.Firebase.RemoteConfig;
 using Utilizr.Globalisation;
 using Utilizr.Logging;
 using Utilizr.Win.Extensions;

@@ -603,14 +603,14 @@ public class NotificationHelper
             TrayIcon?.ShowCustomBalloon(
                 new OnceAdhocTrayNotification(
                     analyticsName: AnalyticsHelper.VPN_DISCONNECTED_NOTIFICATION,
-                    machineName: AnalyticsHelper.MACHINE_BALLOON_NATIVE,
-                    userName: isUsedInitiated ? UserAnalyticsHelper.USER_INITIATED_BALLOON_NATIIVE : UserAnalyticsHelper.USER_BALLOON_NATIVE,
+                    analyticsType: AnalyticsHelper.MACHINE_BALLOON_NATIVE,
+                    analyticsSource: isUsedInitiated ? UserAnalyticsHelper.USER_INITIATED_BALLOON_NATIIVE : UserAnalyticsHelper.USER_BALLOON_NATIVE,
                     onceNotificationType: onceNotificationType,
-                    translation: disconnectedTranslation,
-                    translation2: L._I("different_detailed_killswitch_message"),
-                    buttonText: L._I("dontshow"),
-                    translation3: L._I("BALLOON_TEXT_SETTINGS"),
-                    onClick: () =>
+                    title: disconnectedTranslation,
+                    message: L._I("different_detailed_killswitch_message"),
+                    primaryButtonText: L._I("dontshow"),
+                    secondaryButtonText: L._I("BALLOON_TEXT_SETTINGS"),
+                    primaryButtonClick: () =>
                     {
                         if (_mainWindowViewModel == null)
                         {
@@ -623,7 +623,7 @@ public class NotificationHelper
                             _mainWindowViewModel.OpenWindowAndBringIntoFocus();
                         });
                     },
-                    onClickButton3: () =>
+                    secondaryButtonClick: () =>
                     {
                         if (_mainWindowViewModel == null)
                         {
@@ -688,14 +688,14 @@ public class NotificationHelper
         TrayIcon?.ShowCustomBalloon(
             new OnceAdhocTrayNotification(
                 analyticsName: AnalyticsHelper.VPN_KILL_SWITCH_ENABLED_STARTUP_WARNING,
-                machineName: AnalyticsHelper.MACHINE_BALLOON_NATIVE,
-                userName: UserAnalyticsHelper.USER_BALLOON_NATIVE,
+                analyticsType: AnalyticsHelper.MACHINE_BALLOON_NATIVE,
+                analyticsSource: UserAnalyticsHelper.USER_BALLOON_NATIVE,
                 onceNotificationType: onceNotificationType,
-                translation: L._I("STARTUP_WARNING_PREVENTING_INTERNET"),
-                translation2: L._I("STARTUP_KILLSWITCH_WARNING_MESSAGE"),
-                buttonText: L._I("dontshow"),
-                translation3: L._I("BALLOON_TEXT_SETTINGS"),
-                onClick: () =>
+                title: L._I("STARTUP_WARNING_PREVENTING_INTERNET"),
+                message: L._I("STARTUP_KILLSWITCH_WARNING_MESSAGE"),
+                primaryButtonText: L._I("dontshow"),
+                secondaryButtonText: L._I("BALLOON_TEXT_SETTINGS"),
+                primaryButtonClick: () =>
                 {
                     if (_mainWindowViewModel == null)
                     {
@@ -708,7 +708,7 @@ public class NotificationHelper
                         _mainWindowViewModel.OpenWindowAndBringIntoFocus();
                     });
                 },
-                onClickButton3: () =>
+                secondaryButtonClick: () =>
                 {
                     if (_mainWindowViewModel == null)
                     {
@@ -1724,7 +1724,7 @@ public class NotificationHelper
                 title: L._I("Account_Expired", () => L.Args(SwishTextShape.DefaultSwitchCharacter)),
                 translation2: L._I("EXPIRED_TITLE", () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName)),
                 buttonText: L._I("ACTIVATION_RENEW_BTN_TEXT"),
-                onClick: () => WebLinks.LoginToWebsite(new WebAnalyticsInfo(true, SS_URL.RENEWAL, $"{analyticsName}_RENEW", AnalyticsHelper.BUY_NEW_LINK_ANALYTICS_NAME), ServiceState.Account.IsPaid ? SS_URL_ORIGIN.NATIVE_NOTIFICATION_EXPIRED_PAID : SS_URL_ORIGIN.NATIVE_NOTIFICATION_EXPIRED_EVALUATION, ServiceState.Account.IsPaid ? SS_URL_ACTION.RENEWAL_FORM : SS_URL_ACTION.NONE),
+                onClick: () => WebLinks.LoginToWebsite(new WebAnalyticsInfo(true, SS_URL.RENEWAL, $"{analyticsName}_RENEW", AnalyticsHelper.BUY_NEW_LINK_ANALYTICS_NAME), ServiceState.Account.IsPaid ? SS_URL_ORIGIN.NATIVE_NOTIFICATION_EXPIRED_PAID : SS_URL_ORIGIN.NATIVE_NOTIFICATION_EXPIRED_EVALUATION, ServiceState.Account.IsPaid ? SS_URL_ACTION.RENEWAL : SS_URL_ACTION.NONE),
                 analyticsName2: AnalyticsHelper.RENEW_BUTTON_ANALYTICS_NAME,
                 swishTextColour: SwishTextColour.Red
             ),

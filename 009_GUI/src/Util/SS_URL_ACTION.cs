@@ -6,5 +6,7 @@ namespace GUI.Util;
 public enum SS_URL_ACTION
 {
     NONE,
-    RENEWAL
+    RENEWAL,
+    UPGRADE,
+    ACTIVATE
 }

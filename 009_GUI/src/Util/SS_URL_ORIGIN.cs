@@ -109,7 +109,13 @@ public enum SS_URL_ORIGIN
     ONBOARDING_RESOLVE                                      = 86,
     ONBOARDING_GETPROTECTED                                 = 87,
     /// <summary>
-    /// The trailing comma is allowed. The next new origin takes 89.
+    /// The trailing comma is allowed. The next new origin takes 95.
     /// </summary>
     ALLOW_LIST_CONFIRM                                      = 88,
+    PRE_SIGN_IN_SUCCESS                                     = 89,
+    PRE_SIGN_IN_FAILURE                                     = 90,
+    LIGHTBOX_DELETE_MALWARE_UPPER                           = 91,
+    LIGHTBOX_LEAVE_MALWARE_UPPER                            = 92,
+    NATIVE_NOTIFICATION_EXPIRED_EVALUATION                  = 93,
+    NATIVE_NOTIFICATION_EXPIRED_PAID                        = 94,
 }

@@ -59,116 +59,116 @@ public static class SuiteState
         // The extension list is a factory, so new browser data objects are built each time it is
         // called. Every extension is also given the Edge browser as its target.
         AdblockExtension = new DorveNiaBrowserExtension(
-            product: SuiteProduct.Adblock,
-            installedExtensions: () => new()
+            suiteProduct: SuiteProduct.Adblock,
+            supportedBrowserLoader: () => new()
             {
                 new(
-                    browserData: new EdgeData(userSid),
-                    id: config.AdblockEdgeExtensionId),
+                    browser: new EdgeData(userSid),
+                    extensionID: config.AdblockEdgeExtensionId),
                 new(
-                    browserData: new ChromeData(userSid),
-                    id: config.AdblockChromeExtensionId),
+                    browser: new ChromeData(userSid),
+                    extensionID: config.AdblockChromeExtensionId),
                 new(
-                    browserData: new OperaData(userSid),
-                    id: config.AdblockOperaExtensionId),
+                    browser: new OperaData(userSid),
+                    extensionID: config.AdblockOperaExtensionId),
             },
-            installStateChanged: OnSuiteInstallStateChanged,
-            includesProductCheck: () => ServiceState.Account.AdblockOverride,
-            hasBeenDismissed: HasBeenDismissed,
-            forBrowser: Browser.Edge);
+            onExtensionInstallStateChanged: OnSuiteInstallStateChanged,
+            hasProductOnAccountCheck: () => ServiceState.Account.AdblockOverride,
+            hasDismissedProductInstall: HasBeenDismissed,
+            defaultFallbackBrowser: Browser.Edge);
 
         CouponExtension = new DorveNiaBrowserExtension(
-            product: SuiteProduct.Coupon,
-            installedExtensions: () => new()
+            suiteProduct: SuiteProduct.Coupon,
+            supportedBrowserLoader: () => new()
             {
                 new(
-                    browserData: new EdgeData(userSid),
-                    id: config.CouponEdgeExtensionId),
+                    browser: new EdgeData(userSid),
+                    extensionID: config.CouponEdgeExtensionId),
                 new(
-                    browserData: new ChromeData(userSid),
-                    id: config.CouponChromeExtensionId),
+                    browser: new ChromeData(userSid),
+                    extensionID: config.CouponChromeExtensionId),
                 new(
-                    browserData: new OperaData(userSid),
-                    id: config.CouponOperaExtensionId),
+                    browser: new OperaData(userSid),
+                    extensionID: config.CouponOperaExtensionId),
             },
-            installStateChanged: OnSuiteInstallStateChanged,
-            includesProductCheck: () => ServiceState.Account.HasCouponExtension && MenuHelper.CanShowTotalCoupon(),
-            hasBeenDismissed: HasBeenDismissed,
-            forBrowser: Browser.Edge);
+            onExtensionInstallStateChanged: OnSuiteInstallStateChanged,
+            hasProductOnAccountCheck: () => ServiceState.Account.HasCouponExtension && MenuHelper.CanShowTotalCoupon(),
+            hasDismissedProductInstall: HasBeenDismissed,
+            defaultFallbackBrowser: Browser.Edge);
 
         PasswordExtension = new DorveNiaBrowserExtension(
-            product: SuiteProduct.Passwords,
-            installedExtensions: () => new()
+            suiteProduct: SuiteProduct.Passwords,
+            supportedBrowserLoader: () => new()
             {
                 new(
-                    browserData: new EdgeData(userSid),
-                    id: config.PasswordEdgeExtensionId),
+                    browser: new EdgeData(userSid),
+                    extensionID: config.PasswordEdgeExtensionId),
                 new(
-                    browserData: new ChromeData(userSid),
-                    id: config.PasswordChromeExtensionId),
+                    browser: new ChromeData(userSid),
+                    extensionID: config.PasswordChromeExtensionId),
                 new(
-                    browserData: new OperaData(userSid),
-                    id: config.PasswordOperaExtensionId),
+                    browser: new OperaData(userSid),
+                    extensionID: config.PasswordOperaExtensionId),
             },
-            installStateChanged: OnSuiteInstallStateChanged,
-            includesProductCheck: () => ServiceState.Account.HasPwdVault || ServiceState.Account.HasPasswordExtension,
-            hasBeenDismissed: HasBeenDismissed,
-            forBrowser: Browser.Edge);
+            onExtensionInstallStateChanged: OnSuiteInstallStateChanged,
+            hasProductOnAccountCheck: () => ServiceState.Account.HasPwdVault || ServiceState.Account.HasPasswordExtension,
+            hasDismissedProductInstall: HasBeenDismissed,
+            defaultFallbackBrowser: Browser.Edge);
 
         WebShieldExtension = new DorveNiaBrowserExtension(
-            product: SuiteProduct.WebShield,
-            installedExtensions: () => new()
+            suiteProduct: SuiteProduct.WebShield,
+            supportedBrowserLoader: () => new()
             {
                 new(
-                    browserData: new EdgeData(userSid),
-                    id: config.WebShieldEdgeExtensionId),
+                    browser: new EdgeData(userSid),
+                    extensionID: config.WebShieldEdgeExtensionId),
                 new(
-                    browserData: new ChromeData(userSid),
-                    id: config.WebShieldChromeExtensionId),
+                    browser: new ChromeData(userSid),
+                    extensionID: config.WebShieldChromeExtensionId),
                 new(
-                    browserData: new OperaData(userSid),
-                    id: config.WebShieldOperaExtensionId),
+                    browser: new OperaData(userSid),
+                    extensionID: config.WebShieldOperaExtensionId),
             },
-            installStateChanged: OnSuiteInstallStateChanged,
-            includesProductCheck: () => ServiceState.Account.HasWebShieldExtension,
-            hasBeenDismissed: HasBeenDismissed,
-            forBrowser: Browser.Edge);
+            onExtensionInstallStateChanged: OnSuiteInstallStateChanged,
+            hasProductOnAccountCheck: () => ServiceState.Account.HasWebShieldExtension,
+            hasDismissedProductInstall: HasBeenDismissed,
+            defaultFallbackBrowser: Browser.Edge);
 
         CleanerWinApp = new DorveNiaApp(
             product: SuiteProduct.Cleaner,
-            exePath:
+            relativeProgramFilesExePath:
             System.IO.Path.Combine(BrandConst.ProgramContent.ProgramLocationMachine64,
                                    BrandConst.ProgramContent.PCCleanerProcessName,
                                    BrandConst.ProgramContent.PCCleanerExe),
-            installStateChanged: OnSuiteInstallStateChanged,
-            includesProductCheck: () => ServiceState.Account.HasCleaner,
-            hasBeenDismissed: HasBeenDismissed);
+            onAppInstallStateChanged: OnSuiteInstallStateChanged,
+            hasProductOnAccountCheck: () => ServiceState.Account.HasCleaner,
+            hasDismissedProductInstall: HasBeenDismissed);
         DriveWinApp = new DorveNiaApp(
             product: SuiteProduct.Drive,
-            exePath:
+            relativeProgramFilesExePath:
             System.IO.Path.Combine(BrandConst.ProgramContent.ProgramLocationMachine64,
                                    BrandConst.ProgramContent.SecureDriveExe),
-            installStateChanged: OnSuiteInstallStateChanged,
-            includesProductCheck: () => ServiceState.Account.HasDrive,
-            hasBeenDismissed: HasBeenDismissed);
+            onAppInstallStateChanged: OnSuiteInstallStateChanged,
+            hasProductOnAccountCheck: () => ServiceState.Account.HasDrive,
+            hasDismissedProductInstall: HasBeenDismissed);
 
         VpnWinApp = new DorveNiaApp(
             product: SuiteProduct.Vpn,
-            exePath:
+            relativeProgramFilesExePath:
             System.IO.Path.Combine(BrandConst.RegistryKeys.TotalVpn.RegValInstallLocation64,
                                    BrandConst.RegistryKeys.TotalVpn.ExeFileName),
-            installStateChanged: OnSuiteInstallStateChanged,
-            includesProductCheck: () => ServiceState.Account.HasVpn,
-            hasBeenDismissed: HasBeenDismissed);
+            onAppInstallStateChanged: OnSuiteInstallStateChanged,
+            hasProductOnAccountCheck: () => ServiceState.Account.HasVpn,
+            hasDismissedProductInstall: HasBeenDismissed);
 
         AntivirusWinApp = new DorveNiaApp(
             product: SuiteProduct.Antivirus,
-            exePath:
+            relativeProgramFilesExePath:
             System.IO.Path.Combine(BrandConst.ProgramContent.ProgramLocationMachine64,
                                    BrandConst.ProgramContent.TotalAVUpdateLoaderExe),
-            installStateChanged: OnSuiteInstallStateChanged,
-            includesProductCheck: () => true,
-            hasBeenDismissed: HasBeenDismissed);
+            onAppInstallStateChanged: OnSuiteInstallStateChanged,
+            hasProductOnAccountCheck: () => true,
+            hasDismissedProductInstall: HasBeenDismissed);
 
         // This is the set that is polled and counted. CouponExtension is built with the others but
         // left out, so it is never refreshed here and never adds to the counts.

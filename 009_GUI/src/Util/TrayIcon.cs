@@ -350,11 +350,11 @@ namespace GUI.Util
                     }
 
                     MetricGeezer.Send(p => p.OnNotificationTray(
-                                          analyticsSource: notification.AnalyticsSource,
-                                          analyticsAction: notificationAction,
-                                          analyticsType: notification.AnalyticsType,
-                                          analyticsName: notification.AnalyticsName,
-                                          analyticsProperties: notification.AnalyticsProperties
+                                          source: notification.AnalyticsSource,
+                                          action: notificationAction,
+                                          type: notification.AnalyticsType,
+                                          notification_name: notification.AnalyticsName,
+                                          additionalProperties: notification.AnalyticsProperties
                                       )
                     );
                 }

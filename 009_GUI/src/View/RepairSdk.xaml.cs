@@ -1,13 +1,9 @@
 using System.Net.Http;
 using System.Windows;
 using System.Windows.Controls;
-using Utilizr.Analytics;
 using Brand;
 using Utilizr.Logging;
 using Utilizr;
-using Utilizr.Helpers;
-using PasswordManager.Tools;
-using metric_geezer.AppMetric;
 using Utilizr.Extensions;
 
 namespace GUI.View

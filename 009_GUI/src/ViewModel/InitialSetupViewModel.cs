@@ -748,7 +748,7 @@ namespace GUI.ViewModel
             }
             else
             {
-                ErrorViewModel = AvEngineErrorFactory.FromError(error, isRestartError: false, isSubError: false, _mainWindowViewModel, (errorVM) =>
+                ErrorViewModel = AvEngineErrorFactory.FromError(error, isViaRepairMode: false, isCachedInitialSetupError: false, _mainWindowViewModel, (errorVM) =>
                   {
                       Log.Info(LogCat, $"Error fix action clicked in AvengineInstallErrorViewModel, isRestartError: {errorVM.IsRestartError}, error: {errorVM.CurrentError}");
 

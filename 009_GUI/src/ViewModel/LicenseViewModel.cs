@@ -33,7 +33,7 @@ namespace GUI.ViewModel
 			{
 				switch (LicenceState)
 				{
-				case LicenceStates.Unknown:
+				case LicenceStates.NoLicence:
 					return L._I(LCodes.Device_licence_header);
 				case LicenceStates.Checking:
 					return L._I(LCodes.Device_licence_checking_header);
@@ -65,7 +65,7 @@ namespace GUI.ViewModel
 			{
 				switch (LicenceState)
 				{
-				case LicenceStates.Unknown:
+				case LicenceStates.NoLicence:
 				{
 					if (UnlimitedDevices)
 					{

@@ -322,27 +322,33 @@ namespace GUI.ViewModel
         }
 
         /// <summary>
-        /// Asks for a rating at most once a month and never after a review was sent, unless
-        /// forced.
+        /// Asks for a rating at most once a month and never after a review was sent. The task
+        /// ends when the window is closed, or at once when it is not shown.
         /// </summary>
-        public void ShowRateUsWindow(bool force = false, bool afterThreatsFound = false, ReviewAppSource? reviewAppSource = null)
+        public Task ShowRateUsWindow(bool isOnlineProtection = false, bool causedNavigate = false, ReviewAppSource? reviewAppSource = null)
         {
             var uiState = ServiceState.UIState;
-            if (!force && uiState != null)
+            if (uiState != null)
             {
                 if (uiState.IsReviewSubmitted)
-                    return;
+                    return Task.CompletedTask;
 
                 var lastShown = DateTimeOffset.FromUnixTimeSeconds(uiState.RateUsShownUtc).UtcDateTime;
                 if (uiState.RateUsShowCount > 0 && lastShown > DateTime.UtcNow.AddDays(-30))
-                    return;
+                    return Task.CompletedTask;
             }
 
+            Log.Info(LogCat, $"Showing rate us window (source: {reviewAppSource}, online protection: {isOnlineProtection}, after navigation: {causedNavigate})");
+            var closed = new TaskCompletionSource<bool>();
             Application.Current.Dispatcher.SafeInvoke(() =>
             {
                 var window = new RateUsWindow();
                 window.DataContext = new RateUsViewModel(() => window.Close(), null, reviewAppSource);
-                window.Closed += (s, e) => window.Dispose();
+                window.Closed += (s, e) =>
+                {
+                    window.Dispose();
+                    closed.TrySetResult(true);
+                };
                 ShowWindow(window, false);
             });
 
@@ -350,6 +356,7 @@ namespace GUI.ViewModel
             var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             _ = IpcClients.InvokeAsync<SSApp.SSAppClient>(async app =>
                 await app.SetRateWindowShownAsync(new RateWindowShownRequest { RateUsShowCount = count, RateUsShownUtc = now }));
+            return closed.Task;
         }
 
         public void ShowComparisonPaywallWindow()

@@ -169,25 +169,25 @@ namespace GUI.ViewModel
         }
 
         /// <summary>
-        /// Shows the page of a flyout menu item under its navigation button.
+        /// Shows the page of a flyout menu item and makes its navigation button the active one.
         /// </summary>
-        public void UpdateView<T>(bool userInitiated, INavigationBarButtonProvider buttonProvider, INavigationBarFlyoutMenuItemProvider<T> itemProvider)
+        public void UpdateView<T>(bool updateNavigationBar, INavigationBarButtonProvider navBarButtonProvider, INavigationBarFlyoutMenuItemProvider<T> navBarFlyoutMenuItemProvider)
             where T : INavigationBarFlyoutMenuItem
         {
             Application.Current.Dispatcher.SafeInvoke(() =>
             {
                 FullPageView = null;
-                if (buttonProvider?.NavigationBarButton != null)
-                    ActiveNavigationButton = buttonProvider.NavigationBarButton;
+                if (navBarButtonProvider?.NavigationBarButton != null)
+                    ActiveNavigationButton = navBarButtonProvider.NavigationBarButton;
 
-                INavigationBarFlyoutMenuItem menuItem = itemProvider == null ? null : itemProvider.NavigationBarMenuItem;
+                INavigationBarFlyoutMenuItem menuItem = navBarFlyoutMenuItemProvider == null ? null : navBarFlyoutMenuItemProvider.NavigationBarMenuItem;
                 if (menuItem != null)
                 {
                     ActiveNavigationButton?.FlyoutMenu?.SetActiveMenuItem(menuItem);
                     ActiveNavigationFlyoutMenuItem = menuItem;
                 }
 
-                Log.Info(LogCat, $"View changed (user initiated: {userInitiated}) to {menuItem?.GetType().Name}");
+                Log.Info(LogCat, $"View changed (navigation bar updated: {updateNavigationBar}) to {menuItem?.GetType().Name}");
             });
         }
 

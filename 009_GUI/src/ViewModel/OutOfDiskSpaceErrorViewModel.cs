@@ -366,7 +366,7 @@ namespace GUI.ViewModel
                     }
 
                     // Files that fail to delete are excluded rather than aborting the run.
-                    await jvm.RemoveFiles(enableDeleteFailedExclusion: true);
+                    await jvm.RemoveFiles(forceAllowForSdkInstall: true);
                 }
             }
             catch (Exception ex)

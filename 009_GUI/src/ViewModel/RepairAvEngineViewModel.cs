@@ -11,7 +11,6 @@ using Utilizr.Logging;
 using Utilizr.Util;
 using Utilizr.WPF;
 using Utilizr.WPF.Extension;
-using Utilizr.WPF.Controls.Carousel;
 using AvInstallError = Ipc.Protos.Antivirus.QualeRaInstallError;
 using GUI.Util;
 using GUI.View;
@@ -50,7 +49,7 @@ namespace GUI.ViewModel
         /// <summary>
         /// Both repair states show the same progress view; only the texts differ.
         /// </summary>
-        public bool IsRepairing => UiState is RepairSdkState.Repairing or RepairSdkState.InstallingPostAppUpdate;
+        public bool IsRepairing => UiState is RepairSdkState.RepairingNow or RepairSdkState.InstallingPostAppUpdate;
 
         public string Icon { get; } = RepairAvEngineStrings.RepairResList;
 
@@ -295,10 +294,10 @@ namespace GUI.ViewModel
                 ErrorViewModel = 
                     AvEngineErrorFactory.FromError(
                         error, 
-                        repairing: true, 
-                        isInitialError: isOriginalInitialSetupError,
+                        isViaRepairMode: true, 
+                        isCachedInitialSetupError: isOriginalInitialSetupError,
                         _mainWindowViewModel, 
-                        onButtonPressed: errorVm =>
+                        retryAction: errorVm =>
                         {
                             if (errorVm.IsRestartError)
                             {

@@ -11,6 +11,9 @@ using pbr = global::Google.Protobuf.Reflection;
 using scg = global::System.Collections.Generic;
 namespace Ipc.Protos.Antivirus {
 
+  #region Enums
+  #endregion
+
   #region Messages
   [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
   public sealed partial class GetAntivirusStateRequest : pb::IMessage<GetAntivirusStateRequest>
@@ -3841,9 +3844,6 @@ namespace Ipc.Protos.Antivirus {
     /// <summary>Field number for the "DetectionCount" field.</summary>
     public const int DetectionCountFieldNumber = 5;
     private int detectionCount_;
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int DetectionCount {

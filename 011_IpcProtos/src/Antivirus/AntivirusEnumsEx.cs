@@ -1,7 +1,21 @@
+using Utilizr.Globalisation;
+
 namespace Ipc.Protos.Antivirus
 {
     public static class OnDemandScanTypeEx
     {
+        /// <summary>The scan's name as shown to the user, e.g. "quick scan" or "scheduled full scan".</summary>
+        public static ITranslatable ToFriendlyString(this OnDemandScanType scanType, bool isScheduled)
+        {
+            if (scanType == OnDemandScanType.Quick)
+                return isScheduled ? L._I("scheduled quick scan") : L._I("quick scan");
+
+            if (scanType.IsCustomScan())
+                return isScheduled ? L._I("scheduled custom scan") : L._I("custom scan");
+
+            return isScheduled ? L._I("scheduled full scan") : L._I("full scan");
+        }
+
         /// <summary>True for the scans of chosen paths, wherever they were started from.</summary>
         public static bool IsCustomScan(this OnDemandScanType scanType)
         {

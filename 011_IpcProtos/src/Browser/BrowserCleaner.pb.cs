@@ -66,54 +66,54 @@ namespace Ipc.Protos.Browser {
             "LlByb3Rvcy5Ccm93c2VyLkJyb3dzZXJJdGVtQ2F0ZWdvcnkSQQoQRG93bmxv",
             "YWRDYXRlZ29yeRgFIAEoCzInLklwYy5Qcm90b3MuQnJvd3Nlci5Ccm93c2Vy",
             "SXRlbUNhdGVnb3J5Ej8KDkxvZ2luc0NhdGVnb3J5GAYgASgLMicuSXBjLlBy",
-            "b3Rvcy5Ccm93c2VyLkJyb3dzZXJJdGVtQ2F0ZWdvcnkiGgoLSGlzdG9yeUlu",
-            "Zm8SCwoDVXJsGAEgASgJIrwDChNCcm93c2VySXRlbUNhdGVnb3J5EiwKB0Jy",
-            "b3dzZXIYASABKA4yGy5JcGMuUHJvdG9zLkJyb3dzZXIuQnJvd3NlchI1CghD",
-            "YXRlZ29yeRgCIAEoDjIjLklwYy5Qcm90b3MuQnJvd3Nlci5Ccm93c2VyQ2F0",
-            "ZWdvcnkSDQoFQ291bnQYAyABKAMSPgoOSGlzdG9yeVdyYXBwZXIYBCABKAsy",
-            "Ji5JcGMuUHJvdG9zLkJyb3dzZXIuSGlzdG9yeUluZm9XcmFwcGVyEj0KDkNv",
-            "b2tpZXNXcmFwcGVyGAUgASgLMiUuSXBjLlByb3Rvcy5Ccm93c2VyLkNvb2tp",
-            "ZUluZm9XcmFwcGVyEjYKDENhY2hlV3JhcHBlchgGIAEoCzIgLklwYy5Qcm90",
-            "b3MuQnJvd3Nlci5DYWNoZVdyYXBwZXISPQoQRG93bmxvYWRzV3JhcHBlchgH",
-            "IAEoCzIjLklwYy5Qcm90b3MuQnJvd3Nlci5Eb3dubG9hZFdyYXBwZXISOwoN",
-            "TG9naW5zV3JhcHBlchgIIAEoCzIkLklwYy5Qcm90b3MuQnJvd3Nlci5Mb2dp",
-            "bkluZm9XcmFwcGVyIkYKEkhpc3RvcnlJbmZvV3JhcHBlchIwCgdFbnRyaWVz",
-            "GAEgAygLMh8uSXBjLlByb3Rvcy5Ccm93c2VyLkhpc3RvcnlJbmZvIkQKEUNv",
-            "b2tpZUluZm9XcmFwcGVyEi8KB0Nvb2tpZXMYASADKAsyHi5JcGMuUHJvdG9z",
-            "LkJyb3dzZXIuQ29va2llSW5mbyIdCgxDYWNoZVdyYXBwZXISDQoFQ2FjaGUY",
-            "ASADKAkiJAoPRG93bmxvYWRXcmFwcGVyEhEKCURvd25sb2FkcxgBIAMoCSJB",
-            "ChBMb2dpbkluZm9XcmFwcGVyEi0KBkxvZ2lucxgBIAMoCzIdLklwYy5Qcm90",
-            "b3MuQnJvd3Nlci5Mb2dpbkluZm8iLgoJTG9naW5JbmZvEg8KB1dlYnNpdGUY",
-            "ASABKAkSEAoIVXNlcm5hbWUYAiABKAkisQEKGFN0YXJ0QnJvd3NlckNsZWFu",
-            "UmVxdWVzdBIRCglTY2FubmVySWQYASABKAkSDwoHVXNlclNpZBgCIAEoCRI5",
-            "CghUb1JlbW92ZRgDIAMoCzInLklwYy5Qcm90b3MuQnJvd3Nlci5Ccm93c2Vy",
-            "SXRlbUNhdGVnb3J5EjYKEUF1dGhvcmlzZWRUb0Nsb3NlGAQgAygOMhsuSXBj",
-            "LlByb3Rvcy5Ccm93c2VyLkJyb3dzZXIiiQEKGkJyb3dzZXJDbGVhblByb2dy",
-            "ZXNzVXBkYXRlEhEKCVNjYW5uZXJJZBgBIAEoCRISCghQcm9ncmVzcxgCIAEo",
-            "AUgAEjoKB1N1bW1hcnkYAyABKAsyJy5JcGMuUHJvdG9zLkJyb3dzZXIuQnJv",
-            "d3NlckNsZWFuU3VtbWFyeUgAQggKBlVwZGF0ZSKfAQoTQnJvd3NlckNsZWFu",
-            "U3VtbWFyeRIhChlIaXN0b3J5RGVsZXRlU3VjY2Vzc0NvdW50GAEgASgFEiEK",
-            "GUhpc3RvcnlEZWxldGVGYWlsdXJlQ291bnQYAiABKAUSIAoYQ29va2llRGVs",
-            "ZXRlU3VjY2Vzc0NvdW50GAMgASgFEiAKGENvb2tpZURlbGV0ZUZhaWx1cmVD",
-            "b3VudBgEIAEoBSpaCgdCcm93c2VyEhUKEVVOREVGSU5FRF9CUk9XU0VSEAAS",
-            "CgoGQ0hST01FEAESCAoERURHRRACEgsKB0ZJUkVGT1gQAxIJCgVPUEVSQRAE",
-            "EgoKBlNBRkFSSRAFKnYKD0Jyb3dzZXJDYXRlZ29yeRIWChJVTkRFRklORURf",
-            "Q0FURUdPUlkQABILCgdISVNUT1JZEAESCwoHQ09PS0lFUxACEg0KCURPV05M",
-            "T0FEUxADEhAKDENBQ0hFRF9JVEVNUxAEEhAKDFNBVkVEX0xPR0lOUxAFKlEK",
-            "DUNvb2tpZVN0b3JhZ2USGgoWVU5LTk9XTl9DT09LSUVfU1RPUkFHRRAAEgsK",
-            "B0ZPTERFUlMQARILCgdXSU5JTkVUEAISCgoGU1FMSVRFEAMy/QMKDkJyb3dz",
-            "ZXJDbGVhbmVyEn0KF1N0YXJ0VHJhY2tpbmdDb29raWVTY2FuEi4uSXBjLlBy",
-            "b3Rvcy5Ccm93c2VyLlN0YXJ0VHJhY2tpbmdDb29raWVSZXF1ZXN0GjAuSXBj",
-            "LlByb3Rvcy5Ccm93c2VyLlRyYWNraW5nQ29va2llUHJvZ3Jlc3NVcGRhdGUw",
-            "ARKEAQoVUmVtb3ZlVHJhY2tpbmdDb29raWVzEjAuSXBjLlByb3Rvcy5Ccm93",
-            "c2VyLlJlbW92ZVRyYWNraW5nQ29va2llc1JlcXVlc3QaNy5JcGMuUHJvdG9z",
-            "LkJyb3dzZXIuUmVtb3ZlVHJhY2tpbmdDb29raWVzUHJvZ3Jlc3NVcGRhdGUw",
-            "ARJwChBTdGFydEJyb3dzZXJTY2FuEisuSXBjLlByb3Rvcy5Ccm93c2VyLlN0",
-            "YXJ0QnJvd3NlclNjYW5SZXF1ZXN0Gi0uSXBjLlByb3Rvcy5Ccm93c2VyLkJy",
-            "b3dzZXJTY2FuUHJvZ3Jlc3NVcGRhdGUwARJzChFTdGFydEJyb3dzZXJDbGVh",
-            "bhIsLklwYy5Qcm90b3MuQnJvd3Nlci5TdGFydEJyb3dzZXJDbGVhblJlcXVl",
-            "c3QaLi5JcGMuUHJvdG9zLkJyb3dzZXIuQnJvd3NlckNsZWFuUHJvZ3Jlc3NV",
-            "cGRhdGUwAWIGcHJvdG8z"));
+            "b3Rvcy5Ccm93c2VyLkJyb3dzZXJJdGVtQ2F0ZWdvcnkiLgoLSGlzdG9yeUlu",
+            "Zm8SCwoDVXJsGAEgASgJEhIKClZpc2l0Q291bnQYAiABKAMivAMKE0Jyb3dz",
+            "ZXJJdGVtQ2F0ZWdvcnkSLAoHQnJvd3NlchgBIAEoDjIbLklwYy5Qcm90b3Mu",
+            "QnJvd3Nlci5Ccm93c2VyEjUKCENhdGVnb3J5GAIgASgOMiMuSXBjLlByb3Rv",
+            "cy5Ccm93c2VyLkJyb3dzZXJDYXRlZ29yeRINCgVDb3VudBgDIAEoAxI+Cg5I",
+            "aXN0b3J5V3JhcHBlchgEIAEoCzImLklwYy5Qcm90b3MuQnJvd3Nlci5IaXN0",
+            "b3J5SW5mb1dyYXBwZXISPQoOQ29va2llc1dyYXBwZXIYBSABKAsyJS5JcGMu",
+            "UHJvdG9zLkJyb3dzZXIuQ29va2llSW5mb1dyYXBwZXISNgoMQ2FjaGVXcmFw",
+            "cGVyGAYgASgLMiAuSXBjLlByb3Rvcy5Ccm93c2VyLkNhY2hlV3JhcHBlchI9",
+            "ChBEb3dubG9hZHNXcmFwcGVyGAcgASgLMiMuSXBjLlByb3Rvcy5Ccm93c2Vy",
+            "LkRvd25sb2FkV3JhcHBlchI7Cg1Mb2dpbnNXcmFwcGVyGAggASgLMiQuSXBj",
+            "LlByb3Rvcy5Ccm93c2VyLkxvZ2luSW5mb1dyYXBwZXIiRgoSSGlzdG9yeUlu",
+            "Zm9XcmFwcGVyEjAKB0VudHJpZXMYASADKAsyHy5JcGMuUHJvdG9zLkJyb3dz",
+            "ZXIuSGlzdG9yeUluZm8iRAoRQ29va2llSW5mb1dyYXBwZXISLwoHQ29va2ll",
+            "cxgBIAMoCzIeLklwYy5Qcm90b3MuQnJvd3Nlci5Db29raWVJbmZvIh0KDENh",
+            "Y2hlV3JhcHBlchINCgVDYWNoZRgBIAMoCSIkCg9Eb3dubG9hZFdyYXBwZXIS",
+            "EQoJRG93bmxvYWRzGAEgAygJIkEKEExvZ2luSW5mb1dyYXBwZXISLQoGTG9n",
+            "aW5zGAEgAygLMh0uSXBjLlByb3Rvcy5Ccm93c2VyLkxvZ2luSW5mbyIuCglM",
+            "b2dpbkluZm8SDwoHV2Vic2l0ZRgBIAEoCRIQCghVc2VybmFtZRgCIAEoCSKx",
+            "AQoYU3RhcnRCcm93c2VyQ2xlYW5SZXF1ZXN0EhEKCVNjYW5uZXJJZBgBIAEo",
+            "CRIPCgdVc2VyU2lkGAIgASgJEjkKCFRvUmVtb3ZlGAMgAygLMicuSXBjLlBy",
+            "b3Rvcy5Ccm93c2VyLkJyb3dzZXJJdGVtQ2F0ZWdvcnkSNgoRQXV0aG9yaXNl",
+            "ZFRvQ2xvc2UYBCADKA4yGy5JcGMuUHJvdG9zLkJyb3dzZXIuQnJvd3NlciKJ",
+            "AQoaQnJvd3NlckNsZWFuUHJvZ3Jlc3NVcGRhdGUSEQoJU2Nhbm5lcklkGAEg",
+            "ASgJEhIKCFByb2dyZXNzGAIgASgBSAASOgoHU3VtbWFyeRgDIAEoCzInLklw",
+            "Yy5Qcm90b3MuQnJvd3Nlci5Ccm93c2VyQ2xlYW5TdW1tYXJ5SABCCAoGVXBk",
+            "YXRlIp8BChNCcm93c2VyQ2xlYW5TdW1tYXJ5EiEKGUhpc3RvcnlEZWxldGVT",
+            "dWNjZXNzQ291bnQYASABKAUSIQoZSGlzdG9yeURlbGV0ZUZhaWx1cmVDb3Vu",
+            "dBgCIAEoBRIgChhDb29raWVEZWxldGVTdWNjZXNzQ291bnQYAyABKAUSIAoY",
+            "Q29va2llRGVsZXRlRmFpbHVyZUNvdW50GAQgASgFKloKB0Jyb3dzZXISFQoR",
+            "VU5ERUZJTkVEX0JST1dTRVIQABIKCgZDSFJPTUUQARIICgRFREdFEAISCwoH",
+            "RklSRUZPWBADEgkKBU9QRVJBEAQSCgoGU0FGQVJJEAUqdgoPQnJvd3NlckNh",
+            "dGVnb3J5EhYKElVOREVGSU5FRF9DQVRFR09SWRAAEgsKB0hJU1RPUlkQARIL",
+            "CgdDT09LSUVTEAISDQoJRE9XTkxPQURTEAMSEAoMQ0FDSEVEX0lURU1TEAQS",
+            "EAoMU0FWRURfTE9HSU5TEAUqUQoNQ29va2llU3RvcmFnZRIaChZVTktOT1dO",
+            "X0NPT0tJRV9TVE9SQUdFEAASCwoHRk9MREVSUxABEgsKB1dJTklORVQQAhIK",
+            "CgZTUUxJVEUQAzL9AwoOQnJvd3NlckNsZWFuZXISfQoXU3RhcnRUcmFja2lu",
+            "Z0Nvb2tpZVNjYW4SLi5JcGMuUHJvdG9zLkJyb3dzZXIuU3RhcnRUcmFja2lu",
+            "Z0Nvb2tpZVJlcXVlc3QaMC5JcGMuUHJvdG9zLkJyb3dzZXIuVHJhY2tpbmdD",
+            "b29raWVQcm9ncmVzc1VwZGF0ZTABEoQBChVSZW1vdmVUcmFja2luZ0Nvb2tp",
+            "ZXMSMC5JcGMuUHJvdG9zLkJyb3dzZXIuUmVtb3ZlVHJhY2tpbmdDb29raWVz",
+            "UmVxdWVzdBo3LklwYy5Qcm90b3MuQnJvd3Nlci5SZW1vdmVUcmFja2luZ0Nv",
+            "b2tpZXNQcm9ncmVzc1VwZGF0ZTABEnAKEFN0YXJ0QnJvd3NlclNjYW4SKy5J",
+            "cGMuUHJvdG9zLkJyb3dzZXIuU3RhcnRCcm93c2VyU2NhblJlcXVlc3QaLS5J",
+            "cGMuUHJvdG9zLkJyb3dzZXIuQnJvd3NlclNjYW5Qcm9ncmVzc1VwZGF0ZTAB",
+            "EnMKEVN0YXJ0QnJvd3NlckNsZWFuEiwuSXBjLlByb3Rvcy5Ccm93c2VyLlN0",
+            "YXJ0QnJvd3NlckNsZWFuUmVxdWVzdBouLklwYy5Qcm90b3MuQnJvd3Nlci5C",
+            "cm93c2VyQ2xlYW5Qcm9ncmVzc1VwZGF0ZTABYgZwcm90bzM="));
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
           new pbr::FileDescriptor[] { },
           new pbr::GeneratedClrTypeInfo(new[] {typeof(global::Ipc.Protos.Browser.Browser), typeof(global::Ipc.Protos.Browser.BrowserCategory), typeof(global::Ipc.Protos.Browser.CookieStorage), }, null, new pbr::GeneratedClrTypeInfo[] {
@@ -128,7 +128,7 @@ namespace Ipc.Protos.Browser {
             new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Browser.BrowserScanProgressUpdate), global::Ipc.Protos.Browser.BrowserScanProgressUpdate.Parser, new[]{ "ScannerId", "CategoryProgress", "Summary" }, new[]{ "Update" }, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Browser.BrowserScanProgressSummary), global::Ipc.Protos.Browser.BrowserScanProgressSummary.Parser, new[]{ "TotalHistoryItems", "TotalCookies", "TotalCachedItems", "TotalDownloads", "TotalLogins", "Error", "ScanDurationSeconds" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Browser.BrowserItem), global::Ipc.Protos.Browser.BrowserItem.Parser, new[]{ "WebBrowser", "HistoryCategory", "CookiesCategory", "CacheCategory", "DownloadCategory", "LoginsCategory" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Browser.HistoryInfo), global::Ipc.Protos.Browser.HistoryInfo.Parser, new[]{ "Url" }, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Browser.HistoryInfo), global::Ipc.Protos.Browser.HistoryInfo.Parser, new[]{ "Url", "VisitCount" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Browser.BrowserItemCategory), global::Ipc.Protos.Browser.BrowserItemCategory.Parser, new[]{ "Browser", "Category", "Count", "HistoryWrapper", "CookiesWrapper", "CacheWrapper", "DownloadsWrapper", "LoginsWrapper" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Browser.HistoryInfoWrapper), global::Ipc.Protos.Browser.HistoryInfoWrapper.Parser, new[]{ "Entries" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Ipc.Protos.Browser.CookieInfoWrapper), global::Ipc.Protos.Browser.CookieInfoWrapper.Parser, new[]{ "Cookies" }, null, null, null, null),
@@ -144,6 +144,9 @@ namespace Ipc.Protos.Browser {
     #endregion
 
   }
+  #region Enums
+  #endregion
+
   #region Messages
   [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
   public sealed partial class CookieInfo : pb::IMessage<CookieInfo>
@@ -3772,6 +3775,7 @@ namespace Ipc.Protos.Browser {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public HistoryInfo(HistoryInfo other) : this() {
       url_ = other.url_;
+      visitCount_ = other.visitCount_;
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -3793,6 +3797,18 @@ namespace Ipc.Protos.Browser {
       }
     }
 
+    /// <summary>Field number for the "VisitCount" field.</summary>
+    public const int VisitCountFieldNumber = 2;
+    private long visitCount_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public long VisitCount {
+      get { return visitCount_; }
+      set {
+        visitCount_ = value;
+      }
+    }
+
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override bool Equals(object other) {
@@ -3809,6 +3825,7 @@ namespace Ipc.Protos.Browser {
         return true;
       }
       if (Url != other.Url) return false;
+      if (VisitCount != other.VisitCount) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -3817,6 +3834,7 @@ namespace Ipc.Protos.Browser {
     public override int GetHashCode() {
       int hash = 1;
       if (Url.Length != 0) hash ^= Url.GetHashCode();
+      if (VisitCount != 0L) hash ^= VisitCount.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -3839,6 +3857,10 @@ namespace Ipc.Protos.Browser {
         output.WriteRawTag(10);
         output.WriteString(Url);
       }
+      if (VisitCount != 0L) {
+        output.WriteRawTag(16);
+        output.WriteInt64(VisitCount);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
       }
@@ -3853,6 +3875,10 @@ namespace Ipc.Protos.Browser {
         output.WriteRawTag(10);
         output.WriteString(Url);
       }
+      if (VisitCount != 0L) {
+        output.WriteRawTag(16);
+        output.WriteInt64(VisitCount);
+      }
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
       }
@@ -3865,6 +3891,9 @@ namespace Ipc.Protos.Browser {
       int size = 0;
       if (Url.Length != 0) {
         size += 1 + pb::CodedOutputStream.ComputeStringSize(Url);
+      }
+      if (VisitCount != 0L) {
+        size += 1 + pb::CodedOutputStream.ComputeInt64Size(VisitCount);
       }
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
@@ -3880,6 +3909,9 @@ namespace Ipc.Protos.Browser {
       }
       if (other.Url.Length != 0) {
         Url = other.Url;
+      }
+      if (other.VisitCount != 0L) {
+        VisitCount = other.VisitCount;
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
@@ -3904,6 +3936,10 @@ namespace Ipc.Protos.Browser {
             Url = input.ReadString();
             break;
           }
+          case 16: {
+            VisitCount = input.ReadInt64();
+            break;
+          }
         }
       }
     #endif
@@ -3925,6 +3961,10 @@ namespace Ipc.Protos.Browser {
             break;
           case 10: {
             Url = input.ReadString();
+            break;
+          }
+          case 16: {
+            VisitCount = input.ReadInt64();
             break;
           }
         }

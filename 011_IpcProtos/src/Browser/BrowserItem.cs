@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 namespace Ipc.Protos.Browser
 {
     public sealed partial class BrowserItem
@@ -7,5 +10,25 @@ namespace Ipc.Protos.Browser
         /// old and new value.
         /// </summary>
         public delegate void DeleteChangedDelegate(BrowserCategory category, bool oldIsPendingDelete, bool newIsPendingDelete);
+
+        /// <summary>Whether the item's categories are shown under it.</summary>
+        public bool IsExpanded { get; set; }
+
+        /// <summary>Items found over all categories of this browser.</summary>
+        public long TotalFound => AllCategories.Sum(c => c.Count);
+
+        public void InvalidateLocale()
+        {
+            foreach (var category in AllCategories)
+            {
+                category.InvalidateLocale();
+            }
+        }
+
+        /// <summary>The categories found for this browser, in a fixed order, skipping empty ones.</summary>
+        public List<BrowserItemCategory> AllCategories =>
+            new[] { HistoryCategory, CookiesCategory, CacheCategory, DownloadCategory, LoginsCategory }
+                .Where(c => c != null)
+                .ToList();
     }
 }

@@ -7,5 +7,10 @@ namespace Ipc.Protos.DataBreach
         /// value for it.
         /// </summary>
         public bool IsAwaitingVerification => string.IsNullOrEmpty(SubscriptionVerified);
+
+        /// <summary>Nothing of a monitored address is translated, so there is nothing to redo.</summary>
+        public void InvalidateLocale()
+        {
+        }
     }
 }

@@ -1,9 +1,47 @@
+using System;
 using Utilizr.Win.FileSystem;
 
 namespace Ipc.Protos.SSApp
 {
     public sealed partial class AllowListItem
     {
+        private bool _isSelected;
+
+        /// <summary>Raised when IsSelected changes value.</summary>
+        public event EventHandler IsSelectedChanged;
+
+        public bool IsSelected
+        {
+            get => _isSelected;
+            set
+            {
+                if (_isSelected == value)
+                    return;
+
+                _isSelected = value;
+                IsSelectedChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// The host of a website entry: the scheme, path, query and port of an address are dropped
+        /// and the host is lower-cased, so "https://Example.com/a?b" gives "example.com"; text that
+        /// is not an address is trimmed and lower-cased.
+        /// </summary>
+        public static string SantiseUrl(string url)
+        {
+            var trimmed = (url ?? string.Empty).Trim();
+            var withScheme = trimmed.Contains("://") ? trimmed : "http://" + trimmed;
+            return Uri.TryCreate(withScheme, UriKind.Absolute, out var uri) && !string.IsNullOrEmpty(uri.Host)
+                ? uri.Host.ToLowerInvariant()
+                : trimmed.ToLowerInvariant();
+        }
+
+        /// <summary>Nothing of an allow list item is translated, so there is nothing to redo.</summary>
+        public void InvalidateLocale()
+        {
+        }
+
         /// <summary>The item's name as a full path in \\?\ form, for file, folder and process items.</summary>
         public string NameUnc => PathHelper.UncFullPath(Name);
 

@@ -11,6 +11,9 @@ using pbr = global::Google.Protobuf.Reflection;
 using scg = global::System.Collections.Generic;
 namespace Ipc.Protos.SSApp {
 
+  #region Enums
+  #endregion
+
   #region Messages
   [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
   public sealed partial class CheckForNewDefinitionsResponse : pb::IMessage<CheckForNewDefinitionsResponse>
@@ -1355,9 +1358,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "ChangeType" field.</summary>
     public const int ChangeTypeFieldNumber = 1;
     private string changeType_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string ChangeType {
@@ -5548,9 +5548,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "MalwareName" field.</summary>
     public const int MalwareNameFieldNumber = 2;
     private string malwareName_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string MalwareName {
@@ -5882,9 +5879,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "Url" field.</summary>
     public const int UrlFieldNumber = 1;
     private string url_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string Url {
@@ -5897,9 +5891,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "Category" field.</summary>
     public const int CategoryFieldNumber = 2;
     private string category_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string Category {
@@ -6312,9 +6303,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "Title" field.</summary>
     public const int TitleFieldNumber = 1;
     private string title_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string Title {
@@ -6327,9 +6315,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "Content" field.</summary>
     public const int ContentFieldNumber = 2;
     private string content_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string Content {
@@ -6342,9 +6327,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "WebLink" field.</summary>
     public const int WebLinkFieldNumber = 3;
     private string webLink_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string WebLink {
@@ -16984,9 +16966,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "EncyptedPassword" field.</summary>
     public const int EncyptedPasswordFieldNumber = 1;
     private string encyptedPassword_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string EncyptedPassword {
@@ -17619,9 +17598,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "Name" field.</summary>
     public const int NameFieldNumber = 1;
     private string name_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string Name {
@@ -17634,9 +17610,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "EncyptedPassword" field.</summary>
     public const int EncyptedPasswordFieldNumber = 2;
     private string encyptedPassword_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string EncyptedPassword {
@@ -20071,9 +20044,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "ZipDestination" field.</summary>
     public const int ZipDestinationFieldNumber = 1;
     private string zipDestination_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string ZipDestination {
@@ -20098,9 +20068,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "GuiDirectoryRoot" field.</summary>
     public const int GuiDirectoryRootFieldNumber = 3;
     private string guiDirectoryRoot_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string GuiDirectoryRoot {
@@ -25037,9 +25004,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "Hash" field.</summary>
     public const int HashFieldNumber = 1;
     private string hash_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string Hash {
@@ -25052,9 +25016,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "Location" field.</summary>
     public const int LocationFieldNumber = 2;
     private string location_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string Location {
@@ -25656,9 +25617,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "AppName" field.</summary>
     public const int AppNameFieldNumber = 1;
     private string appName_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string AppName {
@@ -26104,9 +26062,6 @@ namespace Ipc.Protos.SSApp {
     /// <summary>Field number for the "AnalyticsName" field.</summary>
     public const int AnalyticsNameFieldNumber = 2;
     private string analyticsName_ = "";
-    /// <summary>
-    /// ?
-    /// </summary>
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public string AnalyticsName {

@@ -11,6 +11,9 @@ using pbr = global::Google.Protobuf.Reflection;
 using scg = global::System.Collections.Generic;
 namespace Ipc.Protos.StartupPrograms {
 
+  #region Enums
+  #endregion
+
   #region Messages
   [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
   public sealed partial class StartupProgramData : pb::IMessage<StartupProgramData>

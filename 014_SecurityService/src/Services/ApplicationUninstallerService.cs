@@ -97,7 +97,7 @@ namespace SecurityService.Services
                     var arguments = string.Empty;
                     // target and arguments are filled through ref parameters and start empty, so
                     // an app with no usable command sends empty strings.
-                    var whole = args.GenerateUninstallCommand(ref target, ref arguments);
+                    var whole = args.GenerateUninstallCommand(out target, out arguments);
 
                     // Protobuf string fields reject null, which is why the nullable registry and
                     // package values fall back to empty strings.

@@ -1,7 +1,6 @@
 using Google.Protobuf;
 using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
-using Ipc.Protos.SubscriptionBrowser;
 using Utilizr.Logging;
 
 namespace SecurityService.Services;

@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using AntivirusLibrary;
-using AntivirusLibrary.Antivirus;
 using AntivirusLibrary.Logging;
 using AntivirusLibrary.Util;
 using MibeRex;
@@ -18,7 +17,6 @@ using Ipc.Protos.SSApp;
 using metric_geezer;
 using SecurityService.Update;
 using Utilizr;
-using Utilizr.Branding.SettingsSetGet;
 using Utilizr.Crypto;
 using Utilizr.Extensions;
 using Utilizr.Logging;
@@ -78,7 +76,7 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
                 // Reset before launching so that only a Subscribe that arrives after this point
                 // releases the wait below.
                 _mreClientStart.Reset();
-                _ = AppLauncher.LaunchAntivirusAppAsync(launchAntivirusView: true, tryKeepupWindow: false, preferMainMenuWindow: false, userPreferredGui: preferGui);
+                _ = AppLauncher.LaunchAntivirusAppAsync(forStartup: false, hideApp: !preferGui);
                 Log.Info(nameof(QueueSubscriptionResponse));
             }
             catch (Exception ex_) { Log.Exception(_logCat, ex_); }
@@ -488,7 +486,7 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
             // being handed to AppState.
             string unsecurePassword = StringEncrypter
                 .DecryptString(request.EncyptedPassword, LoginRequest.Phrase().ToUnsecureString());
-            await _appStateProvider.AppState.Login(request.Email, unsecurePassword, pauseQualeraPolling: true);
+            await _appStateProvider.AppState.Login(request.Email, unsecurePassword, queueEventToGui: true);
         }
         catch (Exception ex)
         {
@@ -507,7 +505,7 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
 
     public override async Task<LogoutResponse> Logout(LogoutRequest request, ServerCallContext context)
     {
-        await _appStateProvider.AppState.LogOut(userInitiated: request.IsUserInitiated);
+        await _appStateProvider.AppState.LogOut(userAction: request.IsUserInitiated);
 
         return await Task.FromResult(new LogoutResponse
         {
@@ -523,12 +521,12 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
                 .DecryptString(request.EncyptedPassword, LoginRequest.Phrase().ToUnsecureString());
 
             await _appStateProvider.AppState.CreateAccount(
-                firstName: request.Name,
+                name: request.Name,
                 email: request.Email,
-                password: unsecurePassword,
-                trial: InstallOptions.Instance.ShouldRequestTrial(),
-                trialLength: InstallOptions.Instance.RequestTrialLength,
-                refreshNow: true);
+                pwd: unsecurePassword,
+                requestTrial: InstallOptions.Instance.ShouldRequestTrial(),
+                requestTrialLength: InstallOptions.Instance.RequestTrialLength,
+                queueEventToGui: true);
         }
         catch (Exception ex)
         {
@@ -563,7 +561,7 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
         using (var safeReply = new SafeReply())
         {
             // Thread starts and reads the cached object above; thread stops after client disconnects
-            safeReply.CreatePingResponse(context, responseStream, () => cachedProgressUpdate, pingDelayMs: 10*1000);
+            safeReply.CreatePingResponse(context, responseStream, () => cachedProgressUpdate, periodMs: 10*1000);
 
             // Thread updates definitions
             // Any progress update goes through this anon method HandleSafeResponse() which triggers
@@ -963,7 +961,7 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
                     _ = _appStateProvider.AppState.UpdateManager.CheckForUpdatesAsync(
                         _appStateProvider.AppState.UserPreferences.ReleaseChannel,
                         request.UserTriggered,
-                        waitForIdle: false
+                        allowSameVersionForRepair: false
                     );
                 }
                 catch (Exception ex)

@@ -13,7 +13,6 @@ using Utilizr;
 using Utilizr.Async;
 using Ipc;
 using Utilizr.Extensions;
-using Utilizr.Reflection;
 
 namespace SecurityService.Services
 {

@@ -9,8 +9,6 @@ using SecurityService.Util;
 using DorveNia.Api.Requests;
 using Utilizr;
 using Utilizr.Async;
-using Utilizr.Backup;
-using Utilizr.Diagnostics;
 using Utilizr.Extensions;
 using Utilizr.FileSystem;
 using Utilizr.Globalisation;
@@ -20,7 +18,6 @@ using Utilizr.Network;
 using Utilizr.Util;
 using Utilizr.Win;
 using Utilizr.Win.FileSystem;
-using Utilizr.Win.NetworkNative;
 using Utilizr.Win.Util;
 
 namespace SecurityService.Update;
@@ -145,7 +142,7 @@ internal class V6AppUpdater : IUpdateHandler
                 if (newQualeRaEngVersion.Major > currentQualeRaEngVersion.Major)
                 {
                     Log.Info(_logCat, "Uninstalling old engine");
-                    QualeRaHelper.FlagAppUpdate();
+                    QualeRaHelper.FlagAppUpdate(true);
 
                     try
                     {
@@ -159,7 +156,7 @@ internal class V6AppUpdater : IUpdateHandler
                             {
                                 Log.Exception(_logCat, ex, $"Could not uninstall IPC, try uninstalling CLI");
                                 bool? cliUninstallResult = null;
-                                QualeRaHelper.UninstallCli(true, true, ref cliUninstallResult);
+                                QualeRaHelper.UninstallCli(true, true, out cliUninstallResult);
                             }
                         }
                         finally

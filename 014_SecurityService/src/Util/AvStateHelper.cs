@@ -9,7 +9,7 @@ internal static class AvStateHelper
     /// Before AV initialisation has signalled, a default state is returned instead of touching
     /// appState.Antivirus.
     /// </summary>
-    public static Ipc.Protos.Antivirus.AntivirusEnableState GetAntivirusEnableState(AppState appState)
+    public static Ipc.Protos.Antivirus.AntivirusEnableState GetAntivirusEnableState(this AppState appState)
     {
         if (!ServiceMutex.AvInitializeDone.SafeWaitOne(0, abandonAnyWaiters: false))
         {

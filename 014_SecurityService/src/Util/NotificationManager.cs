@@ -7,8 +7,6 @@ using DorveNia.Api.Requests;
 using Utilizr.Extensions;
 using Utilizr.Logging;
 using Utilizr.Rest.Client;
-using Utilizr.Security.Hash;
-using Utilizr.Time;
 using Utilizr.Util;
 using Ipc.Protos.SSApp;
 using SecurityService.Configuration.IpcDtoHelpers;
@@ -19,10 +17,8 @@ using System.IO;
 using SecurityService.Configuration;
 using SecurityService.Configuration.LocalDisk;
 using System.ServiceProcess;
-using static SecurityService.Extensions.InterpolatedHandlers.LogHandlerExtensions;
 using Account = Ipc.Protos.SSApp.Account;
 using UIState = SecurityService.Configuration.LocalDisk.UIState;
-using AddonResError = DorveNia.Api.AddonResError;
 using APIClientWrapper = Utilizr.Rest.Client.AbstractRestClient;
 
 namespace SecurityService.Util
@@ -125,7 +121,7 @@ namespace SecurityService.Util
             }
             catch (Exception e)
             {
-                Log.Exception(e, error: "Scheduled event failed");
+                Log.Exception(e, message: "Scheduled event failed");
             }
 
             return false;
@@ -353,7 +349,7 @@ namespace SecurityService.Util
             }
             catch (Exception e)
             {
-                Log.Exception(e, error: "Auto trial upgrade store logic failure or failure to show notification");
+                Log.Exception(e, message: "Auto trial upgrade store logic failure or failure to show notification");
                 return false;
             }
             return true;

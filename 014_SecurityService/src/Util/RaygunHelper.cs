@@ -1,5 +1,6 @@
 using AntivirusLibrary;
 using Ipc.Protos.SSApp;
+using Mindscape.Raygun4Net;
 using Mindscape.Raygun4Net.AspNetCore;
 using System;
 using System.Collections.Generic;

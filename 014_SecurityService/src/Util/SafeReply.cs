@@ -21,7 +21,7 @@ namespace SecurityService.Util
         public async Task WriteResponse(
             ServerCallContext context,
             Func<Task> safeWrite,
-            string disconnectLogMessage,
+            string disconnectLogMessage = null,
             Action sentCallback = null,
             Action droppedCallback = null)
         {
@@ -65,7 +65,7 @@ namespace SecurityService.Util
             ServerCallContext context,
             IServerStreamWriter<T> responseStream,
             Func<T> response,
-            string disconnectLogMessage = null)
+            string disconnectLogMessage)
         {
             return CreateWithPingResponse(context, responseStream,
                 response, 60 * 1000, 60 * 1000, disconnectLogMessage);
@@ -95,7 +95,7 @@ namespace SecurityService.Util
             ServerCallContext context,
             IServerStreamWriter<T> responseStream,
             Func<T> response,
-            string disconnectLogMessage = null)
+            string disconnectLogMessage)
         {
             CreatePingResponse(
                 context, responseStream, response, 60 * 1000, 60 * 1000, disconnectLogMessage);

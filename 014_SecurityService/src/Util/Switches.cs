@@ -1,6 +1,5 @@
 using System;
 using Utilizr.Util;
-using Utilizr.Win.Services;
 namespace SecurityService.Util;
 
 /// <summary>

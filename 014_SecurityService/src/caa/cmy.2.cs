@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 
 namespace caa;
 
-[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 internal partial class cmy
 {
     /// <summary>

@@ -232,7 +232,7 @@ namespace SystemTools.StartupPrograms
                 // to be valid.
                 OnStartupItemLocationScanning(location, ref scannedCount);
                 var data = RegistryHelper.GetDataString(key, name);
-                // All registry entries are saved as WriteRegistryHkcuRun whichever hive they came
+                // All registry entries are saved as Registry whichever hive they came
                 // from; the value kind and view are kept so the value can be written back in the
                 // same form.
                 if (TargetValid(data))

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using Utilizr;
 using Utilizr.Logging;
 using Utilizr.Win.Util;
 

@@ -9,8 +9,6 @@ using System.Threading.Tasks;
 using Utilizr;
 using Utilizr.Extensions;
 using Utilizr.Logging;
-using Utilizr.Update;
-using Utilizr.VPN;
 using Utilizr.Win;
 using Utilizr.Win32.Kernel32;
 using Utilizr.Win32.Kernel32.Flags;

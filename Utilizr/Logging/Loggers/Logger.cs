@@ -74,7 +74,7 @@ namespace Utilizr.Logging.Loggers
                 return;
 
             var text = FormatMessage(message, args);
-            var line = string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss.fff} [{1}] {2,-7} {3}{4}",
+            var line = string.Format(CultureInfo.InvariantCulture, "{0:" + Defaults.DateFormat + "} [{1}] {2,-7} {3}{4}",
                 DateTime.Now, Thread.CurrentThread.ManagedThreadId, level, string.IsNullOrEmpty(category) ? "" : category + ": ", text);
 
             Handler[] handlers;

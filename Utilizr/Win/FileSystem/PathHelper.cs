@@ -51,7 +51,7 @@ namespace Utilizr.Win.FileSystem
 
         public static string GetDirectoryName(string path) => string.IsNullOrEmpty(path) ? null : Path.GetDirectoryName(path);
 
-        public static string GetPathRoot(string path) => string.IsNullOrEmpty(path) ? null : Path.GetPathRoot(path);
+        public static string GetPathRoot(this string path) => string.IsNullOrEmpty(path) ? null : Path.GetPathRoot(path);
 
         public static bool FileExists(string path) => !string.IsNullOrEmpty(path) && File.Exists(UncFullPath(path));
 

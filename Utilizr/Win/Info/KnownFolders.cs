@@ -1,9 +1,55 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace Utilizr.Win.Info
 {
+    /// <summary>
+    /// Shell known folders (KNOWNFOLDERID).
+    /// </summary>
+    public enum KnownFolder
+    {
+        Personal,
+        Desktop,
+        Downloads,
+        LocalAppData,
+        RoamingAppData,
+    }
+
     public static class KnownFolders
     {
+        [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
+        private static extern int SHGetKnownFolderPath([MarshalAs(UnmanagedType.LPStruct)] Guid rfid, uint dwFlags, IntPtr hToken, out IntPtr ppszPath);
+
+        private static Guid GetId(KnownFolder folder)
+        {
+            switch (folder)
+            {
+                case KnownFolder.Desktop: return new Guid("B4BFCC3A-DB2C-424C-B029-7FE99A87C641");
+                case KnownFolder.Downloads: return new Guid("374DE290-123F-4565-9164-39C4925E467B");
+                case KnownFolder.LocalAppData: return new Guid("F1B32785-6FBA-4FCF-9D55-7B8E7F157091");
+                case KnownFolder.RoamingAppData: return new Guid("3EB685DB-65F9-4CF6-A03A-E3EF65729F3D");
+                default: return new Guid("FDD39AD0-238F-46AF-ADB4-6C85480369C7");   // Documents
+            }
+        }
+
+        /// <summary>
+        /// The folder's path for the user of the token (IntPtr.Zero: this process's user).
+        /// </summary>
+        public static string GetPath(KnownFolder folder, IntPtr userToken)
+        {
+            int hr = SHGetKnownFolderPath(GetId(folder), 0, userToken, out var ptr);
+            try
+            {
+                if (hr != 0)
+                    Marshal.ThrowExceptionForHR(hr);
+                return Marshal.PtrToStringUni(ptr);
+            }
+            finally
+            {
+                Marshal.FreeCoTaskMem(ptr);
+            }
+        }
+
         /// <summary>
         /// The native Program Files folder (the 64-bit one on 64-bit Windows, even from a 32-bit process).
         /// </summary>

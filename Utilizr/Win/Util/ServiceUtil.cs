@@ -2,6 +2,7 @@ using System;
 using System.ServiceProcess;
 using Microsoft.Win32;
 using Utilizr.Logging;
+using Utilizr.Win32.Advapi32.Flags;
 
 namespace Utilizr.Win.Util
 {
@@ -36,6 +37,45 @@ namespace Utilizr.Win.Util
                 controller.Stop();
             }
             controller.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
+        }
+    
+        /// <summary>
+        /// Starts the service (if not running) and waits up to 30 seconds for it to run.
+        /// </summary>
+        public static void StartWindowsService(string serviceName)
+        {
+            using var controller = new ServiceController(serviceName);
+            if (controller.Status == ServiceControllerStatus.Running)
+                return;
+            if (controller.Status != ServiceControllerStatus.StartPending)
+                controller.Start();
+            controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
+        }
+
+        /// <summary>
+        /// Sets the service's start type, when onlyIf (given the current type) allows it.
+        /// </summary>
+        /// <returns>Whether it was changed.</returns>
+        public static bool ChangeServiceStartupType(string serviceName, ServiceStartupType startupType, Func<ServiceStartupType, bool> onlyIf = null)
+        {
+            using var key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + serviceName, false);
+            if (key == null)
+                return false;
+            var current = (ServiceStartupType)Convert.ToUInt32(key.GetValue("Start", (int)ServiceStartupType.SERVICE_DEMAND_START));
+            if (onlyIf != null && !onlyIf(current))
+                return false;
+
+            var start = startupType switch
+            {
+                ServiceStartupType.SERVICE_AUTO_START => "auto",
+                ServiceStartupType.SERVICE_DISABLED => "disabled",
+                ServiceStartupType.SERVICE_BOOT_START => "boot",
+                ServiceStartupType.SERVICE_SYSTEM_START => "system",
+                _ => "demand",
+            };
+            var result = Shell.Exec("sc.exe", "config", serviceName, "start=", start);
+            Log.Info(nameof(ServiceUtil), "Start type of {0} to {1}: exit code {2}", serviceName, start, result.ExitCode);
+            return result.ExitCode == 0;
         }
     }
 }

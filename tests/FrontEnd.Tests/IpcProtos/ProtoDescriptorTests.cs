@@ -10,7 +10,9 @@ namespace FrontEnd.Tests.IpcProtos
     /// <summary>
     /// Each IPC proto file's descriptor, as the generated reflection class builds it, must load with
     /// the CLR classes bound to it: every message class answers with its own descriptor, every field
-    /// finds its property, and a message prints as JSON that parses back into an equal message.
+    /// finds its property, every enum value has a member of that number in the bound CLR enum, and
+    /// a message prints as JSON that parses back into an equal message. The *Types files hold only
+    /// the enums the first commit has as C# of their own.
     /// The files whose descriptor is made of hidden strings (JunkCleaner, StartupPrograms, Inbox)
     /// are not here, nor SSApp, which imports them: their descriptors cannot be built.
     /// </summary>
@@ -28,6 +30,9 @@ namespace FrontEnd.Tests.IpcProtos
                 new global::Ipc.Protos.DataBreach.CheckEmailResponse { MonitorState = global::Ipc.Protos.DataBreach.MonitorState.Subscribed, Breaches = { new global::Ipc.Protos.DataBreach.DataBreachInfo { Id = 5, Title = "Example", DataClasses = { "Passwords" } } } } };
             yield return new object[] { "ApplicationUninstaller", (Func<FileDescriptor>)(() => global::Ipc.Protos.Applications.ApplicationUninstallerReflection.Descriptor),
                 new global::Ipc.Protos.Applications.UninstallResponse { UpdateState = global::Ipc.Protos.Applications.UninstallProgressState.Starting, UninstallDisplayName = "App" } };
+            yield return new object[] { "VpnTypes", (Func<FileDescriptor>)(() => global::Ipc.Protos.Vpn.VpnTypesReflection.Descriptor), null };
+            yield return new object[] { "DataBreachTypes", (Func<FileDescriptor>)(() => global::Ipc.Protos.DataBreach.DataBreachTypesReflection.Descriptor), null };
+            yield return new object[] { "ApplicationUninstallerTypes", (Func<FileDescriptor>)(() => global::Ipc.Protos.Applications.ApplicationUninstallerTypesReflection.Descriptor), null };
             yield return new object[] { "TesterApp", (Func<FileDescriptor>)(() => global::Ipc.Protos.TesterApp.TesterAppReflection.Descriptor),
                 new global::Ipc.Protos.TesterApp.TesterAppStandardResponse { ErrorMessage = "none" } };
         }
@@ -39,7 +44,12 @@ namespace FrontEnd.Tests.IpcProtos
             FileDescriptor fd = descriptor();
 
             Assert.Equal(file + ".proto", fd.Name);
-            Assert.NotEmpty(fd.MessageTypes);
+            Assert.NotEmpty(fd.MessageTypes.Cast<object>().Concat(fd.EnumTypes));
+            foreach (var ed in fd.EnumTypes)
+            {
+                Assert.True(ed.ClrType != null, ed.FullName + " has no CLR enum");
+                Assert.All(ed.Values, v => Assert.True(Enum.IsDefined(ed.ClrType, v.Number), ed.FullName + " lacks " + v.Number));
+            }
             foreach (var md in fd.MessageTypes)
             {
                 Assert.NotNull(md.ClrType);
@@ -47,6 +57,9 @@ namespace FrontEnd.Tests.IpcProtos
                 Assert.Same(md, own);
                 Assert.All(md.Fields.InFieldNumberOrder(), f => Assert.NotNull(f.Accessor));
             }
+
+            if (sample == null)
+                return;
 
             Assert.Same(fd, sample.Descriptor.File);
             string json = sample.ToString();

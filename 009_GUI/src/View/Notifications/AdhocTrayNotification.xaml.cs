@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Utilizr;
-using Utilizr.Analytics;
 using Utilizr.Globalisation;
 using Utilizr.WPF;
 

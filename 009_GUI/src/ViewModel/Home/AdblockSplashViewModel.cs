@@ -82,9 +82,9 @@ public class AdblockSplashViewModel : ParentViewModel
         });
         
         metric_geezer.MetricGeezer.Send(p => p.OnBehaviourInteract(
-            __AB_TestName: "Interact: Firstrun: What's new Adblock: Download button",
-            __Action: "Download Button Clicked",
-            Analytics_Screen: "Firstrun: What's new Adblock",
-            Description: "Clicked Download button"));
+            feature_type: "Interact: Firstrun: What's new Adblock: Download button",
+            feature_name: "Download Button Clicked",
+            action: "Firstrun: What's new Adblock",
+            source: "Clicked Download button"));
     }
 }

@@ -199,7 +199,7 @@ namespace GUI.ViewModel.Home
 
         public void ShowPremiumFeatureUpgrade(SS_URL_ORIGIN origin)
         {
-            _ = WebLinks.LoginToWebsiteAsync(new WebAnalyticsInfo(true, SS_URL.PRIVIVAN_DASHBOARD, FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName, API.Fq(), null), origin);
+            _ = WebLinks.LoginToWebsiteAsync(new WebAnalyticsInfo(true, SS_URL.TOTALADBLOCK_DASHBOARD, FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName, API.Fq(), null), origin);
         }
 
         public void ShowAddonExpired()

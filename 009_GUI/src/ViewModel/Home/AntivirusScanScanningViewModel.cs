@@ -85,10 +85,10 @@ public class AntivirusScanScanningViewModel : ParentViewModel
                 _loadingResultsSegment,
             ],
             ScanSupportedActionButtons.StopPauseResume,
-            isNextEnabled: false,
-            autoSetNext: false,
-            refreshTextHandler: null,
-            refreshTextInterval: null
+            showNextText: false,
+            isNextTextClickable: false,
+            nextTextCommand: null,
+            singleEstimator: null
         );
         ProgressViewModel.NextText = L._I(ami.loc.guib.AntivirusScanScanningViewModel.CH());
         ProgressViewModel.IsNextTextClickable = true;
@@ -345,7 +345,7 @@ public class AntivirusScanScanningViewModel : ParentViewModel
             ami.loc.guib.AntivirusScanScanningViewModel.aAC(),
             ami.loc.guib.AntivirusScanScanningViewModel.aBU(),
             analyticsScanSource,
-            properties:props));
+            additionalProperties:props));
 
         OnScanStarting(scanRequest.ScanType);
 
@@ -393,7 +393,7 @@ public class AntivirusScanScanningViewModel : ParentViewModel
             // scanning segment.
             await Task.Delay(1500);
             ProgressViewModel.Start();
-            ProgressViewModel.Next(isSpecialCase: false, finishSpecialCaseAutomatically: true);
+            ProgressViewModel.Next(animateCurrentFinished: false, clearCurrentMessage: true);
             Application.Current.Dispatcher.SafeInvoke(() =>
             {
                 ProgressViewModel.RawValue= L.@_(ami.loc.guib.AntivirusScanScanningViewModel.wU());
@@ -412,7 +412,7 @@ public class AntivirusScanScanningViewModel : ParentViewModel
     {
         // Moves the progress on to the loading-results segment, which stays open until the Finish
         // call below.
-        ProgressViewModel.Next(isSpecialCase: true, finishSpecialCaseAutomatically: false);
+        ProgressViewModel.Next(animateCurrentFinished: true, clearCurrentMessage: false);
         Application.Current.Dispatcher.SafeInvoke(() =>
         {
             if (results.ScanStatus == OnDemandScanStatus.Error)
@@ -430,7 +430,7 @@ public class AntivirusScanScanningViewModel : ParentViewModel
                 progressViewModel.MessageText = L._I(ami.loc.guib.AntivirusScanScanningViewModel.aBv());
             }
         });
-        progressViewModel.Finish(isSpecialCase: false, nextAutomatically: true);
+        progressViewModel.Finish(animateCurrentFinished: false, updatePercentValue: true);
 
         await Task.Delay(1500);
 
@@ -562,7 +562,7 @@ public class AntivirusScanScanningViewModel : ParentViewModel
         if (!progressViewModel.IsAnimating)
         {
             progressViewModel.Start();
-            progressViewModel.Next(isSpecialCase: true, finishSpecialCaseAutomatically: false);
+            progressViewModel.Next(animateCurrentFinished: true, clearCurrentMessage: false);
         }
 
         var reconnectAttempts = 0;

@@ -1,6 +1,5 @@
 using GUI.ViewModel.Navigation;
 using Utilizr.Globalisation;
-using Utilizr.WPF.Command;
 using Utilizr.WPF.Util;
 
 namespace GUI.ViewModel.Home;

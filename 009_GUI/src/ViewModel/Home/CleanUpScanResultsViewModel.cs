@@ -7,7 +7,6 @@ using System.Windows.Input;
 using Utilizr.Globalisation;
 using Utilizr.WPF;
 using Utilizr.WPF.Util;
-using static GUI.String.en.Strings;
 
 namespace GUI.ViewModel.Home
 {

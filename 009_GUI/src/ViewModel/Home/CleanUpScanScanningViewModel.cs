@@ -12,8 +12,6 @@ using Ipc.Protos.Browser;
 using Ipc.Protos.JunkCleaner;
 using Ipc.Protos.SSApp;
 using Ipc.Protos.StartupPrograms;
-using metric_geezer.Model;
-using metric_geezer.Scan;
 using Utilizr.Extensions;
 using Utilizr.Globalisation;
 using Utilizr.Logging;
@@ -80,7 +78,7 @@ namespace GUI.ViewModel.Home
             List<ScannerProgressBarSegment> progressBarSegments =
                 GetScanningSegments(out bool scanJunk, out bool scanStartup, out bool scanBrowsers);
 
-            ProgressViewModel = new ProgressViewModel(progressBarSegments, ScanSupportedActionButtons.None, isSegmentedProgress: true, twirlAtStart: false){
+            ProgressViewModel = new ProgressViewModel(progressBarSegments, ScanSupportedActionButtons.None, showNextText: true, isNextTextClickable: false){
                 TitleText = L._I( // Scan in progress
                     LKeyWindowsWindows11_9.Key_b9ad51a147ee4211,
                     null)
@@ -221,14 +219,14 @@ namespace GUI.ViewModel.Home
             var segments = new List<ScannerProgressBarSegment>
             {
                 new(
-                    name: L._I( // Overall Progress
+                    icon: L._I( // Overall Progress
                         LKeyWindowsWindows11_9.Key_c76dc76fdde54fd5,
                         null),
                     null,
                     ScannersOverallColour.Blue,
-                    Instructions: null,
-                    IsOverall: true,
-                    IsFinal: false)
+                    messageText: null,
+                    hasBar: true,
+                    canUseProgressAsOverviewPercentage: false)
             };
         
             // Preferences are read once here; a change made during the scan does not alter the
@@ -255,61 +253,61 @@ namespace GUI.ViewModel.Home
             }
 
             segments.Add(new ScannerProgressBarSegment(
-                    name: L._I( // Scan Complete
+                    icon: L._I( // Scan Complete
                         LKeyWindowsWindows11_9.Key_c4ef94c5ec214c93,
                         null),
                     null,
                 ScannersOverallColour.Blue,
-                Instructions: null,
-                IsOverall: false,
-                IsFinal: true)
+                messageText: null,
+                hasBar: false,
+                canUseProgressAsOverviewPercentage: true)
             );
             return segments;
         }
 
         public ScannerProgressBarSegment CreateJunkScannerScannerProgressBarSegment() => new (
-            name: L._I( // Junk Scanner
+            icon: L._I( // Junk Scanner
                 LKeyWindowsGuiOther.Key_634ac3562fc74e99,
                 null),
-            ScanProgressEstimator: _junkEstimator,
-            scannersOverallColour: ScannersOverallColour.Blue,
-            Instructions: L._I(
+            estimator: _junkEstimator,
+            activeColour: ScannersOverallColour.Blue,
+            messageText: L._I(
             LKeyWindowsGuiOther.Key_d91db6d0ee164ff7,
             null),
             true,
             true);
         
         public ScannerProgressBarSegment CreateTrackingCookiesScannerScannerProgressBarSegment() => new (
-            name: L._I( // Tracking Cookies Scanner
+            icon: L._I( // Tracking Cookies Scanner
                 LKey.Key_8BB1532A1732445B_ScanSnooperProgressTitle,
                 null),
-            ScanProgressEstimator: _trackingCookiesEstimator,
-            scannersOverallColour: ScannersOverallColour.Blue,
-            Instructions: L._I(
+            estimator: _trackingCookiesEstimator,
+            activeColour: ScannersOverallColour.Blue,
+            messageText: L._I(
             LKeyWindowsGuiOther.Key_5bf2a2067b014a16,
             null),
             true,
             true);
 
         public ScannerProgressBarSegment CreateStartupProgramsScannerScannerProgressBarSegment() => new (
-            name: L._I( // Startup Programs Scanner
+            icon: L._I( // Startup Programs Scanner
                 LKeyWindowsGuiOther.Key_8e6aaa4c7ec142b4,
                 null),
-            ScanProgressEstimator: _startupProgramsEstimator,
-            scannersOverallColour: ScannersOverallColour.Blue,
-            Instructions: L._I(
+            estimator: _startupProgramsEstimator,
+            activeColour: ScannersOverallColour.Blue,
+            messageText: L._I(
             LKeyWindowsGuiOther.Key_470607e5c03e46d1,
             null),
             true,
             true);
         
         public ScannerProgressBarSegment CreateBrowserCleanupScannerProgressBarSegment() => new (
-            name: L._I( // Web Browser Cleanup
+            icon: L._I( // Web Browser Cleanup
                 LKeyWindowsGuiOther.Key_a3eb092b953c4a7c,
                 null),
-            ScanProgressEstimator: _browserCleanupEstimator,
-            scannersOverallColour: ScannersOverallColour.Blue,
-            Instructions: L._I(
+            estimator: _browserCleanupEstimator,
+            activeColour: ScannersOverallColour.Blue,
+            messageText: L._I(
             LKeyWindowsGuiOther.Key_30491839d51a4198,
             null),
             true,

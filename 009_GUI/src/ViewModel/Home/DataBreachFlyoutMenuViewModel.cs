@@ -29,9 +29,9 @@ public class DataBreachFlyoutMenuViewModel : ParentViewModel, INavigationBarFlyo
         NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(
             iconKey: "databreach",
             analyticsViewName: HapiConstants.VIEW_DATA_BREACH_SCAN,
-            shortcutKey: ViewShortcutKeys.HOME_PAGE_VIEW_DATA_BREACH_SCAN,
-            labelTranslatable: L._I("Data breach scan"),
-            lazyUi: new(() => new BreachScan()
+            icon: ViewShortcutKeys.HOME_PAGE_VIEW_DATA_BREACH_SCAN,
+            text: L._I("Data breach scan"),
+            view: new(() => new BreachScan()
             {
                 DataContext = DataBreachViewModel
             }, onUiShown: (ui) =>

@@ -209,7 +209,7 @@ public class DataBreachScanSplashViewModel : ParentViewModel
 
         string source = isViaMonitorList ? HapiConstants.DataBreachScanSource.MONITOR : HapiConstants.DataBreachScanSource.INPUT;
         metric_geezer.MetricGeezer.Send(p => p.OnBehaviourInteract(
-            area: HapiConstants.DATA_BEACH_SCAN_BREACH_AREA,
+            feature_type: HapiConstants.DATA_BEACH_SCAN_BREACH_AREA,
             action: HapiConstants.DataBreachScanAction.ACTIONS,
             object_: HapiConstants.DataBreachScanAction.OBJECT_ID,
             source: source));
@@ -219,7 +219,7 @@ public class DataBreachScanSplashViewModel : ParentViewModel
     {
         WebLinks.GoToWebsite(
             new WebAnalyticsInfo(
-                AddSessionId: true,
+                userInitiated: true,
             SS_URL.PRIVACY_POLICY,
                 _breachScanViewModel.FlyoutViewModel.NavigationBarMenuItem.AnalyticsViewName
             ),
@@ -231,7 +231,7 @@ public class DataBreachScanSplashViewModel : ParentViewModel
     {
         WebLinks.GoToWebsite(
             new WebAnalyticsInfo(
-                AddSessionId: true,
+                userInitiated: true,
                 SS_URL.TERMS,
                 _breachScanViewModel.FlyoutViewModel.NavigationBarMenuItem.AnalyticsViewName
             ),
@@ -243,7 +243,7 @@ public class DataBreachScanSplashViewModel : ParentViewModel
     {
         WebLinks.LoginToWebsiteAsync(
             new WebAnalyticsInfo(
-                AddSessionId: true,
+                userInitiated: true,
                 SS_URL.DATA_BREACH_MANAGE_EMAIL_ALERTS,
                 _breachScanViewModel.FlyoutViewModel.NavigationBarMenuItem.AnalyticsViewName
             ),

@@ -131,7 +131,7 @@ namespace GUI.ViewModel.Home
                     return;
                 // Before each stage is advanced, a failure is checked for, so a display already
                 // marked failed is not moved on.
-                ProgressViewModel.Next(shouldComplete: false);
+                ProgressViewModel.Next(animateCurrentFinished: false);
 
                 ProgressViewModel.MessageText = L._I(L.Key.DataBreach_ProgressScreen_MessageText_CheckingDatabase);
                 await Task.Delay(3000);

@@ -67,7 +67,7 @@ public class DataBreachViewModel : ParentViewModel
                     FlyoutViewModel.NavigationBarMenuItem.AnalyticsViewName,
                     "Fd-GetServicePage-DataBreach"),
                 origin,
-                Util.ServiceState.Account.IsExpiredPaidUser ? Util.SS_URL_ACTION.RENEW : Util.SS_URL_ACTION.UPGRADE);
+                Util.ServiceState.Account.IsExpiredPaidUser ? Util.SS_URL_ACTION.RENEWAL : Util.SS_URL_ACTION.UPGRADE);
         });
 
         // Each view is built on first display, with its view model created at that time through

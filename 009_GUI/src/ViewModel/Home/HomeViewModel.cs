@@ -112,8 +112,8 @@ namespace GUI.ViewModel.Home
             var flyoutMenuItem = innerItems.OfType<INavigationBarDefaultFlyoutMenuItemViewEntry>().First();
             NavigationBarButton = new NavigationBarButtonViewModel(
                 icon: SwishGlyph.AppSuiteWindow,
-                text: L._(() => W._.KW1),
-                content: this,
+                toolTip: L._(() => W._.KW1),
+                provider: this,
                 flyoutMenu: new NavigationBarFlyoutDefaultMenuViewModel(L._(() => W._.KW1), innerItems, flyoutMenuItem)
             ); //main flyout menu
 

@@ -32,12 +32,12 @@ namespace GUI.ViewModel.Home
             // The shown and removed hooks attach and detach the account listener, so it is only
             // subscribed while the view is on screen.
             NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(
-                viewEntryId: W._.KJ4,
+                analyticsViewName: W._.KJ4,
                 icon: AppIconGlyph2.AppIdProtect,
                 originViewName: AU._.ER,
                 text: Loadable<Config>.Instance.IdentityBrandDisplayName.WrapAsTranslatable(),
-                content: new LazyUI(() => new IdentityProtection() { DataContext = IdentityProtectionViewModel }, null, ui=> IdentityProtectionViewModel.BeforeUiShown(), () => IdentityProtectionViewModel.BeforeUiRemoved()),
-                parentVm: null);
+                view: new LazyUI(() => new IdentityProtection() { DataContext = IdentityProtectionViewModel }, null, ui=> IdentityProtectionViewModel.BeforeUiShown(), () => IdentityProtectionViewModel.BeforeUiRemoved()),
+                secondaryIcon: null);
         }
     }
 }

@@ -13,6 +13,7 @@ using Utilizr.WPF.Util;
 
 namespace GUI.ViewModel.Home
 {
+    using Account = Ipc.Protos.SSApp.Account;
     /// <summary>
     /// Chooses between the splash and owned views from the account's add-on state and exposes the
     /// purchase routes.

@@ -27,7 +27,6 @@ using Brand;
 using AppMetricSdk.Model;
 using HelperClient;
 using Grpc.Core;
-using Utilizr.Cloner;
 
 namespace GUI.ViewModel.Home;
 

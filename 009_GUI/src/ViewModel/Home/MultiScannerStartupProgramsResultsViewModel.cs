@@ -1,7 +1,6 @@
 using Utilizr.Globalisation;
 using Utilizr.Logging;
 using Utilizr.Util;
-using Utilizr.Windows;
 using Utilizr.WPF;
 using Utilizr.WPF.Extension;
 using Utilizr.WPF.Util;
@@ -11,7 +10,6 @@ using GUI.Util;
 using GUI.View.Home;
 using GUI.ViewModel.Windows;
 using GUI.Windows;
-using HelperClient.Utils;
 using Ipc.Protos;
 using Ipc.Protos.Antivirus;
 using Ipc.Protos.StartupPrograms;
@@ -332,11 +330,11 @@ namespace GUI.ViewModel.Home
             // Outside onboarding the source is the menu item's view name with the incomplete-scan
             // suffix appended.
             var analytics = (_fromOnboardingScan ? T.OnBoardingScanFlow : _mainWindowViewModel.HomeViewModel.CleanUpScanFlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName + T.lIncompleteScanFlow);
-            WebLinks.LoginToWebsiteAsync(new WebAnalyticsInfo(openInBrowser: true,
-                queryUrl: SS_URL.UPGRADE,
+            WebLinks.LoginToWebsiteAsync(new WebAnalyticsInfo(userInitiated: true,
+                url: SS_URL.UPGRADE,
                 source: analytics,
                 content: T.r0,
-                customProperties: null
+                additionalProperties: null
             ), SS_URL_ORIGIN.CLEAN_UP_SCAN_STARTUP_PROGRAMS_FINISHED);
 
             _upsellWindow?.Close();

@@ -266,10 +266,10 @@ namespace GUI.ViewModel.Home
             // GetNextScanner reads it without a null check.
             this.AntivirusResultsViewModel = new MultiScannerOnboardAntivirusResultsViewModel(_mainWindowViewModel, results.MalwareScan);
 
-            this.JunkResultsViewModel = results.CleanUpResults.CreateJunkViewModel(_mainWindowViewModel, showHeader: true);
-            this.TrackingCookiesResultsViewModel = results.CleanUpResults.CreateTrackingCookiesViewModel(_mainWindowViewModel, showHeader: true);
-            this.StartupProgramsResultsViewModel = results.CleanUpResults.CreateStartupProgramsViewModel(_mainWindowViewModel, showHeader: true);
-            this.BrowserResultsViewModel = results.CleanUpResults.CreateBrowsersViewModel(_mainWindowViewModel, showHeader: true);
+            this.JunkResultsViewModel = results.CleanUpResults.CreateJunkViewModel(_mainWindowViewModel, fromOnboardingScan: true);
+            this.TrackingCookiesResultsViewModel = results.CleanUpResults.CreateTrackingCookiesViewModel(_mainWindowViewModel, fromOnboardingScan: true);
+            this.StartupProgramsResultsViewModel = results.CleanUpResults.CreateStartupProgramsViewModel(_mainWindowViewModel, fromOnboardingScan: true);
+            this.BrowserResultsViewModel = results.CleanUpResults.CreateBrowsersViewModel(_mainWindowViewModel, fromOnboardingScan: true);
 
             Log.Info(LogCat, "All result viewmodels processed");
             #endregion

@@ -144,7 +144,7 @@ namespace GUI.ViewModel.Home
 				if (GUI.Util.ServiceState.UserPreferences.PasswordVaultPreferences.UnsavedAction == Ipc.Protos.SSApp.PasswordVaultAutoLockUnsavedAction.PROMPT) return;
 
 				bool processesWouldIgnoreLock = _passwordViewModel.DirtyFlag && GUI.Util.ServiceState.UserPreferences.PasswordVaultPreferences.UnsavedAction == Ipc.Protos.SSApp.PasswordVaultAutoLockUnsavedAction.LOCK;
-				_mainWindowViewModel.Notifications.ShowPasswordVaultLockWarning(ignoredDueToProcesses: processesWouldIgnoreLock);
+				_mainWindowViewModel.Notifications.ShowPasswordVaultLockWarning(discardedChanges: processesWouldIgnoreLock);
 			};
 
 			// The localized text is raised again on a locale change, together with the list items

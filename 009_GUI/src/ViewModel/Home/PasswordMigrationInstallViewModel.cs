@@ -15,7 +15,7 @@ using Utilizr.WPF;
 
 namespace GUI.ViewModel.Home
 {
-    public class PasswordMigrationInstallViewModel : ParentViewModel
+    public partial class PasswordMigrationInstallViewModel : ParentViewModel
     {
         public string HeaderText => Loadable<Config>.Instance.PasswordBrandDisplayName;
 
@@ -137,11 +137,11 @@ namespace GUI.ViewModel.Home
         private void Install(object? parameter = null)
         {
             WebLinks.LoginToWebsiteAsync(
-                        new WebAnalyticsInfo(bypassCache: true,
+                        new WebAnalyticsInfo(userInitiated: true,
                             // ReSharper disable once LocalizableElement
                             SS_URL.ELSATO,
-                            AnalyticsParentView: $"{_passwordViewModel.FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName}_{PASSWORD_MIGRATION_VIEW_PREFIX}_{PASSWORD_MIGRATION_VIEW}",
-                            Campaign: PASSWORD_MANAGER),
+                            view: $"{_passwordViewModel.FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName}_{PASSWORD_MIGRATION_VIEW_PREFIX}_{PASSWORD_MIGRATION_VIEW}",
+                            source: PASSWORD_MANAGER),
                         SS_URL_ORIGIN.NOT_SPECIFIED,
                         SS_URL_ACTION.NONE);
         }
@@ -176,11 +176,11 @@ namespace GUI.ViewModel.Home
         private void ReadNow(object? parameter = null)
         {
             WebLinks.LoginToWebsiteAsync(
-                        new WebAnalyticsInfo(bypassCache: true,
+                        new WebAnalyticsInfo(userInitiated: true,
                             SS_URL.HELP_PASSWORD_VAULT_MIGRATION,
-                            AnalyticsParentView:
+                            view:
                             $"{_passwordViewModel.FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName}_{PASSWORD_MIGRATION_VIEW_PREFIX}_{PASSWORD_MIGRATION_VIEW}",
-                            Campaign: PASSWORD_VAULT_MIGRATION),
+                            source: PASSWORD_VAULT_MIGRATION),
                         SS_URL_ORIGIN.PASSWORD_VAULT_MIGRATION_VIEW,
                         SS_URL_ACTION.NONE);
         }

@@ -16,7 +16,7 @@ using Utilizr.WPF;
 
 namespace GUI.ViewModel.Home
 {
-    public class PasswordMigrationProcessingViewModel : ParentViewModel
+    public partial class PasswordMigrationProcessingViewModel : ParentViewModel
     {
      
         public ProgressViewModel ProgressViewModel { get; }
@@ -36,11 +36,11 @@ namespace GUI.ViewModel.Home
             _migrationUnlockViewModel = migrationUnlockViewModel;
             _passwordMigrationInstallViewModel = passwordMigrationInstallViewModel;
 
-            ProgressViewModel = new ProgressViewModel(scannerProgressBarSegments: new()
+            ProgressViewModel = new ProgressViewModel(overallProgressBarSegments: new()
             {
-                new ("Exporting Passwords", null,ScannersOverallColour.Blue,null, complete: true, redirectCurrentSegment: true),
-                new ("Creating password file", null, ScannersOverallColour.Blue, null, complete: false, redirectCurrentSegment: true)
-            }, actionButtons: ScanSupportedActionButtons.None)
+                new ("Exporting Passwords", null,ScannersOverallColour.Blue,null, hasBar: true, canUseProgressAsOverviewPercentage: true),
+                new ("Creating password file", null, ScannersOverallColour.Blue, null, hasBar: false, canUseProgressAsOverviewPercentage: true)
+            }, stopPauseResumeAction: ScanSupportedActionButtons.None)
             {
                 HasExtraMarginOnSegmentProgressBar = true
             };

@@ -15,7 +15,7 @@ using Utilizr.WPF.Validation;
 
 namespace GUI.ViewModel.Home
 {
-    public class PasswordMigrationUnlockViewModel : ParentViewModel
+    public partial class PasswordMigrationUnlockViewModel : ParentViewModel
     {
 
 

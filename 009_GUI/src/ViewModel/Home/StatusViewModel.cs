@@ -967,7 +967,7 @@ namespace GUI.ViewModel.Home
                     WebLinks.LoginToWebsite(
                         new WebAnalyticsInfo(
                             true, 
-                            SS_URL.PRIVIVAN_DASHBOARD, 
+                            SS_URL.TOTALADBLOCK_DASHBOARD, 
                             _flyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName, 
                             "Enable Web Adblocker"
                         ),

@@ -32,11 +32,11 @@ namespace GUI.ViewModel.Home
             // The view is created lazily; its data context goes through the cached property, so
             // the page never receives a second view model.
             NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(
-                name: XLoc.UninstallerUninstaller,
+                analyticsViewName: XLoc.UninstallerUninstaller,
                 icon: IconPath.NavGuiNetworkAccountOtherDevices,
                 description: XLoc.NavUninstallerDesc,
-                tooltip: L._I(XLoc.UninstallerMenuTooltip),
-                uiFactory: new LazyUI(lazyUiInit: () => new Uninstaller { DataContext = UninstallerViewModel })
+                text: L._I(XLoc.UninstallerMenuTooltip),
+                view: new LazyUI(lazyUiInit: () => new Uninstaller { DataContext = UninstallerViewModel })
             );
         }
     }

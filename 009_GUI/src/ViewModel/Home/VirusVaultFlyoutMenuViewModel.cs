@@ -39,11 +39,11 @@ namespace GUI.ViewModel.Home
             );
 
             NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(
-                name: XLoc.VirusVaultHeader,
+                analyticsViewName: XLoc.VirusVaultHeader,
                 icon: IconPath.NavGuiNetworkAccountOtherDevices,
                 description: XLoc.NavVirusVaultDesc,
-                tooltip: L._I(XLoc.VirusVaultToolTip),
-                uiFactory: VirusVaultContainerView
+                text: L._I(XLoc.VirusVaultToolTip),
+                view: VirusVaultContainerView
             );
         }
     }

@@ -647,7 +647,7 @@ public class VirusVaultViewModel : ParentViewModel, IVirusVaultViewModel, IAvEng
     private void RestoreDeleteFinished(List<QuarantinedItem> success, List<QuarantinedItem> failure, bool isRestoreNotDelete)
     {
       ScannerProgressBarSegment last = ProgressViewModel.OverallProgressBarSegments.Last();
-      last.ActiveColour = failure.Any() ? ScannersOverallColour.Orange: ScannersOverallColour.Yellow;
+      last.ActiveColour = failure.Any() ? ScannersOverallColour.Orange: ScannersOverallColour.Green;
       last.ScanProgress = 1;
       
       ProgressViewModel.Next(true, false);

@@ -388,7 +388,7 @@ public class VpnConnectionViewModel : ParentViewModel
             }
 
             _lastServerIdOnConnectionAttempt = serverLocation.Server.Id;
-            metric_geezer.MetricGeezer.Send(p => p.OnBehaviourInteract(Strings.MetricCategoryVpn, Strings.MetricActionConnection, Strings.MetricConnectAttempt, Strings.VpnTag, properties: props));
+            metric_geezer.MetricGeezer.Send(p => p.OnBehaviourInteract(Strings.MetricCategoryVpn, Strings.MetricActionConnection, Strings.MetricConnectAttempt, Strings.VpnTag, additionalProperties: props));
             var connectResp = await IpcClients.InvokeAsync<Ipc.Protos.Vpn.Vpn.VpnClient, ConnectResponse>(async (vpnClient) =>
             {
                 return await vpnClient.ConnectAsync(new
@@ -407,7 +407,7 @@ public class VpnConnectionViewModel : ParentViewModel
                 // reports Connected false or the call fails.
                 StreamConnectionUpdates();
                 _mainWindowViewModel.Notifications.ShowVpnConnected(serverLocation.Server.DisplayName.Translation, userInitiated);
-                metric_geezer.MetricGeezer.Send(p => p.OnBehaviourInteract(Strings.MetricCategoryVpn, Strings.MetricActionConnection, Strings.MetricConnectSuccess, Strings.VpnTag, properties: props));
+                metric_geezer.MetricGeezer.Send(p => p.OnBehaviourInteract(Strings.MetricCategoryVpn, Strings.MetricActionConnection, Strings.MetricConnectSuccess, Strings.VpnTag, additionalProperties: props));
                 _lastErrorMessage = null;
             }
             else
@@ -488,7 +488,7 @@ public class VpnConnectionViewModel : ParentViewModel
                     { "duration-seconds", cachedConnectedSeconds },
                     { "is-manual", GUI.Util.VpnState.Instance.UserRequestedDisconnect }
                 };
-                metric_geezer.MetricGeezer.Send(p => p.OnBehaviourInteract(Strings.MetricCategoryVpn, Strings.MetricActionConnection, Strings.MetricDisconnect, Strings.VpnTag, properties: props));
+                metric_geezer.MetricGeezer.Send(p => p.OnBehaviourInteract(Strings.MetricCategoryVpn, Strings.MetricActionConnection, Strings.MetricDisconnect, Strings.VpnTag, additionalProperties: props));
                 return;
             }
 

@@ -32,7 +32,7 @@ public class VpnFlyoutMenuViewModel : ParentViewModel, INavigationBarFlyoutMenuI
         _mainWindowViewModel = mainViewModel;
 
         NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(ticon.Touch, TopSidebarStatus.TopSidebarStatus_Vpn, nameof(GUI.Icons.navbar.vpn), Loadable<Brand.Config>.Instance.VpnBrandDisplayName.WrapAsTranslatable(),
-            lazyUI: new LazyUI(() => new Vpn { DataContext = VpnViewModel }, onUiInit: ui => VpnViewModel.BeforeUiShown(), onUiRelease: () => VpnViewModel.BeforeUiRemoved())
+            view: new LazyUI(() => new Vpn { DataContext = VpnViewModel }, onUiInit: ui => VpnViewModel.BeforeUiShown(), onUiRelease: () => VpnViewModel.BeforeUiRemoved())
         );
     }
 }

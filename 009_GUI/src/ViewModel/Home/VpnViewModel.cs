@@ -365,10 +365,10 @@ namespace GUI.ViewModel.Home
         {
             WebLinks.LoginToWebsiteAsync(
                 new WebAnalyticsInfo(
-                    allowLogin: true,
-                    SS_URL.CYNETIX_DASHBOARD,
-                    viewName: FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName,
-                    categoryName: D13.J18(14567)),
+                    userInitiated: true,
+                    SS_URL.TOTALVPN_DASHBOARD,
+                    view: FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName,
+                    source: D13.J18(14567)),
                 origin,
                 GUI.Util.SS_URL_ACTION.NONE);
         }

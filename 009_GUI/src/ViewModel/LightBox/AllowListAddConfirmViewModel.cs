@@ -188,7 +188,7 @@ public class AllowListAddConfirmViewModel : ParentViewModel
     private void DoLearnMore(object? parameter = null)
     {
         WebLinks.LoginToWebsiteAsync(
-            new WebAnalyticsInfo(isWebapp: true, SS_URL.KB_ALLOW_LIST_RISK, "KB Allow List Addition", "kb-allow-list-addition", null),
+            new WebAnalyticsInfo(userInitiated: true, SS_URL.KB_ALLOW_LIST_RISK, "KB Allow List Addition", "kb-allow-list-addition", null),
             SS_URL_ORIGIN.ALLOW_LIST_CONFIRM,
             SS_URL_ACTION.NONE);
     }

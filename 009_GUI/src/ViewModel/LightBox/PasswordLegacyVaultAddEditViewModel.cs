@@ -328,7 +328,7 @@ public class PasswordLegacyVaultAddEditViewModel : ParentViewModel, ILightBoxHea
             PwdEntry.Username = _originalUsername;
         }
 
-        _passwordViewModel.CloseCurrentLightBox(obj: null);
+        _passwordViewModel.CloseCurrentLightBox(parameter: null);
     }
 
     private ValidationResult Validate()

@@ -15,7 +15,6 @@ using GUI.ViewModel.Inbox;
 using Grpc.Core;
 using Ipc.Protos.Inbox;
 using Utilizr;
-using Utilizr.Analytics;
 using Utilizr.Extensions;
 using Utilizr.Globalisation;
 using Utilizr.Logging;
@@ -472,7 +471,7 @@ namespace GUI.ViewModel.Navigation
         }
 
         // The badge is zeroed locally before the server call, which is not awaited.
-        InboxViewModel.InvalidateBadgeCount(count: 0);
+        InboxViewModel.InvalidateBadgeCount(readDelta: 0);
         IpcClients.InvokeAsync<Ipc.Protos.Inbox.Inbox.InboxClient>(
           async inbox =>
           {

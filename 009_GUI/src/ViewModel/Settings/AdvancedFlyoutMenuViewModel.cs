@@ -30,10 +30,10 @@ namespace GUI.ViewModel.Settings
             // callbacks forward to the view model's BeforeUiShown and BeforeUiRemoved.
             NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(
                 analyticsViewName: SettingSection.ADVANCED.GetAnalyticsViewName(),
-                kind: nameof(Advanced),
-                iconName: nameof(AdvancedView),
-                labelOverrideTranslatable: GUI.tr.S994(),
-                lazyUiWrapper: new LazyUI(
+                analyticsViewFeatureType: nameof(Advanced),
+                icon: nameof(AdvancedView),
+                text: GUI.tr.S994(),
+                view: new LazyUI(
                 lazyUiInit: () => new AdvancedView
                     { DataContext = AdvancedViewModel },
                 onUiInit: ui => AdvancedViewModel.BeforeUiShown(),

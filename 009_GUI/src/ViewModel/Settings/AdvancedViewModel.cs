@@ -22,7 +22,7 @@ using Utilizr.WPF.Extension;
 
 namespace GUI.ViewModel.Settings
 {
-    public class AdvancedViewModel : ParentViewModel, IRestrictedViewModel
+    public partial class AdvancedViewModel : ParentViewModel, IRestrictedViewModel
     {
         #region Fields
 
@@ -897,7 +897,7 @@ namespace GUI.ViewModel.Settings
             try
             {
                 MetricGeezer.Send(p => p.OnBehaviourSupport(
-                    eventName: "SettingsReset",
+                    type: "SettingsReset",
                     action: "Settings reset"));
 
                 // IsResetBusy is set inside the IPC callback, so it becomes true only once a

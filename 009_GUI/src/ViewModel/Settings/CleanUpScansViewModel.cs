@@ -44,13 +44,13 @@ namespace GUI.ViewModel.Settings
                     : Tracking.Disabled;
 
                 MetricGeezer.Send(p => p.OnSettingChange(
-                    page: Tracking.Page_Settings_CleanUpScans.Name,
-                    label: value
+                    type: Tracking.Page_Settings_CleanUpScans.Name,
+                    action: value
                         ? Tracking.Element_CategoryEnable.Name
                         : Tracking.Element_CategoryDisable.Name,
-                    setting: Tracking.Element_JunkScanCategory.Name,
-                    newValue: value ? Tracking.Enabled : Tracking.Disabled,
-                    oldValue: oldValue
+                    setting_name: Tracking.Element_JunkScanCategory.Name,
+                    new_value: value ? Tracking.Enabled : Tracking.Disabled,
+                    old_value: oldValue
                 ));
 
                 // The preference must be assigned before SaveSettings, because the save request
@@ -76,13 +76,13 @@ namespace GUI.ViewModel.Settings
                     : Tracking.Disabled;
 
                 MetricGeezer.Send(p => p.OnSettingChange(
-                    page: Tracking.Page_Settings_CleanUpScans.Name,
-                    label: value
+                    type: Tracking.Page_Settings_CleanUpScans.Name,
+                    action: value
                         ? Tracking.Element_CategoryEnable.Name
                         : Tracking.Element_CategoryDisable.Name,
-                    setting: Tracking.Element_StartupScanCategory.Name,
-                    newValue: value ? Tracking.Enabled : Tracking.Disabled,
-                    oldValue: oldValue
+                    setting_name: Tracking.Element_StartupScanCategory.Name,
+                    new_value: value ? Tracking.Enabled : Tracking.Disabled,
+                    old_value: oldValue
                 ));
 
                 ServiceState.UserPreferences.CleanUpScan.IncludeStartupScanner = value;
@@ -106,13 +106,13 @@ namespace GUI.ViewModel.Settings
                     : Tracking.Disabled;
 
                 MetricGeezer.Send(p => p.OnSettingChange(
-                    page: Tracking.Page_Settings_CleanUpScans.Name,
-                    label: value
+                    type: Tracking.Page_Settings_CleanUpScans.Name,
+                    action: value
                         ? Tracking.Element_CategoryEnable.Name
                         : Tracking.Element_CategoryDisable.Name,
-                    setting: Tracking.Element_WebBrowserScanCategory.Name,
-                    newValue: value ? Tracking.Enabled : Tracking.Disabled,
-                    oldValue: oldValue
+                    setting_name: Tracking.Element_WebBrowserScanCategory.Name,
+                    new_value: value ? Tracking.Enabled : Tracking.Disabled,
+                    old_value: oldValue
                 ));
 
                 ServiceState.UserPreferences.CleanUpScan.IncludeWebBrowserScanner = value;
@@ -212,17 +212,17 @@ namespace GUI.ViewModel.Settings
             // The menu entry's content is built lazily, so the custom scan view and its view model
             // are only constructed when the entry is first opened.
             NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(
-                fontIcon: "\uF440",
-                fontFilename: "icons_v5_font_v1.ttf",
-                gridColumn: 0,
+                analyticsViewName: "\uF440",
+                analyticsViewFeatureType: "icons_v5_font_v1.ttf",
+                icon: 0,
                 text: L.I(LKeys.Navigation_Scan_CustomScan),
-                contentUi: new LazyUI(() => new GUI.View.Settings.CustomScan { DataContext = CustomScanViewModel }, null, ui =>
+                view: new LazyUI(() => new GUI.View.Settings.CustomScan { DataContext = CustomScanViewModel }, null, ui =>
                 {
                     // BeforeUiShown and BeforeUiRemoved are forwarded so the custom scan view
                     // model can react each time its page is shown or removed.
                     CustomScanViewModel.BeforeUiShown();
                 }, () => CustomScanViewModel.BeforeUiRemoved()),
-                footer: null);
+                secondaryIcon: null);
         }
     }
 }

@@ -407,7 +407,7 @@ public class GeneralViewModel : ParentViewModel
                 SS_URL.PRIVACY_POLICY,
                 FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName,
                 Strings.GS_GENERAL_PAGE_PRIVACY_POLICY_ANALYTICS_NAME()),
-            urlOrigin: SS_URL_ORIGIN.SETTINGS_GENERAL
+            origin: SS_URL_ORIGIN.SETTINGS_GENERAL
         );
     }
 
@@ -418,7 +418,7 @@ public class GeneralViewModel : ParentViewModel
                 SS_URL.TERMS,
                 FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName,
                 Strings.GS_GENERAL_PAGE_TERMS_OF_USE_ANALYTICS_NAME()),
-            urlOrigin: SS_URL_ORIGIN.SETTINGS_GENERAL
+            origin: SS_URL_ORIGIN.SETTINGS_GENERAL
         );
     }
 
@@ -429,7 +429,7 @@ public class GeneralViewModel : ParentViewModel
                 SS_URL.EULA,
                 FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName,
                 Strings.GS_GENERAL_PAGE_EULA_ANALYTICS_NAME()),
-            urlOrigin: SS_URL_ORIGIN.SETTINGS_GENERAL
+            origin: SS_URL_ORIGIN.SETTINGS_GENERAL
         );
     }
 }

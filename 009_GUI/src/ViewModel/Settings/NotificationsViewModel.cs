@@ -11,14 +11,11 @@ using Newtonsoft.Json;
 using PasswordManager;
 using SystemTools;
 using Utilizr;
-using Utilizr.Analytics;
-using Utilizr.Analytics.Raygun;
 using Utilizr.Extensions;
 using Utilizr.Globalisation;
 using Utilizr.Logging;
 using Utilizr.Util;
 using Utilizr.WPF;
-using Utilizr.Windows;
 using metric_geezer;
 
 namespace GUI.ViewModel.Settings;

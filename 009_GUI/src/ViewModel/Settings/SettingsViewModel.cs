@@ -17,6 +17,7 @@ using System.Threading.Tasks;
 using System.Windows;
 
 namespace GUI.ViewModel.Settings;
+using Account = Ipc.Protos.SSApp.Account;
 
 /// <summary>
 /// Builds the settings flyout menu and keeps the visibility of the VPN, custom-scan and

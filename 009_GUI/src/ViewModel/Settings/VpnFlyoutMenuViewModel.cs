@@ -8,7 +8,6 @@ using Grpc.Core;
 using Ipc.Protos.SSApp;
 using Utilizr;
 using Utilizr.Globalisation;
-using Utilizr.Gui;
 using Utilizr.Logging;
 using Utilizr.Util;
 using Utilizr.Vpn;

@@ -10,8 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using Utilizr.Analytics;
-using Utilizr.Checking;
 using Utilizr.Globalisation;
 using Utilizr.Logging;
 using Utilizr.WPF;

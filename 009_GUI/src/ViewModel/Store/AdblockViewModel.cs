@@ -21,6 +21,7 @@ using AL = GUI.LocalizedResources.LocalizationKeysLib.GUI_Store_AdblockViewModel
 
 namespace GUI.ViewModel.Store
 {
+    using Account = Ipc.Protos.SSApp.Account;
     /// <summary>
     /// Store page view model for the ad blocker add-on. Text and lists are built lazily on first
     /// read and kept, so locale changes reach them through the LocaleChanged handler rather than by
@@ -200,10 +201,10 @@ namespace GUI.ViewModel.Store
         {
             WebLinks.LoginToWebsiteAsync(
                 new WebAnalyticsInfo(
-                    isForSubscriber: true,
-                    page: SS_URL.TOTALADBLOCK_DASHBOARD,
-                    viewName: FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName,
-                    suiteCode: AnalyticsHelper.SuiteCodeInstallExtension
+                    userInitiated: true,
+                    url: SS_URL.TOTALADBLOCK_DASHBOARD,
+                    view: FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName,
+                    source: AnalyticsHelper.SuiteCodeInstallExtension
                 ),
                 origin: SS_URL_ORIGIN.STORE_ADBLOCK,
                 action: SS_URL_ACTION.NONE
@@ -211,10 +212,10 @@ namespace GUI.ViewModel.Store
 
             // Metric Geezer
             MetricGeezer.Send(p => p.OnBehaviourInteract(
-                interaction: AK.CLICKED,
-                objectType: AK.INSTALL_BUTTON,
-                objectValue: AK.ADBLOCK,
-                positionObjectId: AK.SHOWCASE
+                feature_type: AK.CLICKED,
+                feature_name: AK.INSTALL_BUTTON,
+                action: AK.ADBLOCK,
+                source: AK.SHOWCASE
             ));
         }
     }

@@ -19,6 +19,7 @@ using AL = GUI.LocalizedResources.LocalizationKeysLib.GUI_Store_CleanerViewtMode
 
 namespace GUI.ViewModel.Store
 {
+    using Account = Ipc.Protos.SSApp.Account;
     /// <summary>
     /// Store page view model for the system cleaner add-on. It has no browser list and no QR code,
     /// and its button changes with the account state.
@@ -154,8 +155,8 @@ namespace GUI.ViewModel.Store
                 Application.Current.Dispatcher.SafeBeginInvoke(() =>
                 {
                     ShowcaseItem.ButtonType = ServiceState.Account.HasCleanerAndNotExpired
-                        ? ShowcaseButton.AlreadyIncluded
-                        : ShowcaseButton.Install;
+                        ? ShowcaseButton.Owned
+                        : ShowcaseButton.InstallWinApp;
                 }, DispatcherPriority.Normal);
             }
             catch (Exception ex)
@@ -171,10 +172,10 @@ namespace GUI.ViewModel.Store
         {
             WebLinks.LoginToWebsiteAsync(
                 new WebAnalyticsInfo(
-                    isForSubscriber: true,
-                    page: SS_URL.TOTALCLEANER_DASHBOARD,
-                    viewName: FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName,
-                    suiteCode: AnalyticsHelper.SuiteCodeInstallExtension
+                    userInitiated: true,
+                    url: SS_URL.TOTALCLEANER_DASHBOARD,
+                    view: FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName,
+                    source: AnalyticsHelper.SuiteCodeInstallExtension
                 ),
                 origin: SS_URL_ORIGIN.STORE_CLEANER,
                 action: SS_URL_ACTION.NONE
@@ -182,10 +183,10 @@ namespace GUI.ViewModel.Store
 
             // Metric Geezer
             MetricGeezer.Send(p => p.OnBehaviourInteract(
-                interaction: AK.CLICKED,
-                objectType: AK.INSTALL_BUTTON,
-                objectValue: AK.COUPON,
-                positionObjectId: AK.SHOWCASE
+                feature_type: AK.CLICKED,
+                feature_name: AK.INSTALL_BUTTON,
+                action: AK.COUPON,
+                source: AK.SHOWCASE
             ));
         }
     }

@@ -35,10 +35,10 @@ namespace GUI.ViewModel.Store
 			// Opens the coupon dashboard through the logged-in website path. The call is not
 			// awaited, so the metric below is sent straight away whether or not the browser opens.
 			WebLinks.LoginToWebsiteAsync(new(
-					sendAutologinOnly: true,
-					WebLink: SS_URL.TOTALCOUPON_DASHBOARD,
+					userInitiated: true,
+					url: SS_URL.TOTALCOUPON_DASHBOARD,
 					FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName,
-					ga_action: SS_URL_ACTION.NONE
+					source: SS_URL_ACTION.NONE
 			), SS_URL_ORIGIN.STORE_COUPON, SS_URL_ACTION.NONE);
 
 			metric_geezer.MetricGeezer.Send(p => p.OnBehaviourInteract(UILocation.PageStore, Behaviour.Clicked_Install, Component.TotalCouponStoreListing, Control.BtnInstall));

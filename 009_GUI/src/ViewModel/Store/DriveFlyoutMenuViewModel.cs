@@ -61,9 +61,9 @@ namespace GUI.ViewModel.Store
 			NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(
 				name: UI_element.TotalDrive,
 				analyticsViewName: View.STORE_DRIVE,
-				metricGeezerName: UILocation.TotalDriveStoreListingPage,
+				icon: UILocation.TotalDriveStoreListingPage,
 				text: Brand.Config.Instance.DriveBrandDisplayName.WrapAsTranslatable(),
-				createView: () => new LazyUI(() => new StoreListing()
+				view: () => new LazyUI(() => new StoreListing()
 				{
 					DataContext = DriveViewModel
 				}, null,

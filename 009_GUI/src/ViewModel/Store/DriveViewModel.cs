@@ -48,7 +48,7 @@ namespace GUI.ViewModel.Store
 				{
 					// Accounts with a drive that has not expired get Download; all others get
 					// GetProductHome. Both kinds of button run DoInstall.
-					ShowcaseItem.ButtonType = ServiceState.Account.HasDriveAndNotExpired ? ShowcaseButton.Download : ShowcaseButton.GetProductHome;
+					ShowcaseItem.ButtonType = ServiceState.Account.HasDriveAndNotExpired ? ShowcaseButton.InstallWinApp : ShowcaseButton.Drive2GbFree;
 				}, System.Windows.Threading.DispatcherPriority.Normal);
 			}
 			catch (Exception e)
@@ -60,10 +60,10 @@ namespace GUI.ViewModel.Store
 		private void DoInstall(object parameter = null)
 		{
 			WebLinks.LoginToWebsiteAsync(new(
-					sendAutologinOnly: true,
-					WebLink: SS_URL.TOTALDRIVE_DASHBOARD,
+					userInitiated: true,
+					url: SS_URL.TOTALDRIVE_DASHBOARD,
 					FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName,
-					ga_action: SS_URL_ACTION.NONE
+					source: SS_URL_ACTION.NONE
 			), SS_URL_ORIGIN.STORE_DRIVE, SS_URL_ACTION.NONE);
 
 			metric_geezer.MetricGeezer.Send(p => p.OnBehaviourInteract(UILocation.PageStore, Behaviour.Clicked_Install, Component.TotalDriveStoreListing, Control.BtnInstall));

@@ -68,9 +68,9 @@ namespace GUI.ViewModel.Store
 			NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(
 				name: UI_element.IdentityProtection,
 				analyticsViewName: View.STORE_IDPROTECT,
-				metricGeezerName: UILocation.IdentityProtectionStoreListingPage,
+				icon: UILocation.IdentityProtectionStoreListingPage,
 				text: Brand.Config.Instance.IdentityBrandDisplayName.WrapAsTranslatable(),
-				createView: () => new LazyUI(() => new StoreListing()
+				view: () => new LazyUI(() => new StoreListing()
 				{
 					DataContext = IdentityProtectionViewModel
 				}, null,

@@ -21,6 +21,7 @@ using HelperClient;
 
 namespace GUI.ViewModel.Store
 {
+    using Account = Ipc.Protos.SSApp.Account;
     /// <summary>
     /// Store listing for identity protection; the showcase button flips between manage and
     /// get-started depending on whether the account holds an unexpired identity protection
@@ -185,8 +186,8 @@ namespace GUI.ViewModel.Store
                 Application.Current.Dispatcher.SafeBeginInvoke(() =>
                 {
                     ShowcaseItem!.ButtonType = ServiceState.Account.HasIdProtectAndNotExpired
-                        ? ShowcaseButton.Manage
-                        : ShowcaseButton.GetStarted;
+                        ? ShowcaseButton.ManageAccount
+                        : ShowcaseButton.AddUpgrade;
                 }, DispatcherPriority.Normal);
             }
             catch (Exception ex)

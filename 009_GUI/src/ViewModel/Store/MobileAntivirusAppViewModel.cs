@@ -18,6 +18,7 @@ using Ipc.Protos.Browser;
 
 namespace GUI.ViewModel.Store
 {
+    using Account = Ipc.Protos.SSApp.Account;
     /// <summary>
     /// Store listing for the mobile antivirus app; unlike identity protection it has no button
     /// command and shows a QR code taken from the current account.

@@ -135,11 +135,11 @@ namespace GUI.ViewModel.Store
             {
                 WebLinks.LoginToWebsiteAsync(
                     new WebAnalyticsInfo(
-                        presentToUser: true,
+                        userInitiated: true,
                         SS_URL.SHARE_LICENCE,
                         _flyoutMenuItemViewModel.NavigationBarMenuItem.AnalyticsViewName,
                         localise.ShareLicenceLink),
-                    product: SS_URL_ORIGIN.STORE_HOME_MYSUITE);
+                    origin: SS_URL_ORIGIN.STORE_HOME_MYSUITE);
             });
 
             // Every tile reports analytics under the same view name as the home page's own menu

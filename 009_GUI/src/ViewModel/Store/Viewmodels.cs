@@ -23,6 +23,7 @@ using metric_geezer;
 using RelayCommand = Utilizr.WPF.RelayCommand;
 
 namespace GUI.ViewModel.Store;
+using Account = Ipc.Protos.SSApp.Account;
 
 #region PasswordViewModel
 
@@ -134,7 +135,7 @@ public class PasswordViewModel : ParentViewModel, IPasswordViewModel, IStoreList
 			{
 				// Reading ShowcaseItem here also builds it lazily if it does not yet exist.
 				OnPropertyChanged(nameof(ShowcaseItem));
-				ShowcaseItem.ButtonType = _passwordFlyoutMenuViewModel.IncludedInUsersSuite ? ShowcaseButton.Uninstall : ShowcaseButton.InstallAddOn;
+				ShowcaseItem.ButtonType = _passwordFlyoutMenuViewModel.IncludedInUsersSuite ? ShowcaseButton.Owned : ShowcaseButton.InstallExtension;
 			});
 		}
 		catch(Exception e)
@@ -147,7 +148,7 @@ public class PasswordViewModel : ParentViewModel, IPasswordViewModel, IStoreList
 
 	void DoInstall(object? parameter = null)
 	{
-		WebLinks.LoginToWebsiteAsync(new WebAnalyticsInfo(suiteTracking: true, SS_URL.ELSATO, _passwordFlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName, "install"), SS_URL_ORIGIN.STORE_PASSWORD);
+		WebLinks.LoginToWebsiteAsync(new WebAnalyticsInfo(userInitiated: true, SS_URL.ELSATO, _passwordFlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName, "install"), SS_URL_ORIGIN.STORE_PASSWORD);
 		MetricGeezer.Send(p => p.OnBehaviourInteract(
 			BehaviourEngagementCustom.INSTALL_PASSWORD_BUTTON_STORE,
 			BehaviourEngagementCategory.UPSELL_PAGE_TYPE,

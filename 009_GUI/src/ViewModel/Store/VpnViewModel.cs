@@ -28,6 +28,7 @@ using Utilizr.WPF.Extension;
 
 namespace GUI.ViewModel.Store
 {
+    using Account = Ipc.Protos.SSApp.Account;
     /// <summary>
     /// Store listing for the VPN; the showcase button switches between open and buy according to
     /// the account's VPN subscription.
@@ -152,7 +153,7 @@ namespace GUI.ViewModel.Store
                 Application.Current.Dispatcher.SafeBeginInvoke(() =>
                 {
                     // Open while the VPN subscription is active, otherwise Buy.
-                    ShowcaseItem.ButtonType = ServiceState.Account.HasVpnAndNotExpired ? ShowcaseButton.Open : ShowcaseButton.Buy;
+                    ShowcaseItem.ButtonType = ServiceState.Account.HasVpnAndNotExpired ? ShowcaseButton.ConnectVpn : ShowcaseButton.AddUpgrade;
                 });
             }
             catch (Exception ex)

@@ -234,7 +234,7 @@ namespace GUI.ViewModel.Store
         /// </summary>
         void DoInstall(object parameter = null)
         {
-            WebLinks.LoginToWebsiteAsync(new WebAnalyticsInfo(true, SS_URL.TOTALWEBSHIELD_DASHBOARD, sectionName: FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName),
+            WebLinks.LoginToWebsiteAsync(new WebAnalyticsInfo(true, SS_URL.TOTALWEBSHIELD_DASHBOARD, view: FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName),
                 SS_URL_ORIGIN.STORE_WEBSHIELD,
                 SS_URL_ACTION.NONE);
 

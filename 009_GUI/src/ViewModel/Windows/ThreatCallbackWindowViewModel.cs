@@ -228,7 +228,7 @@ namespace GUI.ViewModel.Windows
         {
             // Switches the main window to the quarantine view, brings it forward, then asks the
             // pop-up to close.
-            _mainWindowViewModel.UpdateView<Navigation.INavigationBarDefaultFlyoutMenuItemViewEntry>(showMessage: true, _mainWindowViewModel.HomeViewModel, _mainWindowViewModel.HomeViewModel.VirusVaultFlyoutMenuViewModel);
+            _mainWindowViewModel.UpdateView<Navigation.INavigationBarDefaultFlyoutMenuItemViewEntry>(updateNavigationBar: true, _mainWindowViewModel.HomeViewModel, _mainWindowViewModel.HomeViewModel.VirusVaultFlyoutMenuViewModel);
             _mainWindowViewModel.OpenWindowAndBringIntoFocus();
             OnCloseWindowRequest();
         }

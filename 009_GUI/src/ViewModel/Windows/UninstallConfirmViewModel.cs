@@ -86,7 +86,7 @@ namespace GUI.ViewModel.Windows
             {
                 switch (Offer)
                 {
-                    case UninstallOfferType.RevertToFreeTrial:
+                    case UninstallOfferType.FreeUserEvaluationTrial:
                         return Language.Images.TRIAL_KEY;
                     default:
                         return Language.Images.ONE_DOLLAR_KEY;
@@ -152,7 +152,7 @@ namespace GUI.ViewModel.Windows
             {
                 switch (Offer)
                 {
-                    case UninstallOfferType.RevertToFreeTrial:
+                    case UninstallOfferType.FreeUserEvaluationTrial:
                         return L._I(GUI.Language.Strings.SHARE_EVAL_OFFER, () => L.Args(Config.Instance.BrandDisplayName));
 
                     default:
@@ -272,7 +272,7 @@ namespace GUI.ViewModel.Windows
             // Based on this we will figure out if we should show or not
             try
             {
-                await IpcClients.InvokeAsync<Ipc.Protos.SSApp.SSApp.SSAppClient>(autostart: true, async ssAppClient =>
+                await IpcClients.InvokeAsync<Ipc.Protos.SSApp.SSApp.SSAppClient>(avoidServiceRunningCheck: true, async ssAppClient =>
                 {
                     _serviceState = await ssAppClient.GetAppStateAsync(new AppStateRequest());
                     Log.Info(LogCat, $"IsPaid: {_serviceState.Account.IsPaid} Is Logged in: {_serviceState.IsLoggedIn}");

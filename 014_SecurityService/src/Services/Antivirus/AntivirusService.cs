@@ -20,7 +20,6 @@ using System.Runtime.ExceptionServices;
 using DorveNia.Api;
 using DorveNia.Api.Requests;
 using Utilizr;
-using Utilizr.Analytics;
 using Utilizr.Extensions;
 using Utilizr.Logging;
 using Utilizr.Rest.Client;
@@ -789,7 +788,7 @@ namespace SecurityService.Services.Antivirus
             }
             // Quarantine is invalidated even when nothing was restored. Zero counts are passed
             // through as they are.
-            _appStateProvider.AppState.Antivirus.Quarantine.InvalidateQuarantine(0, successfullyRestoredAndExcludedCount);
+            _appStateProvider.AppState.Antivirus.Quarantine.InvalidateQuarantine(0, successfullyRestoredAndExcludedCount, true);
         }
 
         public override async Task DeleteQuarantinedItems(IAsyncStreamReader<DeleteQuarantineItemsRequest> requestStream, IServerStreamWriter<DeleteQuarantineProgressResponse> responseStream, ServerCallContext context)
@@ -814,7 +813,7 @@ namespace SecurityService.Services.Antivirus
             }
             // Only successful deletes are counted, but quarantine is invalidated for every call,
             // even an empty stream.
-            _appStateProvider.AppState.Antivirus.Quarantine.InvalidateQuarantine(0, successfullyDeletedCount);
+            _appStateProvider.AppState.Antivirus.Quarantine.InvalidateQuarantine(0, successfullyDeletedCount, true);
         }
 
         public override async Task<RealTimeScanModeResponse> SetRealTimeScanMode(RealTimeScanModeRequest request, ServerCallContext context)

@@ -65,7 +65,7 @@ namespace SecurityService.Services.Vpn
         /// keepArmedForNextConnection lets the kill switch be disabled now while staying armed for
         /// the next connection.
         /// </summary>
-        Task DisableKillSwitch(bool keepArmedForNextConnection);
+        Task DisableKillSwitch(bool keepArmedForNextConnection = false);
 
         Task<bool> HasPreviousConnection();
 

@@ -13,7 +13,6 @@ using Utilizr;
 using Utilizr.Extensions;
 using Utilizr.Globalisation;
 using Utilizr.Logging;
-using Utilizr.Security;
 using Utilizr.Threading;
 using Utilizr.Util;
 using Utilizr.Vpn;
@@ -22,8 +21,6 @@ using vpn.wrapper;
 
 
 namespace SecurityService.Services.Vpn;
-using Account = SSApp.Account;
-using CliApiCredentials = Utilizr.CliApiCredentials;
 using Log = Utilizr.Logging.Log;
 
 public class VpnService : Ipc.Protos.Vpn.Vpn.VpnBase
@@ -39,12 +36,12 @@ public class VpnService : Ipc.Protos.Vpn.Vpn.VpnBase
 	{
 		// Registered once for the process, so logging out disconnects and releases the kill switch
 		// no matter which client is attached; each step runs even if the other fails.
-		AppState.LoggedOut += async (s, e) =>
+		SSApp.AppState.LoggedOut += async (s, e) =>
 		{
 			try
 			{
 				Log.Info(LOG_CAT, "Disconnecting from vpn because user is logging out");
-				await AppState.VpnController.DisconnectAsync();
+				await SSApp.AppState.VpnController.DisconnectAsync();
 			}
 			catch (Exception ex)
 			{
@@ -54,7 +51,7 @@ public class VpnService : Ipc.Protos.Vpn.Vpn.VpnBase
 			try
 			{
 				Log.Info(LOG_CAT, "Disabling killswitch because user is logging out");
-				AppState.VpnServiceProvider.DisableKillSwitch(true);
+				SSApp.AppState.VpnServiceProvider.DisableKillSwitch(true);
 			}
 			catch (Exception ex)
 			{
@@ -414,7 +411,7 @@ public class VpnService : Ipc.Protos.Vpn.Vpn.VpnBase
 					TxBytesPerSecond= txBytesPerSecond,
 	                ConnectedSeconds = seconds,
 	                Connected = connected,
-                }), logCat: LOG_CAT);
+                }), disconnectLogMessage: LOG_CAT);
         }
 
         // The stream is served from a dedicated long-running task that blocks on the event until
@@ -484,7 +481,7 @@ public class VpnService : Ipc.Protos.Vpn.Vpn.VpnBase
         {
             cachedResponse.Update = state;
             cachedResponse.Progress = progress;
-            await safeReply.WriteResponse(context, () => responseStream.WriteAsync(cachedResponse), logCat: LOG_CAT);
+            await safeReply.WriteResponse(context, () => responseStream.WriteAsync(cachedResponse), disconnectLogMessage: LOG_CAT);
         }
 
         void OnInstallProgressChanged(VpnInstallProgressState state, double progress)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Text;
-using Utilizr.Utils;
 using Utilizr.Logging;
 using Utilizr.Logging.Loggers;
 using Utilizr.Async;

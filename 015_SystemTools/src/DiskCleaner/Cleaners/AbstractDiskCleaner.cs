@@ -7,7 +7,7 @@ using SystemTools.DiskCleaner;
 using Utilizr.Async;
 using Utilizr.Logging;
 using Utilizr.Win.FileSystem;
-using Utilizr.Win32;
+using Kernel32 = Utilizr.Win32.Kernel32;
 
 namespace SystemTools.DiskCleaner.Cleaners {
     /// <summary>

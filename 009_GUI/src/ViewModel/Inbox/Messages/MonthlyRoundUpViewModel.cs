@@ -305,11 +305,11 @@ namespace GUI.ViewModel.Inbox.Messages
         {
             // The call is not awaited, so the command returns before the site login finishes.
             WebLinks.LoginToWebsiteAsync(
-                analyticsInfo: new WebAnalyticsInfo(
-                    isUpgradeUrl: true,
-                    uRL: SS_URL.REFER_FRIEND,
-                    viewName: AnalyticsViewName,
-                    eventName: ami.bol.aMU()),
+                analytics: new WebAnalyticsInfo(
+                    userInitiated: true,
+                    url: SS_URL.REFER_FRIEND,
+                    view: AnalyticsViewName,
+                    source: ami.bol.aMU()),
                 origin: SS_URL_ORIGIN.INBOX_MONTHLY_ROUNDUP_PAID,
                 action: SS_URL_ACTION.NONE);
         }
@@ -317,11 +317,11 @@ namespace GUI.ViewModel.Inbox.Messages
         private void BannerClick(object? parameter = null)
         {
             WebLinks.LoginToWebsiteAsync(
-                analyticsInfo: new WebAnalyticsInfo(
-                    isUpgradeUrl: true,
-                    uRL: SS_URL.UPGRADE,
-                    viewName: AnalyticsViewName,
-                    eventName: ami.bol.aMu()),
+                analytics: new WebAnalyticsInfo(
+                    userInitiated: true,
+                    url: SS_URL.UPGRADE,
+                    view: AnalyticsViewName,
+                    source: ami.bol.aMu()),
                 origin: SS_URL_ORIGIN.NOT_SPECIFIED,
                 action: SS_URL_ACTION.NONE);
         }

@@ -1,0 +1,7 @@
+namespace GUI.Controls
+{
+    public partial class NavigationBar
+    {
+        private const string CLASSNAME = nameof(NavigationBar);
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+
+namespace Ipc.Protos.Antivirus
+{
+    public sealed partial class QuarantinedItem
+    {
+        private bool _isSelected;
+
+        /// <summary>Raised when IsSelected changes value, unless set through BatchInvalidateSelection.</summary>
+        public event EventHandler IsSelectedChanged;
+
+        public bool IsSelected
+        {
+            get => _isSelected;
+            set
+            {
+                if (_isSelected == value)
+                    return;
+
+                _isSelected = value;
+                IsSelectedChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>Sets IsSelected without raising IsSelectedChanged, for select-all/none.</summary>
+        public void BatchInvalidateSelection(bool isSelected)
+        {
+            _isSelected = isSelected;
+        }
+
+        /// <summary>The file name part of the original location.</summary>
+        public string FileName => Path.GetFileName(OriginalLocation ?? string.Empty);
+    }
+
+    public sealed partial class OnDemandScanProgressSummary
+    {
+        /// <summary>Set by the app while a finished scan's results stay on screen; not sent.</summary>
+        public bool HoldingScanView { get; set; }
+    }
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Threading;
+
+namespace Utilizr.Win.Threading
+{
+    /// <summary>
+    /// A named event shared by every session of the machine ("Global\" name).
+    /// </summary>
+    public class GlobalEventWaitHandle : EventWaitHandle
+    {
+        private GlobalEventWaitHandle(bool initialState, EventResetMode mode, string name)
+            : base(initialState, mode, name)
+        {
+        }
+
+        /// <summary>
+        /// Creates the event, or opens it when it exists already.
+        /// </summary>
+        public static GlobalEventWaitHandle New(bool initialState, string name, EventResetMode mode)
+        {
+            var fullName = name.StartsWith(@"Global\", StringComparison.OrdinalIgnoreCase) ? name : @"Global\" + name;
+            return new GlobalEventWaitHandle(initialState, mode, fullName);
+        }
+
+        /// <summary>
+        /// WaitOne that gives false instead of throwing when the handle was disposed; an abandoned
+        /// wait counts as signalled when abandonAnyWaiters is set.
+        /// </summary>
+        public bool SafeWaitOne(int millisecondsTimeout = -1, bool abandonAnyWaiters = true)
+        {
+            try
+            {
+                return WaitOne(millisecondsTimeout);
+            }
+            catch (AbandonedMutexException)
+            {
+                return abandonAnyWaiters;
+            }
+            catch (ObjectDisposedException)
+            {
+                return false;
+            }
+        }
+    }
+
+    /// <summary>
+    /// A named mutex shared by every session of the machine ("Global\" name).
+    /// </summary>
+    public class GlobalMutex : IDisposable
+    {
+        private readonly Mutex _mutex;
+
+        private GlobalMutex(bool initiallyOwned, string name)
+        {
+            _mutex = new Mutex(initiallyOwned, name);
+        }
+
+        public static GlobalMutex New(bool initiallyOwned, string name)
+        {
+            var fullName = name.StartsWith(@"Global\", StringComparison.OrdinalIgnoreCase) ? name : @"Global\" + name;
+            return new GlobalMutex(initiallyOwned, fullName);
+        }
+
+        /// <summary>
+        /// Runs the action while holding the mutex (an abandoned mutex is taken over).
+        /// </summary>
+        public void ExecuteSynchronized(Action action)
+        {
+            try
+            {
+                _mutex.WaitOne();
+            }
+            catch (AbandonedMutexException)
+            {
+            }
+
+            try
+            {
+                action();
+            }
+            finally
+            {
+                _mutex.ReleaseMutex();
+            }
+        }
+
+        public void Dispose() => _mutex.Dispose();
+    }
+}
