@@ -69,7 +69,7 @@ namespace GUI
 
 			var switches = Switches.Instance;
 			// Initialize Analytics
-			AnalyticsHelper.InitForUnauth(AnalyticsProcess.Gui);
+			AnalyticsHelper.InitForUnauth(AnalyticsProcess.GUI);
 
 			// Blocks until all three settings singletons have loaded, before any window is chosen.
 			PreLoadables();

@@ -24,7 +24,7 @@ namespace SecurityService
         /// Null when no setting of that type exists; the scheduler skips null entries.
         /// </summary>
         public ScanScheduleSetting FullSystemScanSetting
-            => _appState.UserPreferences.ScanScheduleSettings.FirstOrDefault(s => s.ScanType == ScheduleScanType.FullAvScan);
+            => _appState.UserPreferences.ScanScheduleSettings.FirstOrDefault(s => s.ScanType == ScheduleScanType.FullSystemScan);
         public ScanScheduleSetting CleanUpScanSetting
             => _appState.UserPreferences.ScanScheduleSettings.FirstOrDefault(s => s.ScanType == ScheduleScanType.CleanUpScan);
 

@@ -206,30 +206,20 @@ namespace SecurityService
 			UIStateUpdated += OnUiStateInvalidated;
 
 			VpnServiceProvider.LocationsUpdated += OnServersUpdated;
-			VpnServiceProvider.InstallProgressChanged += progress =>
-			{
-				var response = new VpnClientInstallProgressResponse(new VpnClientInstallProgressChanged { Progress = progress })
-				{
-					// Progress 100 is the only value that marks the client as installed. The
-					// failed flag is always false on this path.
-					ClientInstalled = progress == 100,
-					FailedToInstallInages = false
-				};
-				OnQueueSubscriptionResponse(new SubscribeResponse { VpnInstallProgressChanged = response });
-			};
+			VpnServiceProvider.InstallProgressChanged += OnVpnUpdateStateChange;
 			
 			TriggerOnDemandScan += OnTriggerCustomScan;
 			TriggerFullSystemScan += OnTriggerDeepScan;
 			TriggerCleanUpScan += OnTriggerScan;
 
-			GameMonitor.GameModeStarted += (sender, args) =>
+			GameMonitor.GameModeStarted += OnGameModeDetectionScansPaused;
+			GameMonitor.GameModeStopped += OnGameModeDetectionScansResumed;
+
+			GameMonitor.GameModeStarted += () =>
 			{
 				try
 				{
-					var props = new Dictionary<string, object> {
-						{ Const.Analytics.PROP_FILTERING_INCLUSION_REASON, args.Reason },
-						{ Const.Analytics.PROP_FILTERING_APPLICATION, args.ProcessName }
-					};
+					var props = new Dictionary<string, object>();
 					MetricGeezer.Send(p => p.OnMonitorGameMode(Const.Analytics.MONITOR_TYPE_GAME_MODE_START, props));
 				}
 				catch (Exception ex)
@@ -238,11 +228,11 @@ namespace SecurityService
 				}
 			};
 			
-			GameMonitor.GameModeStopped += (sender, args) =>
+			GameMonitor.GameModeStopped += () =>
 			{
 				try
 				{
-					var props = new Dictionary<string, object> { {  Const.Analytics.PROP_FILTERING_APPLICATION, args.ProcessName } };
+					var props = new Dictionary<string, object>();
 					MetricGeezer.Send(p => p.OnMonitorGameMode(Const.Analytics.MONITOR_TYPE_GAME_MODE_END, props));
 				}
 				catch (Exception ex)
@@ -251,17 +241,6 @@ namespace SecurityService
 				}
 			};
 
-			DataBreachScanPreformed += (sender, args) =>
-			{
-				// The cached breach result is cleared and the GUI notified only when a result was
-				// cached. Repeat scans with no cache send nothing.
-				if (_cachedDataBreachScanByEmailResult != null)
-				{
-					_cachedDataBreachScanByEmailResult = null;
-					OnQueueSubscriptionResponse(new SubscribeResponse{DataBreachScanResult = new Empty()});
-				}
-			};
-			
 			PreferencesUpdated += (sender, args) => OnQueueUserPreferencesInvalidated(false);
 			
 			VpnComponentSetupCheckRequired += (sender, args) =>
@@ -271,7 +250,7 @@ namespace SecurityService
 					// The install is fire-and-forget and skipped while one is in progress.
 					// InstallAndOrInitialisePangoVpn also logs and absorbs a concurrent-run
 					// exception.
-					if (ApiCredentials.SubscriptionInfo.CanEnableVpn && UserPreferences.AutomaticVpnConnect && !VpnController.IsInstallInProgress)
+					if (Account.ToGrpcDto(ApiCredentials, AddonStatus).HasVpn && UserPreferences.EnableVpnAutoConnectOnUnsecuredWifi && !VpnController.IsInstallInProgress)
 					{
 						Log.Info(LogTag, "VPN client missing");
 						_ = InstallAndOrInitialisePangoVpn();
@@ -337,7 +316,7 @@ namespace SecurityService
 				// OEM installs and paid accounts get the Prompt setting; everything else gets
 				// Normal. The return value is true only when the setting changed and was saved.
 				var shouldSetPromptOnStartup = Loadable<InstallOptions>.Instance.OEM || account.IsPaid;
-				var showUiOnStartupSetting = shouldSetPromptOnStartup ? UIOnStartType.Prompt : UIOnStartType.Normal;
+				var showUiOnStartupSetting = shouldSetPromptOnStartup ? UIOnStartType.Unknown : UIOnStartType.Show;
 
 				if (UserPreferences.ShowUiOnStart != showUiOnStartupSetting)
 				{
@@ -488,7 +467,7 @@ namespace SecurityService
 					await Task.Run(() =>
 					{
 						var account = Account.ToGrpcDto(ApiCredentials, AddonStatus);
-						Antivirus.OnDemandScanManager.SetCloudScanMode(account.CanEnableCloudScanning);
+						Antivirus.OnDemandScanManager.SetCloudScanMode(account.CanEnableCloudScanning, true);
 
 						if (UserPreferences.EnableCloudScanningOnDemand != account.CanEnableCloudScanning)
 						{
@@ -527,15 +506,15 @@ namespace SecurityService
 			Log.Info(LogTag, $"Scheduled {scanType} scan starting. Missed: {scanMissed}");
 			// Each scan type raises only its own trigger event, and the missed flag is passed
 			// through.
-			if (scanType == ScheduleScanType.Normal)
+			if (scanType == ScheduleScanType.AntivirusScan)
 			{
 				TriggerOnDemandScan?.Invoke(this, new TriggerScanEventArgs(target, scanMissed));
 			}
-			if(scanType == ScheduleScanType.Cleanup)
+			if(scanType == ScheduleScanType.CleanUpScan)
 			{
 				TriggerCleanUpScan?.Invoke(this, new TriggerScanEventArgs(target, scanMissed));
 			}
-			if (scanType == ScheduleScanType.FullSystem)
+			if (scanType == ScheduleScanType.FullSystemScan)
 			{
 				TriggerFullSystemScan?.Invoke(this, new TriggerScanEventArgs(target, scanMissed));
 			}

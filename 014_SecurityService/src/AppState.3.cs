@@ -136,7 +136,7 @@ namespace SecurityService
                 {
                     responses.Add(APIClient.ExecuteAsync(new MobileDownloadQrCodeRequest(
                         Loadable<Brand.Config>.Instance.AdlbockBrandName,
-                        MobileDownloadQrCodeApp.AdBlock
+                        MobileDownloadQrCodeApp.Adblock
                     )));
                 }
 

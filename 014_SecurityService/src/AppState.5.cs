@@ -51,10 +51,10 @@ namespace SecurityService
                 if (ConfigLoadable.Instance.IncludeSuiteMenu)
                 {
                     //adding here as these all serve the same qr image but for different product.
-                    requests.Add(APIClient.ExecuteAsync(new MobileDownloadQrCodeRequest(ConfigLoadable.Instance.BrandName, MobileDownloadQrCodeApp.ZENSAREL)));
-                    requests.Add(APIClient.ExecuteAsync(new MobileDownloadQrCodeRequest(ConfigLoadable.Instance.AdlbockBrandName, MobileDownloadQrCodeApp.BLOCKADA)));
-                    requests.Add(APIClient.ExecuteAsync(new MobileDownloadQrCodeRequest(ConfigLoadable.Instance.PasswordBrandName, MobileDownloadQrCodeApp.ELSATO)));
-                    requests.Add(APIClient.ExecuteAsync(new MobileDownloadQrCodeRequest(ConfigLoadable.Instance.DriveBrandName, MobileDownloadQrCodeApp.FENVATRA)));
+                    requests.Add(APIClient.ExecuteAsync(new MobileDownloadQrCodeRequest(ConfigLoadable.Instance.BrandName, MobileDownloadQrCodeApp.Antivirus)));
+                    requests.Add(APIClient.ExecuteAsync(new MobileDownloadQrCodeRequest(ConfigLoadable.Instance.AdlbockBrandName, MobileDownloadQrCodeApp.Adblock)));
+                    requests.Add(APIClient.ExecuteAsync(new MobileDownloadQrCodeRequest(ConfigLoadable.Instance.PasswordBrandName, MobileDownloadQrCodeApp.Password)));
+                    requests.Add(APIClient.ExecuteAsync(new MobileDownloadQrCodeRequest(ConfigLoadable.Instance.DriveBrandName, MobileDownloadQrCodeApp.Drive)));
                 }
 
                 // VPN provider requests join the same wait, so login setup also blocks on them.
@@ -160,17 +160,17 @@ namespace SecurityService
 
             try
             {
-                if (scanType == ScheduleScanType.SsAssetsSchedulescantypeAntivirus)
+                if (scanType == ScheduleScanType.AntivirusScan)
                 {
                     UIState.LastScheduledAntivirusScanStartedUtc = scanCompleteUtc;
                 }
 
-                if (scanType == ScheduleScanType.SsAssetsSchedulescantypeFullsystem)
+                if (scanType == ScheduleScanType.FullSystemScan)
                 {
                     UIState.LastScheduledFullSystemScanStartedUtc = scanCompleteUtc;
                 }
 
-                if (scanType == ScheduleScanType.SsAssetsSchedulescantypeCleanup)
+                if (scanType == ScheduleScanType.CleanUpScan)
                 {
                     UIState.LastScheduledCleanUpScanTimestampUtc = scanCompleteUtc;
                 }
@@ -328,7 +328,7 @@ namespace SecurityService
         public void NotifyScheduledScanTargetsChanged(ScheduleScanType scanType)
         {
             // Any type other than clean-up sends the full-system targets.
-            var targets = scanType == ScheduleScanType.SsAssetsSchedulescantypeCleanup ? ScanScheduler.CleanUpScanTargets : ScanScheduler.FullSystemScanTargets;
+            var targets = scanType == ScheduleScanType.CleanUpScan ? ScanScheduler.CleanUpScanTargets : ScanScheduler.FullSystemScanTargets;
 
             var response = new SubscribeResponse
             {
@@ -475,7 +475,7 @@ namespace SecurityService
                     Log.Info(Module, "Waiting complete - updating definitions");
                     // Definitions are updated before paused scans resume, so resumed scans run
                     // against the new definitions.
-                    _antivirus.DoDefinitionUpdate(Antivirus.UpdateDefinitionsType.Online);
+                    _antivirus.DoDefinitionUpdate(Antivirus.UpdateDefinitionsType.PowerResume);
                     Log.Info(Module, "Performed definition updates after wake from sleep - now resuming scans");
                     await _antivirus.OnDemandScanManager.ResumeAnyPausedScans();
                     Log.Info(Module, "Incrementing paused timeouts - please wait");

@@ -164,7 +164,7 @@ namespace SecurityService
 			// 10:00 UTC on one day gets no round-up until 10:00 UTC the next day.
 			if (UIState.AcccountBecameTrialEstimateUtc.ToDateTime(DateTimeKind.Utc).AddDays(1) > DateTime.UtcNow) { return; }
 
-			InboxManager.OnMonthlyRoundUp(InboxMessageType.TrialRoundUp, false, null);
+			InboxManager.OnMonthlyRoundUp(InboxMessageType.TrialExpiredNowRoundup, false, null);
 			try
 			{
 				// The account id is stored only after the message is queued, so a failed save can
@@ -292,7 +292,7 @@ namespace SecurityService
 
 				// None is always the first entry, and the set flags follow in a fixed order. For
 				// example, DeviceLicenced | Expired becomes [None, DeviceLicenced, Expired].
-				response.AccountDataUpdated.UpdateType.Add(IpcAccountUpdateType.None);
+				response.AccountDataUpdated.UpdateType.Add(IpcAccountUpdateType.Generic);
 
 				if ((updateTypeFlags & AccountUpdateType.DeviceLicenced) != 0)
 				{
@@ -300,23 +300,23 @@ namespace SecurityService
 				}
 				if ((updateTypeFlags & AccountUpdateType.Reactivated) != 0)
 				{
-					response.AccountDataUpdated.UpdateType.Add(IpcAccountUpdateType.Reactivated);
+					response.AccountDataUpdated.UpdateType.Add(IpcAccountUpdateType.AccountReactivated);
 				}
 				if ((updateTypeFlags & AccountUpdateType.TypeChanged) != 0)
 				{
-					response.AccountDataUpdated.UpdateType.Add(IpcAccountUpdateType.TypeChanged);
+					response.AccountDataUpdated.UpdateType.Add(IpcAccountUpdateType.AccountTypeChanged);
 				}
 				if ((updateTypeFlags & AccountUpdateType.SwitchedFreeToTrial) != 0)
 				{
-					response.AccountDataUpdated.UpdateType.Add(IpcAccountUpdateType.SwitchedFreeToTrial);
+					response.AccountDataUpdated.UpdateType.Add(IpcAccountUpdateType.AccountSwitchedFreeToTrial);
 				}
 				if ((updateTypeFlags & AccountUpdateType.UpgradedToPaid) != 0)
 				{
-					response.AccountDataUpdated.UpdateType.Add(IpcAccountUpdateType.UpgradedToPaid);
+					response.AccountDataUpdated.UpdateType.Add(IpcAccountUpdateType.AccountUpgradedToPaid);
 				}
 				if ((updateTypeFlags & AccountUpdateType.Expired) != 0)
 				{
-					response.AccountDataUpdated.UpdateType.Add(IpcAccountUpdateType.Expired);
+					response.AccountDataUpdated.UpdateType.Add(IpcAccountUpdateType.AccountExpired);
 				}
 				OnQueueSubscriptionResponse(response);
 			}
@@ -363,7 +363,7 @@ namespace SecurityService
 			LastVpnInstallStatus.Update = updateType;
 			LastVpnInstallStatus.Progress = progressPercent;
 
-			if (updateType == VpnInstallProgressState.UpdateComplete)
+			if (updateType == VpnInstallProgressState.Done)
 			{
 				OnQueueSubscriptionResponse(new SubscribeResponse { VpnComponentInstalled = new () });
 			}
@@ -382,17 +382,17 @@ namespace SecurityService
 
 		private void OnTriggerScan(object s, TriggerScanEventArgs e)
 		{
-			SendScheduledScanDue(ScheduleScanType.Short, e.ScanMissed, e.Target);
+			SendScheduledScanDue(ScheduleScanType.CleanUpScan, e.ScanMissed, e.Target);
 		}
 
 		private void OnTriggerDeepScan(object s, TriggerScanEventArgs e)
 		{
-			SendScheduledScanDue(ScheduleScanType.Deep, e.ScanMissed, e.Target);
+			SendScheduledScanDue(ScheduleScanType.FullSystemScan, e.ScanMissed, e.Target);
 		}
 
 		private void OnTriggerCustomScan(object s, TriggerScanEventArgs e)
 		{
-			SendScheduledScanDue(ScheduleScanType.Custom, e.ScanMissed, e.Target);
+			SendScheduledScanDue(ScheduleScanType.AntivirusScan, e.ScanMissed, e.Target);
 		}
 
 		private void OnGameModeDetectionScansPaused()

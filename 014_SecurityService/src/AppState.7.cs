@@ -145,7 +145,7 @@ public partial class AppState
             {
                 try
                 {
-                    _antivirus.DoDefinitionUpdate(Antivirus.UpdateDefinitionsType.Simple);
+                    _antivirus.DoDefinitionUpdate(Antivirus.UpdateDefinitionsType.Background);
                 }
                 catch (Exception ex)
                 {

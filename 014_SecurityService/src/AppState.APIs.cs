@@ -180,7 +180,7 @@ public partial class AppState
         };
         // Queued with false as the second argument, unlike the other hooks, which call
         // OnAccountDataUpdated.
-        response2.AccountDataUpdated.UpdateType.Add(AccountUpdateType.Data);
+        response2.AccountDataUpdated.UpdateType.Add(Ipc.Protos.SSApp.AccountUpdateType.Generic);
         OnQueueSubscriptionResponse(response2, false);
       }
     });

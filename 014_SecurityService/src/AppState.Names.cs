@@ -8,9 +8,9 @@ namespace SecurityService
         private const string CN = LOG_CAT;
 
         /// <summary>
-        /// A data breach result kept for the app; cleared (and the app told) after each scan.
+        /// Format of the dates the service stores in the account API's records.
         /// </summary>
-        private object _cachedDataBreachScanByEmailResult;
+        public const string API_DATE_TIME_FORMAT = "yyyy-MM-dd HH:mm:ss";
 
         /// <summary>
         /// Logs which account polling method ran.

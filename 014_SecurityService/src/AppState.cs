@@ -252,7 +252,7 @@ namespace SecurityService
 			// engine and the login-time init checks below.
 			var accountProto = Account.ToGrpcDto(ApiCredentials, AddonStatus);
 
-			if (UserPreferences.ShowUiOnStart == UIOnStartType.NeverShowUi)
+			if (UserPreferences.ShowUiOnStart == UIOnStartType.Hide)
 			{
 				UpdateShowUiOnStartup(accountProto, false);
 			}
@@ -383,7 +383,7 @@ namespace SecurityService
 						}
 
 						Log.Info(LOG_CAT, $"Checking for definition updates after power resume");
-						_antivirus.DoDefinitionUpdate(Antivirus.UpdateDefinitionsType.LatestDefinitions);
+						_antivirus.DoDefinitionUpdate(Antivirus.UpdateDefinitionsType.PowerResume);
 
 						Log.Info(LOG_CAT, "Resuming any currently paused on-demand scans");
 						await _antivirus.OnDemandScanManager.ResumeAnyPausedScans();

@@ -37,7 +37,7 @@ namespace SecurityService
 {
 	public static class Program
 	{
-		public static string MainServiceLogName = ""; //SecurityService is too much like SecurityServiceImpl and confusing to users. Use something different on disk and in the UI
+		public static string MainServiceLogName = "MainService"; //SecurityService is too much like SecurityServiceImpl and confusing to users. Use something different on disk and in the UI
 
 		public static void Main(string[] args)
 		{

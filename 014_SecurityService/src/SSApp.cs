@@ -25,6 +25,8 @@ namespace SecurityService
 {
     public static class SSApp
     {
+        internal const string STR_LOG = "update-manager";
+
         /// <summary>
         /// Serialises lazy creation so only one AppState is ever built.
         /// </summary>

@@ -21,7 +21,7 @@ namespace SecurityService
 
         public IScanConfigurationSetup ScanSetup { get; }
         public ScheduledScanTarget CleanUpScanTargets => CalculateScanTargets(ScanSetup.CleanUpScanSetting, ScanSetup.LastScheduledCleanUpScanStartedUtc, ScheduleScanType.CleanUpScan);
-        public ScheduledScanTarget FullSystemScanTargets => CalculateScanTargets(ScanSetup.FullSystemScanSetting, ScanSetup.LastScheduledAntivirusScanStartedUtc, ScheduleScanType.FullAvScan);
+        public ScheduledScanTarget FullSystemScanTargets => CalculateScanTargets(ScanSetup.FullSystemScanSetting, ScanSetup.LastScheduledAntivirusScanStartedUtc, ScheduleScanType.FullSystemScan);
 
         public ScanScheduler(IScanConfigurationSetup scanSetup)
         {
@@ -156,7 +156,7 @@ namespace SecurityService
         private void ScheduleSettingCheck(ScanScheduleSetting scan, bool performMissedScans, long appInstallTime)
         {
 
-            if (scan.ScanType == ScheduleScanType.FullAvScan)
+            if (scan.ScanType == ScheduleScanType.FullSystemScan)
             {
                 this.SingleScanCheck(scan, performMissedScans, FullSystemScanTargets, ScanSetup.LastScheduledAntivirusScanStartedUtc, appInstallTime);
             }
@@ -217,7 +217,7 @@ namespace SecurityService
             var now = ScanSetup.CurrentLocalTime;
 
             // Daily scans use today's weekday, so the next date found is today or the next day.
-            var dayOfWk = scanSettings.Period == ScheduledPeriod.EveryDay
+            var dayOfWk = scanSettings.Period == ScheduledPeriod.Day
                 ? now.DayOfWeek
                 : MapTelderelDayOfWeek(scanSettings.Day);
 
@@ -237,18 +237,18 @@ namespace SecurityService
                 int cycleCount;
                 switch (scanSettings.Period)
                 {
-                    case ScheduledPeriod.EveryMonth:
+                    case ScheduledPeriod.FourWeeks:
                         // Math.Max stops the offset from going negative once more weeks than the
                         // cycle have passed.
                         cycleCount = Math.Max(0, (wasMonth ? 28 : 21) - weekCount * 7);
                         break;
-                    case ScheduledPeriod.EveryFourWeeks:
+                    case ScheduledPeriod.ThreeWeeks:
                         cycleCount = Math.Max(0, (wasMonth ? 21 : 14) - weekCount * 7);
                         break;
-                    case ScheduledPeriod.EveryTwoWeeks:
+                    case ScheduledPeriod.TwoWeeks:
                         cycleCount = Math.Max(0, (wasMonth ? 14 : 7) - weekCount * 7);
                         break;
-                    case ScheduledPeriod.EveryWeek:
+                    case ScheduledPeriod.Week:
                         // Weekly and daily cycles skip ahead one full period only when the last
                         // scan is already at or after the computed target.
                         cycleCount = wasMonth && (lastScanTimeLocal >= dateTime) ? 7 : 0;
@@ -267,16 +267,16 @@ namespace SecurityService
             int scanGraceCycleDays;
             switch (scanSettings.Period)
             {
-                case ScheduledPeriod.EveryMonth:
+                case ScheduledPeriod.FourWeeks:
                     scanGraceCycleDays = 28;
                     break;
-                case ScheduledPeriod.EveryFourWeeks:
+                case ScheduledPeriod.ThreeWeeks:
                     scanGraceCycleDays = 21;
                     break;
-                case ScheduledPeriod.EveryTwoWeeks:
+                case ScheduledPeriod.TwoWeeks:
                     scanGraceCycleDays = 14;
                     break;
-                case ScheduledPeriod.EveryWeek:
+                case ScheduledPeriod.Week:
                     scanGraceCycleDays = 7;
                     break;
                 default:

@@ -17,7 +17,6 @@ using SecurityService.Util;
 using Utilizr.Async;
 using Utilizr.Extensions;
 using Utilizr.Logging;
-using Utilizr.Reflection;
 using Utilizr.Util;
 using Utilizr.Win;
 using Utilizr.Win.Extensions;
@@ -261,7 +260,7 @@ namespace SecurityService
                     try
                     {
                         // If reading preferences fails, showUi stays true.
-                        showUi = SSApp.AppState.UserPreferences.ShowUiOnStart == UIOnStartType.Uistartonservicestart;
+                        showUi = SSApp.AppState.UserPreferences.ShowUiOnStart == UIOnStartType.Show;
                     }
                     catch (Exception e)
                     {

@@ -42,6 +42,22 @@ namespace Utilizr.Extensions
         }
 
         /// <summary>
+        /// Whole calendar months from the date to the later date (0 when later is not a month on).
+        /// </summary>
+        public static int TotalMonths(this DateTime from, DateTime later)
+        {
+            int months = (later.Year - from.Year) * 12 + later.Month - from.Month;
+            if (later.Day < from.Day || (later.Day == from.Day && later.TimeOfDay < from.TimeOfDay))
+                months--;
+            return Math.Max(0, months);
+        }
+
+        /// <summary>
+        /// Whole calendar years from the date to the later date.
+        /// </summary>
+        public static int TotalYears(this DateTime from, DateTime later) => TotalMonths(from, later) / 12;
+
+        /// <summary>
         /// The DateTime of a unix timestamp (seconds), as UTC, or converted to local time for
         /// DateTimeKind.Local.
         /// </summary>

@@ -26,6 +26,18 @@ namespace Utilizr.Extensions
         public static Version ToVersionSafe(this string value) => ToVersion(value) ?? new Version(0, 0, 0, 0);
 
         /// <summary>
+        /// The text without trailing repeats of the suffix ("a//" with "/" gives "a").
+        /// </summary>
+        public static string TrimEnd(this string value, string suffix)
+        {
+            if (string.IsNullOrEmpty(value) || string.IsNullOrEmpty(suffix))
+                return value;
+            while (value.EndsWith(suffix, StringComparison.Ordinal))
+                value = value.Substring(0, value.Length - suffix.Length);
+            return value;
+        }
+
+        /// <summary>
         /// The text in double quotes: abc becomes "abc".
         /// </summary>
         public static string Quote(this string value) => "\"" + value + "\"";

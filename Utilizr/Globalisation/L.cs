@@ -21,7 +21,7 @@ namespace Utilizr.Globalisation
     /// </summary>
     public static class L
     {
-        public const string FallbackLanguage = "en";
+        private const string FallbackLanguage = "en";
         private const string RESOURCE_SUFFIX = ".json";
         private const string RESOURCE_MARKER = "locale.";
 
@@ -29,6 +29,7 @@ namespace Utilizr.Globalisation
         private static readonly ConcurrentDictionary<string, Dictionary<string, string[]>> _languages =
             new ConcurrentDictionary<string, Dictionary<string, string[]>>(StringComparer.OrdinalIgnoreCase);
         private static readonly HashSet<Assembly> _scannedAssemblies = new HashSet<Assembly>();
+        private static int _scannedAssemblyCount;
 
         private static string _currentLanguage = FallbackLanguage;
 
@@ -199,6 +200,9 @@ namespace Utilizr.Globalisation
         /// <summary>A translatable for a key.</summary>
         public static ITranslatable I(string key) => _I(key);
 
+        /// <summary>A translatable for a key, formatted with the arguments.</summary>
+        public static ITranslatable I(string key, Func<object[]> args) => _I(key, args);
+
         /// <summary>A translatable for a key read on every use.</summary>
         public static ITranslatable I(Func<string> key) => new TranslatedText(() => Translate(key(), null), key);
 
@@ -230,6 +234,14 @@ namespace Utilizr.Globalisation
         public static ITranslatable _IP(string singular, string plural, Func<long> n, Func<object[]> args = null)
         {
             return new Translatable(singular, plural, n ?? (() => 1), args);
+        }
+
+        /// <summary>
+        /// A plural translatable whose forms are both held by the one key in the language resources.
+        /// </summary>
+        public static ITranslatable _IP(string key, Func<long> n, Func<object[]> args = null)
+        {
+            return new Translatable(key, key, n ?? (() => 1), args);
         }
 
         internal static string FormatSafe(string text, object[] args)
@@ -297,7 +309,11 @@ namespace Utilizr.Globalisation
             Assembly[] assemblies;
             lock (_scannedAssemblies)
             {
-                assemblies = AppDomain.CurrentDomain.GetAssemblies()
+                var loaded = AppDomain.CurrentDomain.GetAssemblies();
+                if (loaded.Length == _scannedAssemblyCount)
+                    return;
+                _scannedAssemblyCount = loaded.Length;
+                assemblies = loaded
                     .Where(a => !a.IsDynamic && _scannedAssemblies.Add(a))
                     .ToArray();
             }

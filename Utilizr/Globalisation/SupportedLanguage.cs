@@ -22,6 +22,13 @@ namespace Utilizr.Globalisation
             }
         }
 
+        public SupportedLanguage(string name, string nativeName, string ietfLanguageTag)
+        {
+            Name = name;
+            NativeName = nativeName;
+            IetfLanguageTag = ietfLanguageTag;
+        }
+
         public string IetfLanguageTag { get; }
         public string Name { get; }
         public string NativeName { get; }

@@ -7,11 +7,14 @@ namespace Utilizr.Globalisation
     /// </summary>
     public static class TranslatableStringExtensions
     {
-        public static ITranslatable _I(this string text) => L._I(text);
+        public static ITranslatable _I(this string text) => global::Utilizr.Globalisation.L._I(text);
 
-        public static ITranslatable _I(this string text, Func<object[]> args) => L._I(text, args);
+        /// <summary>The text as a translatable (same as _I).</summary>
+        public static ITranslatable L(this string text) => global::Utilizr.Globalisation.L._I(text);
 
-        public static ITranslatable _IP(this string singular, string plural, Func<long> n, Func<object[]> args = null) => L._IP(singular, plural, n, args);
+        public static ITranslatable _I(this string text, Func<object[]> args) => global::Utilizr.Globalisation.L._I(text, args);
+
+        public static ITranslatable _IP(this string singular, string plural, Func<long> n, Func<object[]> args = null) => global::Utilizr.Globalisation.L._IP(singular, plural, n, args);
 
         /// <summary>
         /// A translatable whose text is the string itself, untranslated (e.g. text from a server).

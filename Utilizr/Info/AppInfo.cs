@@ -13,8 +13,6 @@ namespace Utilizr.Info
     {
         /// <summary>%LOCALAPPDATA% of the current user.</summary>
         User,
-        /// <summary>%APPDATA% (roaming) of the current user.</summary>
-        UserRoaming,
         /// <summary>%PROGRAMDATA%.</summary>
         ProgramData,
         /// <summary>Same folder as ProgramData (Environment.SpecialFolder.CommonApplicationData).</summary>
@@ -85,9 +83,6 @@ namespace Utilizr.Info
             Environment.SpecialFolder folder;
             switch (root)
             {
-                case AppInfoRoot.UserRoaming:
-                    folder = Environment.SpecialFolder.ApplicationData;
-                    break;
                 case AppInfoRoot.ProgramData:
                 case AppInfoRoot.CommonApplicationData:
                     folder = Environment.SpecialFolder.CommonApplicationData;

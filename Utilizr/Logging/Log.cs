@@ -46,9 +46,6 @@ namespace Utilizr.Logging
 
         public static void Message(LoggingLevel level, string category, string message, params object[] args) => Root.Write(level, category, message, args);
 
-        public static void Trace(string category, string message, params object[] args) => Root.Write(LoggingLevel.Trace, category, message, args);
-        public static void Trace(string message) => Root.Write(LoggingLevel.Trace, null, message, null);
-
         public static void Debug(string category, string message, params object[] args) => Root.Write(LoggingLevel.Debug, category, message, args);
         public static void Debug(string message) => Root.Write(LoggingLevel.Debug, null, message, null);
 
@@ -60,6 +57,12 @@ namespace Utilizr.Logging
 
         public static void Error(string category, string message, params object[] args) => Root.Write(LoggingLevel.Error, category, message, args);
         public static void Error(string message) => Root.Write(LoggingLevel.Error, null, message, null);
+
+        /// <summary>
+        /// Logs the message followed by the details (exceptions in full).
+        /// </summary>
+        public static void Error(string message, object[] details) =>
+            Root.Write(LoggingLevel.Error, null, details == null || details.Length == 0 ? message : message + ": " + string.Join(" | ", details), null);
 
         public static void Exception(Exception e) => Exception(LoggingLevel.Error, null, e, null);
         public static void Exception(Exception ex, string message, params object[] args) => Exception(LoggingLevel.Error, null, ex, message, args);

@@ -7,20 +7,14 @@ namespace Utilizr.Logging
     public enum LoggingLevel
     {
         Trace = 0,
-        TRACE = Trace,
         Diag = 5,
-        DIAG = Diag,
         Debug = 10,
         DEBUG = Debug,
         Info = 20,
         INFO = Info,
         Minimal = 25,
-        MINIMAL = Minimal,
         Warning = 30,
-        WARNING = Warning,
         Error = 40,
-        ERROR = Error,
         Fatal = 50,
-        FATAL = Fatal,
     }
 }

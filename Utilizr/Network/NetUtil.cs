@@ -28,6 +28,24 @@ namespace Utilizr.Network
         }
 
         /// <summary>
+        /// Downloads the URL to the file (replacing it), sending the given User-Agent.
+        /// </summary>
+        public static async Task DownloadFileAsync(string url, string path, string userAgent)
+        {
+            using var request = new HttpRequestMessage(HttpMethod.Get, url);
+            if (!string.IsNullOrEmpty(userAgent))
+                request.Headers.TryAddWithoutValidation("User-Agent", userAgent);
+            using var response = await _http.SendAsync(request, HttpCompletionOption.ResponseHeadersRead).ConfigureAwait(false);
+            response.EnsureSuccessStatusCode();
+
+            var dir = Path.GetDirectoryName(Path.GetFullPath(path));
+            if (!string.IsNullOrEmpty(dir))
+                Directory.CreateDirectory(dir);
+            await using var target = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
+            await CopyAsync(response, target, response.Content.Headers.ContentLength ?? -1, null).ConfigureAwait(false);
+        }
+
+        /// <summary>
         /// Downloads the URL into the stream (written from its current position).
         /// </summary>
         public static async Task DownloadFileAsync(string url, Stream destination, Action<double, long, long> progress = null)

@@ -25,17 +25,6 @@ namespace Utilizr.Threading
 
         public string Name { get; }
 
-        public bool IsRunning
-        {
-            get
-            {
-                lock (_lock)
-                {
-                    return _running != null && !_running.IsCompleted;
-                }
-            }
-        }
-
         public ActionBarrier(string name)
         {
             Name = name;

@@ -125,12 +125,15 @@ namespace Utilizr.Util
             Log.Debug(nameof(Loadable<T>), "{0} saved{1}", Name, context == null ? "" : " (" + context + ")");
         }
 
-        public async Task SaveAsync()
+        public Task SaveAsync() => SaveAsync(null);
+
+        /// <param name="context">Who saves; used in the log only.</param>
+        public async Task SaveAsync(string context)
         {
             await _saveLock.WaitAsync().ConfigureAwait(false);
             try
             {
-                await Task.Run(Save).ConfigureAwait(false);
+                await Task.Run(() => Save(context)).ConfigureAwait(false);
             }
             finally
             {

@@ -33,6 +33,7 @@ namespace Utilizr.Util
         private readonly Stopwatch _stopwatch = new Stopwatch();
         private Timer _timer;
         private double _percent;
+        private long _stopwatchOffsetMs;
 
         public event EventHandler PercentChanged;
 
@@ -59,8 +60,6 @@ namespace Utilizr.Util
                 PercentChanged?.Invoke(this, EventArgs.Empty);
             }
         }
-
-        public bool IsRunning => _timer != null && _stopwatch.IsRunning;
 
         public void AddSegments(params ProgressEstimatorSegment[] segments)
         {
@@ -89,6 +88,7 @@ namespace Utilizr.Util
             {
                 _timer?.Dispose();
                 _stopwatch.Restart();
+                _stopwatchOffsetMs = 0;
                 _timer = new Timer(_ => Tick(), null, TICK_MS, TICK_MS);
             }
         }
@@ -111,9 +111,39 @@ namespace Utilizr.Util
         }
 
         /// <summary>
+        /// Marks the current segment finished: the estimate jumps to the start of the next
+        /// segment (when it was behind) and goes on from there.
+        /// </summary>
+        public void SegmentDone()
+        {
+            double target;
+            lock (_lock)
+            {
+                if (_segments.Count == 0)
+                    return;
+                var elapsed = _stopwatch.ElapsedMilliseconds + _stopwatchOffsetMs;
+                long sum = 0;
+                int done = 0;
+                foreach (var segment in _segments)
+                {
+                    done++;
+                    sum += segment.ExpectedDurationMs;
+                    if (sum > elapsed)
+                        break;
+                }
+                target = Math.Min((double)done / _segments.Count, MAX_ESTIMATE);
+                // Move the clock to the end of that segment so the estimate continues from there.
+                _stopwatchOffsetMs += Math.Max(0, sum - elapsed);
+                if (target <= _percent)
+                    return;
+            }
+            Percent = target;
+        }
+
+        /// <summary>
         /// Stops estimating; with updatePercent the progress is set to 1.
         /// </summary>
-        public void Finished(bool updatePercent)
+        public void Finished(bool updatePercent = true)
         {
             lock (_lock)
             {
@@ -132,7 +162,7 @@ namespace Utilizr.Util
             {
                 if (_timer == null || !_stopwatch.IsRunning || _segments.Count == 0)
                     return;
-                estimate = Estimate(_stopwatch.ElapsedMilliseconds);
+                estimate = Estimate(_stopwatch.ElapsedMilliseconds + _stopwatchOffsetMs);
                 if (estimate <= _percent)
                     return;
             }

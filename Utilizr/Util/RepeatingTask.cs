@@ -17,7 +17,7 @@ namespace Utilizr.Util
         private CancellationTokenSource _loopCts;
         private TimeSpan _interval;
 
-        public bool IsPaused { get; private set; }
+        private bool IsPaused { get; set; }
 
         /// <param name="runImmediately">Run once at once instead of after the first interval.</param>
         /// <param name="paused">Create without starting; Resume starts it.</param>
@@ -86,7 +86,7 @@ namespace Utilizr.Util
         /// </summary>
         public Task RunNow() => RunOnce(swallow: false);
 
-        public void Pause()
+        private void Pause()
         {
             lock (_lock)
             {

@@ -10,6 +10,18 @@ namespace Utilizr.Util
     {
         protected string[] Arguments { get; }
 
+        protected System.Collections.Generic.IEnumerable<string> CommandLineArguments => Arguments;
+
+        /// <summary>
+        /// The parts of a comma separated value, trimmed; empty parts dropped; empty list for null.
+        /// </summary>
+        protected System.Collections.Generic.List<string> SplitCommaSeparatedArgValue(string value)
+        {
+            if (string.IsNullOrEmpty(value))
+                return new System.Collections.Generic.List<string>();
+            return value.Split(',').Select(p => p.Trim()).Where(p => p.Length > 0).ToList();
+        }
+
         protected SwitchesBase()
             : this(Environment.GetCommandLineArgs().Skip(1).ToArray())
         {

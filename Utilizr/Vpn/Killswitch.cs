@@ -33,7 +33,7 @@ namespace Utilizr.Vpn
         /// <summary>
         /// Whether the blocking firewall rule exists.
         /// </summary>
-        public bool IsEngaged => Shell.Exec("netsh", "advfirewall", "firewall", "show", "rule", "name=" + BlockRuleName).ExitCode == 0;
+        public bool IsEngaged() => Shell.Exec("netsh", "advfirewall", "firewall", "show", "rule", "name=" + BlockRuleName).ExitCode == 0;
 
         /// <summary>
         /// Removes the kill switch's firewall rules.

@@ -13,11 +13,7 @@ namespace Utilizr.Vpn
         bool IsConnected { get; }
         bool IsInstallInProgress { get; set; }
 
-        event ConnectionStateHandler Connecting;
-        event ConnectionStateHandler Connected;
-        event ConnectionStateHandler Disconnecting;
         event ConnectionStateHandler Disconnected;
-        event ConnectionStateHandler ConnectError;
         event EventHandler BandwidthUpdated;
         event EventHandler DurationUpdate;
 
@@ -28,7 +24,7 @@ namespace Utilizr.Vpn
 
     /// <summary>
     /// Drives the VPN providers: a connection goes through the first provider that offers the
-    /// requested protocol, and its events are passed on.
+    /// requested protocol; its disconnects and bandwidth updates are passed on.
     /// </summary>
     public class VpnController : IVpnController
     {
@@ -41,11 +37,7 @@ namespace Utilizr.Vpn
         private IVpnProvider _active;
         private Timer _durationTimer;
 
-        public event ConnectionStateHandler Connecting;
-        public event ConnectionStateHandler Connected;
-        public event ConnectionStateHandler Disconnecting;
         public event ConnectionStateHandler Disconnected;
-        public event ConnectionStateHandler ConnectError;
         public event EventHandler BandwidthUpdated;
         public event EventHandler DurationUpdate;
 
@@ -59,19 +51,12 @@ namespace Utilizr.Vpn
             foreach (var provider in _providers)
             {
                 provider.Initialize(userPassHandler);
-                provider.Connecting += (s, host, error, ctx) => Connecting?.Invoke(this, host, error, ctx);
-                provider.Connected += (s, host, error, ctx) =>
-                {
-                    StartDurationTimer();
-                    Connected?.Invoke(this, host, error, ctx);
-                };
-                provider.Disconnecting += (s, host, error, ctx) => Disconnecting?.Invoke(this, host, error, ctx);
+                provider.Connected += (s, host, error, ctx) => StartDurationTimer();
                 provider.Disconnected += (s, host, error, ctx) =>
                 {
                     StopDurationTimer();
                     Disconnected?.Invoke(this, host, error, ctx);
                 };
-                provider.ConnectError += (s, host, error, ctx) => ConnectError?.Invoke(this, host, error, ctx);
                 provider.BandwidthUsageUpdated += (s, usage) => BandwidthUpdated?.Invoke(this, EventArgs.Empty);
             }
         }

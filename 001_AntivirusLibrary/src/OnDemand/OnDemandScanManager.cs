@@ -385,11 +385,11 @@ public class OnDemandScanManager
         var results = new OnDemandScanProgressSummary
         {
             InitialScanRequest = scanner.ScanRequest,
-            FileScannedCount = (int)scanner.ScanSummary.ScannedFilesCount,
-            FilesToScanCount = (int)scanner.ScanSummary.TotalAmountOfFilesToBeScanned,
-            DetectedCount = (int)scanner.ScanSummary.DetectedFilesCount,
-            RemediationSuccessCount = (int)scanner.ScanSummary.RemediationSuccessCount,
-            RepairedEngineFilesCount = (int)scanner.ScanSummary.RepairedEngineFilesCount,
+            FileScannedCount = scanner.ScanSummary.ScannedFilesCount,
+            FilesToScanCount = scanner.ScanSummary.TotalAmountOfFilesToBeScanned,
+            DetectedCount = scanner.ScanSummary.DetectedFilesCount,
+            RemediationSuccessCount = scanner.ScanSummary.RemediationSuccessCount,
+            RepairedEngineFilesCount = scanner.ScanSummary.RepairedEngineFilesCount,
             IsRebootNeeded = scanner.ScanSummary.IsRebootNeeded,
             ScanStatus = scanner.ScanSummary.EndScanStatus switch
             {

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using Utilizr.Globalisation;
 using System.Windows.Media.TextFormatting;
 using System.Runtime.CompilerServices;
-using API.Models;
 
 namespace GUI.Controls
 {

@@ -1,8 +1,7 @@
 namespace GUI.Controls
 {
     /// <summary>
-    /// Both store types have matching entries in StorePlatformSupportItem below.
+    /// Both store types have matching entries in StorePlatformSupportItem (StorePlatformSupportList.xaml.cs).
     /// </summary>
     public enum StoreType { AppStore, GooglePlay }
-    public enum StorePlatformSupportItem { AppleAppStore, GooglePlayStore, Browser, MacOS, Windows }
 }

@@ -134,6 +134,7 @@ namespace GUI.Controls
         /// Unix is 0, so it is the default value of this enum.
         /// </summary>
         Unix = 0,
-        GooglePlayStore = 4
+        GooglePlayStore = 4,
+        AppleAppStore = 5
     }
 }

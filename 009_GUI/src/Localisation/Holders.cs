@@ -352,6 +352,33 @@ namespace GUI
     {
         public static readonly LocalisedKey scan = new("scan");
     }
+    public static partial class BrandResources
+    {
+        public static partial class Instance
+        {
+            public static readonly LocalisedKey LogoBlueAssigned = new("LogoBlueAssigned");
+        }
+    }
+    public static partial class BrandUtilities
+    {
+        public static partial class Resources
+        {
+            public static partial class BrandIcons
+            {
+                public static readonly LocalisedKey TitlebarIcon = new("TitlebarIcon");
+            }
+        }
+    }
+    public static partial class Branding
+    {
+        public static partial class Instance
+        {
+            public static readonly LocalisedKey CouponDrmLargeBanner = new("CouponDrmLargeBanner");
+            public static readonly LocalisedKey BrandCreatorSky128 = new("BrandCreatorSky128");
+            public static readonly LocalisedKey DriveLargeBanner = new("DriveLargeBanner");
+            public static readonly LocalisedKey BrandList256 = new("BrandList256");
+        }
+    }
     public static partial class BrowserUtil
     {
         public static readonly LocalisedKey VaultButtonIcon = new("VaultButtonIcon");
@@ -375,8 +402,8 @@ namespace GUI
     public static partial class ConsoleConstants
     {
         public static readonly LocalisedKey Info_FirstInstanceReceivedSignalToShowApp = new("Info_FirstInstanceReceivedSignalToShowApp");
-        public static readonly LocalisedKey GUIProcessNameWoEXE = new("GUIProcessNameWoEXE");
-        public static readonly LocalisedKey BrandZipFolder = new("BrandZipFolder");
+        public const string GUIProcessNameWoEXE = "GUI";
+        public const string BrandZipFolder = "brand";
         public static readonly LocalisedKey Error_ManualResetEventIsLikelyDisposedWhileTaskbarIconIsInitializing = new("Error_ManualResetEventIsLikelyDisposedWhileTaskbarIconIsInitializing");
         public static readonly LocalisedKey Info_WaitingForTaskbarIconInitialization = new("Info_WaitingForTaskbarIconInitialization");
         public static readonly LocalisedKey Info_Milliseconds = new("Info_Milliseconds");
@@ -396,9 +423,9 @@ namespace GUI
         public static readonly LocalisedKey Error_CouldNotShowCustomBallonOfTypeSuffix = new("Error_CouldNotShowCustomBallonOfTypeSuffix");
         public static readonly LocalisedKey Info_SetTrayIconMenuItemsEnabledState = new("Info_SetTrayIconMenuItemsEnabledState");
         public static readonly LocalisedKey LogCat_TroubleShootingHelper = new("LogCat_TroubleShootingHelper");
-        public static readonly LocalisedKey Logs_ = new("Logs_");
-        public static readonly LocalisedKey Logs_ZipExtension = new("Logs_ZipExtension");
-        public static readonly LocalisedKey Time_Format_ElapsedHoursMinutesSeconds = new("Time_Format_ElapsedHoursMinutesSeconds");
+        public const string Logs_ = "_Logs_";
+        public const string Logs_ZipExtension = ".zip";
+        public const string Time_Format_ElapsedHoursMinutesSeconds = "d\\.hh\\:mm\\:ss";
         public static readonly LocalisedKey SuccessfullyGenerated = new("SuccessfullyGenerated");
         public static readonly LocalisedKey MenuSourcetroubleShootingDataGeneration = new("MenuSourcetroubleShootingDataGeneration");
         public static readonly LocalisedKey BehaviourSupportGenerateLogs = new("BehaviourSupportGenerateLogs");
@@ -431,8 +458,8 @@ namespace GUI
     {
         public static partial class MASTER_UTIL_Enums_DateFormat
         {
-            public static readonly LocalisedKey DateOnly = new("DateOnly");
-            public static readonly LocalisedKey TimeOnly = new("TimeOnly");
+            public const string DateOnly = "d";
+            public const string TimeOnly = "t";
         }
     }
     public static partial class ErrorReport
@@ -539,7 +566,7 @@ namespace GUI
     }
     public static partial class I
     {
-        public static LocalisedKey _(params object[] args) => LocalisedKey.Empty;
+        public static LocalisedKey _(params object[] args) => new(args.Length > 0 ? args[0]?.ToString() : null);
     }
     public static partial class IDE
     {
@@ -659,6 +686,10 @@ namespace GUI
         public static readonly LocalisedKey CC_Promo_Refund = new("CC_Promo_Refund");
         public static readonly LocalisedKey Device_licence_Button_FixMe = new("Device_licence_Button_FixMe");
         public static readonly LocalisedKey Device_licence_Button_FixMe_MTTT = new("Device_licence_Button_FixMe_MTTT");
+    }
+    public static partial class LGenerated
+    {
+        public static readonly LocalisedKey Key_266E7F20CF7F4A9F__IPCClients_InvokeAsync_S__GetScheduleFromAppAsync_RespToString__ret = new("Key_266E7F20CF7F4A9F__IPCClients_InvokeAsync_S__GetScheduleFromAppAsync_RespToString__ret");
     }
     public static partial class LI
     {
@@ -899,14 +930,34 @@ namespace GUI
             public static readonly LocalisedKey BACK_BUTTON_END = new("BACK_BUTTON_END");
         }
     }
+    public static partial class MpCollectPostRequestEventsInnerProps
+    {
+        public static partial class OClean
+        {
+            public static partial class CleanScreen
+            {
+                public static readonly LocalisedKey Onboarding = new("Onboarding");
+                public static readonly LocalisedKey JunkScen = new("JunkScen");
+            }
+        }
+    }
     public static partial class MultiscannerWindows
     {
         public static readonly LocalisedKey ProtectionTag = new("ProtectionTag");
         public static readonly LocalisedKey ProtectionTag_name = new("ProtectionTag_name");
     }
+    public static partial class Name
+    {
+        public static readonly LocalisedKey Button = new("Button");
+    }
     public static partial class NavigationItemType
     {
         public static readonly LocalisedKey Store = new("Store");
+    }
+    public static partial class NotificationResult
+    {
+        public static readonly LocalisedKey Action = new("Action");
+        public static readonly LocalisedKey Close = new("Close");
     }
     public static partial class OEVT
     {
@@ -1048,11 +1099,11 @@ namespace GUI
     }
     public static partial class Resources
     {
-        public static readonly LocalisedKey SETTINGS_DEBUGGING_NOTIFICATIONS_CREATED_DATE_FORMAT = new("SETTINGS_DEBUGGING_NOTIFICATIONS_CREATED_DATE_FORMAT");
+        public const string SETTINGS_DEBUGGING_NOTIFICATIONS_CREATED_DATE_FORMAT = "O";
         public static readonly LocalisedKey ANALYTICS_VIEW_FEATURE_TYPE_CORE = new("ANALYTICS_VIEW_FEATURE_TYPE_CORE");
         public static readonly LocalisedKey TIMESTAMP_NORMAL_FORMAT = new("TIMESTAMP_NORMAL_FORMAT");
-        public static readonly LocalisedKey DATE_FORMAT_NORMAL = new("DATE_FORMAT_NORMAL");
-        public static readonly LocalisedKey TIMESTAMP_FORMAT_NORMAL = new("TIMESTAMP_FORMAT_NORMAL");
+        public const string DATE_FORMAT_NORMAL = "d";
+        public const string TIMESTAMP_FORMAT_NORMAL = "t";
         public static readonly LocalisedKey ANALYTICS_VIEW_NAME_INBOX = new("ANALYTICS_VIEW_NAME_INBOX");
         public static readonly LocalisedKey FLYOUT_MENU_UNSAVED_CHANGE_INDICATOR = new("FLYOUT_MENU_UNSAVED_CHANGE_INDICATOR");
         public static readonly LocalisedKey StorePasswordShowcaseIcon = new("StorePasswordShowcaseIcon");
@@ -1222,8 +1273,8 @@ namespace GUI
         public static readonly LocalisedKey DescriptionArgEnd = new("DescriptionArgEnd");
         public static readonly LocalisedKey ConnectionDescriptionConnected = new("ConnectionDescriptionConnected");
         public static readonly LocalisedKey ConnectionDescriptionDisconnected = new("ConnectionDescriptionDisconnected");
-        public static readonly LocalisedKey DaysFormat = new("DaysFormat");
-        public static readonly LocalisedKey TimeSeparator = new("TimeSeparator");
+        public const string DaysFormat = "0";
+        public const string TimeSeparator = ":";
         public static readonly LocalisedKey FastestConnectionText = new("FastestConnectionText");
         public static readonly LocalisedKey SelectLocationText = new("SelectLocationText");
         public static readonly LocalisedKey ChangeLocationText = new("ChangeLocationText");
@@ -1788,6 +1839,16 @@ namespace GUI.Locale
 
 namespace GUI.Localisation
 {
+    public static partial class Icons
+    {
+        public static partial class Dll
+        {
+            public static readonly LocalisedKey vopn_update_progress_bar = new("vopn_update_progress_bar");
+            public static readonly LocalisedKey vopn_install_progress_bar = new("vopn_install_progress_bar");
+            public static readonly LocalisedKey vopn_install_butterfly = new("vopn_install_butterfly");
+            public static readonly LocalisedKey vopn_failed_butterfly = new("vopn_failed_butterfly");
+        }
+    }
     public static partial class System
     {
         public static partial class Shared
@@ -1825,6 +1886,13 @@ namespace GUI.Localisation
                 public static readonly LocalisedKey Button = new("Button");
             }
         }
+    }
+}
+
+namespace GUI.Localisation.GeezerMetric
+{
+    public static partial class SplashView
+    {
     }
 }
 

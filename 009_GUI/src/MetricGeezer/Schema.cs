@@ -34,3 +34,15 @@ namespace metric_geezer.Constants
         public const string IdentityProtection = "identity_protection";
     }
 }
+
+namespace metric_geezer.Constants
+{
+    /// <summary>
+    /// Analytics view names of the store pages that name them here.
+    /// </summary>
+    public static class View
+    {
+        public const string STORE_DRIVE = "store_drive";
+        public const string STORE_IDPROTECT = "store_idprotect";
+    }
+}

@@ -137,8 +137,8 @@ namespace GUI.Model
 			// Any value other than Default or FullScan, including values added to the enum later,
 			// gets the executable label.
 			FriendlyName = fileTypesToScan switch {
-				AvFileTypesToScan.Default   => L.I(nameof(@L.Main_Opt_Antivirus_FriendlyName_Default)),
-				AvFileTypesToScan.FullScan  => L.I(nameof(@L.Main_Opt_Antivirus_FriendlyName_Thorough)),
+				AvFileTypesToScan.Smart   => L.I(nameof(@L.Main_Opt_Antivirus_FriendlyName_Default)),
+				AvFileTypesToScan.All  => L.I(nameof(@L.Main_Opt_Antivirus_FriendlyName_Thorough)),
 				_                           => L.I(nameof(L.Main_Opt_Antivirus_FriendlyName_Executable))};
 			NarratorItemDescription = narratorDescription;
 		}
@@ -220,8 +220,8 @@ namespace GUI.Model
                 return ScanType switch
                 {
                     OnDemandScanType.Quick => L.I(nameof(@L.Main_Opt_Antivirus_Mode_QuickScan_Description)),
-                    OnDemandScanType.Thorough => L.I(nameof(@L.Main_Opt_Antivirus_Mode_FullScan_Description)),
-                    OnDemandScanType.CustomFolder => L.I(nameof(@L.Main_Opt_Antivirus_Mode_CustomScan_Description)),
+                    OnDemandScanType.System => L.I(nameof(@L.Main_Opt_Antivirus_Mode_FullScan_Description)),
+                    OnDemandScanType.CustomUi => L.I(nameof(@L.Main_Opt_Antivirus_Mode_CustomScan_Description)),
                     _ => string.Empty.WrapAsTranslatable(),
                 };
             }
@@ -236,8 +236,8 @@ namespace GUI.Model
                 return ScanType switch
                 {
                     OnDemandScanType.Quick => "d",
-                    OnDemandScanType.Thorough => "c",
-                    OnDemandScanType.CustomFolder => "e",
+                    OnDemandScanType.System => "c",
+                    OnDemandScanType.CustomUi => "e",
                     _ => null,
                 };
             }
@@ -256,8 +256,8 @@ namespace GUI.Model
                 return ScanType switch
                 {
                     OnDemandScanType.Quick => Message,
-                    OnDemandScanType.Thorough => Message,
-                    OnDemandScanType.CustomFolder => ButtonTextRun,
+                    OnDemandScanType.System => Message,
+                    OnDemandScanType.CustomUi => ButtonTextRun,
                     _ => string.Empty.WrapAsTranslatable(),
                 };
             }

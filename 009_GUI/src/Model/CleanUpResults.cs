@@ -54,7 +54,7 @@ namespace GUI.Model
         /// Stamps the finish time and reports the summaries to the background service. Failures are
         /// logged and not rethrown, so the caller is never faulted by IPC errors.
         /// </summary>
-        public async Task RecordFinish(bool isScheduled)
+        public async Task RecordFinish(bool isScheduled = false)
         {
             FinishedUtc = DateTime.UtcNow;
 
@@ -83,7 +83,7 @@ namespace GUI.Model
             {
                 // Swallowing the exception keeps a lost connection to the service from failing the
                 // scan flow.
-                Log.Exception(L.Model.Av.GeneralError(), e);
+                Log.Exception(nameof(CleanUpResults), e);
             }
         }
 

@@ -58,13 +58,13 @@ namespace GUI.Model
         private string GetIcon(int size) {
             return Product switch
                    {
-                       SuiteProduct.PasswordManager      => $"resource://Assets/Images/PasswordManager{size}.png",
-                       SuiteProduct.CouponExtension      => $"resource://Assets/Images/Coupon{size}.png",
-                       SuiteProduct.AdblockExtension     => $"resource://Assets/Images/Adblock{size}.png",
-                       SuiteProduct.WebShieldExtension   => $"resource://Assets/Images/WebShield{size}.png",
+                       SuiteProduct.PasswordBrowserExtension      => $"resource://Assets/Images/PasswordManager{size}.png",
+                       SuiteProduct.CouponBrowserExtension      => $"resource://Assets/Images/Coupon{size}.png",
+                       SuiteProduct.AdblockBrowserExtension     => $"resource://Assets/Images/Adblock{size}.png",
+                       SuiteProduct.WebShieldBrowserExtension   => $"resource://Assets/Images/WebShield{size}.png",
                        SuiteProduct.CleanerWinApp        => $"resource://Assets/Images/Cleaner{size}.png",
                        SuiteProduct.DriveWinApp          => $"resource://Assets/Images/Drive{size}.png",
-                       SuiteProduct.ScreenshotsApp       => $"resource://Assets/Images/Screenshots{size}.png",
+                       SuiteProduct.UndefinedSuiteProduct       => $"resource://Assets/Images/Screenshots{size}.png",
                        SuiteProduct.VpnWinApp            => $"resource://Assets/Images/Vpn{size}.png",
                        _                                 => $"resource://Assets/Images/Product{size}.png"
                    };
@@ -84,15 +84,15 @@ namespace GUI.Model
                 // always reported as installed.
                 return Product switch
                        {
-                           SuiteProduct.AdblockExtension     => GUI.Util.SuiteState.AdblockExtension.IsInstalled,
-                           SuiteProduct.CouponExtension      => GUI.Util.SuiteState.CouponExtension.IsInstalled,
-                           SuiteProduct.PasswordManager      => GUI.Util.SuiteState.PasswordExtension.IsInstalled,
-                           SuiteProduct.WebShieldExtension   => GUI.Util.SuiteState.WebShieldExtension.IsInstalled,
+                           SuiteProduct.AdblockBrowserExtension     => GUI.Util.SuiteState.AdblockExtension.IsInstalled,
+                           SuiteProduct.CouponBrowserExtension      => GUI.Util.SuiteState.CouponExtension.IsInstalled,
+                           SuiteProduct.PasswordBrowserExtension      => GUI.Util.SuiteState.PasswordExtension.IsInstalled,
+                           SuiteProduct.WebShieldBrowserExtension   => GUI.Util.SuiteState.WebShieldExtension.IsInstalled,
                            SuiteProduct.CleanerWinApp        => GUI.Util.SuiteState.CleanerWinApp.IsInstalled,
                            SuiteProduct.DriveWinApp          => GUI.Util.SuiteState.DriveWinApp.IsInstalled,
                            SuiteProduct.VpnWinApp            => GUI.Util.SuiteState.VpnWinApp.IsInstalled,
-                           SuiteProduct.ScreenshotsApp       => true,
-                           SuiteProduct.AntivirusSiteAdvisor => GUI.Util.SuiteState.AntivirusWinApp.IsInstalled,
+                           SuiteProduct.UndefinedSuiteProduct       => true,
+                           SuiteProduct.AntivirusWinApp => GUI.Util.SuiteState.AntivirusWinApp.IsInstalled,
                            _                                 => false,
                        };
             }
@@ -110,10 +110,10 @@ namespace GUI.Model
             {
                 return Product switch
                 {
-                    SuiteProduct.AdblockExtension      => SS_URL.TOTALADBLOCK_DOWNLOAD,
-                    SuiteProduct.CouponExtension       => SS_URL.TOTALCOUPON_DOWNLOAD,
-                    SuiteProduct.PasswordManager       => SS_URL.ELSATO_DOWNLOAD,
-                    SuiteProduct.WebShieldExtension    => SS_URL.TOTALWEBSHIELD_DOWNLOAD,
+                    SuiteProduct.AdblockBrowserExtension      => SS_URL.TOTALADBLOCK_DOWNLOAD,
+                    SuiteProduct.CouponBrowserExtension       => SS_URL.TOTALCOUPON_DOWNLOAD,
+                    SuiteProduct.PasswordBrowserExtension       => SS_URL.ELSATO_DOWNLOAD,
+                    SuiteProduct.WebShieldBrowserExtension    => SS_URL.TOTALWEBSHIELD_DOWNLOAD,
                     SuiteProduct.CleanerWinApp         => SS_URL.TOTALCLEANER_DOWNLOAD,
                     SuiteProduct.DriveWinApp           => SS_URL.TOTALDRIVE_DOWNLOAD,
                     SuiteProduct.VpnWinApp             => SS_URL.TOTALVPN_DOWNLOAD,
@@ -133,15 +133,15 @@ namespace GUI.Model
         /// </summary>
         public ITranslatable Text => Product switch 
             {
-                SuiteProduct.AdblockExtension     => L._I(".Page.GettingStarted.CompleteSetup.Adblock.Description"),
-                SuiteProduct.CouponExtension      => L._I(".Page.GettingStarted.CompleteSetup.Coupon.Description"),
-                SuiteProduct.PasswordManager      => L._I(".Page.GettingStarted.CompleteSetup.Password.Description"),
-                SuiteProduct.WebShieldExtension   => L._I(".Page.GettingStarted.CompleteSetup.WebShield.Description"),
+                SuiteProduct.AdblockBrowserExtension     => L._I(".Page.GettingStarted.CompleteSetup.Adblock.Description"),
+                SuiteProduct.CouponBrowserExtension      => L._I(".Page.GettingStarted.CompleteSetup.Coupon.Description"),
+                SuiteProduct.PasswordBrowserExtension      => L._I(".Page.GettingStarted.CompleteSetup.Password.Description"),
+                SuiteProduct.WebShieldBrowserExtension   => L._I(".Page.GettingStarted.CompleteSetup.WebShield.Description"),
                 SuiteProduct.CleanerWinApp        => L._I(".Page.GettingStarted.CompleteSetup.Cleaner.Description"),
                 SuiteProduct.DriveWinApp          => L._I(".Page.GettingStarted.CompleteSetup.Drive.Description"),
-                SuiteProduct.ScreenshotsApp       => L._I(".Page.GettingStarted.CompleteSetup.Screenshot.Description"),
+                SuiteProduct.UndefinedSuiteProduct       => L._I(".Page.GettingStarted.CompleteSetup.Screenshot.Description"),
                 SuiteProduct.VpnWinApp            => L._I(".Page.GettingStarted.CompleteSetup.Vpn.Description"),
-                SuiteProduct.AntivirusSiteAdvisor => ServiceState.Account.IsFreeScanTrial 
+                SuiteProduct.AntivirusWinApp => ServiceState.Account.IsFreeScanTrial 
                     ? L._I(".Page.GettingStarted.CompleteSetup.Antivirus.Description")
                     : L._I(".Page.GettingStarted.CompleteSetup.AntivirusPaid.Description"),
                     
@@ -150,15 +150,15 @@ namespace GUI.Model
 
         public ITranslatable DismissTitle => Product switch 
             {
-                SuiteProduct.AdblockExtension     => L._I(".Product.Adblock.Names.CasualContracted"),
-                SuiteProduct.CouponExtension      => L._I(".Product.Coupon.Names.CasualContracted"),
-                SuiteProduct.PasswordManager      => L._I(".Product.Password.Names.CasualContracted"),
-                SuiteProduct.WebShieldExtension   => L._I(".Product.WebShield.Names.CasualContracted"),
+                SuiteProduct.AdblockBrowserExtension     => L._I(".Product.Adblock.Names.CasualContracted"),
+                SuiteProduct.CouponBrowserExtension      => L._I(".Product.Coupon.Names.CasualContracted"),
+                SuiteProduct.PasswordBrowserExtension      => L._I(".Product.Password.Names.CasualContracted"),
+                SuiteProduct.WebShieldBrowserExtension   => L._I(".Product.WebShield.Names.CasualContracted"),
                 SuiteProduct.CleanerWinApp        => L._I(".Product.Cleaner.Names.CasualContracted"),
                 SuiteProduct.DriveWinApp          => L._I(".Product.Drive.Names.CasualContracted"),
-                SuiteProduct.ScreenshotsApp       => L._I(".Product.Screenshot.Names.CasualContracted"),
+                SuiteProduct.UndefinedSuiteProduct       => L._I(".Product.Screenshot.Names.CasualContracted"),
                 SuiteProduct.VpnWinApp            => L._I(".Product.WebShield.Names.CasualContracted"),
-                SuiteProduct.AntivirusSiteAdvisor => L._I(".Product.Antivirus.Names.CasualContracted"),
+                SuiteProduct.AntivirusWinApp => L._I(".Product.Antivirus.Names.CasualContracted"),
                     
                 _ => string.Empty.WrapAsTranslatable(),
             };
@@ -170,15 +170,15 @@ namespace GUI.Model
         /// </summary>
         public ITranslatable DismissText => Product switch 
             {
-                SuiteProduct.AdblockExtension     => L._I(".CompleteSetup.TooltipDescriptions.Adblock", () => L.Args(Title)),
-                SuiteProduct.CouponExtension      => L._I(".CompleteSetup.TooltipDescriptions.Coupon", () => L.Args(Title)),
-                SuiteProduct.PasswordManager      => L._I(".CompleteSetup.TooltipDescriptions.Password", () => L.Args(Title)),
-                SuiteProduct.WebShieldExtension   => L._I(".CompleteSetup.TooltipDescriptions.WebShield", () => L.Args(Title)),
+                SuiteProduct.AdblockBrowserExtension     => L._I(".CompleteSetup.TooltipDescriptions.Adblock", () => L.Args(Title)),
+                SuiteProduct.CouponBrowserExtension      => L._I(".CompleteSetup.TooltipDescriptions.Coupon", () => L.Args(Title)),
+                SuiteProduct.PasswordBrowserExtension      => L._I(".CompleteSetup.TooltipDescriptions.Password", () => L.Args(Title)),
+                SuiteProduct.WebShieldBrowserExtension   => L._I(".CompleteSetup.TooltipDescriptions.WebShield", () => L.Args(Title)),
                 SuiteProduct.CleanerWinApp        => L._I(".CompleteSetup.TooltipDescriptions.Cleaner", () => L.Args(Title)),
                 SuiteProduct.DriveWinApp          => L._I(".CompleteSetup.TooltipDescriptions.Drive", () => L.Args(Title)),
-                SuiteProduct.ScreenshotsApp       => L._I(".CompleteSetup.TooltipDescriptions.Screenshot", () => L.Args(Title)),
+                SuiteProduct.UndefinedSuiteProduct       => L._I(".CompleteSetup.TooltipDescriptions.Screenshot", () => L.Args(Title)),
                 SuiteProduct.VpnWinApp            => L._I(".CompleteSetup.TooltipDescriptions.Vpn", () => L.Args(Title)),
-                SuiteProduct.AntivirusSiteAdvisor => L._I(".CompleteSetup.TooltipDescriptions.Antivirus", () => L.Args(Title)),
+                SuiteProduct.AntivirusWinApp => L._I(".CompleteSetup.TooltipDescriptions.Antivirus", () => L.Args(Title)),
                 _                                 => string.Empty.WrapAsTranslatable(),
             };
 
@@ -188,11 +188,11 @@ namespace GUI.Model
         /// </summary>
         public ITranslatable NarratorInstallDescription => Product switch
         {
-            SuiteProduct.AdblockExtension     => L._I(".CompleteSetup.Narrator.InstallSummary.Addon", () => L.Args(Title)),
-            SuiteProduct.CouponExtension      => L._I(".CompleteSetup.Narrator.InstallSummary.Addon", () => L.Args(Title)),
-            SuiteProduct.PasswordManager      => L._I(".CompleteSetup.Narrator.InstallSummary.Addon", () => L.Args(Title)),
-            SuiteProduct.WebShieldExtension   => L._I(".CompleteSetup.Narrator.InstallSummary.Addon", () => L.Args(Title)),
-            SuiteProduct.AntivirusSiteAdvisor => L._I(".CompleteSetup.Narrator.InstallSummary.App", () => L.Args(Title)),
+            SuiteProduct.AdblockBrowserExtension     => L._I(".CompleteSetup.Narrator.InstallSummary.Addon", () => L.Args(Title)),
+            SuiteProduct.CouponBrowserExtension      => L._I(".CompleteSetup.Narrator.InstallSummary.Addon", () => L.Args(Title)),
+            SuiteProduct.PasswordBrowserExtension      => L._I(".CompleteSetup.Narrator.InstallSummary.Addon", () => L.Args(Title)),
+            SuiteProduct.WebShieldBrowserExtension   => L._I(".CompleteSetup.Narrator.InstallSummary.Addon", () => L.Args(Title)),
+            SuiteProduct.AntivirusWinApp => L._I(".CompleteSetup.Narrator.InstallSummary.App", () => L.Args(Title)),
             SuiteProduct.CleanerWinApp        => L._I(".CompleteSetup.Narrator.InstallSummary.App", () => L.Args(Title)),
             SuiteProduct.DriveWinApp          => L._I(".CompleteSetup.Narrator.InstallSummary.App", () => L.Args(Title)),
             SuiteProduct.VpnWinApp            => L._I(".CompleteSetup.Narrator.InstallSummary.App", () => L.Args(Title)),
@@ -280,15 +280,15 @@ namespace GUI.Model
         {
             return product switch
             {
-                SuiteProduct.AdblockExtension     => "Adblock",
-                SuiteProduct.CouponExtension      => "Coupon",
-                SuiteProduct.PasswordManager      => "Password",
-                SuiteProduct.WebShieldExtension   => "WebShield",
+                SuiteProduct.AdblockBrowserExtension     => "Adblock",
+                SuiteProduct.CouponBrowserExtension      => "Coupon",
+                SuiteProduct.PasswordBrowserExtension      => "Password",
+                SuiteProduct.WebShieldBrowserExtension   => "WebShield",
                 SuiteProduct.CleanerWinApp        => "Cleaner",
                 SuiteProduct.DriveWinApp          => "Drive",
-                SuiteProduct.ScreenshotsApp       => "Screenshot",
+                SuiteProduct.UndefinedSuiteProduct       => "Screenshot",
                 SuiteProduct.VpnWinApp            => "VPN",
-                SuiteProduct.AntivirusSiteAdvisor => "Antivirus",
+                SuiteProduct.AntivirusWinApp => "Antivirus",
                 _                                 => string.Empty
             };
         }

@@ -35,7 +35,7 @@ namespace GUI.Model
             // Only five minutes has its own wording; every other period takes the hourly wording.
             switch (frequency)
             {
-                case Ipc.Protos.Antivirus.DefinitionsUpdatePeriod.Five_Minutes:
+                case Ipc.Protos.Antivirus.DefinitionsUpdatePeriod.FiveMinutes:
                     int minutes = 5;
                     FriendlyName = Utilizr.Globalisation.L._IP(UI.MASTER_AntivirusPage_TimerIntervalComboBox_DetectionTimeFiveMinutes, UI.MASTER_AntivirusPage_TimerIntervalComboBox_DetectionTimeFiveMinutes_a11yName, () =>
                   {

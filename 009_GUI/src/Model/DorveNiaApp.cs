@@ -37,10 +37,10 @@ namespace GUI.Model
             {
                 return Product switch
                 {
-                    SuiteProduct.Av => Config.Instance.BrandName.ToLowerInvariant(),
-                    SuiteProduct.Cleaner => Config.Instance.CleanerBrandName.ToLowerInvariant(),
-                    SuiteProduct.Drive => Config.Instance.DriveBrandName.ToLowerInvariant(),
-                    SuiteProduct.Vpn => Config.Instance.VpnBrandName.ToLowerInvariant(),
+                    SuiteProduct.AntivirusWinApp => Config.Instance.BrandName.ToLowerInvariant(),
+                    SuiteProduct.CleanerWinApp => Config.Instance.CleanerBrandName.ToLowerInvariant(),
+                    SuiteProduct.DriveWinApp => Config.Instance.DriveBrandName.ToLowerInvariant(),
+                    SuiteProduct.VpnWinApp => Config.Instance.VpnBrandName.ToLowerInvariant(),
                     _ => string.Empty
                 };
             }

@@ -69,10 +69,10 @@ namespace GUI.Model
             {
                 return Product switch
                 {
-                    SuiteProduct.Adblock => Config.Instance.AdlbockBrandName.ToLowerInvariant(),
-                    SuiteProduct.Coupon => Config.Instance.CouponBrandName.ToLowerInvariant(),
-                    SuiteProduct.Password => Config.Instance.PasswordBrandName.ToLowerInvariant(),
-                    SuiteProduct.Webaf => Config.Instance.WebShieldBrandName.ToLowerInvariant(),
+                    SuiteProduct.AdblockBrowserExtension => Config.Instance.AdlbockBrandName.ToLowerInvariant(),
+                    SuiteProduct.CouponBrowserExtension => Config.Instance.CouponBrandName.ToLowerInvariant(),
+                    SuiteProduct.PasswordBrowserExtension => Config.Instance.PasswordBrandName.ToLowerInvariant(),
+                    SuiteProduct.WebShieldBrowserExtension => Config.Instance.WebShieldBrandName.ToLowerInvariant(),
                     _ => string.Empty
                 };
             }
@@ -160,7 +160,7 @@ namespace GUI.Model
                 {
                     // Lists every browser whose status is not NotInstalled, for example
                     // "Chrome:True, Firefox:False".
-                    var joinedExtensionStatuses = string.Join(", ", SupportedBrowsers.Where(p => p.BrowserStatus != FederatedBrowserStatus.NotInstalled).Select(p => $@"{p.Browser}:{p.IsExtensionInstalled}"));
+                    var joinedExtensionStatuses = string.Join(", ", SupportedBrowsers.Where(p => p.BrowserStatus != BrowserState.NotInstalled).Select(p => $@"{p.Browser}:{p.IsExtensionInstalled}"));
                     _onExtensionInstallStateChanged?.Invoke(Product, joinedExtensionStatuses, IsInstalled, ApiAppInstallName, null);
                 }
                 else // (possibly) only some browser extensions have changed

@@ -30,17 +30,17 @@ namespace GUI.Model
             {
                 switch (Category)
                 {
-                    case JunkCleanerType.Desktop:
+                    case JunkCleanerType.WindowsLogs:
                         return UI.MASTER_JC_Index_Category_DeskTop;
                     case JunkCleanerType.RecycleBin:
                         return UI.MASTER_JC_Index_Category_RecycleBin;
-                    case JunkCleanerType.BrowserCache:
+                    case JunkCleanerType.Thumbnails:
                         return UI.MASTER_JC_Index_Category_BrowserCache;
-                    case JunkCleanerType.TempWindowsFiles:
+                    case JunkCleanerType.WindowsCachedUpdates:
                         return UI.MASTER_JC_Index_Category_WindowsTemp;
-                    case JunkCleanerType.TempUserFiles:
+                    case JunkCleanerType.TemporaryFiles:
                         return UI.MASTER_JC_Index_Category_UserTemp;
-                    case JunkCleanerType.ApplicationCache:
+                    case JunkCleanerType.WindowsErrorReportingFiles:
                         return UI.MASTER_JC_Index_Category_AppCache;
                 }
                 // Categories not listed get empty text.
@@ -54,15 +54,15 @@ namespace GUI.Model
             {
                 switch (Category)
                 {
-                    case JunkCleanerType.Desktop:
+                    case JunkCleanerType.WindowsLogs:
                         return IMG.MASTER_ICON_Desktop_small;
                     case JunkCleanerType.RecycleBin:
                         return IMG.MASTER_RecycleBinIcon;
-                    case JunkCleanerType.BrowserCache:
+                    case JunkCleanerType.Thumbnails:
                         return IMG.MASTER_ICON_Browser;
-                    case JunkCleanerType.TempWindowsFiles:
+                    case JunkCleanerType.WindowsCachedUpdates:
                         return IMG.MASTER_WindowsIcon;
-                    case JunkCleanerType.TempUserFiles:
+                    case JunkCleanerType.TemporaryFiles:
                         return IMG.MASTER_ICON_Avatar;
                 }
                 return IMG.MASTER_NoIcon;

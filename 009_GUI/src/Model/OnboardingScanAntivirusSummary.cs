@@ -104,10 +104,10 @@ public class OnboardingScanAntivirusSummary : INotifyPropertyChanged, IMultiScan
         IsLargeIcon = scanSummary.HasMalware;
         // Critical for malware, Warning for PUA only, Check when nothing was found.
         ExclamationIcon = _summary.HasMalware
-            ? MultiScannerItemExclamationType.Critical
+            ? MultiScannerItemExclamationType.Red
             : _summary.HasPua
-                ? MultiScannerItemExclamationType.Warning
-                : MultiScannerItemExclamationType.Check;
+                ? MultiScannerItemExclamationType.Orange
+                : MultiScannerItemExclamationType.None;
         Icon = _summary.HasMalwareOrPua ? Icons.MaliciousFiles : Icons.Green_tick_24px;
     }
 

@@ -37,8 +37,8 @@ public class PasswordVaultAutoLockUnsavedActionWrapper : INotifyPropertyChanged,
     /// </summary>
     public ITranslatable ActionText => Action switch
     {
-        PasswordVaultAutoLockUnsavedAction.Save => L._I(LocaleText.Onboarding.DoNotLockYourAccountNSave),
-        PasswordVaultAutoLockUnsavedAction.DontSave => L._I(LocaleText.Onboarding.DoNotLockYourAccountNDontSave),
+        PasswordVaultAutoLockUnsavedAction.Unlocked => L._I(LocaleText.Onboarding.DoNotLockYourAccountNSave),
+        PasswordVaultAutoLockUnsavedAction.Discard => L._I(LocaleText.Onboarding.DoNotLockYourAccountNDontSave),
         _ => string.Empty.WrapAsTranslatable()
     };
 

@@ -9,7 +9,7 @@ namespace GUI.Model
     /// AscSortValue.
     /// </summary>
     [AddINotifyPropertyChangedInterface]
-    public class ServerLocationWrapperHeader : IServerLocationHeader
+    public class ServerLocationWrapperHeader : IServerLocationHeader, INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
 

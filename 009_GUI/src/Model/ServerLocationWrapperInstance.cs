@@ -8,7 +8,7 @@ namespace GUI.Model
 {
     [DebuggerDisplay("Server={Server.Id}")]
     [AddINotifyPropertyChangedInterface]
-    public class ServerLocationWrapperInstance : IServerLocationInstance
+    public class ServerLocationWrapperInstance : IServerLocationInstance, INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
         public ServerLocation Server { get; }

@@ -1,7 +1,5 @@
 using System.ComponentModel;
-using Ipc.Protos.PasswordManager;
 using Ipc.Protos.SSApp;
-using Ipc.Protos.Support;
 using Utilizr.Globalisation;
 
 namespace GUI.Model

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using PSU;
 using Utilizr;
 using Ipc.Protos.SSApp;
 using Ipc.Protos.Vpn;
-using Ipc.Protos.Security.Cloud;
 using Utilizr.Logging;
 using Utilizr.Globalisation;
 using Utilizr.Info;

@@ -23,39 +23,39 @@ namespace GUI.Util
             // here, or its messages fall to the default arm and are never shown.
             NavigationBarFlyoutMenuItemInboxEntryViewModel? entity = message.ViewId switch
             {
-                InboxMessageType.RtdDetection => new RealtimeDetectionEventViewModel(message, markAsReadCallback),
+                InboxMessageType.RealtimeDetection => new RealtimeDetectionEventViewModel(message, markAsReadCallback),
 
-                InboxMessageType.ResolvedResult or
-                InboxMessageType.ResolvedResultOneThreat or
-                InboxMessageType.ResolvedResultMultipleThreats or
-                InboxMessageType.ResolvedResultThreatRemoved or
-                InboxMessageType.ResolvedResultNoThreatsFound or
-                InboxMessageType.MultipleThreatsClean or
-                InboxMessageType.QuickScanMultipleThreatsClean or
-                InboxMessageType.FullScanMultipleThreatsClean or
-                InboxMessageType.QuickScanResultOneThreatRemoved or
-                InboxMessageType.QuickScanResultMultipleThreatsRemoved or
-                InboxMessageType.QuickScanResultMultipleThreats or
-                InboxMessageType.MultipleThreatsCleanResult or
-                InboxMessageType.QuickScanNoThreats or
-                InboxMessageType.MultipleThreatsThreatDeleted or
-                InboxMessageType.ScheduledScanResultMultipleThreats or
-                InboxMessageType.ManualScanResultMultipleThreats => new OnDemandScanDoneViewModel(message, markAsReadCallback, mainWindowViewModel),
+                InboxMessageType.OnDemandScanCompleteQuick or
+                InboxMessageType.OnDemandScanCompleteSystem or
+                InboxMessageType.OnDemandScanCompleteCustomFile or
+                InboxMessageType.OnDemandScanCompleteCustomFolder or
+                InboxMessageType.OnDemandScanStoppedQuick or
+                InboxMessageType.OnDemandScanStoppedSystem or
+                InboxMessageType.OnDemandScanStoppedCustomFile or
+                InboxMessageType.OnDemandScanStoppedCustomFolder or
+                InboxMessageType.OnDemandScanCompleteScheduledQuick or
+                InboxMessageType.OnDemandScanCompleteScheduledSystem or
+                InboxMessageType.OnDemandScanCompleteScheduledCustomFile or
+                InboxMessageType.OnDemandScanCompleteScheduledCustomFolder or
+                InboxMessageType.OnDemandScanStoppedScheduledQuick or
+                InboxMessageType.OnDemandScanStoppedScheduledSystem or
+                InboxMessageType.OnDemandScanStoppedScheduledCustomFile or
+                InboxMessageType.OnDemandScanStoppedScheduledCustomFolder => new OnDemandScanDoneViewModel(message, markAsReadCallback, mainWindowViewModel),
 
-                InboxMessageType.CusLessThreats or
-                InboxMessageType.CusNoThreats => new CleanUpScanDoneViewModel(message, markAsReadCallback),
+                InboxMessageType.CleanUpScanComplete or
+                InboxMessageType.ScheduledCleanUpScanComplete => new CleanUpScanDoneViewModel(message, markAsReadCallback),
 
-                InboxMessageType.Roundup1 or
-                InboxMessageType.Roundup2 or
-                InboxMessageType.Roundup3 or
-                InboxMessageType.Roundup12 or
-                InboxMessageType.Roundup13 => new MonthlyRoundUpViewModel(message, markAsReadCallback, mainWindowViewModel),
+                InboxMessageType.MonthlyRoundupFree or
+                InboxMessageType.MonthlyRoundupTrialExpired or
+                InboxMessageType.MonthlyRoundupPaid or
+                InboxMessageType.TrialExpiredNowRoundup or
+                InboxMessageType.MonthlyRoundupPaidExpired => new MonthlyRoundUpViewModel(message, markAsReadCallback, mainWindowViewModel),
 
                 InboxMessageType.AppUpdated => new AppUpdatedViewModel(message, markAsReadCallback),
 
-                InboxMessageType.DataBreachAlert => new DataBreachAlertViewModel(message, markAsReadCallback),
+                InboxMessageType.DataBreachFound => new DataBreachAlertViewModel(message, markAsReadCallback),
 
-                InboxMessageType.AppUninstalled => new AppUninstalledViewModel(message, markAsReadCallback),
+                InboxMessageType.UninstallEvent => new AppUninstalledViewModel(message, markAsReadCallback),
 
                 _ => null
             };

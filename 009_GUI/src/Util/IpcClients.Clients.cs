@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using Grpc.Core;
 using Ipc.Protos.Antivirus;
 using Ipc.Protos.Applications;
@@ -34,5 +36,43 @@ namespace GUI.Util
             };
             return client as T;
         }
+
+        // Calls that leave the client type to the lambda: the one service whose client has the
+        // called method is picked.
+        public static Task InvokeAsync(Func<SSApp.SSAppClient, Task> callback) => InvokeAsync<SSApp.SSAppClient>(callback);
+
+        public static Task InvokeAsync(Func<Antivirus.AntivirusClient, Task> callback) => InvokeAsync<Antivirus.AntivirusClient>(callback);
+
+        public static Task InvokeAsync(Func<ApplicationUninstaller.ApplicationUninstallerClient, Task> callback) => InvokeAsync<ApplicationUninstaller.ApplicationUninstallerClient>(callback);
+
+        public static Task InvokeAsync(Func<BrowserCleaner.BrowserCleanerClient, Task> callback) => InvokeAsync<BrowserCleaner.BrowserCleanerClient>(callback);
+
+        public static Task InvokeAsync(Func<JunkCleaner.JunkCleanerClient, Task> callback) => InvokeAsync<JunkCleaner.JunkCleanerClient>(callback);
+
+        public static Task InvokeAsync(Func<StartupPrograms.StartupProgramsClient, Task> callback) => InvokeAsync<StartupPrograms.StartupProgramsClient>(callback);
+
+        public static Task InvokeAsync(Func<Vpn.VpnClient, Task> callback) => InvokeAsync<Vpn.VpnClient>(callback);
+
+        public static Task InvokeAsync(Func<DataBreach.DataBreachClient, Task> callback) => InvokeAsync<DataBreach.DataBreachClient>(callback);
+
+        public static Task InvokeAsync(Func<Inbox.InboxClient, Task> callback) => InvokeAsync<Inbox.InboxClient>(callback);
+
+        public static Task<TResult> InvokeAsync<TResult>(Func<SSApp.SSAppClient, Task<TResult>> callback) where TResult : class => InvokeAsync<SSApp.SSAppClient, TResult>(callback);
+
+        public static Task<TResult> InvokeAsync<TResult>(Func<Antivirus.AntivirusClient, Task<TResult>> callback) where TResult : class => InvokeAsync<Antivirus.AntivirusClient, TResult>(callback);
+
+        public static Task<TResult> InvokeAsync<TResult>(Func<ApplicationUninstaller.ApplicationUninstallerClient, Task<TResult>> callback) where TResult : class => InvokeAsync<ApplicationUninstaller.ApplicationUninstallerClient, TResult>(callback);
+
+        public static Task<TResult> InvokeAsync<TResult>(Func<BrowserCleaner.BrowserCleanerClient, Task<TResult>> callback) where TResult : class => InvokeAsync<BrowserCleaner.BrowserCleanerClient, TResult>(callback);
+
+        public static Task<TResult> InvokeAsync<TResult>(Func<JunkCleaner.JunkCleanerClient, Task<TResult>> callback) where TResult : class => InvokeAsync<JunkCleaner.JunkCleanerClient, TResult>(callback);
+
+        public static Task<TResult> InvokeAsync<TResult>(Func<StartupPrograms.StartupProgramsClient, Task<TResult>> callback) where TResult : class => InvokeAsync<StartupPrograms.StartupProgramsClient, TResult>(callback);
+
+        public static Task<TResult> InvokeAsync<TResult>(Func<Vpn.VpnClient, Task<TResult>> callback) where TResult : class => InvokeAsync<Vpn.VpnClient, TResult>(callback);
+
+        public static Task<TResult> InvokeAsync<TResult>(Func<DataBreach.DataBreachClient, Task<TResult>> callback) where TResult : class => InvokeAsync<DataBreach.DataBreachClient, TResult>(callback);
+
+        public static Task<TResult> InvokeAsync<TResult>(Func<Inbox.InboxClient, Task<TResult>> callback) where TResult : class => InvokeAsync<Inbox.InboxClient, TResult>(callback);
     }
 }

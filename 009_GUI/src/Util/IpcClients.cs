@@ -399,7 +399,7 @@ namespace GUI.Util
             }
 
             // Ack only shows the stream is alive and carries no update.
-            if (response.UpdateCase == SubscribeResponse.UpdateOneofCase.Ack)
+            if (response.UpdateCase == SubscribeResponse.UpdateOneofCase.HeartBeat)
             {
                 // Only used to check for stream failure.
                 return;
@@ -488,7 +488,7 @@ namespace GUI.Util
             {
                 ServiceState.OnVpnServerListUpdated(response.VpnServerList);
             }
-            else if (response.UpdateCase == SubscribeResponse.UpdateOneofCase.VpnClientInstalled)
+            else if (response.UpdateCase == SubscribeResponse.UpdateOneofCase.VpnComponentInstalled)
             {
                 ServiceState.OnVpnComponentInstalled();
             }
@@ -504,20 +504,20 @@ namespace GUI.Util
             {
                 ServiceState.OnThemeChanged(response.NewTheme);
             }
-            else if (response.UpdateCase == SubscribeResponse.UpdateOneofCase.ApplicationUpdateBackground)
+            else if (response.UpdateCase == SubscribeResponse.UpdateOneofCase.None)
             {
                 // Received and logged, but no action is taken on it.
                 Log.Info(_logCat, "Ignore ApplicationUpdateBackground response");
                 // We're not supposed to do anything with this.
             }
-            else if (response.UpdateCase == SubscribeResponse.UpdateOneofCase.AppUpdateStarting)
+            else if (response.UpdateCase == SubscribeResponse.UpdateOneofCase.AutoAppUpdateStarted)
             {
                 Application.Current.Dispatcher.SafeInvoke(() =>
                 {
                     AutoAppUpdateStarted?.Invoke(null, EventArgs.Empty);
                 }, DispatcherPriority.Normal);
             }
-            else if (response.UpdateCase == SubscribeResponse.UpdateOneofCase.AntivirusIsBroken)
+            else if (response.UpdateCase == SubscribeResponse.UpdateOneofCase.AntivirusBroken)
             {
                 Application.Current.Dispatcher.SafeInvoke(() =>
                 {

@@ -315,7 +315,7 @@ public class NotificationHelper
 
     public void CleanUpScanStarted(bool isScheduled = false)
     {
-        if (!CanShow(NotificationCategory.ClusAvScanStatus))
+        if (!CanShow(NotificationCategory.OnDemandScans))
         {
             return;
         }
@@ -341,7 +341,7 @@ public class NotificationHelper
 
     public void CleanUpScanFinished(bool isScheduled = false)
     {
-        if (!CanShow(NotificationCategory.ClusAvScanStatus))
+        if (!CanShow(NotificationCategory.OnDemandScans))
         {
             return;
         }
@@ -368,7 +368,7 @@ public class NotificationHelper
 
     public void OnDemandScanStarted(OnDemandScanType scanType, bool isScheduled = false)
     {
-        if (!CanShow(NotificationCategory.ClusAvScanStatus))
+        if (!CanShow(NotificationCategory.OnDemandScans))
         {
             return;
         }
@@ -395,7 +395,7 @@ public class NotificationHelper
     /// </summary>
     public void OnDemandScanFinished(OnDemandScanType scanType, VirusDetectedAction resolvedAction, int filesResolved = 0, bool isScheduled = false)
     {
-        if (!CanShow(NotificationCategory.ClusAvScanStatus))
+        if (!CanShow(NotificationCategory.OnDemandScans))
         {
             return;
         }
@@ -417,8 +417,8 @@ public class NotificationHelper
                     analyticsName: analyticsName,
                     machineName: AnalyticsHelper.MACHINE_BALLOON_NATIVE,
                     userName: UserAnalyticsHelper.USER_BALLOON_NATIVE,
-                    title: resolvedAction == VirusDetectedAction.Quarantined ? L._I("SCAN_COMPLETE_REMOVED", () => L.Args(SwishTextShape.DefaultSwitchCharacter)) : L._I("SCAN_COMPLETE_LEFT", () => L.Args(SwishTextShape.DefaultSwitchCharacter)),
-                    translation2: resolvedAction == VirusDetectedAction.Quarantined ? L._IP("SCAN_COMPLETE_STATUS_TEXT_REMOVED", "SCAN_COMPLETE_STATUS_TEXT_REMOVED_S", () => filesResolved, () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName, OnDemandScanTypeEx.ToFriendlyString(scanType, isScheduled).Translation, filesResolved)) : L._IP("SCAN_COMPLETE_STATUS_TEXT_IDENTIFIED", "SCAN_COMPLETE_STATUS_TEXT_IDENTIFIED_S", () => filesResolved, () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName, OnDemandScanTypeEx.ToFriendlyString(scanType, isScheduled).Translation, filesResolved)),
+                    title: resolvedAction == VirusDetectedAction.Quarantine ? L._I("SCAN_COMPLETE_REMOVED", () => L.Args(SwishTextShape.DefaultSwitchCharacter)) : L._I("SCAN_COMPLETE_LEFT", () => L.Args(SwishTextShape.DefaultSwitchCharacter)),
+                    translation2: resolvedAction == VirusDetectedAction.Quarantine ? L._IP("SCAN_COMPLETE_STATUS_TEXT_REMOVED", "SCAN_COMPLETE_STATUS_TEXT_REMOVED_S", () => filesResolved, () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName, OnDemandScanTypeEx.ToFriendlyString(scanType, isScheduled).Translation, filesResolved)) : L._IP("SCAN_COMPLETE_STATUS_TEXT_IDENTIFIED", "SCAN_COMPLETE_STATUS_TEXT_IDENTIFIED_S", () => filesResolved, () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName, OnDemandScanTypeEx.ToFriendlyString(scanType, isScheduled).Translation, filesResolved)),
                     buttonText: L._I("BUTTON_VIEW_TEXT"),
                     onClick: ShowOnDemandScanResults,
                     swishTextColour: SwishTextColour.Green,
@@ -528,7 +528,7 @@ public class NotificationHelper
 
     public void ShowVpnConnected(string serverName, bool userInitiated)
     {
-        if (!CanShow(NotificationCategory.VpnConnection))
+        if (!CanShow(NotificationCategory.VpnConnections))
         {
             return;
         }
@@ -551,7 +551,7 @@ public class NotificationHelper
 
     public void ShowVpnConnectFailure(string failureMessage, bool userInitiated)
     {
-        if (!CanShow(NotificationCategory.Error))
+        if (!CanShow(NotificationCategory.Account))
         {
             return;
         }
@@ -574,7 +574,7 @@ public class NotificationHelper
 
     public void ShowVpnDisconnected(string serverName, bool showKillswitchWarning, bool isUsedInitiated, bool forceShowKillSwitchVersion = false)
     {
-        if (!CanShow(NotificationCategory.VpnConnection))
+        if (!CanShow(NotificationCategory.VpnConnections))
         {
             return;
         }
@@ -583,7 +583,7 @@ public class NotificationHelper
         var disconnectedTranslation = L._I("VPN_DISCONNECTED_TITLE", null);
 
         var shouldShownKillSwitchNotification = false;
-        var onceNotificationType = ShowOnceNotification.ShowOnceNotificationVpnKillSwitchDefault;
+        var onceNotificationType = ShowOnceNotification.VpnDisconnectedKillswitchEnabled;
         
         try
         {
@@ -667,7 +667,7 @@ public class NotificationHelper
     /// </summary>
     public void ShowVpnKillSwitchEnabledStartupWarning(bool forceShow = false)
     {
-        const ShowOnceNotification onceNotificationType = ShowOnceNotification.ShowOnceNotificationVpnKillSwitchDefaultStartup;
+        const ShowOnceNotification onceNotificationType = ShowOnceNotification.KillswitchEnabledStartup;
         var shouldShownKillSwitchNotification = false;
 
         try
@@ -853,7 +853,7 @@ public class NotificationHelper
 
     public void ShowCompleteSetupNotification()
     {
-        if (!CanShow(NotificationCategory.Offers))
+        if (!CanShow(NotificationCategory.Marketing))
         {
             return;
         }
@@ -913,9 +913,9 @@ public class NotificationHelper
             new AdhocTrayNotification(
                 analyticsName: notification.Id.ToLowerSnakeCase(),
                 machineName: AnalyticsHelper.MACHINE_BALLOON_NATIVE,
-                userName: notification.Id == NotificationId.AccountStatementAvailableAdmin ? UserAnalyticsHelper.USER_BALLOON_NATIVE : AnalyticsHelper.USER_BALLOON_NATIVE,
-                title: notification.Id == NotificationId.AccountStatementAvailableAdmin ? L._I("BILLING_ADMIN_STATEMENT_READY") : L._I("BALLOON_STATEMENT_READY"),
-                translation2: notification.Id == NotificationId.AccountStatementAvailableAdmin ? L._I("BILLING_ADMIN_STATEMENT_READY_MSG", () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName)) : L._I("BALLOON_STATEMENT_READY_MESSAGE", () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName)),
+                userName: notification.Id == NotificationId.MonthlyRoundUpPaidExpired ? UserAnalyticsHelper.USER_BALLOON_NATIVE : AnalyticsHelper.USER_BALLOON_NATIVE,
+                title: notification.Id == NotificationId.MonthlyRoundUpPaidExpired ? L._I("BILLING_ADMIN_STATEMENT_READY") : L._I("BALLOON_STATEMENT_READY"),
+                translation2: notification.Id == NotificationId.MonthlyRoundUpPaidExpired ? L._I("BILLING_ADMIN_STATEMENT_READY_MSG", () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName)) : L._I("BALLOON_STATEMENT_READY_MESSAGE", () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName)),
                 buttonText: L._I("COOKIE_CLEANUP_OPEN"),
                 onClick: () =>
                 {
@@ -1090,7 +1090,7 @@ public class NotificationHelper
 
     public void ShowPublicWifiDetected()
     {
-        if (!CanShow(NotificationCategory.UnsecurePublicWifi))
+        if (!CanShow(NotificationCategory.VpnInsecure))
         {
             return;
         }
@@ -1605,11 +1605,11 @@ public class NotificationHelper
                 {
                     if (response.Result)
                     {
-                        ShowAutoEvaluation(new ToastNotification { Id = NotificationId.AutoEvaluationPrompt, Category = NotificationCategory.ClusMandatory }, waitForTaskBarInit: true);
+                        ShowAutoEvaluation(new ToastNotification { Id = NotificationId.AutoEvaluation, Category = NotificationCategory.Account }, waitForTaskBarInit: true);
                     }
                     else
                     {
-                        ShowAutoEvaluationFailed(new ToastNotification { Id = NotificationId.AutoEvaluationFailed, Category = NotificationCategory.ClusMandatory }, waitForTaskBarInit: true);
+                        ShowAutoEvaluationFailed(new ToastNotification { Id = NotificationId.AutoEvaluationFailed, Category = NotificationCategory.Account }, waitForTaskBarInit: true);
                     }
                 });
             }).ConfigureAwait(false);
@@ -1715,7 +1715,7 @@ public class NotificationHelper
         // The analytics name is the base name plus a postfix: the evaluation postfix for
         // EvaluationExpiredNotification, the paid postfix for any other Id. The renew click reuses
         // it with "_RENEW" appended.
-        var analyticsName = $"{AnalyticsHelper.ACCOUNT_EXPIRED_NOTIFICATION}{(notification.Id == NotificationId.EvaluationExpiredNotification ? AnalyticsHelper.EXPIRED_EVALUATION_NOTIFICATION_POSTFIX : AnalyticsHelper.EXPIRED_PAID_NOTIFICATION_POSTFIX)}";
+        var analyticsName = $"{AnalyticsHelper.ACCOUNT_EXPIRED_NOTIFICATION}{(notification.Id == NotificationId.ExpiredEvaluation ? AnalyticsHelper.EXPIRED_EVALUATION_NOTIFICATION_POSTFIX : AnalyticsHelper.EXPIRED_PAID_NOTIFICATION_POSTFIX)}";
         TrayIcon?.ShowCustomBalloon(
             new AdhocTrayNotification(
                 analyticsName: analyticsName,
@@ -1855,13 +1855,13 @@ public class NotificationHelper
         // status, VPN connection and public wifi follow user preferences.
         return category switch
         {
-            NotificationCategory.ClusMandatory => true,
-            NotificationCategory.Offers => ServiceState.UserPreferences!.Notifications.OffersEnabled,
-            NotificationCategory.ClusAvScanStatus => ServiceState.UserPreferences!.Notifications.AvStartFinishScanEnabled,
-            NotificationCategory.VpnConnection => ServiceState.UserPreferences!.Notifications.VpnEnabled,
-            NotificationCategory.Error => true,
-            NotificationCategory.UnsecurePublicWifi => ServiceState.UserPreferences!.Notifications.WifiInsecureEnabled,
-            NotificationCategory.Suite => true,
+            NotificationCategory.Account => true,
+            NotificationCategory.Marketing => ServiceState.UserPreferences!.Notifications.OffersEnabled,
+            NotificationCategory.OnDemandScans => ServiceState.UserPreferences!.Notifications.AvStartFinishScanEnabled,
+            NotificationCategory.VpnConnections => ServiceState.UserPreferences!.Notifications.VpnEnabled,
+            NotificationCategory.VpnError => true,
+            NotificationCategory.VpnInsecure => ServiceState.UserPreferences!.Notifications.WifiInsecureEnabled,
+            NotificationCategory.DataBreach => true,
             _ => true
         };
     }
@@ -1885,7 +1885,7 @@ public class NotificationHelper
             // A subscription-expired error shows the expired balloon only while logged in. When
             // logged out, it falls through to the switch, which has no case for these Ids, so
             // nothing is shown.
-            if (notification.Id == NotificationId.ErrorSubscriptionEvaluationHasExpired || notification.Id == NotificationId.ErrorSubscriptionPaidHasExpired)
+            if (notification.Id == NotificationId.ExpiredEvaluation || notification.Id == NotificationId.ExpiredPaid)
             {
                 if (ServiceState.IsLoggedIn)
                 {
@@ -1896,81 +1896,80 @@ public class NotificationHelper
 
             switch (notification.Id)
             {
-                case NotificationId.RealTimeProtectionOff:
+                case NotificationId.RealtimeNag:
                     ShowRealtimeNag(notification);
                     break;
 
-                case NotificationId.ExpiredMessage:
+                case NotificationId.UpgradeNag:
                     ShowUpgradeNag(notification);
                     break;
 
-                case NotificationId.CandidateMarkedForCleanup:
-                case NotificationId.TrialCandidateMarkedForCleanup:
+                case NotificationId.FeatureEncouragementCleanup:
+                case NotificationId.FeatureEncouragementCleanupPaid:
                     ShowFeatureEncouragementCleanup(notification);
                     break;
 
-                case NotificationId.AdblockAvailableMessage:
+                case NotificationId.UpsellAdblock:
                     ShowUpsellAdblock(notification);
                     break;
 
-                case NotificationId.IdentityProtectionAvailableMessage:
+                case NotificationId.UpsellIdProtect:
                     ShowUpsellIdProtect(notification);
                     break;
 
-                case NotificationId.PasswordVaultAvailableMessage:
+                case NotificationId.UpsellPassword:
                     ShowUpsellPassword(notification);
                     break;
 
-                case NotificationId.VpnAvailableMessage:
+                case NotificationId.UpsellVpn:
                     ShowUpsellVpn(notification);
                     break;
 
-                case NotificationId.VpnSubscriptionExpired:
+                case NotificationId.UpsellExpiredVpn:
                     ShowVpnExpired(notification);
                     break;
 
-                case NotificationId.IdentityProtectionSubscriptionExpired:
+                case NotificationId.UpsellExpiredIdProtect:
                     ShowIdExpired(notification);
                     break;
 
-                case NotificationId.PasswordVaultSubscriptionExpired:
+                case NotificationId.UpsellExpiredPassword:
                     ShowPasswordExpired(notification);
                     break;
 
-                case NotificationId.AdblockSubscriptionExpired:
+                case NotificationId.UpsellExpiredAdblock:
                     ShowAdblockExpired(notification);
                     break;
 
-                case NotificationId.TotaladblockEndingMessage:
+                case NotificationId.EvaluationEndingAdblock:
                     ShowEvaluationEndingAdblock(notification);
                     break;
 
-                case NotificationId.MobileEndingMessage:
+                case NotificationId.EvaluationEndingMobile:
                     ShowEvaluationEndingMobile(notification);
                     break;
 
-                case NotificationId.ErrorServiceEmailScanReminder:
-                case NotificationId.EmailScanReminder:
+                case NotificationId.DataBreachCheckPromptWithEmail:
                     ShowDataBreachScanPrompt(notification);
                     break;
 
-                case NotificationId.BrowserEndingMessage:
+                case NotificationId.EvaluationEndingBrowser:
                     ShowEvaluationEndingBrowser(notification);
                     break;
 
-                case NotificationId.JunkcleanerEndingMessage:
+                case NotificationId.EvaluationEndingJunkCleanup:
                     ShowEvaluationEndingJunkCleanup(notification);
                     break;
 
-                case NotificationId.CookieSniperEndingMessage:
+                case NotificationId.EvaluationEndingCookieCleanup:
                     ShowEvaluationEndingCookieCleanup(notification);
                     break;
 
-                case NotificationId.GenericErrorToAccountUnknown:
+                case NotificationId.AccountError:
                     ShowAccountError(notification);
                     break;
 
-                case NotificationId.AutoEvaluationPrompt:
+                case NotificationId.AutoEvaluation:
                     ShowAutoEvaluation(notification);
                     break;
 
@@ -1985,10 +1984,10 @@ public class NotificationHelper
                 case NotificationId.ApiPushNotification:
                     ShowApiPushNotification(notification);
                     break;
-                case NotificationId.MergedAccountPrompt:
+                case NotificationId.MergeAccounts:
                     ShowMergeAccounts(notification);
                     break;
-                case NotificationId.CompleteSetup:
+                case NotificationId.CompleteSetupCheck:
                     if (!_mainWindowViewModel.IsAppReady)
                     {
                         // This is return, not break. When the app is not ready, every notification
@@ -2009,17 +2008,17 @@ public class NotificationHelper
                     });
                     break;
 
-                case NotificationId.AccountStatementAvailableAdmin:
-                case NotificationId.AccountStatementAvailable1d:
-                case NotificationId.AccountStatementAvailable7d:
-                case NotificationId.RoundupPaid:
-                case NotificationId.RoundupUnpaid:
+                case NotificationId.MonthlyRoundUpPaidExpired:
+                case NotificationId.TrialExpiredNowRoundUp:
+                case NotificationId.MonthlyRoundUpTrialExpired:
+                case NotificationId.MonthlyRoundUpPaid:
+                case NotificationId.MonthlyRoundUpFree:
                     ShowMonthlyRoundUpReady(notification);
                     break;
-                case NotificationId.MailinatorDataBreachAlert:
+                case NotificationId.DataBreachAlert:
                     ShowDataBreachAlert(notification);
                     break;
-                case NotificationId.BouncingEmail:
+                case NotificationId.EmailBouncingFix:
                     ShowEmailBouncingFix(notification);
                     break;
             }

@@ -165,7 +165,7 @@ static class ServiceState
 
             // One update can carry several types, so more than one event may fire. Note that
             // SubscriptionReactivated is mapped to AccountUpgradedToPaid.
-            if (accountDataUpdated.UpdateType.Any(p => p == Ipc.Protos.SSApp.AccountUpdateType.SubscriptionReactivated))
+            if (accountDataUpdated.UpdateType.Any(p => p == Ipc.Protos.SSApp.AccountUpdateType.AccountReactivated))
             {
                 AccountUpgradedToPaid?.Invoke(accountDataUpdated.Account);
             }
@@ -206,7 +206,7 @@ static class ServiceState
         System.Windows.Application.Current.Dispatcher.SafeInvoke(() =>
         {
             // Cleanup scans return early and leave the stored scan targets untouched.
-            if (response.ScanType == Ipc.Protos.SSApp.ScheduleScanType.Cleanup)
+            if (response.ScanType == Ipc.Protos.SSApp.ScheduleScanType.CleanUpScan)
             {
                 ScheduledCleanUpScanDue?.Invoke(response.WasMissed);
                 return;
@@ -215,7 +215,7 @@ static class ServiceState
             // Both quick and full due scans overwrite the stored targets before their event is
             // raised.
             ScheduledFullSystemScan = response.Targets;
-            if (response.ScanType == Ipc.Protos.SSApp.ScheduleScanType.QuickScan)
+            if (response.ScanType == Ipc.Protos.SSApp.ScheduleScanType.AntivirusScan)
             {
                 ScheduledQuickScanDue?.Invoke(response.WasMissed);
             }
@@ -237,7 +237,7 @@ static class ServiceState
     internal static void OnScheduledScanTargetUpdated(Ipc.Protos.SSApp.ScheduledScanTarget scheduledScanTargetChanged)
     {
         // Only full-scan targets are cached. Other scan types are ignored and raise no event.
-        if (scheduledScanTargetChanged.ScanType != Ipc.Protos.SSApp.ScheduleScanType.FullScan)
+        if (scheduledScanTargetChanged.ScanType != Ipc.Protos.SSApp.ScheduleScanType.FullSystemScan)
         {
             return;
         }
@@ -299,9 +299,9 @@ static class ServiceState
                 // saved as Connected.
                 CachedSettings.Instance.Theme = theme switch
                 {
-                    Ipc.Protos.SSApp.UITheme.ClassicDefault => SecurityService.Configuration.LocalDisk.UITheme.ClassicDefault,
-                    Ipc.Protos.SSApp.UITheme.ClassicDark => SecurityService.Configuration.LocalDisk.UITheme.ClassicDark,
-                    _ => SecurityService.Configuration.LocalDisk.UITheme.Connected,
+                    Ipc.Protos.SSApp.UITheme.Light => SecurityService.Configuration.LocalDisk.UITheme.Light,
+                    Ipc.Protos.SSApp.UITheme.Dark => SecurityService.Configuration.LocalDisk.UITheme.Dark,
+                    _ => SecurityService.Configuration.LocalDisk.UITheme.Automatic,
                 };
             }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using API;
 using Brand;
 using GUI.Model;
 using GUI.ViewModel;
@@ -59,7 +58,7 @@ public static class SuiteState
         // The extension list is a factory, so new browser data objects are built each time it is
         // called. Every extension is also given the Edge browser as its target.
         AdblockExtension = new DorveNiaBrowserExtension(
-            suiteProduct: SuiteProduct.Adblock,
+            suiteProduct: SuiteProduct.AdblockBrowserExtension,
             supportedBrowserLoader: () => new()
             {
                 new(
@@ -78,7 +77,7 @@ public static class SuiteState
             defaultFallbackBrowser: Browser.Edge);
 
         CouponExtension = new DorveNiaBrowserExtension(
-            suiteProduct: SuiteProduct.Coupon,
+            suiteProduct: SuiteProduct.CouponBrowserExtension,
             supportedBrowserLoader: () => new()
             {
                 new(
@@ -97,7 +96,7 @@ public static class SuiteState
             defaultFallbackBrowser: Browser.Edge);
 
         PasswordExtension = new DorveNiaBrowserExtension(
-            suiteProduct: SuiteProduct.Passwords,
+            suiteProduct: SuiteProduct.PasswordBrowserExtension,
             supportedBrowserLoader: () => new()
             {
                 new(
@@ -116,7 +115,7 @@ public static class SuiteState
             defaultFallbackBrowser: Browser.Edge);
 
         WebShieldExtension = new DorveNiaBrowserExtension(
-            suiteProduct: SuiteProduct.WebShield,
+            suiteProduct: SuiteProduct.WebShieldBrowserExtension,
             supportedBrowserLoader: () => new()
             {
                 new(
@@ -135,7 +134,7 @@ public static class SuiteState
             defaultFallbackBrowser: Browser.Edge);
 
         CleanerWinApp = new DorveNiaApp(
-            product: SuiteProduct.Cleaner,
+            product: SuiteProduct.CleanerWinApp,
             relativeProgramFilesExePath:
             System.IO.Path.Combine(BrandConst.ProgramContent.ProgramLocationMachine64,
                                    BrandConst.ProgramContent.PCCleanerProcessName,
@@ -144,7 +143,7 @@ public static class SuiteState
             hasProductOnAccountCheck: () => ServiceState.Account.HasCleaner,
             hasDismissedProductInstall: HasBeenDismissed);
         DriveWinApp = new DorveNiaApp(
-            product: SuiteProduct.Drive,
+            product: SuiteProduct.DriveWinApp,
             relativeProgramFilesExePath:
             System.IO.Path.Combine(BrandConst.ProgramContent.ProgramLocationMachine64,
                                    BrandConst.ProgramContent.SecureDriveExe),
@@ -153,7 +152,7 @@ public static class SuiteState
             hasDismissedProductInstall: HasBeenDismissed);
 
         VpnWinApp = new DorveNiaApp(
-            product: SuiteProduct.Vpn,
+            product: SuiteProduct.VpnWinApp,
             relativeProgramFilesExePath:
             System.IO.Path.Combine(BrandConst.RegistryKeys.TotalVpn.RegValInstallLocation64,
                                    BrandConst.RegistryKeys.TotalVpn.ExeFileName),
@@ -162,7 +161,7 @@ public static class SuiteState
             hasDismissedProductInstall: HasBeenDismissed);
 
         AntivirusWinApp = new DorveNiaApp(
-            product: SuiteProduct.Antivirus,
+            product: SuiteProduct.AntivirusWinApp,
             relativeProgramFilesExePath:
             System.IO.Path.Combine(BrandConst.ProgramContent.ProgramLocationMachine64,
                                    BrandConst.ProgramContent.TotalAVUpdateLoaderExe),
@@ -192,7 +191,7 @@ public static class SuiteState
             interval: TimeSpan.FromMinutes(_pollDefaultMinutes));
     }
 
-    public static void ResumeSuitePolling(bool runNow)
+    public static void ResumeSuitePolling(bool runNow = false)
     {
         Log.Info(_logCat, "Resume suite polling invoked");
 
@@ -325,7 +324,7 @@ public static class SuiteState
     }
 
     /// <summary>
-    /// Built once and cached, so a later change to Config.IncludeAdblockForTotalAV has no effect
+    /// Built once and cached, so a later change to Config.IncludeAdblockForZensaRel has no effect
     /// after the first read. WebShield and IdentityProtection are always excluded.
     /// </summary>
     public static SuiteProduct[] InstallingNotSupported
@@ -336,12 +335,12 @@ public static class SuiteState
             {
                 var removed = new List<SuiteProduct>
                 {
-                    SuiteProduct.WebShield,
-                    SuiteProduct.IdentityProtection
+                    SuiteProduct.WebShieldBrowserExtension,
+                    SuiteProduct.IdentityWebApp
                 };
-                if (!Config.IncludeAdblockForTotalAV)
+                if (!Config.IncludeAdblockForZensaRel)
                 {
-                    removed.Add(SuiteProduct.Adblock);
+                    removed.Add(SuiteProduct.AdblockBrowserExtension);
                 }
 
                 _installingNotSupported = removed.ToArray();
@@ -393,9 +392,9 @@ public static class SuiteState
     public static DorveNiaBrowserExtension PasswordExtension { get; private set; }
     public static DorveNiaBrowserExtension WebShieldExtension { get; private set; }
 
-    private static bool IncludeWebShieldExtension => !InstallingNotSupported.Contains(SuiteProduct.WebShield);
-    private static bool IncludeCleanerWinApp => !InstallingNotSupported.Contains(SuiteProduct.Cleaner);
-    private static bool IncludeDriveWinApp => !InstallingNotSupported.Contains(SuiteProduct.Drive);
+    private static bool IncludeWebShieldExtension => !InstallingNotSupported.Contains(SuiteProduct.WebShieldBrowserExtension);
+    private static bool IncludeCleanerWinApp => !InstallingNotSupported.Contains(SuiteProduct.CleanerWinApp);
+    private static bool IncludeDriveWinApp => !InstallingNotSupported.Contains(SuiteProduct.DriveWinApp);
 
     #endregion
 
@@ -426,7 +425,7 @@ public static class SuiteState
     {
         // Only new installs are reported. Uninstalls and the antivirus app are not reported, but
         // they still raise the local event below when initialised.
-        if (newInstalledState && product != SuiteProduct.Antivirus)
+        if (newInstalledState && product != SuiteProduct.AntivirusWinApp)
         {
             if (!string.IsNullOrEmpty(apiAppName))
             {

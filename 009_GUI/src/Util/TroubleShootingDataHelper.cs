@@ -1,6 +1,6 @@
 using HelperClient;
 using Ipc.Protos.SSApp;
-using Ipc.Protos.SSApp.SSApp;
+using static Ipc.Protos.SSApp.SSApp;
 using metric_geezer;
 using System;
 using System.Collections.Generic;
@@ -85,12 +85,12 @@ namespace GUI.Util
                             case LogGenerationState.Complete:
                                 wasGenerated = true;
                                 break;
-                            case LogGenerationState.Error:
+                            case LogGenerationState.Failure:
                                 wasGenerated = false;
                                 break;
-                            case LogGenerationState.Cancelled:
+                            case LogGenerationState.UnknownGenerationState:
                                 break;
-                            case LogGenerationState.Requested:
+                            case LogGenerationState.Started:
                                 break;
                         }
                     }

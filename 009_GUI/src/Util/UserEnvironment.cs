@@ -23,7 +23,6 @@ using Utilizr.Win.Info;
 using Utilizr.Win.Util;
 using Timer=System.Timers.Timer;
 using Utilizr.WPF.Extension;
-using Interactor=Utilizr.Vpn.Interactor;
 
 namespace GUI.Util
 {

@@ -160,14 +160,14 @@ namespace GUI.Util
             OpenBrowser(url, analytics);
         }
 
-        public static string CreateUrl(SS_URL url, SS_URL_ORIGIN origin, SS_URL_ACTION action, bool addLoginToken, (string Key, string Value)[] additionalQueryParams)
+        public static string CreateUrl(SS_URL url, SS_URL_ORIGIN origin, SS_URL_ACTION action, bool addLoginToken = false, (string Key, string Value)[] additionalQueryParams = null)
         {
             // Without addLoginToken, or when no account is loaded, sso is null and the URL gets no
             // token and no warning.
             return CreateUrl(url, origin, action, addLoginToken ? ServiceState.Account?.Sso : null, additionalQueryParams);
         }
         
-        public static string CreateUrl(SS_URL url, SS_URL_ORIGIN origin, SS_URL_ACTION action, Ipc.Protos.SSApp.Sso? sso, (string Key, string Value)[] additionalQueryParams)
+        public static string CreateUrl(SS_URL url, SS_URL_ORIGIN origin, SS_URL_ACTION action, Ipc.Protos.SSApp.Sso? sso, (string Key, string Value)[] additionalQueryParams = null)
         {
             // This flag records only that the URL was built. It is set even if the browser later
             // fails to open, and it is never reset.
@@ -382,7 +382,7 @@ namespace GUI.Util
 
         public Dictionary<string, object>? AdditionalProperties { get; }
 
-        public WebAnalyticsInfo(bool userInitiated, SS_URL url, string view, string source, Dictionary<string,object>? additionalProperties = null)
+        public WebAnalyticsInfo(bool userInitiated, SS_URL url, string view = "", string source = "", Dictionary<string,object>? additionalProperties = null)
         {
             _url = url;
             UserInitiated = userInitiated;
@@ -426,6 +426,14 @@ namespace GUI.Util
             {
                 Log.Exception(bol.SZ(), e, bol.g());
             }
+        }
+
+        /// <summary>
+        /// The store pages pass the link action as the source; NONE leaves the source empty.
+        /// </summary>
+        public WebAnalyticsInfo(bool userInitiated, SS_URL url, string view, SS_URL_ACTION source, Dictionary<string, object>? additionalProperties = null)
+            : this(userInitiated, url, view, source == SS_URL_ACTION.NONE ? "" : source.ToString().ToLowerInvariant(), additionalProperties)
+        {
         }
 
         public WebAnalyticsInfo(bool userInitiated, string? customLocation, string view, string source, Dictionary<string, object>? additionalProperties = null)

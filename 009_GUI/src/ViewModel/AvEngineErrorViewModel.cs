@@ -36,7 +36,7 @@ public class AvEngineErrorViewModel : ParentViewModel, IAvEngineErrorViewModel
     /// </summary>
     public SS_URL? KnowledgeBaseHelpLink => CurrentError switch
     {
-        QualeRaInstallError.WindowsAntivirusStillRunning or QualeRaInstallError.SdkConflictAntivirus => SS_URL.KB_EPP_SDK_CONFLICTING_ANTIVIRUS,
+        QualeRaInstallError.ConflictingAvDalrotia or QualeRaInstallError.ConflictingAvUnknown => SS_URL.KB_EPP_SDK_CONFLICTING_ANTIVIRUS,
         _ => null
     };
 
@@ -44,7 +44,7 @@ public class AvEngineErrorViewModel : ParentViewModel, IAvEngineErrorViewModel
     /// These errors are resolved by a reboot, so the primary button reads Restart instead of Retry.
     /// The restart messages embed that label, so both must change together.
     /// </summary>
-    public bool IsRestartError => CurrentError is QualeRaInstallError.ExternalSelfProtection or QualeRaInstallError.Restart or QualeRaInstallError.InstallPendingReboot;
+    public bool IsRestartError => CurrentError is QualeRaInstallError.AcsCodeSigningUpdateMissing or QualeRaInstallError.FailureAndRebootNeeded or QualeRaInstallError.SuccessButRebootNeeded;
 
     /// <summary>
     /// Any error without its own case, including values added to the enum later, gets the generic
@@ -52,14 +52,14 @@ public class AvEngineErrorViewModel : ParentViewModel, IAvEngineErrorViewModel
     /// </summary>
     public ITranslatable TitleText => CurrentError switch
     {
-        QualeRaInstallError.ExternalSelfProtection => _isViaRepairMode
+        QualeRaInstallError.AcsCodeSigningUpdateMissing => _isViaRepairMode
                                                        ? L._I(Translation.Base.Errors_AntiVirusStillRunResetSelfProtection, () => L.Args(SwishTextShape.DefaultSwitchCharacter))
                                                        : L._I(Translation.Base.Errors_AntiVirusStillRun),
-        QualeRaInstallError.Restart => L._I(Translation.Base.Errors_AntiVirusStillRun),
-        QualeRaInstallError.ExtractionCancelled => L._I(Translation.Base.Errors_AntiVirusEngineFail),
-        QualeRaInstallError.InstallPendingReboot => L._I(Translation.Base.Errors_AntiVirusInstallPendingReboot),
-        QualeRaInstallError.GenericError => L._I(Translation.Base.Errors_AntiVirusGenericError),
-        QualeRaInstallError.WindowsAntivirusStillRunning or QualeRaInstallError.SdkConflictAntivirus => L._I(Translation.Base.Errors_AntivirusSdkConflictAntivirus),
+        QualeRaInstallError.FailureAndRebootNeeded => L._I(Translation.Base.Errors_AntiVirusStillRun),
+        QualeRaInstallError.InstallerLaunchFailure => L._I(Translation.Base.Errors_AntiVirusEngineFail),
+        QualeRaInstallError.SuccessButRebootNeeded => L._I(Translation.Base.Errors_AntiVirusInstallPendingReboot),
+        QualeRaInstallError.Other => L._I(Translation.Base.Errors_AntiVirusGenericError),
+        QualeRaInstallError.ConflictingAvDalrotia or QualeRaInstallError.ConflictingAvUnknown => L._I(Translation.Base.Errors_AntivirusSdkConflictAntivirus),
         _ => L._I(Translation.Base.Errors_AntiVirusEngineFail)
     };
 
@@ -69,19 +69,19 @@ public class AvEngineErrorViewModel : ParentViewModel, IAvEngineErrorViewModel
     /// </summary>
     public ITranslatable MessageText => CurrentError switch
     {
-        QualeRaInstallError.ExternalSelfProtection => _isViaRepairMode && !_isCachedInitialSetupError
+        QualeRaInstallError.AcsCodeSigningUpdateMissing => _isViaRepairMode && !_isCachedInitialSetupError
                                                        ? L._I(Translation.Base.Errors_RepairModeAntiVirusStillRunResetSelfProtection, () => L.Args(Loadable<Config>.Instance.BrandDisplayName))
                                                        : L._I(Translation.Base.Errors_AntiVirusStillRunResetSelfProtection, () => L.Args(Loadable<Config>.Instance.BrandDisplayName)),
-        QualeRaInstallError.Restart => L._I(Translation.Base.Errors_AntiVirusStillRunRetryAgain, () => L.Args(Loadable<Config>.Instance.BrandDisplayName, PrimaryButtonText.Translation)),
-        QualeRaInstallError.InstallPendingReboot => L._I(Translation.Base.Errors_AntiVirusInstallPendingRebootRetryAgain, () => L.Args(PrimaryButtonText.Translation)),
-        QualeRaInstallError.ExtractionCancelled => !_isViaRepairMode && !_isCachedInitialSetupError
+        QualeRaInstallError.FailureAndRebootNeeded => L._I(Translation.Base.Errors_AntiVirusStillRunRetryAgain, () => L.Args(Loadable<Config>.Instance.BrandDisplayName, PrimaryButtonText.Translation)),
+        QualeRaInstallError.SuccessButRebootNeeded => L._I(Translation.Base.Errors_AntiVirusInstallPendingRebootRetryAgain, () => L.Args(PrimaryButtonText.Translation)),
+        QualeRaInstallError.InstallerLaunchFailure => !_isViaRepairMode && !_isCachedInitialSetupError
                                                     ? L._I(Translation.Base.Errors_AntiVirusNewExtractionCancelled)
                                                     : L._I(Translation.Base.Errors_AntiVirusEngineFailNow),
-        QualeRaInstallError.GenericError => _isViaRepairMode && !_isCachedInitialSetupError
+        QualeRaInstallError.Other => _isViaRepairMode && !_isCachedInitialSetupError
                                              ? L._I(Translation.Base.Errors_RepairModeAntiVirusInstallError, () => L.Args(Loadable<Config>.Instance.BrandDisplayName))
                                              : L._I(Translation.Base.Errors_AntiVirusInstallError, () => L.Args(Loadable<Config>.Instance.BrandDisplayName)),
-        QualeRaInstallError.WindowsAntivirusStillRunning => L._I(Translation.Base.Errors_AntivirusSdkWindowsAvWarning, () => L.Args(Loadable<Config>.Instance.BrandDisplayName)),
-        QualeRaInstallError.SdkConflictAntivirus => L._I(Translation.Base.Errors_AntivirusSdkThirdPartyWarning, () => L.Args(Loadable<Config>.Instance.BrandDisplayName)),
+        QualeRaInstallError.ConflictingAvDalrotia => L._I(Translation.Base.Errors_AntivirusSdkWindowsAvWarning, () => L.Args(Loadable<Config>.Instance.BrandDisplayName)),
+        QualeRaInstallError.ConflictingAvUnknown => L._I(Translation.Base.Errors_AntivirusSdkThirdPartyWarning, () => L.Args(Loadable<Config>.Instance.BrandDisplayName)),
         _ => L._I(Translation.Base.Errors_AntiVirusEngineFailRetryAgain)
     };
 

@@ -65,7 +65,7 @@ namespace GUI.ViewModel
 
         bool _isSuccessfulTokenLogin = false;
 
-        DownloadInstallProgressState _currentStateField = DownloadInstallProgressState.INSTALLSTATE_UNKNOWN;
+        DownloadInstallProgressState _currentStateField = DownloadInstallProgressState.NotStarted;
         private readonly bool _cachedHardwareRendering;
         #endregion
 
@@ -176,13 +176,13 @@ namespace GUI.ViewModel
             {
                 return CurrentState switch
                 {
-                    DownloadInstallProgressState.INSTALLSTATE_WAITING_FOR_DOWNLOADER => L._I("Waiting..."),
-                    DownloadInstallProgressState.INSTALLSTATE_DOWNLOAD_UPGRADE_SERVICE => L._I("Downloading and installing Updater Service"),
-                    DownloadInstallProgressState.INSTALLSTATE_ACCOUNT_LOGIN => L._I("Logging in to account..."),
-                    DownloadInstallProgressState.INSTALLSTATE_CREATING_PRIVATE_WIFI => L._I("Creating account and setting up private WiFi..."),
-                    DownloadInstallProgressState.INSTALLSTATE_DOWNLOAD_ENGINE or DownloadInstallProgressState.INSTALLSTATE_LOGGED_IN => L._I("Downloading and installing Protection Service"),
-                    DownloadInstallProgressState.INSTALLSTATE_DOWNLOAD_INSTALLER => L._I("Downloading installer"),
-                    DownloadInstallProgressState.INSTALLSTATE_SDK_INSTALLER_MULTIPLE_ATTEMPTS => L._I("SDK installer is experiencing issues... retrying with different settings."),
+                    DownloadInstallProgressState.NotStarted => L._I("Waiting..."),
+                    DownloadInstallProgressState.RestartingService => L._I("Downloading and installing Updater Service"),
+                    DownloadInstallProgressState.CreatingAccount => L._I("Logging in to account..."),
+                    DownloadInstallProgressState.ClaimingLicence => L._I("Creating account and setting up private WiFi..."),
+                    DownloadInstallProgressState.DownloadingEngine or DownloadInstallProgressState.AccountCreatedSuccessfully => L._I("Downloading and installing Protection Service"),
+                    DownloadInstallProgressState.InstallingEngine => L._I("Downloading installer"),
+                    DownloadInstallProgressState.InitialisingEngine => L._I("SDK installer is experiencing issues... retrying with different settings."),
                     _ => L._I("Waiting...")
                 };
             }
@@ -192,9 +192,9 @@ namespace GUI.ViewModel
         {
             get => CurrentState switch
             {
-                DownloadInstallProgressState.INSTALLSTATE_WAITING_FOR_DOWNLOADER => ImgNames.status_info_rounded_dark,
-                DownloadInstallProgressState.INSTALLSTATE_DOWNLOAD_UPGRADE_SERVICE => ImgNames.status_success_rounded_dark,
-                DownloadInstallProgressState.INSTALLSTATE_ACCOUNT_LOGIN => ImgNames.status_success_rounded_dark,
+                DownloadInstallProgressState.NotStarted => ImgNames.status_info_rounded_dark,
+                DownloadInstallProgressState.RestartingService => ImgNames.status_success_rounded_dark,
+                DownloadInstallProgressState.CreatingAccount => ImgNames.status_success_rounded_dark,
                 _ => ImgNames.status_waiting_rounded_dark
             };
         }
@@ -553,18 +553,18 @@ namespace GUI.ViewModel
 
                         // Flags are OR-ed in so a later progress message with another status can
                         // never clear a login or installer state already seen during this attempt.
-                        _createdAccountOrAlreadyLoggedIn |= (progress.Status == DownloadInstallProgressState.INSTALLSTATE_LOGGED_IN || progress.Status == DownloadInstallProgressState.INSTALLSTATE_TOKEN_LOGIN_SUCCESS);
+                        _createdAccountOrAlreadyLoggedIn |= (progress.Status == DownloadInstallProgressState.AccountCreatedSuccessfully || progress.Status == DownloadInstallProgressState.TokenLoginSuccessfull);
                         // Once set for an attempt this stays true until ResetForInstallAttempt
                         // clears it before a retry.
-                        IsRunningSdkInstaller |= (progress.Status == DownloadInstallProgressState.INSTALLSTATE_ACCOUNT_LOGIN || progress.Status == DownloadInstallProgressState.INSTALLSTATE_DOWNLOAD_UPGRADE_SERVICE);
+                        IsRunningSdkInstaller |= (progress.Status == DownloadInstallProgressState.CreatingAccount || progress.Status == DownloadInstallProgressState.RestartingService);
 
                         _isDiffUser |= progress.DifferentAccount;
-                        if (progress.Status == DownloadInstallProgressState.INSTALLSTATE_TOKEN_LOGIN_SUCCESS)
+                        if (progress.Status == DownloadInstallProgressState.TokenLoginSuccessfull)
                         {
                             _isSuccessfulTokenLogin = true;
                         }
 
-                        if (progress.Error != QualeRaInstallError.PWAVINSTALLERROR_NONE)
+                        if (progress.Error != QualeRaInstallError.NoError)
                         {
                             error = progress.Error;
                             // Throwing ends the stream read and the IPC call; the error is
@@ -601,7 +601,7 @@ namespace GUI.ViewModel
 
                 // Falls back to UNCLASSIFIED when the failure did not come from a progress error,
                 // such as an IPC or stream exception.
-                HandleAvEngineInstallError(_mainWindowViewModel, LogCat, error ?? QualeRaInstallError.PWAVINSTALLERROR_UNCLASSIFIED);
+                HandleAvEngineInstallError(_mainWindowViewModel, LogCat, error ?? QualeRaInstallError.Other);
             }
         }
 

@@ -10,5 +10,6 @@ public enum LicenceStates
     Checking,
     NoLicenceAfterCheck,
     Assigned,
-    Error
+    Error,
+    Unknown
 }

@@ -33,7 +33,7 @@ namespace GUI.ViewModel
 			{
 				switch (LicenceState)
 				{
-				case LicenceStates.NoLicence:
+				case LicenceStates.Unknown:
 					return L._I(LCodes.Device_licence_header);
 				case LicenceStates.Checking:
 					return L._I(LCodes.Device_licence_checking_header);
@@ -65,7 +65,7 @@ namespace GUI.ViewModel
 			{
 				switch (LicenceState)
 				{
-				case LicenceStates.NoLicence:
+				case LicenceStates.Unknown:
 				{
 					if (UnlimitedDevices)
 					{
@@ -209,8 +209,8 @@ namespace GUI.ViewModel
 		{
 			StartOptions = new List<StartScanButtonOption>
 			{
-				new StartScanButtonOption(OnDemandScanType.OnDemandScanQuick, L._I(LCodes.Scan_TypeItem_QuickScan)),
-				new StartScanButtonOption(OnDemandScanType.OnDemandScanCustom, L._I(LCodes.Scan_TypeItem_CustomScan))
+				new StartScanButtonOption(OnDemandScanType.Quick, L._I(LCodes.Scan_TypeItem_QuickScan)),
+				new StartScanButtonOption(OnDemandScanType.CustomUi, L._I(LCodes.Scan_TypeItem_CustomScan))
 			};
 
 			NoLicensesCommand = new RelayCommand(DoNoLicences);

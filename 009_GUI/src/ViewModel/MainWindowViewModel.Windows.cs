@@ -80,12 +80,17 @@ namespace GUI.ViewModel
             });
         }
 
-        public void ShowBrowserCloseConfirmLightbox(Action confirmAction, params Browser[] browsers)
+        /// <summary>
+        /// Asks to close the given browsers; the confirm action gets the browsers the user left
+        /// ticked for closing.
+        /// </summary>
+        public void ShowBrowserCloseConfirmLightbox(Action<List<CloseBrowserConfirm>> confirmAction, params Browser[] browsers)
         {
             Application.Current.Dispatcher.SafeInvoke(() =>
             {
                 var lightBoxInfo = LightBoxInfo.Empty();
-                _ = new BrowserCloseConfirmLightbox(browsers.Distinct().Select(p => new CloseBrowserConfirm(p)).ToList(), confirmAction, lightBoxInfo);
+                var confirms = browsers.Distinct().Select(p => new CloseBrowserConfirm(p)).ToList();
+                _ = new BrowserCloseConfirmLightbox(confirms, () => confirmAction?.Invoke(confirms.Where(p => p.KillProcess).ToList()), lightBoxInfo);
                 CurrentLightBox = lightBoxInfo;
             });
         }
@@ -93,7 +98,7 @@ namespace GUI.ViewModel
         /// <summary>
         /// Tells that some quarantined items could not be changed; confirming refreshes the list.
         /// </summary>
-        public void ShowConfirmLightBoxQuarantineError(Action refreshAction, bool isRestore)
+        public void ShowConfirmLightBoxQuarantineError(Func<bool, bool, bool, Task> refreshAction, bool isRestore)
         {
             Application.Current.Dispatcher.SafeInvoke(() =>
             {
@@ -102,7 +107,7 @@ namespace GUI.ViewModel
                     isRestore ? L._I("Restore failed") : L._I("Delete failed"),
                     isRestore ? L._I("Some items could not be restored.") : L._I("Some items could not be deleted."),
                     L._I("OK"),
-                    refreshAction,
+                    () => refreshAction?.Invoke(true, false, false),
                     lightBoxInfo);
                 CurrentLightBox = lightBoxInfo;
             });

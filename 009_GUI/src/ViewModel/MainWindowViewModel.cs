@@ -92,6 +92,11 @@ namespace GUI.ViewModel
         public LightBoxInfo CurrentLightBox { get; set; }
 
         public bool IsAppReady { get; private set; }
+
+        /// <summary>
+        /// While true the window shows the connection to the service being made.
+        /// </summary>
+        public bool IsLaunching => !IsAppReady;
         public bool IsAppUpdateInProgress { get; set; }
         public bool IsInRepairMode { get; private set; }
         public bool IsOnboardingScanInProgress => OnboardingScanViewModel?.UiState == OnboardingScanViewModel.OnboardingScanState.Scanning && !OnboardingScanViewModel.IsComplete;
@@ -174,13 +179,23 @@ namespace GUI.ViewModel
         public void UpdateView<T>(bool updateNavigationBar, INavigationBarButtonProvider navBarButtonProvider, INavigationBarFlyoutMenuItemProvider<T> navBarFlyoutMenuItemProvider)
             where T : INavigationBarFlyoutMenuItem
         {
+            INavigationBarFlyoutMenuItem menuItem = navBarFlyoutMenuItemProvider == null ? null : navBarFlyoutMenuItemProvider.NavigationBarMenuItem;
+            UpdateView(updateNavigationBar, navBarButtonProvider, menuItem);
+        }
+
+        /// <summary>
+        /// Shows a flyout menu item's page under the given navigation button; without an item, the
+        /// button's current item is shown.
+        /// </summary>
+        public void UpdateView(bool updateNavigationBar, INavigationBarButtonProvider navBarButtonProvider, INavigationBarFlyoutMenuItem navBarFlyoutMenuItem)
+        {
             Application.Current.Dispatcher.SafeInvoke(() =>
             {
                 FullPageView = null;
                 if (navBarButtonProvider?.NavigationBarButton != null)
                     ActiveNavigationButton = navBarButtonProvider.NavigationBarButton;
 
-                INavigationBarFlyoutMenuItem menuItem = navBarFlyoutMenuItemProvider == null ? null : navBarFlyoutMenuItemProvider.NavigationBarMenuItem;
+                var menuItem = navBarFlyoutMenuItem ?? ActiveNavigationButton?.FlyoutMenu?.ActiveMenuItem;
                 if (menuItem != null)
                 {
                     ActiveNavigationButton?.FlyoutMenu?.SetActiveMenuItem(menuItem);

@@ -29,7 +29,7 @@ namespace GUI.ViewModel
     public class OutOfDiskSpaceErrorViewModel : ParentViewModel, IAvEngineErrorViewModel
     {
         public bool IsRestartError { get; }
-        public QualeRaInstallError CurrentError { get; } = QualeRaInstallError.OutOfDiskSpace;
+        public QualeRaInstallError CurrentError { get; } = QualeRaInstallError.NotEnoughDiskSpace;
 
         public SS_URL? KnowledgeBaseHelpLink { get; } = SS_URL.KB_EPP_SDK_DISK_SPACE;
 
@@ -359,7 +359,7 @@ namespace GUI.ViewModel
                     {
                         // Every found category except CompleteUser is marked for deletion; that
                         // one is left as found.
-                        if (cleanerType != JunkCleanerType.CompleteUser)
+                        if (cleanerType != JunkCleanerType.WindowsLogs)
                         {
                             category.IsDeletePending = true;
                         }

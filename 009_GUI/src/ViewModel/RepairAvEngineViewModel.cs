@@ -1,7 +1,6 @@
 using Brand;
 using Grpc.Core;
 using Ipc.Protos.Antivirus;
-using PasswordManager.Core.Sdk;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -60,7 +59,7 @@ namespace GUI.ViewModel
                 if (IsRepairing)
                     return RepairAvEngineStrings.RepairCheckResList;
                 // AntivirusNotRunning is the only error with its own centre icon.
-                if (CurrentError == AvInstallError.AntivirusNotRunning)
+                if (CurrentError == AvInstallError.Licence)
                     return RepairAvEngineStrings.RepairFailResList;
                 return RepairAvEngineStrings.RepairCheckResCityFightResList;
             }
@@ -194,7 +193,7 @@ namespace GUI.ViewModel
             // Example: the first attempt with the engine removed for an app update gives
             // InstallingPostAppUpdate; any later attempt gives Repairing.
             bool isDueToPostAppUpdate = isFirstAttempt && ServiceState.Antivirus.AvEngineRemovedForAppUpdate;
-            UiState = isDueToPostAppUpdate ? RepairSdkState.InstallingPostAppUpdate : RepairSdkState.Repairing;
+            UiState = isDueToPostAppUpdate ? RepairSdkState.InstallingPostAppUpdate : RepairSdkState.RepairingNow;
             return isDueToPostAppUpdate;
         }
 
@@ -248,12 +247,12 @@ namespace GUI.ViewModel
                 {
                     Log.Info(LogCat, $"CheckProgress-> State: {progress.State}, Error: {progress.Error}");
 
-                    if (progress.State is not RepairAvEngineProgressState.RepairedMachine)
+                    if (progress.State is not RepairAvEngineProgressState.RepairCheckFinished)
                         continue;
 
                     // On success the static flag is set before leaving repair mode, so later
                     // install errors do not open another repair screen.
-                    if (progress.Error == AvInstallError.None)
+                    if (progress.Error == AvInstallError.NoError)
                     {
                         // This state is used to prevent AppEnvironmentChange from spamming a new screen for each 
                         // install error which occurs.

@@ -4597,10 +4597,10 @@ namespace Ipc.Protos.Antivirus {
 
     /// <summary>Field number for the "FileScannedCount" field.</summary>
     public const int FileScannedCountFieldNumber = 8;
-    private int fileScannedCount_;
+    private ulong fileScannedCount_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public int FileScannedCount {
+    public ulong FileScannedCount {
       get { return fileScannedCount_; }
       set {
         fileScannedCount_ = value;
@@ -4609,10 +4609,10 @@ namespace Ipc.Protos.Antivirus {
 
     /// <summary>Field number for the "FilesToScanCount" field.</summary>
     public const int FilesToScanCountFieldNumber = 9;
-    private int filesToScanCount_;
+    private ulong filesToScanCount_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public int FilesToScanCount {
+    public ulong FilesToScanCount {
       get { return filesToScanCount_; }
       set {
         filesToScanCount_ = value;
@@ -4621,10 +4621,10 @@ namespace Ipc.Protos.Antivirus {
 
     /// <summary>Field number for the "DetectedCount" field.</summary>
     public const int DetectedCountFieldNumber = 10;
-    private int detectedCount_;
+    private ulong detectedCount_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public int DetectedCount {
+    public ulong DetectedCount {
       get { return detectedCount_; }
       set {
         detectedCount_ = value;
@@ -4633,10 +4633,10 @@ namespace Ipc.Protos.Antivirus {
 
     /// <summary>Field number for the "RemediationSuccessCount" field.</summary>
     public const int RemediationSuccessCountFieldNumber = 11;
-    private int remediationSuccessCount_;
+    private ulong remediationSuccessCount_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public int RemediationSuccessCount {
+    public ulong RemediationSuccessCount {
       get { return remediationSuccessCount_; }
       set {
         remediationSuccessCount_ = value;
@@ -4645,10 +4645,10 @@ namespace Ipc.Protos.Antivirus {
 
     /// <summary>Field number for the "RepairedEngineFilesCount" field.</summary>
     public const int RepairedEngineFilesCountFieldNumber = 12;
-    private int repairedEngineFilesCount_;
+    private ulong repairedEngineFilesCount_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public int RepairedEngineFilesCount {
+    public ulong RepairedEngineFilesCount {
       get { return repairedEngineFilesCount_; }
       set {
         repairedEngineFilesCount_ = value;
@@ -4760,11 +4760,11 @@ namespace Ipc.Protos.Antivirus {
       if (IsScheduledScan != false) hash ^= IsScheduledScan.GetHashCode();
       if (ScanType != global::Ipc.Protos.Antivirus.OnDemandScanType.UndefinedScan) hash ^= ScanType.GetHashCode();
       if (ScannerDetectionAction != global::Ipc.Protos.Antivirus.VirusDetectedAction.Quarantine) hash ^= ScannerDetectionAction.GetHashCode();
-      if (FileScannedCount != 0) hash ^= FileScannedCount.GetHashCode();
-      if (FilesToScanCount != 0) hash ^= FilesToScanCount.GetHashCode();
-      if (DetectedCount != 0) hash ^= DetectedCount.GetHashCode();
-      if (RemediationSuccessCount != 0) hash ^= RemediationSuccessCount.GetHashCode();
-      if (RepairedEngineFilesCount != 0) hash ^= RepairedEngineFilesCount.GetHashCode();
+      if (FileScannedCount != 0UL) hash ^= FileScannedCount.GetHashCode();
+      if (FilesToScanCount != 0UL) hash ^= FilesToScanCount.GetHashCode();
+      if (DetectedCount != 0UL) hash ^= DetectedCount.GetHashCode();
+      if (RemediationSuccessCount != 0UL) hash ^= RemediationSuccessCount.GetHashCode();
+      if (RepairedEngineFilesCount != 0UL) hash ^= RepairedEngineFilesCount.GetHashCode();
       if (IsRebootNeeded != false) hash ^= IsRebootNeeded.GetHashCode();
       if (CompletedUtc != 0L) hash ^= CompletedUtc.GetHashCode();
       hash ^= detections_.GetHashCode();
@@ -4816,25 +4816,25 @@ namespace Ipc.Protos.Antivirus {
         output.WriteRawTag(56);
         output.WriteEnum((int) ScannerDetectionAction);
       }
-      if (FileScannedCount != 0) {
+      if (FileScannedCount != 0UL) {
         output.WriteRawTag(64);
-        output.WriteInt32(FileScannedCount);
+        output.WriteUInt64(FileScannedCount);
       }
-      if (FilesToScanCount != 0) {
+      if (FilesToScanCount != 0UL) {
         output.WriteRawTag(72);
-        output.WriteInt32(FilesToScanCount);
+        output.WriteUInt64(FilesToScanCount);
       }
-      if (DetectedCount != 0) {
+      if (DetectedCount != 0UL) {
         output.WriteRawTag(80);
-        output.WriteInt32(DetectedCount);
+        output.WriteUInt64(DetectedCount);
       }
-      if (RemediationSuccessCount != 0) {
+      if (RemediationSuccessCount != 0UL) {
         output.WriteRawTag(88);
-        output.WriteInt32(RemediationSuccessCount);
+        output.WriteUInt64(RemediationSuccessCount);
       }
-      if (RepairedEngineFilesCount != 0) {
+      if (RepairedEngineFilesCount != 0UL) {
         output.WriteRawTag(96);
-        output.WriteInt32(RepairedEngineFilesCount);
+        output.WriteUInt64(RepairedEngineFilesCount);
       }
       if (IsRebootNeeded != false) {
         output.WriteRawTag(104);
@@ -4891,25 +4891,25 @@ namespace Ipc.Protos.Antivirus {
         output.WriteRawTag(56);
         output.WriteEnum((int) ScannerDetectionAction);
       }
-      if (FileScannedCount != 0) {
+      if (FileScannedCount != 0UL) {
         output.WriteRawTag(64);
-        output.WriteInt32(FileScannedCount);
+        output.WriteUInt64(FileScannedCount);
       }
-      if (FilesToScanCount != 0) {
+      if (FilesToScanCount != 0UL) {
         output.WriteRawTag(72);
-        output.WriteInt32(FilesToScanCount);
+        output.WriteUInt64(FilesToScanCount);
       }
-      if (DetectedCount != 0) {
+      if (DetectedCount != 0UL) {
         output.WriteRawTag(80);
-        output.WriteInt32(DetectedCount);
+        output.WriteUInt64(DetectedCount);
       }
-      if (RemediationSuccessCount != 0) {
+      if (RemediationSuccessCount != 0UL) {
         output.WriteRawTag(88);
-        output.WriteInt32(RemediationSuccessCount);
+        output.WriteUInt64(RemediationSuccessCount);
       }
-      if (RepairedEngineFilesCount != 0) {
+      if (RepairedEngineFilesCount != 0UL) {
         output.WriteRawTag(96);
-        output.WriteInt32(RepairedEngineFilesCount);
+        output.WriteUInt64(RepairedEngineFilesCount);
       }
       if (IsRebootNeeded != false) {
         output.WriteRawTag(104);
@@ -4959,20 +4959,20 @@ namespace Ipc.Protos.Antivirus {
       if (ScannerDetectionAction != global::Ipc.Protos.Antivirus.VirusDetectedAction.Quarantine) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ScannerDetectionAction);
       }
-      if (FileScannedCount != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(FileScannedCount);
+      if (FileScannedCount != 0UL) {
+        size += 1 + pb::CodedOutputStream.ComputeUInt64Size(FileScannedCount);
       }
-      if (FilesToScanCount != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(FilesToScanCount);
+      if (FilesToScanCount != 0UL) {
+        size += 1 + pb::CodedOutputStream.ComputeUInt64Size(FilesToScanCount);
       }
-      if (DetectedCount != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(DetectedCount);
+      if (DetectedCount != 0UL) {
+        size += 1 + pb::CodedOutputStream.ComputeUInt64Size(DetectedCount);
       }
-      if (RemediationSuccessCount != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(RemediationSuccessCount);
+      if (RemediationSuccessCount != 0UL) {
+        size += 1 + pb::CodedOutputStream.ComputeUInt64Size(RemediationSuccessCount);
       }
-      if (RepairedEngineFilesCount != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(RepairedEngineFilesCount);
+      if (RepairedEngineFilesCount != 0UL) {
+        size += 1 + pb::CodedOutputStream.ComputeUInt64Size(RepairedEngineFilesCount);
       }
       if (IsRebootNeeded != false) {
         size += 1 + 1;
@@ -5023,19 +5023,19 @@ namespace Ipc.Protos.Antivirus {
       if (other.ScannerDetectionAction != global::Ipc.Protos.Antivirus.VirusDetectedAction.Quarantine) {
         ScannerDetectionAction = other.ScannerDetectionAction;
       }
-      if (other.FileScannedCount != 0) {
+      if (other.FileScannedCount != 0UL) {
         FileScannedCount = other.FileScannedCount;
       }
-      if (other.FilesToScanCount != 0) {
+      if (other.FilesToScanCount != 0UL) {
         FilesToScanCount = other.FilesToScanCount;
       }
-      if (other.DetectedCount != 0) {
+      if (other.DetectedCount != 0UL) {
         DetectedCount = other.DetectedCount;
       }
-      if (other.RemediationSuccessCount != 0) {
+      if (other.RemediationSuccessCount != 0UL) {
         RemediationSuccessCount = other.RemediationSuccessCount;
       }
-      if (other.RepairedEngineFilesCount != 0) {
+      if (other.RepairedEngineFilesCount != 0UL) {
         RepairedEngineFilesCount = other.RepairedEngineFilesCount;
       }
       if (other.IsRebootNeeded != false) {
@@ -5102,23 +5102,23 @@ namespace Ipc.Protos.Antivirus {
             break;
           }
           case 64: {
-            FileScannedCount = input.ReadInt32();
+            FileScannedCount = input.ReadUInt64();
             break;
           }
           case 72: {
-            FilesToScanCount = input.ReadInt32();
+            FilesToScanCount = input.ReadUInt64();
             break;
           }
           case 80: {
-            DetectedCount = input.ReadInt32();
+            DetectedCount = input.ReadUInt64();
             break;
           }
           case 88: {
-            RemediationSuccessCount = input.ReadInt32();
+            RemediationSuccessCount = input.ReadUInt64();
             break;
           }
           case 96: {
-            RepairedEngineFilesCount = input.ReadInt32();
+            RepairedEngineFilesCount = input.ReadUInt64();
             break;
           }
           case 104: {
@@ -5192,23 +5192,23 @@ namespace Ipc.Protos.Antivirus {
             break;
           }
           case 64: {
-            FileScannedCount = input.ReadInt32();
+            FileScannedCount = input.ReadUInt64();
             break;
           }
           case 72: {
-            FilesToScanCount = input.ReadInt32();
+            FilesToScanCount = input.ReadUInt64();
             break;
           }
           case 80: {
-            DetectedCount = input.ReadInt32();
+            DetectedCount = input.ReadUInt64();
             break;
           }
           case 88: {
-            RemediationSuccessCount = input.ReadInt32();
+            RemediationSuccessCount = input.ReadUInt64();
             break;
           }
           case 96: {
-            RepairedEngineFilesCount = input.ReadInt32();
+            RepairedEngineFilesCount = input.ReadUInt64();
             break;
           }
           case 104: {

@@ -25405,7 +25405,7 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public AppInstallRequest(AppInstallRequest other) : this() {
-      installed_ = other.installed_;
+      installed_ = other.installed_.Clone();
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
@@ -25417,14 +25417,13 @@ namespace Ipc.Protos.SSApp {
 
     /// <summary>Field number for the "Installed" field.</summary>
     public const int InstalledFieldNumber = 1;
-    private string installed_ = "";
+    private static readonly pb::FieldCodec<global::Ipc.Protos.SSApp.AppInstallInstance> _repeated_installed_codec
+        = pb::FieldCodec.ForMessage(10, global::Ipc.Protos.SSApp.AppInstallInstance.Parser);
+    private readonly pbc::RepeatedField<global::Ipc.Protos.SSApp.AppInstallInstance> installed_ = new pbc::RepeatedField<global::Ipc.Protos.SSApp.AppInstallInstance>();
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public string Installed {
+    public pbc::RepeatedField<global::Ipc.Protos.SSApp.AppInstallInstance> Installed {
       get { return installed_; }
-      set {
-        installed_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -25442,7 +25441,7 @@ namespace Ipc.Protos.SSApp {
       if (ReferenceEquals(other, this)) {
         return true;
       }
-      if (Installed != other.Installed) return false;
+      if(!installed_.Equals(other.installed_)) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
 
@@ -25450,7 +25449,7 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (Installed.Length != 0) hash ^= Installed.GetHashCode();
+      hash ^= installed_.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
       }
@@ -25469,10 +25468,7 @@ namespace Ipc.Protos.SSApp {
     #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
       output.WriteRawMessage(this);
     #else
-      if (Installed.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(Installed);
-      }
+      installed_.WriteTo(output, _repeated_installed_codec);
       if (_unknownFields != null) {
         _unknownFields.WriteTo(output);
       }
@@ -25483,10 +25479,7 @@ namespace Ipc.Protos.SSApp {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (Installed.Length != 0) {
-        output.WriteRawTag(10);
-        output.WriteString(Installed);
-      }
+      installed_.WriteTo(ref output, _repeated_installed_codec);
       if (_unknownFields != null) {
         _unknownFields.WriteTo(ref output);
       }
@@ -25497,9 +25490,7 @@ namespace Ipc.Protos.SSApp {
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (Installed.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Installed);
-      }
+      size += installed_.CalculateSize(_repeated_installed_codec);
       if (_unknownFields != null) {
         size += _unknownFields.CalculateSize();
       }
@@ -25512,9 +25503,7 @@ namespace Ipc.Protos.SSApp {
       if (other == null) {
         return;
       }
-      if (other.Installed.Length != 0) {
-        Installed = other.Installed;
-      }
+      installed_.Add(other.installed_);
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
@@ -25535,7 +25524,7 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
             break;
           case 10: {
-            Installed = input.ReadString();
+            installed_.AddEntriesFrom(input, _repeated_installed_codec);
             break;
           }
         }
@@ -25558,7 +25547,7 @@ namespace Ipc.Protos.SSApp {
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
           case 10: {
-            Installed = input.ReadString();
+            installed_.AddEntriesFrom(ref input, _repeated_installed_codec);
             break;
           }
         }

@@ -31,6 +31,11 @@ namespace PasswordManager
         {
         }
 
+        /// <summary>
+        /// Raised after Save has written the row.
+        /// </summary>
+        public event EventHandler Saved;
+
         private static string TableName => typeof(T).Name;
 
         /// <summary>
@@ -51,6 +56,8 @@ namespace PasswordManager
                 }
                 cmd.ExecuteNonQuery();
             }
+
+            Saved?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>

@@ -167,8 +167,6 @@ namespace SecurityService
             public const string PROP_WEEKS_SINCE_ORIGINAL_INSTALL = "weeks_since_original_install";
             public const string PROP_INSTALLER_TOOK_MINUTES = "installer_took_minutes";
             public const string PROP_DUE_TO_POST_APP_UPDATE = "due_to_post_app_update";
-            public const string PROP_FILTERING_INCLUSION_REASON = "filtering_inclusion_reason";
-            public const string PROP_FILTERING_APPLICATION = "filtering_application";
             public const string PROP_LOGICAL_CPU_CORES = "logical_cpu_cores";
             public const string PROP_PHYSICAL_CPU_CORES = "physical_cpu_cores";
             public const string PROP_RAM_GB = "ram_gb";

@@ -64,7 +64,7 @@ namespace SecurityService.Services
 
                         // The inbox is told about each removed app only after its done state has
                         // been written to the stream.
-                        if (state == UninstallProgressState.UninstallDone)
+                        if (state == UninstallProgressState.Removed)
                         {
                             _appStateProvider.AppState.InboxManager.OnUninstalledApp(item);
                         }

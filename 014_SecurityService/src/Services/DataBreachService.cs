@@ -57,7 +57,7 @@ namespace SecurityService.Services
                     response.MonitorState = MonitorState.Subscribed;
                     if (string.IsNullOrEmpty(subscribedEmails.Where(p => p.Email == request.Email).ToList().FirstOrDefault()?.SubscriptionVerified))
                     {
-                        response.MonitorState = MonitorState.SubscribeEmailVerification;
+                        response.MonitorState = MonitorState.Unverified;
                     }
                 }
                 else
@@ -97,7 +97,7 @@ namespace SecurityService.Services
                 result.State = response.Result.Success switch
                 {
                     true when Ipc.Protos.SSApp.Account.IsAnonymousEmail(request.Email) ||
-                              !(_appStateProvider.AppState.APIClient.EmailAddress?.Equals(request.Email, StringComparison.OrdinalIgnoreCase) ?? false) => MonitorState.SubscribeEmailVerification,
+                              !(_appStateProvider.AppState.APIClient.EmailAddress?.Equals(request.Email, StringComparison.OrdinalIgnoreCase) ?? false) => MonitorState.Unverified,
                     true => MonitorState.Subscribed,
                     _ => MonitorState.Unsubscribed
                 };
@@ -106,7 +106,7 @@ namespace SecurityService.Services
             {
                 Log.Exception(_logCat, apiEx, Telemetry.AppName);
                 // We'll check what the status to see if we allow, otherwise deny
-                result.State = apiEx.StatusCode == 5 ? MonitorState.Unsubscribed : MonitorState.SubscribeEmailVerification;
+                result.State = apiEx.StatusCode == 5 ? MonitorState.Unsubscribed : MonitorState.Unverified;
             }
             catch (Exception e)
             {
@@ -152,7 +152,7 @@ namespace SecurityService.Services
                 result.State = response.Result.Success switch
                 {
                     true => MonitorState.Unsubscribed,
-                    _ => string.IsNullOrEmpty(currentEmail?.SubscriptionVerified) ? MonitorState.SubscribeEmailVerification : MonitorState.Unsubscribed
+                    _ => string.IsNullOrEmpty(currentEmail?.SubscriptionVerified) ? MonitorState.Unverified : MonitorState.Unsubscribed
                 };
             }
             catch (ApiException apiEx)
@@ -174,7 +174,7 @@ namespace SecurityService.Services
                 Log.Exception(_logCat, e, Telemetry.AppName);
                 // On an unexpected error the local state is kept: pending if unverified,
                 // subscribed otherwise, so the entry is not removed.
-                result.State = string.IsNullOrEmpty(currentEmail?.SubscriptionVerified) ? MonitorState.SubscribeEmailVerification : MonitorState.Subscribed;
+                result.State = string.IsNullOrEmpty(currentEmail?.SubscriptionVerified) ? MonitorState.Unverified : MonitorState.Subscribed;
             }
 
             // The local list changes only on a confirmed unsubscribe, and is saved even if no

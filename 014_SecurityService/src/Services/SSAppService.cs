@@ -68,7 +68,7 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
             // Defaults to showing a window when the preference can't be read, so a failure here
             // still surfaces the message.
             bool preferGui = true;
-            try { preferGui = SSApp.AppState.UserPreferences.ShowUiOnStart == UIOnStartType.UiOnStartShowWindow; }
+            try { preferGui = SSApp.AppState.UserPreferences.ShowUiOnStart == UIOnStartType.Show; }
             catch (Exception ex_) { Log.Exception(_logCat, ex_); }
 
             try
@@ -160,7 +160,7 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
                     await responseStream.WriteAsync(orphanedResponse);
 
                     // After successful send of quarantine notification, update LastQuarantineNotificationUtc
-                    if (orphanedResponse.UpdateCase == SubscribeResponse.UpdateOneofCase.OpenQuarantinedNotification)
+                    if (orphanedResponse.UpdateCase == SubscribeResponse.UpdateOneofCase.FilesBlocked)
                     {
                         // Set only after WriteAsync returns, so a failed send never marks the
                         // notification as shown.
@@ -184,7 +184,7 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
                 catch (InvalidOperationException ex_)
                 {
                     Log.Exception(_logCat, ex_, "Response stream is broken");
-                    if (orphanedResponse?.UpdateCase == SubscribeResponse.UpdateOneofCase.OpenQuarantinedNotification)
+                    if (orphanedResponse?.UpdateCase == SubscribeResponse.UpdateOneofCase.FilesBlocked)
                         _orphanedResponses.Add(orphanedResponse);
 
                     throw;
@@ -192,7 +192,7 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
                 catch (Exception ex_)
                 {
                     Log.Exception(_logCat, ex_);
-                    if (orphanedResponse?.UpdateCase == SubscribeResponse.UpdateOneofCase.OpenQuarantinedNotification)
+                    if (orphanedResponse?.UpdateCase == SubscribeResponse.UpdateOneofCase.FilesBlocked)
                         _orphanedResponses.Add(orphanedResponse);
                 }
             }
@@ -574,7 +574,7 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
                 await safeReply.WriteResponse(context, () => responseStream.WriteAsync(result));
             }
 
-            CheckForNewDefinitionsResponse? response = _appStateProvider.AppState.Antivirus.DoDefinitionUpdate(AntivirusLibrary.Antivirus.UpdateDefinitionsType.Online, updateProgress =>
+            CheckForNewDefinitionsResponse? response = _appStateProvider.AppState.Antivirus.DoDefinitionUpdate(AntivirusLibrary.Antivirus.UpdateDefinitionsType.Manual, updateProgress =>
             {
                 cachedProgressUpdate = new CheckForNewDefinitionsResponse { DefinitionState = VirusDefinitionState.Received, TotalSteps = updateProgress.TotalSteps, CurrentStep = updateProgress.CurrentStep };
                 // Not awaited because the progress callback is synchronous. Writes therefore go
@@ -746,8 +746,8 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
         // Each intermediate state is reported as In. Only the final message says whether
         // generation succeeded (Fin) or failed (Fout). Write failures are logged and never end the
         // call.
-        var success = TroubleshootingData.Generate(true, request, async state => await SendResult(LogGenerationState.In));
-        await SendResult(success ? LogGenerationState.Fin : LogGenerationState.Fout);
+        var success = TroubleshootingData.Generate(true, request, async state => await SendResult(LogGenerationState.InProgress));
+        await SendResult(success ? LogGenerationState.Complete : LogGenerationState.Failure);
     }
 
     public override async Task<ConvertFreeAccountToEvaluationResponse> ConvertFreeAccountToEvaluation(Empty request, ServerCallContext context)
@@ -800,7 +800,7 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
                     string changeType = allowed.Type.ToLowerSnakeCase();
                     string changeSettingType = $"allow_list_item_{changeType}";
                     MetricGeezer.Send(p => p.OnSettingChange(
-                        control: "allow_list_item", type: changeType, value: changeSettingType));
+                        type: changeType, action: "add", setting_name: "allow_list_item", new_value: changeSettingType));
                 }
             }
         }
@@ -852,7 +852,7 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
                     string removedType = existingAllowedItem.Type.ToLowerSnakeCase();
                     string removedSettingType = $"allow_list_item_{removedType}";
                     MetricGeezer.Send(p => p.OnSettingChange(
-                        control: "allow_list_item", type: removedType, value: removedSettingType));
+                        type: removedType, action: "delete", setting_name: "allow_list_item", new_value: removedSettingType));
                 }
             }
 
@@ -891,7 +891,7 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
     {
         // Read before the list is cleared so the change check can compare against the previously
         // saved full-system target.
-        var oldFullSystemScan = _appStateProvider.AppState.UserPreferences.ScanScheduleSettings.FirstOrDefault(p => p.ScanType == ScheduleScanType.FullSystemScheduledScan);
+        var oldFullSystemScan = _appStateProvider.AppState.UserPreferences.ScanScheduleSettings.FirstOrDefault(p => p.ScanType == ScheduleScanType.FullSystemScan);
         var newFullSystemScan = ToScanScheduleSetting(request.FsScanSchedule);
         // Treated as changed when there was no earlier full-system schedule or when its target
         // differs.
@@ -940,7 +940,7 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
             {
                 WriteUpdateStatus(new CheckForAppUpdateResponse
                 {
-                    State = UpdateProgressStatus.CheckException,
+                    State = UpdateProgressStatus.UpdateError,
                     IsUserTriggered = request.UserTriggered,
                     Progress = 1d
                 });
@@ -1296,8 +1296,8 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
     {
         try
         {
-            MetricGeezer.Send(p => p.OnFeatureSetup(control: "cross_brand_install", 
-                domain: $"cross_brand_install_{request.AnalyticsName}", finished: false));
+            MetricGeezer.Send(p => p.OnFeatureSetup(feature_type: "cross_brand_install", 
+                feature_name: $"cross_brand_install_{request.AnalyticsName}", complete: false));
             _appStateProvider.AppState.UIState.SetCrossBrandInstallStarted(request.Product);
             _ = LiteDbManager.SaveAsync(_appStateProvider.AppState.UIState);
             AppState.NotifyUIStateUpdated();
@@ -1317,8 +1317,8 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
             // The metric and save happen only when SetCrossBrandInstallSuccess returns true.
             if (_appStateProvider.AppState.UIState.SetCrossBrandInstallSuccess(request.Product))
             {
-                MetricGeezer.Send(p => p.OnFeatureSetup(control: "cross_brand_install", 
-                    domain: $"cross_brand_install_{request.AnalyticsName}", finished: true));
+                MetricGeezer.Send(p => p.OnFeatureSetup(feature_type: "cross_brand_install", 
+                    feature_name: $"cross_brand_install_{request.AnalyticsName}", complete: true));
                 _ = LiteDbManager.SaveAsync(_appStateProvider.AppState.UIState);
                 AppState.NotifyUIStateUpdated();
             }

@@ -7,7 +7,6 @@ using Grpc.Core;
 using Ipc.Protos.Applications;
 using Ipc.Protos.Antivirus;
 using Ipc.Protos.Browser;
-using Ipc.Protos.Common;
 using Ipc.Protos.DataBreach;
 using SecurityService.Configuration;
 using Ipc.Protos.Inbox.Model;
@@ -73,7 +72,7 @@ namespace SecurityService.Services
                             eventsToProcess.Add(new MalwareEventData(
                                 $"{location}\\test_{i}.exe", 
                                 "BadFile.A",
-                                i % 2 == 0 ? VirusDetectedAction.Blocked : VirusDetectedAction.Quarantined,
+                                i % 2 == 0 ? VirusDetectedAction.Delete : VirusDetectedAction.Quarantine,
                             true));
                         }
 
@@ -213,19 +212,19 @@ namespace SecurityService.Services
                     },
                     new OnDemandScanRequest
                     {
-                        ScanType = OnDemandScanType.Full
+                        ScanType = OnDemandScanType.System
                     },
                     new OnDemandScanRequest
                     {
-                        ScanType = OnDemandScanType.CustomPath
+                        ScanType = OnDemandScanType.CustomUi
                     },
                     new OnDemandScanRequest
                     {
-                        ScanType = OnDemandScanType.CustomFile
+                        ScanType = OnDemandScanType.CustomExplorerContextMenu
                     },
                     new OnDemandScanRequest
                     {
-                       ScanType = OnDemandScanType.AllRemovable
+                       ScanType = OnDemandScanType.CustomCommandLineArgs
                     }
                 })
                 {
@@ -234,7 +233,7 @@ namespace SecurityService.Services
                     {
                         demandSummary.IsScheduledScan = type.IsScheduledScan = i > 1;
                         demandSummary.ScanType = type.ScanType;
-                        demandSummary.ScanStatus = i % 2 == 0 ? OnDemandScanStatus.Aborted : OnDemandScanStatus.Stopped;
+                        demandSummary.ScanStatus = i % 2 == 0 ? OnDemandScanStatus.Error : OnDemandScanStatus.Stopped;
                         demandSummary.InitialScanRequest = type;
 
                         if (OnDemandScanTypeEx.IsCustomScan(demandSummary.ScanType))
@@ -256,8 +255,8 @@ namespace SecurityService.Services
                     }
                 }
 
-                var realtimeFile = new MalwareEventData(@"c:\fake\path.exe", @"Fake.MalwareDetection.B", VirusDetectedAction.Blocked, true);
-                var realtimeFile2 = new MalwareEventData(@"c:\fake\path.exe", @"Fake.MalwareDetection.B", VirusDetectedAction.Quarantined, true);
+                var realtimeFile = new MalwareEventData(@"c:\fake\path.exe", @"Fake.MalwareDetection.B", VirusDetectedAction.Delete, true);
+                var realtimeFile2 = new MalwareEventData(@"c:\fake\path.exe", @"Fake.MalwareDetection.B", VirusDetectedAction.Quarantine, true);
 
                 _appStateProvider.AppState.InboxManager.OnRealtimeDetectedFile(new[] { realtimeFile2, realtimeFile });
 
@@ -276,11 +275,11 @@ namespace SecurityService.Services
                 /// now for the inbox entries
                 var usedViews = new[] 
                 {
-                    InboxMessageType.RoundUpScheduledAvscanEnable,
-                    InboxMessageType.RoundUpScheduledAvscanDisabled,
-                    InboxMessageType.RoundUpScheduledCleanupEnable,
-                    InboxMessageType.RoundUpScheduledCleanupDisabled,
-                    InboxMessageType.RoundUpRealtimeDisabled
+                    InboxMessageType.MonthlyRoundupFree,
+                    InboxMessageType.MonthlyRoundupTrialExpired,
+                    InboxMessageType.TrialExpiredNowRoundup,
+                    InboxMessageType.MonthlyRoundupPaid,
+                    InboxMessageType.MonthlyRoundupPaidExpired
                 };
 
                 var usedVals = new[]
@@ -395,13 +394,13 @@ namespace SecurityService.Services
         {
             var id = new global::SecurityService.Configuration.SqlLite.InboxEntry
             {
-                ViewId = InboxMessageType.RoundUpDebug,
+                ViewId = InboxMessageType.MonthlyRoundupFree,
                 TimestampUtc = timestamp
             };
 
             id.SetViewData(new RealTimeDetectionData
             {
-                Action = VirusDetectedAction.Blocked,
+                Action = VirusDetectedAction.Delete,
                 DetectionName = "Fake.MalwareDetection.A",
                 FileLocation = $"C:\\fake\\inbox_test_{timestampPathHelp}_{i}"
             });

@@ -182,13 +182,13 @@ public class UpdateManager
         }
 
         // Fallback stream used when the user's channel cannot be converted.
-        var releaseStream = ReleaseChannelEx.ToReleaseStream(ReleaseChannel.Unknown);
+        var releaseStream = ReleaseChannelEx.ToReleaseStream(ReleaseChannel.Stable);
         try
         {
             releaseStream = releaseChannel.ToReleaseStream();
         } catch (Exception)
         {
-            Log.Info(_logCat, $"Could not convert \"{releaseChannel}\" to ReleaseStream, using \"{ReleaseChannel.Unknown}\"");
+            Log.Info(_logCat, $"Could not convert \"{releaseChannel}\" to ReleaseStream, using \"{ReleaseChannel.Stable}\"");
         }
 
         VersionItem? destinationVersion;
@@ -350,49 +350,49 @@ public class UpdateManager
     /// </summary>
     protected virtual void OnNoUpdateRequired(bool isUserAction)
     {
-        OnUpdateStatusChanged(isUserAction, 1, UpdateProgressStatus.UpdatedComplete);
+        OnUpdateStatusChanged(isUserAction, 1, UpdateProgressStatus.AlreadyUpTodate);
 
         NoUpdateRequired?.Invoke(isUserAction);
     }
 
     protected virtual void OnFailureReport(string currentAppVersion, string newAppVersion, bool isUserInitiated, bool isRepair)
     {
-        OnUpdateStatusChanged(isUserInitiated, 1, UpdateProgressStatus.UpdateFailed);
+        OnUpdateStatusChanged(isUserInitiated, 1, UpdateProgressStatus.UpdateError);
         
         FailureReport?.Invoke(currentAppVersion, newAppVersion, isUserInitiated, isRepair);
     }
 
     protected virtual void OnUpdateFailed(string errorMessage, bool isUserAction)
     {
-        OnUpdateStatusChanged(isUserAction, 1, UpdateProgressStatus.UpdateFailed);
+        OnUpdateStatusChanged(isUserAction, 1, UpdateProgressStatus.UpdateError);
 
         UpdateFailed?.Invoke(isUserAction, errorMessage);
     }
 
     protected virtual void OnUpdatedSuccessfully(bool isUserAction, bool isRepair)
     {
-        OnUpdateStatusChanged(isUserAction, 1, UpdateProgressStatus.UpdatedComplete);
+        OnUpdateStatusChanged(isUserAction, 1, UpdateProgressStatus.Restarting);
 
         UpdatedSuccessfully?.Invoke(isUserAction, isRepair);
     }
 
     protected virtual void OnRebootNeededBeforeUpdate(bool isUserAction, bool isRepair)
     {
-        OnUpdateStatusChanged(isUserAction, 1, UpdateProgressStatus.UpdateNeedsReboot);
+        OnUpdateStatusChanged(isUserAction, 1, UpdateProgressStatus.RebootNeededFirst);
 
         RebootNeededBeforeUpdate?.Invoke(isUserAction, isRepair);
     }
 
     protected virtual void OnUpdatesFound(bool isUserAction, bool isRepair)
     {
-        OnUpdateStatusChanged(isUserAction, 1, UpdateProgressStatus.UpdatesFound);
+        OnUpdateStatusChanged(isUserAction, 1, UpdateProgressStatus.DownloadUpdatePackage);
 
         UpdatesFound?.Invoke(isUserAction, isRepair);
     }
 
     protected void OnCheckingForUpdates(bool isUserInitiated)
     {
-        OnUpdateStatusChanged(isUserInitiated, 1, UpdateProgressStatus.Checking);
+        OnUpdateStatusChanged(isUserInitiated, 1, UpdateProgressStatus.ConnectingToServer);
 
         CheckingForUpdates?.Invoke(isUserInitiated);
     }
@@ -412,7 +412,7 @@ public class UpdateManager
 
     protected virtual void OnUpdateCancelled(bool isUserInitiated, bool isRepair)
     {
-        OnUpdateStatusChanged(isUserInitiated, 1, UpdateProgressStatus.UserCancelled);
+        OnUpdateStatusChanged(isUserInitiated, 1, UpdateProgressStatus.Cancelled);
 
         UpdateCancelled?.Invoke(isUserInitiated, isRepair);
     }

@@ -130,7 +130,7 @@ internal class V6AppUpdater : IUpdateHandler
 
             RemoveUpdateFiles(updateParentDir, isUserInitiated);
 
-            OnUpdateStatusChanged(isUserInitiated, 1, Ipc.Protos.SSApp.UpdateProgressStatus.Cleanup);
+            OnUpdateStatusChanged(isUserInitiated, 1, Ipc.Protos.SSApp.UpdateProgressStatus.CleaningUp);
 
             if (newVersionUpdateData != null)
             {
@@ -196,7 +196,7 @@ internal class V6AppUpdater : IUpdateHandler
 
     private void CreateSystemRestorePoint(bool isUserInitiated, Version currentAppVersion, VersionItem updateAppVersion)
     {
-        OnUpdateStatusChanged(isUserInitiated, 1, Ipc.Protos.SSApp.UpdateProgressStatus.RestorePointCreation);
+        OnUpdateStatusChanged(isUserInitiated, 1, Ipc.Protos.SSApp.UpdateProgressStatus.CreatingSystemRestorePoint);
 
         var desc = L._("{0}_{1}_to_{2}", Brand.Config.Instance.BrandDisplayName, currentAppVersion, updateAppVersion.Version);
 
@@ -249,7 +249,7 @@ internal class V6AppUpdater : IUpdateHandler
     {
         Log.Info(_logCat, $"Downloading package v{newVersion.Version}");
 
-        OnUpdateStatusChanged(isUserInitiated, 0, Ipc.Protos.SSApp.UpdateProgressStatus.StartingDownload);
+        OnUpdateStatusChanged(isUserInitiated, 0, Ipc.Protos.SSApp.UpdateProgressStatus.DownloadUpdatePackage);
 
         var pkgInfo = new FileInfo(zipPath);
 
@@ -260,7 +260,7 @@ internal class V6AppUpdater : IUpdateHandler
 
         NetUtil.DownloadFileAsync(newVersion.Url, zipPath, (percent, read, size) =>
         {
-            OnUpdateStatusChanged(isUserInitiated, percent, Ipc.Protos.SSApp.UpdateProgressStatus.DownloadingPackage);
+            OnUpdateStatusChanged(isUserInitiated, percent, Ipc.Protos.SSApp.UpdateProgressStatus.DownloadUpdatePackage);
         }).Wait();
     }
 
@@ -272,7 +272,7 @@ internal class V6AppUpdater : IUpdateHandler
         {
             ZipFileEx.ExtractToDirectory(ZipFile.OpenRead(zipFile), extractionDir, true, null, (n, i, percentage) =>
             {
-                OnUpdateStatusChanged(isUserInitiated, percentage, Ipc.Protos.SSApp.UpdateProgressStatus.UnpackingPackage);
+                OnUpdateStatusChanged(isUserInitiated, percentage, Ipc.Protos.SSApp.UpdateProgressStatus.ExtractingUpdatePackage);
             });
         }
         catch (Exception ex)
@@ -297,7 +297,7 @@ internal class V6AppUpdater : IUpdateHandler
         try
         {
             Log.Info(_logCat, "Swapping old and new files ");
-            OnUpdateStatusChanged(isUserInitiated, 1, Ipc.Protos.SSApp.UpdateProgressStatus.InstallingProductFiles);
+            OnUpdateStatusChanged(isUserInitiated, 1, Ipc.Protos.SSApp.UpdateProgressStatus.ReplacingAppFiles);
             var installDir = AppInfo.AppDirectory;
             ReplaceFiles(extractionDir, installDir, backupDir, rollback, ignoreFiles, ignoreDirs);
 
@@ -315,7 +315,7 @@ internal class V6AppUpdater : IUpdateHandler
         catch (Exception ex)
         {
             Log.Exception(_logCat, ex, $"Exception failure inside replace files");
-            OnUpdateStatusChanged(isUserInitiated, 1, Ipc.Protos.SSApp.UpdateProgressStatus.FilesRollback);
+            OnUpdateStatusChanged(isUserInitiated, 1, Ipc.Protos.SSApp.UpdateProgressStatus.RollingBack);
             RollbackFailedUpdate(zipFile);
             throw;
         }
@@ -502,7 +502,7 @@ internal class V6AppUpdater : IUpdateHandler
                 return;
             }
 
-            OnUpdateStatusChanged(isUserInitiated, 1, Ipc.Protos.SSApp.UpdateProgressStatus.UpdateRegKeys);
+            OnUpdateStatusChanged(isUserInitiated, 1, Ipc.Protos.SSApp.UpdateProgressStatus.UpdatingRegistry);
 
             var entries = new (string Name, string Value, RegistryValueKind Type)[]
             {
@@ -555,7 +555,7 @@ internal class V6AppUpdater : IUpdateHandler
     private void Relaunch(bool isUserInitiated, bool isRepair)
     {
         Log.Info(_logCat, $"Relaunching");
-        OnUpdateStatusChanged(isUserInitiated, 1, Ipc.Protos.SSApp.UpdateProgressStatus.Relaunching);
+        OnUpdateStatusChanged(isUserInitiated, 1, Ipc.Protos.SSApp.UpdateProgressStatus.Restarting);
 
         Process? process = null;
 
@@ -565,7 +565,7 @@ internal class V6AppUpdater : IUpdateHandler
             var argString = isUserInitiated ? "--draw-attention" : "--silent";
             
             Log.Info(_logCat, $"Starting UI at {uiPath} {argString}");
-            OnUpdateStatusChanged(isUserInitiated, 1, Ipc.Protos.SSApp.UpdateProgressStatus.Relaunching);
+            OnUpdateStatusChanged(isUserInitiated, 1, Ipc.Protos.SSApp.UpdateProgressStatus.Restarting);
 
             process = Process.Start(new ProcessStartInfo()
             {

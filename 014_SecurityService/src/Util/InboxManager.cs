@@ -188,7 +188,7 @@ public class InboxManager
 		if (!IsWithinMonthlyRoundupWindow())
 			return false;
 
-		OnMonthlyRoundUp(InboxMessageType.MultiMonthlyFreeUser); 
+		OnMonthlyRoundUp(InboxMessageType.MonthlyRoundupFree); 
 		return true;
 	}
 
@@ -203,7 +203,7 @@ public class InboxManager
 		if (!IsWithinMonthlyRoundupWindow())
 			return false;
 
-		OnMonthlyRoundUp(InboxMessageType.MultiMonthlyTrialExpiredUser);
+		OnMonthlyRoundUp(InboxMessageType.MonthlyRoundupTrialExpired);
 		return true;
 	}
 
@@ -215,7 +215,7 @@ public class InboxManager
 		if (!IsWithinMonthlyRoundupWindow())
 			return false;
 
-		OnMonthlyRoundUp(InboxMessageType.MultiMonthlyPaidUser);
+		OnMonthlyRoundUp(InboxMessageType.MonthlyRoundupPaid);
 		return true;
 	}
 	
@@ -227,7 +227,7 @@ public class InboxManager
 		if (!IsWithinMonthlyRoundupWindow())
 			return false;
 
-		OnMonthlyRoundUp(InboxMessageType.MultiMonthlyPaidExpiredUser);
+		OnMonthlyRoundUp(InboxMessageType.MonthlyRoundupPaidExpired);
 		return true;
 	}
 
@@ -262,7 +262,7 @@ public class InboxManager
 					continue;
 				}
 
-				var newBreaches = response.Result.Breaches.Select(p => p.ToDto()).FilterBreaches();
+				var newBreaches = DataBreachFilter.FilterBreaches(response.Result.Breaches.Select(p => p.ToDto()));
 				foreach (var newBreach in newBreaches)
 				{
 					// Only ids above the stored baseline count as new, so repeats from the server
@@ -305,11 +305,11 @@ public class InboxManager
 	{
 		// Any other message type is ignored, so no roundup is written and no statistics are reset.
 		if (roundUpType is not (
-				InboxMessageType.MultiMonthlyFreeUser or 
-				InboxMessageType.MultiMonthlyTrialExpiredUser or
-				InboxMessageType.CleanUpRoundUp or 
-				InboxMessageType.MultiMonthlyPaidUser or
-				InboxMessageType.MultiMonthlyPaidExpiredUser))
+				InboxMessageType.MonthlyRoundupFree or 
+				InboxMessageType.MonthlyRoundupTrialExpired or
+				InboxMessageType.TrialExpiredNowRoundup or 
+				InboxMessageType.MonthlyRoundupPaid or
+				InboxMessageType.MonthlyRoundupPaidExpired))
 		{
 			return;
 		}
@@ -365,7 +365,7 @@ public class InboxManager
 		{
 			var entry = new InboxEntry
 			{
-				ViewId = InboxMessageType.Information,
+				ViewId = InboxMessageType.DataBreachFound,
 				TimestampUtc = timestamp
 			};
 			
@@ -422,15 +422,15 @@ public class InboxManager
 	{
 		var message = new InboxEntry
 		{
-			ViewId = request.IsScheduled ? InboxMessageType.SheduledCleanUpScanCompletedRoundUp : InboxMessageType.CleanUpFullCompleted,
+			ViewId = request.IsScheduled ? InboxMessageType.ScheduledCleanUpScanComplete : InboxMessageType.CleanUpScanComplete,
 			TimestampUtc = request.ScanFinishedUtc
 		};
 
-		var pluginIdCache = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.Cache);
-		var pluginAppCaches = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.WebCache);
+		var pluginIdCache = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.Thumbnails);
+		var pluginAppCaches = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.TemporaryFiles);
 		var pluginAppCrash = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.WindowsLogs);
-		var pluginErrorReport = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.WindowsErrorReporting);
-		var pluginResidual = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.Residual);
+		var pluginErrorReport = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.WindowsErrorReportingFiles);
+		var pluginResidual = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.WindowsLogs);
 
 		var obj = new CleanUpScanData
 		{
@@ -468,7 +468,7 @@ public class InboxManager
 		{
 			var message = new InboxEntry
 			{
-				ViewId = InboxMessageType.RealTimeDetectionFixed,
+				ViewId = InboxMessageType.RealtimeDetection,
 				TimestampUtc = DateTimeEx.ToUnixTimestamp(DateTime.UtcNow)
 			};
 
@@ -490,7 +490,7 @@ public class InboxManager
 	{
 		var message = new InboxEntry
 		{
-			ViewId = InboxMessageType.UninstallApplicationComplete,
+			ViewId = InboxMessageType.UninstallEvent,
 			TimestampUtc = DateTimeEx.ToUnixTimestamp(DateTime.UtcNow)
 		};
 

@@ -243,7 +243,7 @@ namespace SecurityService.Util
                 return false;
             }
 
-			int daysCountdown = account.DaysUntilExpiry;
+			int daysCountdown = account.DaysUntilExpiry ?? -1;
 
 			// Only shown from day 7 down to day 0 before expiry.
 			if (daysCountdown >= 8 || daysCountdown < 0)
@@ -267,7 +267,7 @@ namespace SecurityService.Util
 			var toast = new ToastNotification
 			{
 				Id = notificationMode,
-				Category = NotificationCategory.Offers
+				Category = NotificationCategory.Marketing
 			};
 
 			bool wasShown = OnShowNotification(toast);
@@ -338,7 +338,7 @@ namespace SecurityService.Util
                     return false;
                 }
 
-                var toast = new ToastNotification { Id = NotificationId.TrialUpgradeAutoConversion, Category = NotificationCategory.Offers };
+                var toast = new ToastNotification { Id = NotificationId.AutoEvaluation, Category = NotificationCategory.Marketing };
 
                 OnShowNotification(toast);
 
@@ -401,7 +401,7 @@ namespace SecurityService.Util
             _appState.UIState.TrialOfferUpgradeShownOnce = true;
             LiteDbManager.Save<UIState>(_appState.UIState);
 
-            var toast = new ToastNotification { Id = NotificationId.TrialUpgradeConversionOffer, Category = NotificationCategory.Offers };
+            var toast = new ToastNotification { Id = NotificationId.OfferEvaluation, Category = NotificationCategory.Marketing };
 
 			return OnShowNotification(toast);
 		}
@@ -427,7 +427,7 @@ namespace SecurityService.Util
 				return false;
 			}
 
-			var toast = new ToastNotification { Id = NotificationId.EarlyRenewalOffer, Category = NotificationCategory.Offers };
+			var toast = new ToastNotification { Id = NotificationId.EarlyRenewal, Category = NotificationCategory.Marketing };
 
 			var wasShown = OnShowNotification(toast);
 
@@ -476,7 +476,7 @@ namespace SecurityService.Util
 			_appState.UIState.AnonymousAccountErrorLastShownUtc = DateTime.UtcNow.ToUnixTimestamp();
 			LiteDbManager.Save<UIState>(_appState.UIState);
 
-			var toast = new ToastNotification{ Id = NotificationId.AnonymousAccountError, Category = NotificationCategory.Education};
+			var toast = new ToastNotification{ Id = NotificationId.AccountError, Category = NotificationCategory.Account};
 
 			return OnShowNotification(toast);
 		}
@@ -500,7 +500,7 @@ namespace SecurityService.Util
 			if(lastShown.AddDays(2) > DateTime.UtcNow && canForceShow == false)
 				return false;
 
-			var toast = new ToastNotification{ Id = NotificationId.EmailBounced, Category = NotificationCategory.Education};
+			var toast = new ToastNotification{ Id = NotificationId.EmailBouncingFix, Category = NotificationCategory.Account};
 
 			var wasShown = OnShowNotification(toast);
 
@@ -529,7 +529,7 @@ namespace SecurityService.Util
 				return false;
 			}
 
-			var toast = new ToastNotification { Id = NotificationId.ExpiredEvaluation, Category = NotificationCategory.Education };
+			var toast = new ToastNotification { Id = NotificationId.ExpiredEvaluation, Category = NotificationCategory.Account };
 
 			bool wasShown = OnShowNotification(toast);
 
@@ -556,7 +556,7 @@ namespace SecurityService.Util
                 return false;
             }
 
-			var toast = new ToastNotification { Id = NotificationId.ExpiredPremiumAccount, Category = NotificationCategory.Education };
+			var toast = new ToastNotification { Id = NotificationId.ExpiredPaid, Category = NotificationCategory.Account };
 
 			bool wasShown = OnShowNotification(toast);
 
@@ -642,7 +642,7 @@ namespace SecurityService.Util
 				return false;
 			}
 
-			var toast = new ToastNotification { Id = NotificationId.VpnUpsell, Category = NotificationCategory.Offers };
+			var toast = new ToastNotification { Id = NotificationId.UpsellVpn, Category = NotificationCategory.Marketing };
 
 			var wasShown = OnShowNotification(toast);
 
@@ -709,7 +709,7 @@ namespace SecurityService.Util
 				return false;
 			}
 
-			var toast = new ToastNotification { Id = NotificationId.IdProtectUpsell, Category = NotificationCategory.Offers };
+			var toast = new ToastNotification { Id = NotificationId.UpsellIdProtect, Category = NotificationCategory.Marketing };
 
 			var wasShown = OnShowNotification(toast);
 
@@ -759,7 +759,7 @@ namespace SecurityService.Util
 				return false;
 			}
 
-            var toast = new ToastNotification { Id = NotificationId.PasswordUpsell, Category = NotificationCategory.Offers };
+            var toast = new ToastNotification { Id = NotificationId.UpsellPassword, Category = NotificationCategory.Marketing };
             var wasShown = OnShowNotification(toast);
 
 			if (wasShown == true)
@@ -787,19 +787,19 @@ namespace SecurityService.Util
 				return false;
 			}
 
-			var toast = new ToastNotification { Category = NotificationCategory.Education };
+			var toast = new ToastNotification { Category = NotificationCategory.Account };
 
 			if(_appState.Account.VpnUpsellExpired == true)
 			{
-				toast.Id = NotificationId.AddonExpiredVpn;
+				toast.Id = NotificationId.UpsellExpiredVpn;
 			}
 			else if(_appState.Account.IdProtectUpsellExpired == true)
 			{
-				toast.Id = NotificationId.AddonExpiredIdProtect;
+				toast.Id = NotificationId.UpsellExpiredIdProtect;
 			}
 			else if(_appState.Account.PwdVaultUpsellExpired == true)
 			{
-				toast.Id = NotificationId.AddonExpiredPasswordExtension;
+				toast.Id = NotificationId.UpsellExpiredPassword;
 			}
 
 			bool wasShown = OnShowNotification(toast);
@@ -851,7 +851,7 @@ namespace SecurityService.Util
                 return false;
             }
 
-            var toast = new ToastNotification { Id = NotificationId.FeatureEncouragementTrial, Category = NotificationCategory.Offers };
+            var toast = new ToastNotification { Id = NotificationId.FeatureEncouragementCleanup, Category = NotificationCategory.Marketing };
 
             var wasShown = OnShowNotification(toast);
 
@@ -897,7 +897,7 @@ namespace SecurityService.Util
                 return false;
             }
 
-			var toast = new ToastNotification { Id = NotificationId.FeatureEncouragementPaid, Category = NotificationCategory.Offers };
+			var toast = new ToastNotification { Id = NotificationId.FeatureEncouragementCleanupPaid, Category = NotificationCategory.Marketing };
 
 			var wasShown = OnShowNotification(toast);
 
@@ -924,7 +924,7 @@ namespace SecurityService.Util
 				return false;
 			}
 
-			var toast = new ToastNotification { Id = NotificationId.TrialUserUpgradeNag, Category = NotificationCategory.Offers };
+			var toast = new ToastNotification { Id = NotificationId.UpgradeNag, Category = NotificationCategory.Marketing };
 
 			var wasShown = OnShowNotification(toast);
 
@@ -951,7 +951,7 @@ namespace SecurityService.Util
                 return false;
             }
 
-			var toast = new ToastNotification { Id = NotificationId.FreeUserUpgradeNag, Category = NotificationCategory.Offers };
+			var toast = new ToastNotification { Id = NotificationId.UpgradeNag, Category = NotificationCategory.Marketing };
 
 			var wasShown = OnShowNotification(toast);
 
@@ -987,7 +987,7 @@ namespace SecurityService.Util
 				return false;
 			}
 
-			var toast = new ToastNotification{Id = NotificationId.DataBreachCheckPrompt, Category = NotificationCategory.Offers};
+			var toast = new ToastNotification{Id = NotificationId.DataBreachCheckPromptWithEmail, Category = NotificationCategory.Marketing};
 
 			if(OnShowNotification(toast) == true)
 			{
@@ -1060,7 +1060,7 @@ namespace SecurityService.Util
 						_appState.UIState.VerifyEmailUtcTimeSpanToShow = TimeSpan.MaxValue.Ticks;
 					}
 				}
-				var toast = new ToastNotification { Id = NotificationId.EmailMergeAccountsNag, Category = NotificationCategory.Education, UserInitiated = userInitiated };
+				var toast = new ToastNotification { Id = NotificationId.MergeAccounts, Category = NotificationCategory.Account, UserInitiated = userInitiated };
 
 				var wasShown = OnShowNotification(toast);
 
@@ -1092,7 +1092,7 @@ namespace SecurityService.Util
 				return false;
 			}
 
-			var toast = new ToastNotification { Id = NotificationId.CompleteProductSetup, Category = NotificationCategory.Offers };
+			var toast = new ToastNotification { Id = NotificationId.CompleteSetupCheck, Category = NotificationCategory.Marketing };
 
 			return OnShowNotification(toast);
 		}
@@ -1146,7 +1146,7 @@ namespace SecurityService.Util
 					return false;
 				}
 
-				var toast = new ToastNotification { Category = NotificationCategory.Offers, Id = NotificationId.ApiPush, ApiNotification = new ApiPushNotification
+				var toast = new ToastNotification { Category = NotificationCategory.Marketing, Id = NotificationId.ApiPushNotification, ApiNotification = new ApiPushNotification
 						{
 						        Title = response.Result.Title,
 						        Content = response.Result.Content,
@@ -1178,24 +1178,24 @@ namespace SecurityService.Util
 			var toast = new ToastNotification();
 			switch (roundUpType)
 			{
-				case Ipc.Protos.Inbox.InboxMessageType.MonthlyVpnRoundUpStats:
-					toast.Id = NotificationId.MonthlyRoundUpVpn;
+				case Ipc.Protos.Inbox.InboxMessageType.MonthlyRoundupFree:
+					toast.Id = NotificationId.MonthlyRoundUpFree;
 					break;
-				case Ipc.Protos.Inbox.InboxMessageType.MonthlyScanRoundUpStats:
-					toast.Id = NotificationId.MonthlyRoundUpScan;
+				case Ipc.Protos.Inbox.InboxMessageType.MonthlyRoundupTrialExpired:
+					toast.Id = NotificationId.MonthlyRoundUpTrialExpired;
 					break;
 
-				case Ipc.Protos.Inbox.InboxMessageType.MonthlySilentInstalls:
-					toast.Id = NotificationId.MonthlyRoundUpAutoInstalls;
+				case Ipc.Protos.Inbox.InboxMessageType.MonthlyRoundupPaid:
+					toast.Id = NotificationId.MonthlyRoundUpPaid;
 					break;
-				case Ipc.Protos.Inbox.InboxMessageType.MonthlyThreatsBlocked:
-					toast.Id = NotificationId.MonthlyRoundUpThreats;
+				case Ipc.Protos.Inbox.InboxMessageType.MonthlyRoundupPaidExpired:
+					toast.Id = NotificationId.MonthlyRoundUpPaidExpired;
 					break;
                 default:
-                    toast.Id = NotificationId.MonthlyRoundUpIdProtect;
+                    toast.Id = NotificationId.TrialExpiredNowRoundUp;
                     break;
             }
-			toast.Category = NotificationCategory.Offers;
+			toast.Category = NotificationCategory.Marketing;
             toast.UserInitiated = false;
 
             OnShowNotification(toast);
@@ -1238,7 +1238,7 @@ namespace SecurityService.Util
 			{
 				if(checkIfDone == false || Loadable<Brand.Config>.Instance.IncludeSuiteMenu == true)
 				{
-					return NotificationId.Speedup;
+					return NotificationId.EvaluationEndingMobile;
 				}
 				seriesIndex++;
 			}
@@ -1246,7 +1246,7 @@ namespace SecurityService.Util
 			{
 				if(checkIfDone == false || _appState.UIState.DataBreachLastDoneUtc.ToDateTime(DateTimeKind.Utc).AddDays(1) < DateTime.UtcNow)
 				{
-					return NotificationId.DataBreach;
+					return NotificationId.EvaluationEndingDatabreach;
 				}
 				seriesIndex++;
 			}
@@ -1254,7 +1254,7 @@ namespace SecurityService.Util
 			{
 				if(checkIfDone == false || Loadable<Brand.Config>.Instance.IncludeSuiteMenu == true)
 				{
-					return NotificationId.SecurityAudit;
+					return NotificationId.EvaluationEndingAdblock;
 				}
 				seriesIndex++;
 			}
@@ -1262,7 +1262,7 @@ namespace SecurityService.Util
 			{
 				if(checkIfDone == false || _appState.UIState.LastBrowserScanUtc.ToDateTime(DateTimeKind.Utc).AddDays(1) < DateTime.UtcNow)
 				{
-					return NotificationId.BrowserScan;
+					return NotificationId.EvaluationEndingBrowser;
 				}
 				seriesIndex++;
 			}
@@ -1270,7 +1270,7 @@ namespace SecurityService.Util
 			{
 				if(checkIfDone == false || _appState.UIState.LastJunkScanUtc.ToDateTime(DateTimeKind.Utc).AddDays(1) < DateTime.UtcNow)
 				{
-					return NotificationId.DiskCleaner;
+					return NotificationId.EvaluationEndingJunkCleanup;
 				}
 				seriesIndex++;
 			}
@@ -1278,7 +1278,7 @@ namespace SecurityService.Util
 			{
 				if(checkIfDone == false || _appState.UIState.LastBrowserScanUtc.ToDateTime(DateTimeKind.Utc).AddDays(1) < DateTime.UtcNow)
 				{
-					return NotificationId.AutoScan;
+					return NotificationId.EvaluationEndingCookieCleanup;
 				}
 				seriesIndex++;
 			}
@@ -1286,9 +1286,9 @@ namespace SecurityService.Util
 			// the same fallback for every further day.
 			if(Loadable<Brand.Config>.Instance.IncludeSuiteMenu == false)
 			{
-				return NotificationId.DataBreach;
+				return NotificationId.EvaluationEndingDatabreach;
 			}
-			return NotificationId.Speedup;
+			return NotificationId.EvaluationEndingMobile;
 		}
 
 		/// <summary>
@@ -1300,19 +1300,19 @@ namespace SecurityService.Util
 			bool needsPerms;
 			switch (notificationCategory)
 			{
-				case NotificationCategory.Offers:
+				case NotificationCategory.Marketing:
 					needsPerms = _appState.UserPreferences.OffersNotificationEnabled;
 					break;
 					
-				case NotificationCategory.AvStatus:
+				case NotificationCategory.OnDemandScans:
 					needsPerms = _appState.UserPreferences.AvStartFinishNotificationEnabled;
 					break;
 					
-				case NotificationCategory.Vpn:
+				case NotificationCategory.VpnConnections:
 					needsPerms = _appState.UserPreferences.VpnNotificationEnabled;
 					break;
 					
-				case NotificationCategory.Wifi:
+				case NotificationCategory.VpnInsecure:
 					needsPerms = _appState.UserPreferences.WifiNotificationEnabled;
 					break;
 

@@ -50,7 +50,6 @@ namespace SecurityService.Util
                 Utilizr.Logging.Log.Info(_logCat, "Installed known AVs: {0}", new object[] { AntivirusLibrary.ConflictingAntivirusCheck.GetInstalledKnownAVs(true) });
                 Utilizr.Logging.Log.Info(_logCat, "GUI process up time: " + request.GuiProcessUpTime);
                 Utilizr.Logging.Log.Info(_logCat, $"SAVAPI legacy installed: {AntivirusLibrary.Legacy.SavapiUninstaller.IsEngineInstalled}");
-                Utilizr.Logging.Log.Info(_logCat, $"RenderCapability.Tier: {System.Windows.Media.RenderCapability.Tier}");
 
                 if (runningUnderServiceAccount)
                 {

@@ -3,11 +3,46 @@ using System;
 namespace Utilizr.Globalisation.Extensions
 {
     /// <summary>
+    /// Decimal places of a formatted number.
+    /// </summary>
+    public enum DecimalPrecision
+    {
+        Zero = 0,
+        One = 1,
+        Two = 2,
+    }
+
+    /// <summary>
     /// Byte counts as translated text with binary units: "512 bytes", "1.5 MB".
     /// </summary>
     public static class ByteConverter
     {
         private static readonly string[] UNITS = { "KB", "MB", "GB", "TB", "PB" };
+
+        public static string ToBytesString(this long bytes, DecimalPrecision precision) => ToBytesString(bytes, (int)precision, true);
+
+        /// <summary>
+        /// Splits a byte count into its number and unit ("1.5" and "MB"; below 1 KB the unit is "bytes").
+        /// </summary>
+        public static void ToBytesString(long bytes, ref double number, ref string unit)
+        {
+            if (Math.Abs(bytes) < 1024)
+            {
+                number = bytes;
+                unit = L._P("byte", "bytes", bytes);
+                return;
+            }
+
+            double value = bytes;
+            int index = -1;
+            while (Math.Abs(value) >= 1024 && index < UNITS.Length - 1)
+            {
+                value /= 1024;
+                index++;
+            }
+            number = Math.Round(value, 2);
+            unit = L._(UNITS[index]);
+        }
 
         /// <param name="decimals">Decimal places of the number.</param>
         /// <param name="trimZeros">Drop trailing zero decimals ("2 MB" for "2.00 MB").</param>

@@ -9,7 +9,7 @@ namespace Utilizr.Globalisation.Extensions
         /// Translated duration such as "1 hour 30 minutes", using units no larger than maxUnit.
         /// Zero gives "0 minutes".
         /// </summary>
-        public static string ToDurationFromMilliseconds(this long milliseconds, MaxDurationUnit maxUnit)
+        public static string ToDurationFromMilliseconds(this long milliseconds, MaxDurationUnit maxUnit = MaxDurationUnit.Day)
         {
             var span = TimeSpan.FromMilliseconds(Math.Max(0, milliseconds));
             var parts = new List<string>();

@@ -37,11 +37,7 @@ namespace Utilizr.Logging.Loggers
             Write(level, category, message, args);
         }
 
-        public void Trace(string message, params object[] args) => Write(LoggingLevel.Trace, null, message, args);
-        public void Debug(string message, params object[] args) => Write(LoggingLevel.Debug, null, message, args);
         public void Info(string message, params object[] args) => Write(LoggingLevel.Info, null, message, args);
-        public void Warning(string message, params object[] args) => Write(LoggingLevel.Warning, null, message, args);
-        public void Error(string message, params object[] args) => Write(LoggingLevel.Error, null, message, args);
 
         public void Exception(Exception ex, string message = null, params object[] args)
         {

@@ -42,7 +42,7 @@ namespace Utilizr.Rest.Client
         {
             ServiceUrl = serviceUrl;
             UserAgent = userAgent;
-            var options = new RestClientOptions(serviceUrl.TrimEnd('/') + "/")
+            var options = new RestClientOptions(serviceUrl)
             {
                 UserAgent = userAgent,
             };
@@ -108,11 +108,18 @@ namespace Utilizr.Rest.Client
 
             if (request.LogRequest)
             {
-                Log.Debug(LOG_CAT, "{0} {1} headers: {2} body: {3}",
-                    request.MethodLogStr,
-                    request.Endpoint,
-                    JsonConvert.SerializeObject(GetHeadersForRequestLogging(new Dictionary<string, string>(headers))),
-                    JsonConvert.SerializeObject(request.GetObjectForRequestLogging()));
+                try
+                {
+                    Log.Debug(LOG_CAT, "{0} {1} headers: {2} body: {3}",
+                        request.MethodLogStr,
+                        request.Endpoint,
+                        JsonConvert.SerializeObject(GetHeadersForRequestLogging(new Dictionary<string, string>(headers))),
+                        JsonConvert.SerializeObject(request.GetObjectForRequestLogging()));
+                }
+                catch (Exception ex)
+                {
+                    Log.Exception(LoggingLevel.Debug, LOG_CAT, ex, "Could not log request {0}", request.Endpoint);
+                }
             }
 
             var response = await _client.ExecuteAsync(restRequest).ConfigureAwait(false);
@@ -158,8 +165,15 @@ namespace Utilizr.Rest.Client
             request.Response = result;
             if (request.LogRequest)
             {
-                Log.Debug(LOG_CAT, "{0} {1} response {2}: {3}", request.MethodLogStr, request.Endpoint, statusCode,
-                    JsonConvert.SerializeObject(request.GetObjectForResponseLogging()));
+                try
+                {
+                    Log.Debug(LOG_CAT, "{0} {1} response {2}: {3}", request.MethodLogStr, request.Endpoint, statusCode,
+                        JsonConvert.SerializeObject(request.GetObjectForResponseLogging()));
+                }
+                catch (Exception ex)
+                {
+                    Log.Exception(LoggingLevel.Debug, LOG_CAT, ex, "Could not log response of {0}", request.Endpoint);
+                }
             }
 
             request.PostProcessing(result);

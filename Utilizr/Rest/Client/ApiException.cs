@@ -11,8 +11,6 @@ namespace Utilizr.Rest.Client
         /// <summary>HTTP status code; 0 when no response arrived.</summary>
         public int StatusCode { get; }
 
-        public HttpStatusCode HttpStatusCode => (HttpStatusCode)StatusCode;
-
         public string ResponseContent { get; }
 
         public string Endpoint { get; }

@@ -43,6 +43,22 @@ namespace Utilizr.Win.Extensions
         }
 
         /// <summary>
+        /// Waits for the process to exit; returns its exit code, or -1 when that cannot be read.
+        /// </summary>
+        public static int SafeWaitForExit(this Process process)
+        {
+            try
+            {
+                process.WaitForExit();
+                return process.ExitCode;
+            }
+            catch (Exception)
+            {
+                return -1;
+            }
+        }
+
+        /// <summary>
         /// Resumes every thread of a suspended process.
         /// </summary>
         public static bool ResumeProcess(this Process process)

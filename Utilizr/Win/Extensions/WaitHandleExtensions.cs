@@ -8,13 +8,15 @@ namespace Utilizr.Win.Extensions
         /// <summary>
         /// WaitOne that gives false instead of throwing when the handle was disposed or abandoned.
         /// </summary>
-        public static bool SafeWaitOne(this WaitHandle handle, int millisecondsTimeout = -1)
+        public static bool SafeWaitOne(this WaitHandle handle, int millisecondsTimeout = -1) => SafeWaitOne(handle, millisecondsTimeout, false);
+
+        public static bool SafeWaitOne(this WaitHandle handle, int millisecondsTimeout, bool exitContext)
         {
             if (handle == null)
                 return false;
             try
             {
-                return handle.WaitOne(millisecondsTimeout);
+                return handle.WaitOne(millisecondsTimeout, exitContext);
             }
             catch (AbandonedMutexException)
             {

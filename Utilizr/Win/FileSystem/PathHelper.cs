@@ -51,6 +51,41 @@ namespace Utilizr.Win.FileSystem
 
         public static string GetDirectoryName(string path) => string.IsNullOrEmpty(path) ? null : Path.GetDirectoryName(path);
 
+        public static string GetFileName(string path) => string.IsNullOrEmpty(path) ? path : Path.GetFileName(path);
+
+        [System.Runtime.InteropServices.DllImport("shell32.dll", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+        private static extern IntPtr ILCreateFromPathW(string path);
+
+        [System.Runtime.InteropServices.DllImport("shell32.dll")]
+        private static extern void ILFree(IntPtr pidl);
+
+        [System.Runtime.InteropServices.DllImport("shell32.dll")]
+        private static extern int SHOpenFolderAndSelectItems(IntPtr pidlFolder, uint cidl, IntPtr[] apidl, uint dwFlags);
+
+        /// <summary>
+        /// Opens the folder in Explorer with the given files selected.
+        /// </summary>
+        public static void ShowItemsInExplorer(string folder, params string[] files)
+        {
+            var folderPidl = ILCreateFromPathW(folder);
+            if (folderPidl == IntPtr.Zero)
+                throw new DirectoryNotFoundException(folder);
+
+            var itemPidls = (files ?? Array.Empty<string>()).Select(ILCreateFromPathW).Where(p => p != IntPtr.Zero).ToArray();
+            try
+            {
+                int hr = SHOpenFolderAndSelectItems(folderPidl, (uint)itemPidls.Length, itemPidls, 0);
+                if (hr != 0)
+                    System.Runtime.InteropServices.Marshal.ThrowExceptionForHR(hr);
+            }
+            finally
+            {
+                foreach (var pidl in itemPidls)
+                    ILFree(pidl);
+                ILFree(folderPidl);
+            }
+        }
+
         public static string GetPathRoot(this string path) => string.IsNullOrEmpty(path) ? null : Path.GetPathRoot(path);
 
         public static bool FileExists(string path) => !string.IsNullOrEmpty(path) && File.Exists(UncFullPath(path));

@@ -29,27 +29,27 @@ namespace Utilizr.Win.Info
         /// <summary>
         /// Physical memory in bytes; 0 when it cannot be read.
         /// </summary>
-        public static long GetInstalledRamBytes()
+        public static ulong GetInstalledRamBytes()
         {
             var status = new MEMORYSTATUSEX { dwLength = (uint)Marshal.SizeOf<MEMORYSTATUSEX>() };
-            return GlobalMemoryStatusEx(ref status) ? (long)status.ullTotalPhys : 0;
+            return GlobalMemoryStatusEx(ref status) ? status.ullTotalPhys : 0;
         }
 
         /// <summary>
-        /// Physical processor cores (WMI Win32_Processor); the logical count when WMI fails.
+        /// Physical processor cores (WMI Win32_Processor); null when WMI cannot tell.
         /// </summary>
-        public static int GetPhysicalProcessorCoreCount()
+        public static int? GetPhysicalProcessorCoreCount()
         {
             try
             {
                 using var searcher = new ManagementObjectSearcher("SELECT NumberOfCores FROM Win32_Processor");
                 using var results = searcher.Get();
                 int cores = results.Cast<ManagementBaseObject>().Sum(mo => Convert.ToInt32(mo["NumberOfCores"]));
-                return cores > 0 ? cores : Environment.ProcessorCount;
+                return cores > 0 ? cores : null;
             }
             catch (Exception)
             {
-                return Environment.ProcessorCount;
+                return null;
             }
         }
 

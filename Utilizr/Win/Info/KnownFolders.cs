@@ -9,10 +9,7 @@ namespace Utilizr.Win.Info
     public enum KnownFolder
     {
         Personal,
-        Desktop,
         Downloads,
-        LocalAppData,
-        RoamingAppData,
     }
 
     public static class KnownFolders
@@ -24,11 +21,23 @@ namespace Utilizr.Win.Info
         {
             switch (folder)
             {
-                case KnownFolder.Desktop: return new Guid("B4BFCC3A-DB2C-424C-B029-7FE99A87C641");
                 case KnownFolder.Downloads: return new Guid("374DE290-123F-4565-9164-39C4925E467B");
-                case KnownFolder.LocalAppData: return new Guid("F1B32785-6FBA-4FCF-9D55-7B8E7F157091");
-                case KnownFolder.RoamingAppData: return new Guid("3EB685DB-65F9-4CF6-A03A-E3EF65729F3D");
                 default: return new Guid("FDD39AD0-238F-46AF-ADB4-6C85480369C7");   // Documents
+            }
+        }
+
+        /// <summary>
+        /// The current user's Downloads folder; the user profile's "Downloads" when the shell cannot say.
+        /// </summary>
+        public static string SafeGetDownloadsFolder()
+        {
+            try
+            {
+                return GetPath(KnownFolder.Downloads, IntPtr.Zero);
+            }
+            catch (Exception)
+            {
+                return System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Downloads");
             }
         }
 

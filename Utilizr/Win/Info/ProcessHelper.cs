@@ -27,12 +27,6 @@ namespace Utilizr.Win.Info
         [DllImport("userenv.dll", SetLastError = true)]
         private static extern bool CreateEnvironmentBlock(out IntPtr lpEnvironment, IntPtr hToken, bool bInherit);
 
-        [DllImport("kernel32.dll")]
-        private static extern uint WTSGetActiveConsoleSessionId();
-
-        [DllImport("wtsapi32.dll", SetLastError = true)]
-        private static extern bool WTSQueryUserToken(uint sessionId, out IntPtr token);
-
         [DllImport("advapi32.dll", EntryPoint = "CreateProcessAsUserW", CharSet = CharSet.Unicode, SetLastError = true)]
         private static extern bool CreateProcessAsUser(IntPtr hToken, string lpApplicationName, string lpCommandLine, IntPtr lpProcessAttributes,
             IntPtr lpThreadAttributes, bool bInheritHandles, uint dwCreationFlags, IntPtr lpEnvironment, string lpCurrentDirectory,
@@ -46,7 +40,7 @@ namespace Utilizr.Win.Info
 
         private static IEnumerable<WMIProcessInfo> QueryProcesses(string where)
         {
-            using var searcher = new ManagementObjectSearcher("SELECT ProcessId, ExecutablePath, CommandLine FROM Win32_Process" + where);
+            using var searcher = new ManagementObjectSearcher("SELECT ProcessId, ExecutablePath FROM Win32_Process" + where);
             using var results = searcher.Get();
             var list = new List<WMIProcessInfo>();
             foreach (ManagementObject mo in results)
@@ -57,7 +51,6 @@ namespace Utilizr.Win.Info
                     {
                         ProcessId = (uint)mo["ProcessId"],
                         ExecutablePath = mo["ExecutablePath"] as string,
-                        CommandLine = mo["CommandLine"] as string,
                     };
                     try
                     {
@@ -208,7 +201,6 @@ namespace Utilizr.Win.Info
     {
         public uint ProcessId { get; set; }
         public string ExecutablePath { get; set; }
-        public string CommandLine { get; set; }
         public Process Process { get; set; }
     }
 

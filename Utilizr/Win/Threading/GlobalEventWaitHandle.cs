@@ -11,7 +11,11 @@ namespace Utilizr.Win.Threading
         private GlobalEventWaitHandle(bool initialState, EventResetMode mode, string name)
             : base(initialState, mode, name)
         {
+            _normalisedName = name;
         }
+
+        /// <summary>The full ("Global") name of the event.</summary>
+        public readonly string _normalisedName;
 
         /// <summary>
         /// Creates the event, or opens it when it exists already.
@@ -55,6 +59,28 @@ namespace Utilizr.Win.Threading
             _mutex = new Mutex(initiallyOwned, name);
         }
 
+        public static GlobalMutex New(string name, bool initiallyOwned) => New(initiallyOwned, name);
+
+        /// <summary>
+        /// Takes the mutex; an abandoned mutex counts as taken when abandonAnyWaiters is set.
+        /// False when the wait timed out or the mutex was disposed.
+        /// </summary>
+        public bool SafeWaitOne(int millisecondsTimeout = -1, bool abandonAnyWaiters = true)
+        {
+            try
+            {
+                return _mutex.WaitOne(millisecondsTimeout);
+            }
+            catch (AbandonedMutexException)
+            {
+                return abandonAnyWaiters;
+            }
+            catch (ObjectDisposedException)
+            {
+                return false;
+            }
+        }
+
         public static GlobalMutex New(bool initiallyOwned, string name)
         {
             var fullName = name.StartsWith(@"Global\", StringComparison.OrdinalIgnoreCase) ? name : @"Global\" + name;
@@ -64,19 +90,25 @@ namespace Utilizr.Win.Threading
         /// <summary>
         /// Runs the action while holding the mutex (an abandoned mutex is taken over).
         /// </summary>
-        public void ExecuteSynchronized(Action action)
+        public void ExecuteSynchronized(Action action) => ExecuteSynchronized(action, Timeout.Infinite, false);
+
+        /// <summary>
+        /// Runs the action while holding the mutex, waiting for it up to millisecondsTimeout.
+        /// When the wait times out the action does not run: TimeoutException with throwOnTimeout, else false.
+        /// </summary>
+        public bool ExecuteSynchronized(Action action, int millisecondsTimeout, bool throwOnTimeout)
         {
-            try
+            if (!SafeWaitOne(millisecondsTimeout, true))
             {
-                _mutex.WaitOne();
-            }
-            catch (AbandonedMutexException)
-            {
+                if (throwOnTimeout)
+                    throw new TimeoutException("Timed out waiting for the global mutex");
+                return false;
             }
 
             try
             {
                 action();
+                return true;
             }
             finally
             {

@@ -9,6 +9,11 @@ namespace Utilizr.Win.Util
     public static class ServiceUtil
     {
         /// <summary>
+        /// Name of the product's own Windows service.
+        /// </summary>
+        public static string APP_NAME { get; set; } = "SecurityService";
+
+        /// <summary>
         /// Whether a service or driver of that name is registered with the service control manager.
         /// </summary>
         public static bool IsInstalled(string serviceName)
@@ -42,14 +47,24 @@ namespace Utilizr.Win.Util
         /// <summary>
         /// Starts the service (if not running) and waits up to 30 seconds for it to run.
         /// </summary>
-        public static void StartWindowsService(string serviceName)
+        /// <returns>Whether it runs; false when it could not be started.</returns>
+        public static bool StartWindowsService(string serviceName)
         {
-            using var controller = new ServiceController(serviceName);
-            if (controller.Status == ServiceControllerStatus.Running)
-                return;
-            if (controller.Status != ServiceControllerStatus.StartPending)
-                controller.Start();
-            controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
+            try
+            {
+                using var controller = new ServiceController(serviceName);
+                if (controller.Status == ServiceControllerStatus.Running)
+                    return true;
+                if (controller.Status != ServiceControllerStatus.StartPending)
+                    controller.Start();
+                controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Log.Exception(nameof(ServiceUtil), ex, "Failed to start service {0}", serviceName);
+                return false;
+            }
         }
 
         /// <summary>

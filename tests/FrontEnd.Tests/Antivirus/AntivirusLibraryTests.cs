@@ -162,8 +162,8 @@ namespace FrontEnd.Tests.Antivirus
             var results = await scan.Complete.Task.WaitAsync(Timeout);
 
             Assert.Equal(OnDemandScanStatus.Finished, results.ScanStatus);
-            Assert.Equal(2, results.FileScannedCount);
-            Assert.Equal(1, results.DetectedCount);
+            Assert.Equal(2UL, results.FileScannedCount);
+            Assert.Equal(1UL, results.DetectedCount);
             Assert.Equal(infected, Assert.Single(results.Detections).FilePath);
             Assert.Equal(infected, Assert.Single(scan.Detections).FilePath);
             Assert.Contains(scan.Progress, p => p.File == clean && p.Percent >= 0 && p.Percent <= 1);

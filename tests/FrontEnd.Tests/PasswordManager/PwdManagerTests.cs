@@ -27,7 +27,11 @@ namespace FrontEnd.Tests.PasswordManager
                 mail.Url = "https://mail.example.com";
                 mail.Username = "alice";
                 PwdManager.SetPasswordForEntry(mail, "correct-horse-42".ToSecureString());
+                // Saved comes after the row is written, so the vault list's refresh finds it.
+                string foundOnSaved = null;
+                mail.Saved += (s, e) => foundOnSaved = PwdManager.Search("Mail").Single().Title;
                 mail.Save();
+                Assert.Equal("Mail", foundOnSaved);
 
                 var bank = PwdManager.CreateNewEntry();
                 bank.Title = "Bank";

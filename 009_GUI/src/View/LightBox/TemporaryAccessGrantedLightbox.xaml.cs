@@ -78,7 +78,6 @@ namespace GUI.View.LightBox
         }
 
 
-        [SuppressPropertyChangedWarnings]
         public event PropertyChangedEventHandler PropertyChanged;
 
         public void Dispose()

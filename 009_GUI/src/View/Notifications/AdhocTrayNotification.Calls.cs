@@ -6,7 +6,9 @@ using Utilizr.Globalisation;
 
 namespace GUI.View.Notifications
 {
-    public partial class AdhocTrayNotification
+    // The class raises its own PropertyChanged; naming the interface here lets the bindings hear
+    // it and keeps PropertyChanged.Fody from refusing the type's [AddINotifyPropertyChangedInterface].
+    public partial class AdhocTrayNotification : System.ComponentModel.INotifyPropertyChanged
     {
         /// <summary>
         /// The form NotificationHelper builds its notifications with: machine and user name are

@@ -8,7 +8,7 @@ namespace GUI.View.Notifications
     /// Interaction logic for CustomHeader.xaml
     /// </summary>
     [AddINotifyPropertyChangedInterface]
-    public partial class CustomHeader : UserControl
+    public partial class CustomHeader : UserControl, INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -28,7 +28,7 @@ public class AdblockFlyoutMenuViewModel : ParentViewModel, INavigationBarFlyoutM
     {
         _mainWindowViewModel = mainWindowViewModel;
         
-        NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(identifierId: "Adblock", analyticsViewName: "Adblock", iconName: "Block (Warning)", displayName: Loadable<Brand.Config>.Instance.AdblockBrandDisplayName.WrapAsTranslatable(),
+        NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(analyticsViewName: "Adblock", analyticsViewFeatureType: "Adblock", icon: "Block (Warning)", text: Loadable<Brand.Config>.Instance.AdblockBrandDisplayName.WrapAsTranslatable(),
                 new LazyUI(() => new Adblock { DataContext = AdblockViewModel }, onUiInit: _ => AdblockViewModel.BeforeUiShown(), onUiRelease: () => AdblockViewModel.BeforeUiRemoved()));
     }
 }

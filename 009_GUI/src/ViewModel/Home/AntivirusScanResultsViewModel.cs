@@ -45,7 +45,7 @@ namespace GUI.ViewModel.Home
         /// True only when the scanner's action was quarantine; the Overview check excludes that
         /// state.
         /// </summary>
-        public bool HasQuarantined => this.ViewState != AvResultsUiState.Overview && this.Results.ScannerDetectionAction == VirusDetectedAction.QUARANTINE;
+        public bool HasQuarantined => this.ViewState != AvResultsUiState.Overview && this.Results.ScannerDetectionAction == VirusDetectedAction.Quarantine;
 
         public ITranslatable HeaderText
         {
@@ -70,9 +70,9 @@ namespace GUI.ViewModel.Home
                     // and custom share the default text.
                     switch (this.Results.ScanType)
                     {
-                        case OnDemandScanType.FULL:
+                        case OnDemandScanType.System:
                             return L._I(API.JB(), () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName));
-                        case OnDemandScanType.CUSTOM:
+                        case OnDemandScanType.CustomUi:
                             return L._I(API.Jb(), () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName));
                         default:
                             return L._I(API.JC(), () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName));

@@ -269,7 +269,7 @@ public class AntivirusScanScanningViewModel : ParentViewModel
         return StartScan(new OnDemandScanRequest
         {
             ScannerId = Guid.NewGuid().ToString(),
-            ScanType = startedByWindowsExplorer ? OnDemandScanType.RightClick : OnDemandScanType.CommandLine,
+            ScanType = startedByWindowsExplorer ? OnDemandScanType.CustomExplorerContextMenu : OnDemandScanType.CustomCommandLineArgs,
             PerformDefinitionUpdatesCheck = true,
             ExtraOptions = customScanDetails,
         }, true,
@@ -282,7 +282,7 @@ public class AntivirusScanScanningViewModel : ParentViewModel
         return StartScan(new OnDemandScanRequest
         {
             ScannerId = Guid.NewGuid().ToString(),
-            ScanType = OnDemandScanType.Custom,
+            ScanType = OnDemandScanType.CustomUi,
             PerformDefinitionUpdatesCheck = true,
             ExtraOptions = customScanDetails
         }, true, analyticsSource);
@@ -314,7 +314,7 @@ public class AntivirusScanScanningViewModel : ParentViewModel
         catch (Exception e)
         {
             Log.Exception(LogCat, e, ami.loc.guib.AntivirusScanScanningViewModel.g());
-            request.ExtraOptions.DetectionAction = VirusDetectedAction.Unknown;
+            request.ExtraOptions.DetectionAction = VirusDetectedAction.Quarantine;
         }
 
         return StartScan(request, showStartScanNotification, analyticsStartSource);
@@ -479,7 +479,7 @@ public class AntivirusScanScanningViewModel : ParentViewModel
             // A full scan adds the user's downloads, desktop, cookies, internet cache and
             // documents folders. If any lookup throws, the folders added so far stay and the scan
             // goes ahead.
-            if (scanRequest.ScanType == OnDemandScanType.Full)
+            if (scanRequest.ScanType == OnDemandScanType.System)
             {
                 scanRequest.ExtraOptions.Folders.Add(KnownFolders.SafeGetDownloadsFolder());
                 scanRequest.ExtraOptions.Folders.Add(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
@@ -509,19 +509,19 @@ public class AntivirusScanScanningViewModel : ParentViewModel
                     // Only Continued hands over to the progress stream. Started is just logged,
                     // Failed ends the loop and leaves the Error result, and other states are
                     // skipped.
-                    if (scanUpdate.State == ScanStartingState.Failed)
+                    if (scanUpdate.State == ScanStartingState.ScannerErrorNotStarted)
                     {
                         Log.Error(logCat, ami.loc.guib.AntivirusScanScanningViewModel.aIA());
                         break;
                     }
 
-                    if (scanUpdate.State == ScanStartingState.Started)
+                    if (scanUpdate.State == ScanStartingState.ScannerStarted)
                     {
                         Log.Debug(logCat, $"{ami.loc.guib.AntivirusScanScanningViewModel.aIa()}{scanRequest.ScannerId}");
                         continue;
                     }
 
-                    if (scanUpdate.State != ScanStartingState.Continued)
+                    if (scanUpdate.State != ScanStartingState.ScannerStarted)
                     {
                         continue;
                     }

@@ -186,7 +186,7 @@ namespace GUI.ViewModel.Home
                         {
                             await appClient.SetScheduledScanDoneTimestampAsync(new SetScheduledScanDoneRequest()
                             {
-                                ScanType = ScheduleScanType.CleanUp,
+                                ScanType = ScheduleScanType.CleanUpScan,
                                 ScanCompleteUtc = DateTime.UtcNow.ToUnixTimestamp()
                             });
                         });
@@ -221,7 +221,7 @@ namespace GUI.ViewModel.Home
                 new(
                     icon: L._I( // Overall Progress
                         LKeyWindowsWindows11_9.Key_c76dc76fdde54fd5,
-                        null),
+                        null).Translation,
                     null,
                     ScannersOverallColour.Blue,
                     messageText: null,
@@ -255,7 +255,7 @@ namespace GUI.ViewModel.Home
             segments.Add(new ScannerProgressBarSegment(
                     icon: L._I( // Scan Complete
                         LKeyWindowsWindows11_9.Key_c4ef94c5ec214c93,
-                        null),
+                        null).Translation,
                     null,
                 ScannersOverallColour.Blue,
                 messageText: null,
@@ -268,7 +268,7 @@ namespace GUI.ViewModel.Home
         public ScannerProgressBarSegment CreateJunkScannerScannerProgressBarSegment() => new (
             icon: L._I( // Junk Scanner
                 LKeyWindowsGuiOther.Key_634ac3562fc74e99,
-                null),
+                null).Translation,
             estimator: _junkEstimator,
             activeColour: ScannersOverallColour.Blue,
             messageText: L._I(
@@ -280,7 +280,7 @@ namespace GUI.ViewModel.Home
         public ScannerProgressBarSegment CreateTrackingCookiesScannerScannerProgressBarSegment() => new (
             icon: L._I( // Tracking Cookies Scanner
                 LKey.Key_8BB1532A1732445B_ScanSnooperProgressTitle,
-                null),
+                null).Translation,
             estimator: _trackingCookiesEstimator,
             activeColour: ScannersOverallColour.Blue,
             messageText: L._I(
@@ -292,7 +292,7 @@ namespace GUI.ViewModel.Home
         public ScannerProgressBarSegment CreateStartupProgramsScannerScannerProgressBarSegment() => new (
             icon: L._I( // Startup Programs Scanner
                 LKeyWindowsGuiOther.Key_8e6aaa4c7ec142b4,
-                null),
+                null).Translation,
             estimator: _startupProgramsEstimator,
             activeColour: ScannersOverallColour.Blue,
             messageText: L._I(
@@ -304,7 +304,7 @@ namespace GUI.ViewModel.Home
         public ScannerProgressBarSegment CreateBrowserCleanupScannerProgressBarSegment() => new (
             icon: L._I( // Web Browser Cleanup
                 LKeyWindowsGuiOther.Key_a3eb092b953c4a7c,
-                null),
+                null).Translation,
             estimator: _browserCleanupEstimator,
             activeColour: ScannersOverallColour.Blue,
             messageText: L._I(
@@ -326,7 +326,7 @@ namespace GUI.ViewModel.Home
             // for those types.
             foreach (JunkCleanerType type in Enum.GetValues<JunkCleanerType>())
             {
-                if (type is JunkCleanerType.None or JunkCleanerType.Other)
+                if (type is JunkCleanerType.Undefied or JunkCleanerType.Undefied)
                     continue;
                 
                 results.JunkCleanerFound[type] = new JunkCategoryWrapper(type);
@@ -574,7 +574,7 @@ namespace GUI.ViewModel.Home
                                         browsersFound[update.CategoryProgress.Browser].DownloadCategory.Count +=
                                             update.CategoryProgress.Count;
                                         break;
-                                    case BrowserCategory.Cache:
+                                    case BrowserCategory.CachedItems:
                                         browsersFound[update.CategoryProgress.Browser].CacheCategory ??=
                                             new BrowserItemCategory()
                                             {
@@ -588,7 +588,7 @@ namespace GUI.ViewModel.Home
                                         browsersFound[update.CategoryProgress.Browser].CacheCategory.Count +=
                                             update.CategoryProgress.Count;
                                         break;
-                                    case BrowserCategory.Logins:
+                                    case BrowserCategory.SavedLogins:
                                         browsersFound[update.CategoryProgress.Browser].LoginsCategory ??=
                                             new BrowserItemCategory()
                                             {

@@ -27,17 +27,17 @@ public class DataBreachFlyoutMenuViewModel : ParentViewModel, INavigationBarFlyo
         _mainWindowViewModel = mainWindowViewModel;
 
         NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(
-            iconKey: "databreach",
+            analyticsViewFeatureType: "databreach",
             analyticsViewName: HapiConstants.VIEW_DATA_BREACH_SCAN,
             icon: ViewShortcutKeys.HOME_PAGE_VIEW_DATA_BREACH_SCAN,
             text: L._I("Data breach scan"),
             view: new(() => new BreachScan()
             {
                 DataContext = DataBreachViewModel
-            }, onUiShown: (ui) =>
+            }, onUiInit: (ui) =>
             {
                 DataBreachViewModel.BeforeUiShown();
-            }, onUiRemoved: () =>
+            }, onUiRelease: () =>
             {
                 DataBreachViewModel.BeforeUiRemoved();
             })

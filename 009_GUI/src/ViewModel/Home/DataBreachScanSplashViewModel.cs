@@ -211,7 +211,7 @@ public class DataBreachScanSplashViewModel : ParentViewModel
         metric_geezer.MetricGeezer.Send(p => p.OnBehaviourInteract(
             feature_type: HapiConstants.DATA_BEACH_SCAN_BREACH_AREA,
             action: HapiConstants.DataBreachScanAction.ACTIONS,
-            object_: HapiConstants.DataBreachScanAction.OBJECT_ID,
+            feature_name: HapiConstants.DataBreachScanAction.OBJECT_ID,
             source: source));
     }
 

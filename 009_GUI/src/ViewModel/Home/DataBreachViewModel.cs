@@ -6,6 +6,7 @@ using GUI.View.Home;
 using GUI.View.LightBox;
 using GUI.ViewModel;
 using GUI.ViewModel.Windows;
+using GUI.Util;
 using Ipc.Protos.DataBreach;
 using Ipc.Protos.SSApp;
 using Utilizr.Globalisation;
@@ -194,15 +195,15 @@ public class DataBreachViewModel : ParentViewModel
 
     public Utilizr.Globalisation.ITranslatable SubscriptionBannerTitle => SubscriptionState switch
     {
-        MonitorState.Monitoring => L._I(GUI.T.Jm5jzJICoUi), // - Email Address Monitored
-        MonitorState.Throttled => L._I(GUI.T.Gqj6tBctUC4), // - Email Address Monitored
+        MonitorState.Subscribed => L._I(GUI.T.Jm5jzJICoUi), // - Email Address Monitored
+        MonitorState.Unverified => L._I(GUI.T.Gqj6tBctUC4), // - Email Address Monitored
         _ => L._I(GUI.T.J9gvKGcAJmA) // - Unlock Subscription
     };
  
     public Utilizr.Globalisation.ITranslatable SubscriptionBannerMessage => SubscriptionState switch
     {
-        MonitorState.Monitoring => L._I(GUI.T.yYuvnsg5Ahg), // Your email inbox is being monitored for new Data Breaches.
-        MonitorState.Throttled => L._I(GUI.T.s3XJYRfHd4Q), // Your email inbox is being monitored for new Data Breaches.
+        MonitorState.Subscribed => L._I(GUI.T.yYuvnsg5Ahg), // Your email inbox is being monitored for new Data Breaches.
+        MonitorState.Unverified => L._I(GUI.T.s3XJYRfHd4Q), // Your email inbox is being monitored for new Data Breaches.
         _ => L._I(GUI.T.DneRSVMwc7w), // Start receiving instant alerts when your email address appears in a new Data Breach.
     };
 
@@ -388,7 +389,7 @@ public class DataBreachViewModel : ParentViewModel
         {
             // Monitoring and Throttled both count as subscribed, matching IsSubscribeToggled, so
             // tapping in either state unsubscribes.
-            if (SubscriptionState == MonitorState.Monitoring || SubscriptionState == MonitorState.Throttled)
+            if (SubscriptionState == MonitorState.Subscribed || SubscriptionState == MonitorState.Unverified)
             {
                 await Util.IpcClients.InvokeAsync<Ipc.Protos.DataBreach.DataBreach.DataBreachClient>(async dataBreachClient =>
                 {

@@ -13,8 +13,8 @@ using Utilizr.WPF;
 using Utilizr.WPF.Attached;
 using Utilizr.WPF.Extension;
 using Utilizr.WPF.Util;
-using dW = Utilizr.Globalisation.W;
-using kW = Utilizr.Globalisation.W;
+using dW = GUI.Localisation.W;
+using kW = GUI.Localisation.W;
 
 namespace GUI.ViewModel.Home;
 
@@ -99,9 +99,9 @@ public class AntivirusScanSplashViewModel : ParentViewModel
         _mainWindowViewModel = mainWindowViewModel;
         _antivirusScanViewModel = antivirusViewModel;
         AvailableScans = new List<AvStartScanOption> {
-           new AvStartScanOption(Ipc.Protos.Antivirus.OnDemandScanType.QuickScan),
-           new AvStartScanOption(Ipc.Protos.Antivirus.OnDemandScanType.FullSystemScan),
-           new AvStartScanOption(Ipc.Protos.Antivirus.OnDemandScanType.CustomScan),
+           new AvStartScanOption(Ipc.Protos.Antivirus.OnDemandScanType.Quick),
+           new AvStartScanOption(Ipc.Protos.Antivirus.OnDemandScanType.System),
+           new AvStartScanOption(Ipc.Protos.Antivirus.OnDemandScanType.CustomUi),
         };
         RunScanOptionCommand = new RelayCommand(RunSelectedScan);
         ScheduleScanCommand = new RelayCommand(ScheduleScan);
@@ -150,7 +150,7 @@ public class AntivirusScanSplashViewModel : ParentViewModel
         }
         // A custom scan starts only when the first saved scan has files or folders. Otherwise the
         // user is sent to configure one and the empty attempt is recorded as a metric.
-        if (type == Ipc.Protos.Antivirus.OnDemandScanType.CustomScan)
+        if (type == Ipc.Protos.Antivirus.OnDemandScanType.CustomUi)
         {
             var scan = ServiceState.UserPreferences.CustomScans.Saved.FirstOrDefault();
             if (scan is not null && (scan.Files.Any() || scan.Folders.Any()))

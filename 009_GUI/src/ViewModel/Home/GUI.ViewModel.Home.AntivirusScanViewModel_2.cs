@@ -9,8 +9,8 @@ using Utilizr.Logging;
 using Utilizr.WPF;
 using Utilizr.WPF.Extension;
 using Utilizr.WPF.Util;
-using dW = Utilizr.Globalisation.W;
-using kW = Utilizr.Globalisation.W;
+using dW = GUI.Localisation.W;
+using kW = GUI.Localisation.W;
 
 namespace GUI.ViewModel.Home;
 

@@ -41,7 +41,7 @@ namespace GUI.ViewModel.Home
         /// constructor sets them before anything can read this.
         /// </summary>
         public IAvEngineDependantViewModel[] AvEngineDependentViewModels => _avEngineDependentViewModels ?? (
-                _avEngineDependentViewModels = new[]
+                _avEngineDependentViewModels = new IAvEngineDependantViewModel[]
                 {
                     StatusFlyoutMenuViewModel.StatusViewModel,
                     AntivirusScanFlyoutMenuViewModel.AntivirusScanViewModel,

@@ -34,7 +34,7 @@ namespace GUI.ViewModel.Home
             NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(
                 analyticsViewName: W._.KJ4,
                 icon: AppIconGlyph2.AppIdProtect,
-                originViewName: AU._.ER,
+                analyticsViewFeatureType: AU._.ER,
                 text: Loadable<Config>.Instance.IdentityBrandDisplayName.WrapAsTranslatable(),
                 view: new LazyUI(() => new IdentityProtection() { DataContext = IdentityProtectionViewModel }, null, ui=> IdentityProtectionViewModel.BeforeUiShown(), () => IdentityProtectionViewModel.BeforeUiRemoved()),
                 secondaryIcon: null);

@@ -1,6 +1,5 @@
 using System.Linq;
 using HelperClient;
-using HelperClient.Protos.MetricGeezer;
 using metric_geezer;
 using GUI.Locale;
 using GUI.Util;

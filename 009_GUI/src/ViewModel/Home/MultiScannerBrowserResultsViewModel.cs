@@ -11,7 +11,7 @@ using GUI.ViewModel.Windows;
 using GUI.Windows;
 using Ipc.Protos;
 using Ipc.Protos.Browser;
-using Ipc.Protos.Browser.BrowserCleaner;
+using static Ipc.Protos.Browser.BrowserCleaner;
 using metric_geezer;
 using SystemTools.WebData;
 using Utilizr.Extensions;
@@ -342,7 +342,7 @@ public class MultiScannerBrowserResultsViewModel : ParentViewModel, IMultiScanne
             for (var i = browser.AllCategories.Count - 1; i >= 0; i--)
             {
                 var category = browser.AllCategories[i];
-                if (category.Category is BrowserCategory.History or BrowserCategory.Cookie) Items.Insert(index, category);
+                if (category.Category is BrowserCategory.History or BrowserCategory.Cookies) Items.Insert(index, category);
             }
         }
         else
@@ -357,7 +357,7 @@ public class MultiScannerBrowserResultsViewModel : ParentViewModel, IMultiScanne
     {
         if (parameter is not BrowserItemCategory category) return;
 
-        var listWindow = category.Category == BrowserCategory.Cookie
+        var listWindow = category.Category == BrowserCategory.Cookies
             ? GetCookieContents(category)
             : GetHistoryContent(category);
 
@@ -493,12 +493,7 @@ public class MultiScannerBrowserResultsViewModel : ParentViewModel, IMultiScanne
 
             foreach (var item in toRemove)
             {
-                var info = new BrowserCleanInfo
-                {
-                    Browser = item.Key
-                };
-                info.Catergories.AddRange(item.Value);
-                request.ToRemove.Add(info);
+                request.ToRemove.AddRange(item.Value.Select(category => new BrowserItemCategory { Browser = item.Key, Category = category }));
             }
 
             if (confirmedBrowsers != null)

@@ -13,7 +13,6 @@ using GUI.Windows;
 using Ipc.Protos;
 using Ipc.Protos.Antivirus;
 using Ipc.Protos.StartupPrograms;
-using Ipc.Protos.UserProgramStatus;
 using metric_geezer;
 using Microsoft.Win32;
 using System;
@@ -175,7 +174,7 @@ namespace GUI.ViewModel.Home
         {
             get
             {
-                return Account.CanEnableRealtime ? L._I(T.DoMoreThanCleanAppAndRemove1, () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName)) :
+                return ServiceState.Account.CanEnableRealtime ? L._I(T.DoMoreThanCleanAppAndRemove1, () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName)) :
                                                                   L._I(T.DoMoreThanCleanApp1, () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName));
             }
         }
@@ -333,7 +332,7 @@ namespace GUI.ViewModel.Home
             WebLinks.LoginToWebsiteAsync(new WebAnalyticsInfo(userInitiated: true,
                 url: SS_URL.UPGRADE,
                 source: analytics,
-                content: T.r0,
+                view: T.r0,
                 additionalProperties: null
             ), SS_URL_ORIGIN.CLEAN_UP_SCAN_STARTUP_PROGRAMS_FINISHED);
 
@@ -364,7 +363,7 @@ namespace GUI.ViewModel.Home
             // Returns false when the window is not shown, letting the caller move on directly.
             if (MultiScannerCompleteWindow.DISABLE_UPSELL_WINDOW) return false; //if we disable it during dev time
 
-            if (Account.IsPaidAndNotExpired) return false; //paid user should not see upsell on upgrade.
+            if (ServiceState.Account.IsPaidAndNotExpired) return false; //paid user should not see upsell on upgrade.
 
             // Created on the UI dispatcher since WPF windows need the UI thread; the result is
             // true even before the window appears.

@@ -21,7 +21,7 @@ using SystemTools.WebData;
 using SystemTools.WebData.Implementation;
 using Utilizr.WPF.Util;
 using Brand;
-using Ipc.Protos.Browser.BrowserCleaner;
+using static Ipc.Protos.Browser.BrowserCleaner;
 using metric_geezer;
 
 namespace GUI.ViewModel.Home
@@ -350,8 +350,8 @@ namespace GUI.ViewModel.Home
                     {
                         switch (update.UpdateCase)
                         {
-                            case RemoveTrackingCookiesProgressUpdate.UpdateOneofCase.Progress:
-                            case RemoveTrackingCookiesProgressUpdate.UpdateOneofCase.Error:
+                            case RemoveTrackingCookiesProgressUpdate.UpdateOneofCase.CookieDeleteSuccess:
+                            case RemoveTrackingCookiesProgressUpdate.UpdateOneofCase.CookieDeleteFailure:
                                 CleanProgress = update.Progress;
                                 break;
                             case RemoveTrackingCookiesProgressUpdate.UpdateOneofCase.Summary:

@@ -23,7 +23,7 @@ public class OnboardingScanScanningViewModel : ParentViewModel
 	private readonly MainWindowViewModel _mainWindowViewModel;
 
 	public ProgressViewModel ProgressViewModel { get; }
-	private readonly OnDemandScanType _malwareScanType = OnDemandScanType.OndemandScanTypeFullSystemExcludingRemovable;
+	private readonly OnDemandScanType _malwareScanType = OnDemandScanType.System;
 	public OnboardingScanScanningViewModel(MainWindowViewModel mainWindowViewModel, OnboardingScanViewModel viewModel)
 	{
 		_mainWindowViewModel = mainWindowViewModel;

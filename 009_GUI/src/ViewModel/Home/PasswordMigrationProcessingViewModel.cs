@@ -66,7 +66,7 @@ namespace GUI.ViewModel.Home
 
             try
             {
-                if (ServiceState.Account.ElsaToConfigured == ElsaToUser.NotApplicable)
+                if (ServiceState.Account.ElsaToConfigured == ElsaToUser.NotUser)
                 {
                     Log.Info(LogCat, "Requesting to convert NotApplicable password to elsato ");
                     IpcClients.InvokeAsync<SSApp.SSAppClient>(async ssAppClient =>

@@ -21,9 +21,9 @@ public class PasswordSplashViewModel : ParentViewModel
 {
     /// <summary>
     /// Icon key is the vault button icon plus the default browser name, lowercased; with no default
-    /// browser it falls back to Browser._unknown.
+    /// browser it falls back to Browser.UndefinedBrowser.
     /// </summary>
-    public string Icon => $"{BrowserUtil.VaultButtonIcon}_{SuiteState.PasswordExtension.DefaultBrowser?.Browser ?? Browser._unknown}".ToLowerInvariant();
+    public string Icon => $"{BrowserUtil.VaultButtonIcon}_{SuiteState.PasswordExtension.DefaultBrowser?.Browser ?? Browser.UndefinedBrowser}".ToLowerInvariant();
     
     /// <summary>
     /// Every arm of this switch returns the full supported-browser list, so the default browser
@@ -105,7 +105,7 @@ public class PasswordSplashViewModel : ParentViewModel
     private void UpgradeClicked(object parameter = null)
     {
         WebLinks.LoginToWebsiteAsync(new WebAnalyticsInfo(true, SS_URL.UPGRADE, PasswordViewModel.FlyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName, "password_splash_view_upgrade_now_click",null), SS_URL_ORIGIN.PASSWORD_SPLASH_VIEW);
-        MetricGeezer.Send(p => p.OnBehaviourInteract("click_upgrade"));
+        MetricGeezer.Send(p => p.OnBehaviourInteract("password", "password_splash", "click_upgrade"));
 
     }
     
@@ -115,6 +115,6 @@ public class PasswordSplashViewModel : ParentViewModel
         // Fire-and-forget; the returned task is not awaited, so failures here do not block the
         // website link or the metric.
         IpcClients.InvokeAsync<SSApp.SSAppClient>(async ssAppClient => await ssAppClient.TriggerVerifyLinkEmailNotificationAsync(new Empty()));
-        MetricGeezer.Send(p => p.OnBehaviourInteract("click_install"));
+        MetricGeezer.Send(p => p.OnBehaviourInteract("password", "password_splash", "click_install"));
     }
 }

@@ -153,7 +153,7 @@ public class PasswordVaultMigrationViewModel : ParentViewModel
         if (hasPwdVaultOnAccount == true)
         {
             UiState = MigrationUiState.Unlock;
-            MetricGeezer.Send(p => p.OnBehaviourInteract("click upgrade_with_premium_support"));
+            MetricGeezer.Send(p => p.OnBehaviourInteract("password", "password_vault_migration", "click upgrade_with_premium_support"));
         }
         else 
         {

@@ -391,7 +391,7 @@ public class PasswordViewModel : ParentViewModel
                     // The service is asked to migrate only on brands without the legacy vault,
                     // with no local master password, an active vault subscription and no passwords
                     // recorded on the account.
-                    if (!Utilizr.Util.Loadable<Brand.Config>.Instance.HasLegacyPasswordVault && !PwdManager.IsMasterPasswordConfigured && GUI.Util.ServiceState.Account.HasPwdVaultAndNotExpired && GUI.Util.ServiceState.Account.ElsaToConfigured == Ipc.Protos.SSApp.ElsaToUser.None)
+                    if (!Utilizr.Util.Loadable<Brand.Config>.Instance.HasLegacyPasswordVault && !PwdManager.IsMasterPasswordConfigured && GUI.Util.ServiceState.Account.HasPwdVaultAndNotExpired && GUI.Util.ServiceState.Account.ElsaToConfigured == Ipc.Protos.SSApp.ElsaToUser.NotUser)
                     {
                         Log.Info("password", "v5 holder with empty vault — triggering vault migration.");
                         // Fire and forget. The outcome is only logged and does not affect the

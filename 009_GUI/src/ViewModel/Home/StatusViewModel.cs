@@ -1,6 +1,3 @@
-using API.IpcClient;
-using API.Model;
-using API.Util;
 using GUI.Controls;
 using GUI.Model;
 using GUI.Shapes;
@@ -10,7 +7,6 @@ using GUI.Windows;
 using Ipc.Protos.Antivirus;
 using Ipc.Protos.SSApp;
 using metric_geezer;
-using RestrictionCheckUtil;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -451,7 +447,7 @@ namespace GUI.ViewModel.Home
             StartAvScanOptions = new List<StartScanButtonOption>()
             {
                 new StartScanButtonOption(OnDemandScanType.Quick, L._I("Quick Scanyy")),
-                new StartScanButtonOption(OnDemandScanType.Full, L._I("Full Scanyy"))
+                new StartScanButtonOption(OnDemandScanType.System, L._I("Full Scanyy"))
             };
 
             EnableButtonCommand = new RelayCommand(EnableProtectionCommand);
@@ -512,15 +508,15 @@ namespace GUI.ViewModel.Home
             // CanStartScheduledScan.
             ServiceState.ScheduledQuickScanDue += (wasMissed) =>
             {
-                DoScheduledAntivirusScanDue(ScheduleScanType.Quick, wasMissed);
+                DoScheduledAntivirusScanDue(ScheduleScanType.AntivirusScan, wasMissed);
             };
             ServiceState.ScheduledFullSystemScanDue += (wasMissed) =>
             {
-                DoScheduledAntivirusScanDue(ScheduleScanType.Full, wasMissed);
+                DoScheduledAntivirusScanDue(ScheduleScanType.FullSystemScan, wasMissed);
             };
             ServiceState.ScheduledCleanUpScanDue += (wasMissed) =>
             {
-                if (!CanStartScheduledScan(ScheduleScanType.CleanUp)) return;
+                if (!CanStartScheduledScan(ScheduleScanType.CleanUpScan)) return;
                 _mainWindowViewModel.StartCleanupScan(false, true, true);
             };
 
@@ -548,7 +544,7 @@ namespace GUI.ViewModel.Home
             }
 
             _mainWindowViewModel.StartAntivirusScan(
-                scanType == ScheduleScanType.Quick ? OnDemandScanType.Quick : OnDemandScanType.Full,
+                scanType == ScheduleScanType.AntivirusScan ? OnDemandScanType.Quick : OnDemandScanType.System,
                 showResult: false,
                 source: "Scheduled Scan",
                 scheduled: true,
@@ -586,7 +582,7 @@ namespace GUI.ViewModel.Home
             ServiceState.AntivirusEnableStateInvalidated += ServiceState_AntivirusEnableStateInvalidated;
             ServiceState.AccountUpdated += ServiceState_AccountUpdated;
             SuiteState.SuiteOverallStateChanged += SuiteState_SuiteOverallStateChanged;
-            Ipc.Protos.SSApp.Account.AccountExpired += Account_AccountExpired;
+            ServiceState.AccountExpired += Account_AccountExpired;
             ServiceState.UiStateUpdated += ServiceState_UiStateUpdated;
             ServiceState.UserPreferencesUpdated += ServiceState_UserPreferencesUpdated;
         }
@@ -596,7 +592,7 @@ namespace GUI.ViewModel.Home
             ServiceState.AntivirusEnableStateInvalidated -= ServiceState_AntivirusEnableStateInvalidated;
             ServiceState.AccountUpdated -= ServiceState_AccountUpdated;
             SuiteState.SuiteOverallStateChanged -= SuiteState_SuiteOverallStateChanged;
-            Ipc.Protos.SSApp.Account.AccountExpired -= Account_AccountExpired;
+            ServiceState.AccountExpired -= Account_AccountExpired;
             ServiceState.UiStateUpdated -= ServiceState_UiStateUpdated;
             ServiceState.UserPreferencesUpdated -= ServiceState_UserPreferencesUpdated;
         }
@@ -634,7 +630,7 @@ namespace GUI.ViewModel.Home
         /// InvokeAsync is not awaited, so the catch sees only synchronous failures, not errors from
         /// the call itself.
         /// </summary>
-        private void Account_AccountExpired(object sender, EventArgs e)
+        private void Account_AccountExpired(Ipc.Protos.SSApp.Account account)
         {
             Log.Info(LogCat, "Account expired");
             try
@@ -947,7 +943,7 @@ namespace GUI.ViewModel.Home
                 case BannerState.AntivirusScan:
                     // The banner defaults to a full scan. A scan type passed as the command
                     // parameter, such as from a StartAvScanOptions entry, overrides it.
-                    OnDemandScanType defaultScanType = OnDemandScanType.Full;
+                    OnDemandScanType defaultScanType = OnDemandScanType.System;
                     if (parameter is OnDemandScanType param)
                     {
                         defaultScanType = param;
@@ -1023,7 +1019,7 @@ namespace GUI.ViewModel.Home
                 return false;
             }
 
-            if (scanType == ScheduleScanType.CleanUp)
+            if (scanType == ScheduleScanType.CleanUpScan)
             {
                 if (_mainWindowViewModel.HomeViewModel.CleanUpScanFlyoutMenuViewModel.CleanUpScanViewModel.IsScanning)
                 {

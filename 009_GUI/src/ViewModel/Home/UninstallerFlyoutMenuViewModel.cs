@@ -34,7 +34,7 @@ namespace GUI.ViewModel.Home
             NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(
                 analyticsViewName: XLoc.UninstallerUninstaller,
                 icon: IconPath.NavGuiNetworkAccountOtherDevices,
-                description: XLoc.NavUninstallerDesc,
+                analyticsViewFeatureType: XLoc.NavUninstallerDesc,
                 text: L._I(XLoc.UninstallerMenuTooltip),
                 view: new LazyUI(lazyUiInit: () => new Uninstaller { DataContext = UninstallerViewModel })
             );

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Ipc.Services;
 using Ipc.Protos.Applications;
 using GUI.Util;
 using GUI.View.LightBox;

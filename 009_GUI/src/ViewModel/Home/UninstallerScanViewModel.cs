@@ -208,11 +208,11 @@ namespace GUI.ViewModel.Home
 
                             // States other than Success and Error are only shown by name and
                             // counted as neither.
-                            if (progress.UpdateState == UninstallProgressState.Success)
+                            if (progress.UpdateState == UninstallProgressState.Removed)
                             {
                                 uninstallCount++;
                             }
-                            else if (progress.UpdateState == UninstallProgressState.Error)
+                            else if (progress.UpdateState == UninstallProgressState.Failed)
                             {
                                 uninstallFailureCount++;
                                 Log.Error(LogCat, "Failed to uninstall: " + progress.UninstallDisplayName);
@@ -221,7 +221,7 @@ namespace GUI.ViewModel.Home
 
                         // The counters are raised inside the dispatcher call, so this check
                         // assumes SafeInvoke has run it before returning.
-                        if ((progress.UpdateState == UninstallProgressState.Success || progress.UpdateState == UninstallProgressState.Error) &&
+                        if ((progress.UpdateState == UninstallProgressState.Removed || progress.UpdateState == UninstallProgressState.Failed) &&
                             uninstallCount + uninstallFailureCount < items.Count)
                         {
                             ProgressViewModel.OverallProgressBarCurrentItem?.Estimator?.SegmentDone();

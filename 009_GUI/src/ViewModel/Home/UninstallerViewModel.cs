@@ -11,6 +11,8 @@ using Utilizr.WPF.Extension;
 using Utilizr.WPF.Util;
 using GUI.View.Home;
 
+using System.Diagnostics.CodeAnalysis;
+
 namespace GUI.ViewModel.Home
 {
     /// <summary>

@@ -41,7 +41,7 @@ namespace GUI.ViewModel.Home
             NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(
                 analyticsViewName: XLoc.VirusVaultHeader,
                 icon: IconPath.NavGuiNetworkAccountOtherDevices,
-                description: XLoc.NavVirusVaultDesc,
+                analyticsViewFeatureType: XLoc.NavVirusVaultDesc,
                 text: L._I(XLoc.VirusVaultToolTip),
                 view: VirusVaultContainerView
             );

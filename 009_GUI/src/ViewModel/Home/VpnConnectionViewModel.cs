@@ -297,7 +297,7 @@ public class VpnConnectionViewModel : ParentViewModel
         ConnectOrChangeLocation(fastestLocation, isUserInitiated);
     }
 
-    public async void ConnectOrChangeLocation(IServerLocationInstance serverLocation, bool userInitiated)
+    public async void ConnectOrChangeLocation(IServerLocationInstance serverLocation, bool userInitiated = true)
     {
         if (serverLocation == null)
         {
@@ -601,7 +601,7 @@ public class VpnConnectionViewModel : ParentViewModel
                 // The kill switch tray option appears only for drops the user did not ask for
                 // while the kill switch is on.
                 var showKillSwitchTray = !GUI.Util.VpnState.Instance.UserRequestedDisconnect
-                                         && ((await VpnViewModel.GetKillSwitchState())?.State.IsEnabled ?? false);
+                                         && ((await Settings.VpnViewModel.GetKillSwitchState())?.State.IsEnabled ?? false);
                 _mainWindowViewModel.Notifications.ShowVpnDisconnected(disconnectServer.Server.DisplayName.Translation, showKillSwitchTray, GUI.Util.VpnState.Instance.UserRequestedDisconnect);
             }
         }

@@ -205,7 +205,7 @@ namespace GUI.ViewModel.Home
             // Live sorting is off, so toggling a favourite does not re-sort an item until an
             // explicit Refresh.
             Locations.IsLiveSorting = false;
-            Locations.SortDescriptions.Add(new System.ComponentModel.SortDescription(nameof(ServerLocationWrapperInstance.DisplayLocation), System.ComponentModel.ListSortDirection.Ascending));
+            Locations.SortDescriptions.Add(new System.ComponentModel.SortDescription(nameof(ServerLocationWrapperInstance.AscSortValue), System.ComponentModel.ListSortDirection.Ascending));
             Locations.Filter = (obj) => { return IsMatchOnSearchCriteria(obj, SearchTerm); };
 
             // Position 0 is expected to be a header after sorting, so the cursor starts on the

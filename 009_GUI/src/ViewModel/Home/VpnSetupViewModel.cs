@@ -57,7 +57,7 @@ public class VpnSetupViewModel : ParentViewModel
             {
                 VpnInstallProgressState.Downloading => L._I(nameof(GUI.Localisation.Views.VPN.Setup.BarDescriptionDownload)),
                 VpnInstallProgressState.Extracting => L._I(nameof(GUI.Localisation.Views.VPN.Setup.BarDescriptionUnpack)),
-                VpnInstallProgressState.Installing => L._I(nameof(GUI.Localisation.Views.VPN.Setup.BarDescriptionFinalise)),
+                VpnInstallProgressState.Initialising => L._I(nameof(GUI.Localisation.Views.VPN.Setup.BarDescriptionFinalise)),
                 _ => string.Empty.WrapAsTranslatable()
             };
         }
@@ -197,14 +197,14 @@ public class VpnSetupViewModel : ParentViewModel
 
                 // The outcome is checked only after the stream ends, so the last reported state
                 // decides between showing the error screen and refreshing into the VPN view.
-                if (InstallProgressState == VpnInstallProgressState.Abort)
+                if (InstallProgressState == VpnInstallProgressState.Error)
                 {
                     Application.Current.Dispatcher.SafeInvoke(() =>
                     {
                         UiState = VpnSetupUiState.Error;
                     }, System.Windows.Threading.DispatcherPriority.Normal);
                 }
-                else if (InstallProgressState == VpnInstallProgressState.Complete)
+                else if (InstallProgressState == VpnInstallProgressState.Done)
                 {
                     Application.Current.Dispatcher.SafeInvoke(() =>
                     {

@@ -1,5 +1,4 @@
 using Grpc.Core;
-using Ipc.Protos.Common;
 using Ipc.Protos.Vpn;
 using System;
 using System.Collections.Generic;

@@ -86,7 +86,7 @@ namespace GUI.ViewModel.Inbox
 
         #region Public
 
-        public async Task ReloadBadgeCount(bool isStartup, Ipc.Protos.Inbox.GetMessagesOverviewResponse pushedData = null)
+        public async Task ReloadBadgeCount(bool isStartup = false, Ipc.Protos.Inbox.GetMessagesOverviewResponse pushedData = null)
         {
             try
             {

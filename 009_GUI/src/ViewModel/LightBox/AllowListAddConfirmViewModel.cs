@@ -113,7 +113,7 @@ public class AllowListAddConfirmViewModel : ParentViewModel
 
             // Only URLs are rewritten before sending; file, folder and executable paths go as
             // entered.
-            if (_selectedExclusion.ItemType == AllowedItemType.Url)
+            if (_selectedExclusion.ItemType == AllowedItemType.Website)
             {
                 validatedValue = AllowListItem.SantiseUrl(validatedValue);
             }

@@ -64,13 +64,13 @@ public class AllowListAddItemViewModel : ParentViewModel
                     
                     new AllowListOption
                     (
-                        AllowedItemType.Url,
+                        AllowedItemType.Website,
                         L._I("URL"),
                         (Loadable<Config>.Instance.BrandUrl).WrapAsTranslatable()),
                     
                     new AllowListOption
                     (
-                        AllowedItemType.Executable,
+                        AllowedItemType.Process,
                         L._I("Executable"),
                         ("You can use this temporarily if an executable has been blocked, but it’s not a legitimate " +
                                                 Loadable<Config>.Instance.BrandName + " program. " +
@@ -135,7 +135,7 @@ public class AllowListAddItemViewModel : ParentViewModel
     /// The placeholder counts as browsable; Browse then does nothing for it because its type
     /// matches no branch.
     /// </summary>
-    public bool IsBrowseButtonVisible => SelectedAllowOption is not { ItemType: AllowedItemType.Url };
+    public bool IsBrowseButtonVisible => SelectedAllowOption is not { ItemType: AllowedItemType.Website };
 
     public AllowListAddItemViewModel(MainWindowViewModel mainViewModel, AllowListViewModel allowListViewModel)
     {
@@ -184,9 +184,9 @@ public class AllowListAddItemViewModel : ParentViewModel
             return;
         }
         
-        if (exclusionType.ItemType is AllowedItemType.File or AllowedItemType.Executable)
+        if (exclusionType.ItemType is AllowedItemType.File or AllowedItemType.Process)
         {
-            string? path = OpenFileDialog(exclusionType.ItemType == AllowedItemType.Executable);
+            string? path = OpenFileDialog(exclusionType.ItemType == AllowedItemType.Process);
             // A cancelled dialog returns null and leaves the earlier value in place.
             if (!string.IsNullOrWhiteSpace(path))
             {

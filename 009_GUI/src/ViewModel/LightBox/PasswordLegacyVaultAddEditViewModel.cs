@@ -14,7 +14,6 @@ using Utilizr.WPF.Model;
 using Utilizr.WPF.Util;
 using Utilizr.WPF.Validation;
 using GUI.ViewModel.Home;
-using static GUI.ViewModel.LightBoxConstants.Password;
 
 namespace GUI.ViewModel.LightBox;
 

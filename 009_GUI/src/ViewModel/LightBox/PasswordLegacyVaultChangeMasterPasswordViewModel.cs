@@ -13,7 +13,6 @@ using Utilizr.WPF;
 using Utilizr.WPF.Extension;
 using Utilizr.WPF.Validation;
 using GUI.ViewModel.Home;
-using static GUI.ViewModel.LightBoxConstants.Password;
 
 namespace GUI.ViewModel.LightBox;
 

@@ -141,7 +141,7 @@ namespace GUI.ViewModel.Navigation
       };
 
     private List<INavigationBarFlyoutInboxMenuItem> UnderlyingListViewCollectionSource =>
-      _underlyingListViewCollectionSource ??= Headers.Select(p => p.Value).ToList();
+      _underlyingListViewCollectionSource ??= Headers.Select(p => (INavigationBarFlyoutInboxMenuItem)p.Value).ToList();
 
     public ListCollectionView FlyoutMenuItemCollectionView
     {
@@ -156,7 +156,7 @@ namespace GUI.ViewModel.Navigation
           // among entries by their own Created value.
           _flyoutMenuItemCollectionView.IsLiveSorting = false;
           _flyoutMenuItemCollectionView.SortDescriptions.Add(
-            new SortDescription(nameof(INavigationBarFlyoutMenuItem.Created), ListSortDirection.Descending));
+            new SortDescription(nameof(INavigationBarFlyoutInboxMenuItem.CreatedLocal), ListSortDirection.Descending));
 
           _flyoutMenuItemCollectionView.Filter = o => ShowItemPredicate(o, SelectedFilter);
           // Builds the header flags for All at creation. SelectedFilter has the enum's default

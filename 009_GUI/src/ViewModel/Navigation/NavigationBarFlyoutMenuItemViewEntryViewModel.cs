@@ -134,6 +134,15 @@ public class NavigationBarFlyoutMenuItemViewEntryViewModel : ParentViewModel, IN
 
 	public string AnalyticsViewFeatureType { get; }
 
+	/// <summary>
+	/// The form the drive and identity store pages use: name is the metric UI element (kept as the
+	/// feature type) and the view comes from a factory, called once here.
+	/// </summary>
+	public NavigationBarFlyoutMenuItemViewEntryViewModel(string name, string analyticsViewName, string icon, ITranslatable text, Func<LazyUI> view)
+		: this(analyticsViewName, name, icon, text, view?.Invoke())
+	{
+	}
+
 	public NavigationBarFlyoutMenuItemViewEntryViewModel(string analyticsViewName, string analyticsViewFeatureType, string icon, ITranslatable text, LazyUI? view = null, string? secondaryIcon = null)
 	{
 		AnalyticsViewName = analyticsViewName;

@@ -342,11 +342,11 @@ namespace GUI.ViewModel.Settings
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
                     action: action,
-                    valName: "ShowUIOnStart",
-                    valNew: value ? "On" : "Off",
-                    valOld: oldValue));
+                    setting_name: "ShowUIOnStart",
+                    new_value: value ? "On" : "Off",
+                    old_value: oldValue));
 
-                ServiceState.UserPreferences.Advanced.ShowUiOnStart = value ? UIOnStartType.Show : UIOnStartType.DoNotShow;
+                ServiceState.UserPreferences.Advanced.ShowUiOnStart = value ? UIOnStartType.Show : UIOnStartType.Hide;
                 // Not awaited: the setter already changed the local preference, and a failed save
                 // is only logged, so the page can show a value the service did not store until the
                 // next refresh.
@@ -371,9 +371,9 @@ namespace GUI.ViewModel.Settings
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
                     action: action,
-                    valName: "FasterScansOnDemand",
-                    valNew: value ? "On" : "Off",
-                    valOld: oldValue));
+                    setting_name: "FasterScansOnDemand",
+                    new_value: value ? "On" : "Off",
+                    old_value: oldValue));
 
                 ServiceState.UserPreferences.Advanced.FastOnDemandScans = value;
                 SaveAdvancedSettingsAsync();
@@ -399,9 +399,9 @@ namespace GUI.ViewModel.Settings
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
                     action: action,
-                    valName: "ScanExternalDrives",
-                    valNew: value ? "On" : "Off",
-                    valOld: oldValue));
+                    setting_name: "ScanExternalDrives",
+                    new_value: value ? "On" : "Off",
+                    old_value: oldValue));
 
                 ServiceState.UserPreferences.Advanced.ScanExternalDrives = value;
                 SaveAdvancedSettingsAsync();
@@ -434,9 +434,9 @@ namespace GUI.ViewModel.Settings
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
                     action: action,
-                    valName: "ScanInsideArchives-OnDemand",
-                    valNew: value ? "On" : "Off",
-                    valOld: oldValue));
+                    setting_name: "ScanInsideArchives-OnDemand",
+                    new_value: value ? "On" : "Off",
+                    old_value: oldValue));
 
                 ServiceState.UserPreferences.Advanced.ScanArchivesOnDemand = value;
                 SaveAdvancedSettingsAsync();
@@ -459,9 +459,9 @@ namespace GUI.ViewModel.Settings
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
                     action: action,
-                    valName: "ScanInsideArchives-OnAccess",
-                    valNew: value ? "On" : "Off",
-                    valOld: oldValue));
+                    setting_name: "ScanInsideArchives-OnAccess",
+                    new_value: value ? "On" : "Off",
+                    old_value: oldValue));
 
                 ServiceState.UserPreferences.Advanced.ScanArchivesOnAccess = value;
                 SaveAdvancedSettingsAsync();
@@ -482,18 +482,18 @@ namespace GUI.ViewModel.Settings
                 if (Equals(SelectedAvFileTypesToScan, value))
                     return;
 
-                var oldValue = SelectedAvFileTypesToScan.FileTypesToScan == AvFileTypesToScan.SmartAccurate ? "SmartAccurate" : "Default";
-                var newValue = value != null && value.FileTypesToScan == AvFileTypesToScan.SmartAccurate ? "SmartAccurate" : "Default";
+                var oldValue = SelectedAvFileTypesToScan.FileTypesToScan == AvFileTypesToScan.Smart ? "SmartAccurate" : "Default";
+                var newValue = value != null && value.FileTypesToScan == AvFileTypesToScan.Smart ? "SmartAccurate" : "Default";
 
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
                     action: "changed",
-                    valName: "AvFileTypesToScan",
-                    valNew: newValue,
-                    valOld: oldValue));
+                    setting_name: "AvFileTypesToScan",
+                    new_value: newValue,
+                    old_value: oldValue));
 
                 // A null selection is stored as Default, matching the "Default" metric label.
-                ServiceState.UserPreferences.Advanced.AvFileTypesToScan = value?.FileTypesToScan ?? AvFileTypesToScan.Default;
+                ServiceState.UserPreferences.Advanced.AvFileTypesToScan = value?.FileTypesToScan ?? AvFileTypesToScan.Smart;
                 SaveAdvancedSettingsAsync();
 
                 OnPropertyChanged();
@@ -526,12 +526,12 @@ namespace GUI.ViewModel.Settings
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
                     action: "changed",
-                    valName: "VirusDetectedAction",
-                    valNew: newValue,
-                    valOld: oldValue));
+                    setting_name: "VirusDetectedAction",
+                    new_value: newValue,
+                    old_value: oldValue));
 
                 // A null selection falls back to Ask.
-                ServiceState.UserPreferences.Advanced.VirusDetectedAction = value?.Action ?? VirusDetectedAction.Ask;
+                ServiceState.UserPreferences.Advanced.VirusDetectedAction = value?.Action ?? VirusDetectedAction.Delete;
                 SaveAdvancedSettingsAsync();
 
                 OnPropertyChanged();
@@ -572,9 +572,9 @@ namespace GUI.ViewModel.Settings
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
                     action: "changed",
-                    valName: "VirusVaultFailoverPath",
-                    valNew: "",
-                    valOld: ""));
+                    setting_name: "VirusVaultFailoverPath",
+                    new_value: "",
+                    old_value: ""));
 
                 ServiceState.UserPreferences.Advanced.VirusVaultFailoverPath = value;
                 SaveAdvancedSettingsAsync();
@@ -607,15 +607,15 @@ namespace GUI.ViewModel.Settings
 
                 // A null selection falls back to OnceHarly. The metric records the enum's integer
                 // value, for both old and new.
-                var newValue = value?.Frequency ?? DefinitionsUpdatePeriod.OnceHarly;
+                var newValue = value?.Frequency ?? DefinitionsUpdatePeriod.OneHour;
                 var oldValue = $"{(int)SelectedVirusDefinitionsUpdatePeriod.Frequency}";
 
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
                     action: "changed",
-                    valName: "VirusDefinitionsUpdatePeriod",
-                    valNew: $"{(int)newValue}",
-                    valOld: oldValue));
+                    setting_name: "VirusDefinitionsUpdatePeriod",
+                    new_value: $"{(int)newValue}",
+                    old_value: oldValue));
 
                 ServiceState.UserPreferences.Advanced.VirusDefinitionsUpdatePeriod = newValue;
                 SaveAdvancedSettingsAsync();
@@ -657,9 +657,9 @@ namespace GUI.ViewModel.Settings
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
                     action: action,
-                    valName: "VerboseLogging",
-                    valNew: value ? "On" : "Off",
-                    valOld: IsAdvancedLoggingEnabled ? "On" : "Off"));
+                    setting_name: "VerboseLogging",
+                    new_value: value ? "On" : "Off",
+                    old_value: IsAdvancedLoggingEnabled ? "On" : "Off"));
 
                 ServiceState.UserPreferences.Advanced.AdvancedLogging = value;
                 SaveAdvancedSettingsAsync();
@@ -701,8 +701,8 @@ namespace GUI.ViewModel.Settings
                 if (Equals(SelectedReleaseChannel, value))
                     return;
 
-                // A null selection falls back to ReleaseChannel.Default.
-                var newValue = value?.Channel ?? ReleaseChannel.Default;
+                // A null selection falls back to ReleaseChannel.Stable.
+                var newValue = value?.Channel ?? ReleaseChannel.Stable;
                 // Channel names are lower-cased for the metric, for example a channel named
                 // Default is sent as "default".
                 var oldValue = $"{SelectedReleaseChannel.Channel}".ToLowerInvariant();
@@ -710,9 +710,9 @@ namespace GUI.ViewModel.Settings
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
                     action: "changed",
-                    valName: "ReleaseChannel",
-                    valNew: $"{newValue}".ToLowerInvariant(),
-                    valOld: oldValue));
+                    setting_name: "ReleaseChannel",
+                    new_value: $"{newValue}".ToLowerInvariant(),
+                    old_value: oldValue));
 
                 ServiceState.UserPreferences.Advanced.ReleaseChannel = newValue;
                 SaveAdvancedSettingsAsync();
@@ -771,7 +771,7 @@ namespace GUI.ViewModel.Settings
                 .ToList();
             // DoNotUpdate is not offered as a choice on this page.
             VirusDefinitionsUpdatePeriodSource = Enum.GetValues<DefinitionsUpdatePeriod>()
-                .Where(p => p != DefinitionsUpdatePeriod.DoNotUpdate)
+                .Where(p => p != DefinitionsUpdatePeriod.TwentyFourHours)
                 .Select(p => new DefinitionUpdatePeriodWrapper(p)
                 {
                     NarratorItemDescription = DefinitionsVirusText
@@ -937,14 +937,14 @@ namespace GUI.ViewModel.Settings
                     defaultedPreferences.ScanArchivesOnAccess = false;
                     defaultedPreferences.ScanArchivesOnDemand = true;
                     defaultedPreferences.AdvancedLogging = false;
-                    defaultedPreferences.AvFileTypesToScan = AvFileTypesToScan.Default;
-                    defaultedPreferences.VirusDetectedAction = VirusDetectedAction.Ask;
-                    defaultedPreferences.VirusDefinitionsUpdatePeriod = DefinitionsUpdatePeriod.OnceHarly;
-                    defaultedPreferences.ReleaseChannel = ReleaseChannel.Default;
+                    defaultedPreferences.AvFileTypesToScan = AvFileTypesToScan.Smart;
+                    defaultedPreferences.VirusDetectedAction = VirusDetectedAction.Delete;
+                    defaultedPreferences.VirusDefinitionsUpdatePeriod = DefinitionsUpdatePeriod.OneHour;
+                    defaultedPreferences.ReleaseChannel = ReleaseChannel.Stable;
                     // The default for the start-up window depends on the account: paid accounts
                     // default to not showing the UI, other accounts default to showing it.
                     defaultedPreferences.ShowUiOnStart = ServiceState.Account.IsPaid
-                        ? UIOnStartType.DoNotShow
+                        ? UIOnStartType.Hide
                         : UIOnStartType.Show;
 
                     // If the save fails, local preferences and the page keep their previous
@@ -1122,10 +1122,10 @@ namespace GUI.ViewModel.Settings
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
                     action:  action,
-                    valName: "RealTimeProtection",
-                    valNew:  newToggledState ? "On" : "Off",
-                    valOld:  !newToggledState ? "On" : "Off",
-                    props:   props));
+                    setting_name: "RealTimeProtection",
+                    new_value:  newToggledState ? "On" : "Off",
+                    old_value:  !newToggledState ? "On" : "Off",
+                    additionalProperties:   props));
 
                 // Success means the service reports the requested state. A response that disagrees
                 // returns false, so the toggle reverts even though the call did not throw.
@@ -1181,10 +1181,10 @@ namespace GUI.ViewModel.Settings
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
                     action:  action,
-                    valName: "WebProtectionAtSystemStart",
-                    valNew:  newToggledState ? "On" : "Off",
-                    valOld:  !newToggledState ? "On" : "Off",
-                    props:   props));
+                    setting_name: "WebProtectionAtSystemStart",
+                    new_value:  newToggledState ? "On" : "Off",
+                    old_value:  !newToggledState ? "On" : "Off",
+                    additionalProperties:   props));
 
                 return saveSuccessful;
             }
@@ -1234,10 +1234,10 @@ namespace GUI.ViewModel.Settings
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
                     action: action,
-                    valName: "FullProtectionAtSystemStart",
-                    valNew: newToggledState ? "On" : "Off",
-                    valOld: !newToggledState ? "On" : "Off",
-                    props:  props));
+                    setting_name: "FullProtectionAtSystemStart",
+                    new_value: newToggledState ? "On" : "Off",
+                    old_value: !newToggledState ? "On" : "Off",
+                    additionalProperties:  props));
 
                 return saveSuccessful;
             }
@@ -1294,10 +1294,10 @@ namespace GUI.ViewModel.Settings
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
                     action: action,
-                    valName: "WebProtection",
-                    valNew: newToggledState ? "On" : "Off",
-                    valOld: !newToggledState ? "On" : "Off",
-                    props: props));
+                    setting_name: "WebProtection",
+                    new_value: newToggledState ? "On" : "Off",
+                    old_value: !newToggledState ? "On" : "Off",
+                    additionalProperties: props));
 
                 // The call counts as succeeded only if the returned IsActive matches the request.
                 return setRealtimeScanMode.IsActive == newToggledState;
@@ -1356,10 +1356,10 @@ namespace GUI.ViewModel.Settings
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
                     action: action,
-                    valName: "CloudScanning",
-                    valNew: newToggledState ? "On" : "Off",
-                    valOld: !newToggledState ? "On" : "Off",
-                    props:   props));
+                    setting_name: "CloudScanning",
+                    new_value: newToggledState ? "On" : "Off",
+                    old_value: !newToggledState ? "On" : "Off",
+                    additionalProperties:   props));
 
                 return saveSuccessful;
             }

@@ -214,7 +214,7 @@ namespace GUI.ViewModel.Settings
             NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(
                 analyticsViewName: "\uF440",
                 analyticsViewFeatureType: "icons_v5_font_v1.ttf",
-                icon: 0,
+                icon: "0",
                 text: L.I(LKeys.Navigation_Scan_CustomScan),
                 view: new LazyUI(() => new GUI.View.Settings.CustomScan { DataContext = CustomScanViewModel }, null, ui =>
                 {

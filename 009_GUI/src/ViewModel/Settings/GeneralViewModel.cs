@@ -1,4 +1,5 @@
 using System;
+using Brand;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;

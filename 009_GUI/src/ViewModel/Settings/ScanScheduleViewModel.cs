@@ -89,12 +89,12 @@ namespace GUI.ViewModel.Settings
         {
             new ScanScheduleItem
             {
-                ScanType = ScheduleScanType.FullScan,
+                ScanType = ScheduleScanType.FullSystemScan,
                 Description = L._I(k._965722a35ea4aa15.k._925931b973ba9bd6)
             },
             new ScanScheduleItem
             {
-                ScanType = ScheduleScanType.OptimizationScan,
+                ScanType = ScheduleScanType.CleanUpScan,
                 Description = L._I(k._965722a35ea4aa15.k._38dbf43e87a0147a)
             },
         };
@@ -199,10 +199,10 @@ namespace GUI.ViewModel.Settings
                         // disabled, monthly, Monday at hour 0.
                         var avScanSchedule = new ScanScheduleItem
                         {
-                            ScanType = ScheduleScanType.AvScan,
+                            ScanType = ScheduleScanType.AntivirusScan,
                             Description = L._I(k._965722a35ea4aa15.k._effcc64ddfcadc9d),
                             Enabled = false,
-                            RepeatWeeks = (int)ScheduledPeriod._1Month,
+                            RepeatWeeks = (int)ScheduledPeriod.FourWeeks,
                             RepeatDay = (int)ScheduledDayOfWeek.Monday,
                             RepeatHour = 0
                         };
@@ -215,9 +215,9 @@ namespace GUI.ViewModel.Settings
                         {
                             RunScheduledScans = RunScheduledScansEnabled && schedulerRunning,
                             RunMissedScans = _performMissedScans,
-                            AvScanSchedule = ScanScheduleItemToScanSchedulesSetting(ScheduleScanType.AvScan, avScanSchedule),
-                            FsScanSchedule = ScanScheduleItemToScanSchedulesSetting(ScheduleScanType.FullScan, fsScanSchedule),
-                            OptScanSchedule = ScanScheduleItemToScanSchedulesSetting(ScheduleScanType.OptimizationScan, ptScanSchedule)
+                            AvScanSchedule = ScanScheduleItemToScanSchedulesSetting(ScheduleScanType.AntivirusScan, avScanSchedule),
+                            FsScanSchedule = ScanScheduleItemToScanSchedulesSetting(ScheduleScanType.FullSystemScan, fsScanSchedule),
+                            OptScanSchedule = ScanScheduleItemToScanSchedulesSetting(ScheduleScanType.CleanUpScan, ptScanSchedule)
                         });
                     }
                     catch (Exception e)

@@ -15,7 +15,6 @@ using Utilizr.WPF;
 using Utilizr.WPF.Util;
 using System.Windows;
 using VpnException = Utilizr.Vpn.VpnException;
-using VpnStatus = Ipc.Protos.SSApp.VpnStatus;
 
 namespace GUI.ViewModel.Settings;
 

@@ -126,8 +126,8 @@ namespace GUI.ViewModel.Settings
             // choices.
             var hyrdaAndOpenVpnProtocols = new List<TransportLayerProtocolWrapper>
             {
-                new TransportLayerProtocolWrapper(TransportLayerProtocol.TransportLayerProtocolUdp, L._(Ls.Vpn_UDP)),
-                new TransportLayerProtocolWrapper(TransportLayerProtocol.TransportLayerProtocolTcp, L._(Ls.Vpn_TCP))
+                new TransportLayerProtocolWrapper(TransportLayerProtocol.UDP, L._(Ls.Vpn_UDP)),
+                new TransportLayerProtocolWrapper(TransportLayerProtocol.TCP, L._(Ls.Vpn_TCP))
             };
 
             // Builds one entry for each enum value; types other than OpenVpn and Hydra get null

@@ -32,10 +32,10 @@ namespace GUI.ViewModel.Store
         public AdblockFlyoutMenuViewModel()
         {
             NavigationBarMenuItem = new NavigationBarFlyoutMenuItemViewEntryViewModel(
-                icon: Language.Images.ADBLOCK_NAV_ICON_FILE_NAME,
-                fontIcon: IconNames.ICON_ADBLOCK,
-                navigationName: Language.Strings.ADBLOCK_NAV_NAME,
-                navigationHeaderText: Config.Instance.AdblockBrandDisplayName.WrapAsTranslatable(),
+                Language.Images.ADBLOCK_NAV_ICON_FILE_NAME,
+                IconNames.ICON_ADBLOCK,
+                Language.Strings.ADBLOCK_NAV_NAME,
+                Config.Instance.AdblockBrandDisplayName.WrapAsTranslatable(),
                 new LazyUI(() => new StoreListing { DataContext = AdblockViewModel }, null, ui => AdblockViewModel.BeforeUiShown(), () => AdblockViewModel.BeforeUiRemoved()), null);
         }
 

@@ -87,7 +87,7 @@ namespace GUI.ViewModel.Store
         {
             Browser.Chrome,
             Browser.Firefox,
-            Browser.Msedge,
+            Browser.Edge,
             Browser.Safari
         };
 

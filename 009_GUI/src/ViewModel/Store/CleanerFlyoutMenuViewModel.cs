@@ -1,6 +1,7 @@
 using Brand;
 using GUI.LocalizedResources;
 using GUI.View.Store;
+using GUI.Util;
 using GUI.ViewModel.Navigation;
 using Utilizr.Globalisation;
 using Utilizr.WPF;

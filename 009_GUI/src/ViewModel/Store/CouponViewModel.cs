@@ -10,11 +10,9 @@ using Brand;
 using GUI.Controls;
 using GUI.Util;
 using Ipc.Protos.Browser;
-using Ipc.Protos.MetricGeezer;
 using metric_geezer.Schema;
 using Utilizr.Globalisation;
 using Utilizr.Win;
-using WebLink = GUI.Util.WebLink;
 using WebLinks = GUI.Util.WebLinks;
 using Component = metric_geezer.Schema.Component;
 using Control = metric_geezer.Schema.Control;
@@ -123,9 +121,9 @@ namespace GUI.ViewModel.Store
 			{
 				return _supportedBrowsers ??=
 					[
-						Ipc.Protos.Browser.Browser.Browser_Chrome,
-						Ipc.Protos.Browser.Browser.Browser_Firefox,
-						Ipc.Protos.Browser.Browser.Browser_Edge
+						Ipc.Protos.Browser.Browser.Chrome,
+						Ipc.Protos.Browser.Browser.Firefox,
+						Ipc.Protos.Browser.Browser.Edge
 					];
 			}
 		}

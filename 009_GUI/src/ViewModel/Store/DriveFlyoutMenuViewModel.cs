@@ -13,6 +13,7 @@ using metric_geezer.Schema;
 
 namespace GUI.ViewModel.Store
 {
+	using View = metric_geezer.Constants.View;
 	/// <summary>
 	/// Navigation entry for the drive store page. It creates the page view model on first use and
 	/// passes its show and remove events through to it.

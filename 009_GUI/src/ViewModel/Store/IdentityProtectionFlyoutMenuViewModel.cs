@@ -13,6 +13,7 @@ using metric_geezer.Schema;
 
 namespace GUI.ViewModel.Store
 {
+	using View = metric_geezer.Constants.View;
 	/// <summary>
 	/// Navigation entry for the identity protection store page. It keeps the main window view model
 	/// so it can hand it to the page view model when that is created.

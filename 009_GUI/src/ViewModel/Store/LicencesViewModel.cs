@@ -1,4 +1,3 @@
-using Ipc.Protos.Auth;
 using GUI.Model;
 using GUI.Util;
 using System.Collections.Generic;

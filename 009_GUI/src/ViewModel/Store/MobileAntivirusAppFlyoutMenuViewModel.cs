@@ -5,6 +5,7 @@ using Brand;
 using Utilizr.Globalisation;
 using Utilizr.WPF;
 using Utilizr.WPF.Util;
+using Utilizr.Util;
 using GUI.View.Store;
 
 namespace GUI.ViewModel.Store

@@ -4,6 +4,7 @@ using GUI.ViewModel.Navigation;
 using Utilizr.Globalisation;
 using Utilizr.WPF;
 using Utilizr.WPF.Util;
+using Utilizr.Util;
 using GUI.View.Store;
 
 namespace GUI.ViewModel.Store

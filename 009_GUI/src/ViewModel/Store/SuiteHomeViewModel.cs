@@ -148,10 +148,10 @@ namespace GUI.ViewModel.Store
 
             AllProducts = new CompleteSetupSuiteItem[]
             {
-                new(analyticsMenuName, SuiteProduct.MobileAntivirusApp, _mainWindowViewModel.StoreViewModel.MobileAntivirusAppFlyoutMenuViewModel, Open, Dismiss),
-                new(analyticsMenuName, SuiteProduct.Adblock, _mainWindowViewModel.StoreViewModel.AdblockFlyoutMenuViewModel, Open, Dismiss),
-                new(analyticsMenuName, SuiteProduct.Password, _mainWindowViewModel.StoreViewModel.PasswordFlyoutMenuViewModel, Open, Dismiss),
-                new(analyticsMenuName, SuiteProduct.Vpn, _mainWindowViewModel.StoreViewModel.VpnFlyoutMenuViewModel, Open, Dismiss, () =>
+                new(analyticsMenuName, SuiteProduct.AntivirusWinApp, _mainWindowViewModel.StoreViewModel.MobileAntivirusAppFlyoutMenuViewModel, Open, Dismiss),
+                new(analyticsMenuName, SuiteProduct.AdblockBrowserExtension, _mainWindowViewModel.StoreViewModel.AdblockFlyoutMenuViewModel, Open, Dismiss),
+                new(analyticsMenuName, SuiteProduct.PasswordBrowserExtension, _mainWindowViewModel.StoreViewModel.PasswordFlyoutMenuViewModel, Open, Dismiss),
+                new(analyticsMenuName, SuiteProduct.VpnWinApp, _mainWindowViewModel.StoreViewModel.VpnFlyoutMenuViewModel, Open, Dismiss, () =>
                 {
                     // Brands whose VPN is a separate Windows app launch that app; other brands
                     // navigate to the in-app VPN page instead.
@@ -160,19 +160,19 @@ namespace GUI.ViewModel.Store
                     else
                         _mainWindowViewModel.UpdateView(true, _mainWindowViewModel.HomeViewModel, _mainWindowViewModel.HomeViewModel.VpnFlyoutMenuViewModel);
                 }),
-                new(analyticsMenuName, SuiteProduct.IdentityProtection, _mainWindowViewModel.StoreViewModel.IdentityProtectionFlyoutMenuViewModel, Open, Dismiss, () =>
+                new(analyticsMenuName, SuiteProduct.IdentityWebApp, _mainWindowViewModel.StoreViewModel.IdentityProtectionFlyoutMenuViewModel, Open, Dismiss, () =>
                 {
                     WebLinks.LoginToWebsiteAsync(
                         new WebAnalyticsInfo(
-                            presentToUser: true,
+                            userInitiated: true,
                             SS_URL.IDENTITY_PROTECTION_MANAGE,
                             _flyoutMenuItemViewModel.NavigationBarMenuItem.AnalyticsViewName,
                             localise.OpenIdentityProtectionLink),
-                        product: SS_URL_ORIGIN.STORE_HOME_MYSUITE);
+                        origin: SS_URL_ORIGIN.STORE_HOME_MYSUITE);
                 }),
-                new(analyticsMenuName, SuiteProduct.WebShield, _mainWindowViewModel.StoreViewModel.WebShieldFlyoutMenuViewModel, Open, Dismiss),
-                new(analyticsMenuName, SuiteProduct.Cleaner, _mainWindowViewModel.StoreViewModel.CleanerFlyoutMenuViewModel, Open, Dismiss, SuiteState.CleanerWinApp.TryLaunch), 
-                new(analyticsMenuName, SuiteProduct.Drive, _mainWindowViewModel.StoreViewModel.DriveFlyoutMenuViewModel, Open, Dismiss, SuiteState.DriveWinApp.TryLaunch)
+                new(analyticsMenuName, SuiteProduct.WebShieldBrowserExtension, _mainWindowViewModel.StoreViewModel.WebShieldFlyoutMenuViewModel, Open, Dismiss),
+                new(analyticsMenuName, SuiteProduct.CleanerWinApp, _mainWindowViewModel.StoreViewModel.CleanerFlyoutMenuViewModel, Open, Dismiss, SuiteState.CleanerWinApp.TryLaunch), 
+                new(analyticsMenuName, SuiteProduct.DriveWinApp, _mainWindowViewModel.StoreViewModel.DriveFlyoutMenuViewModel, Open, Dismiss, SuiteState.DriveWinApp.TryLaunch)
             };
 
             // Only the titles and already created items are refreshed; the cached ITranslatable

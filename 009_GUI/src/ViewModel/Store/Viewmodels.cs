@@ -6,7 +6,6 @@ using GUI.Model;
 using GUI.Util;
 using GUI.View.Store;
 using GUI.ViewModel.Navigation;
-using Ipc.Protos.Account;
 using Ipc.Protos.Browser;
 using Ipc.Protos.SSApp;
 using Utilizr;

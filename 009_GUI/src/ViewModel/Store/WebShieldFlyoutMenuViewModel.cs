@@ -7,7 +7,6 @@ using GUI.View.Store;
 using GUI.Controls;
 using Loc.Localise;
 using Ipc.Protos.SSApp;
-using WebShield;
 using localise = Loc.Localise.Localiser_c599b083a6e942f7a5850340f2603ce2;
 using Utilizr.Globalisation;
 using Utilizr.WPF.Util;

@@ -145,7 +145,7 @@ namespace GUI.ViewModel.Windows
                 new CategoryItem(CategoryAv, AvItemMalware, AvItemPuas, AvAction, _CategoryAvImage, _CategoryAvShadowGeometry, isIncluded: IsMalware),
                 new CategoryItem(CategoryIntPrv, IpItemCookies, IpItemWebShield, IpAction, _CategoryIntPrvImage, _CategoryIntPrvShadowGeometry, isIncluded: false),
                 new CategoryItem(CategoryOpt, OptItemAutoRun, OptItemHistory, OptItemCookies, _CategoryOptImage, _CategoryOptShadowGeometry, isIncluded: false),
-                new CategoryItem(CategoryDisk, DiskItemJunk, DiskItemSpace, ITranslatableExtensions.WrapAsTranslatable(string.Empty), _CategoryDiskImage, _CategoryDiskShadowGeometry, isIncluded:false)
+                new CategoryItem(CategoryDisk, DiskItemJunk, DiskItemSpace, TranslatableStringExtensions.WrapAsTranslatable(string.Empty), _CategoryDiskImage, _CategoryDiskShadowGeometry, isIncluded:false)
             };
 
             // This is a static event. Dispose must unsubscribe, or the view model stays alive

@@ -303,14 +303,14 @@ namespace GUI.ViewModel.Windows
                         // An explicit forceOfferType always wins over the account-based choice.
                         Offer = forceOfferType != null ? (UninstallOfferType)forceOfferType :
                             (canShowTrialOffer
-                            ? UninstallOfferType.RevertToFreeTrial
+                            ? UninstallOfferType.FreeUserEvaluationTrial
                             : UninstallOfferType.EvaluationUserOneDollarDiscount);
                         IsWindowVisible = true;
                         OnPropertyChanged(nameof(CurrencyCode), nameof(EvaluationLength), nameof(PriceWithCurrencySymbol), nameof(KeyName),
                             nameof(Title), nameof(Message), nameof(OfferButtonText), nameof(IsWindowVisible), nameof(IsConversionAccountAttempt));
                     });
                     // Offer analytics
-                    var offerName = Offer == UninstallOfferType.RevertToFreeTrial ? Analytics.OFFER_NAME_TRIAL : Analytics.OFFER_NAME_PAID_USER_DISCOUNTED;
+                    var offerName = Offer == UninstallOfferType.FreeUserEvaluationTrial ? Analytics.OFFER_NAME_TRIAL : Analytics.OFFER_NAME_PAID_USER_DISCOUNTED;
                     MetricGeezer.Send(p => p.OnBillingOffer(Analytics.OFFER_ACTION_SHOWN, Analytics.OFFER_PLACEMENT_UNINSTALL, Analytics.OFFER_TYPE_UNINSTALL, offerName));
                 });
             }

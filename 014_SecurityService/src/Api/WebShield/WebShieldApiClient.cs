@@ -9,11 +9,11 @@ namespace Api.WebShield
     public class WebShieldApiClient : AbstractRestClient
     {
         private readonly object _paramsLock = new object();
-        private readonly string _appVersion;
+        private readonly Version _appVersion;
         private bool _isPaid;
         private string _userId;
 
-        public WebShieldApiClient(string serviceUrl, string appVersion, bool isPaid, string userId)
+        public WebShieldApiClient(string serviceUrl, Version appVersion, bool isPaid, string userId)
             : base(serviceUrl, $"SecurityService/{appVersion}")
         {
             _appVersion = appVersion;
@@ -37,7 +37,7 @@ namespace Api.WebShield
         {
             lock (_paramsLock)
             {
-                headers["X-App-Version"] = _appVersion ?? string.Empty;
+                headers["X-App-Version"] = _appVersion?.ToString() ?? string.Empty;
                 headers["X-User-Id"] = _userId ?? string.Empty;
                 headers["X-User-Paid"] = _isPaid ? "1" : "0";
             }

@@ -26,12 +26,12 @@ namespace SecurityService.Configuration.IpcDtoHelpers
 		private static ElsaToUser ConvertToElsaToUser(bool? elsaToUser)
 		{
 			if (elsaToUser == null)
-				return ElsaToUser.NotApplicable;
+				return ElsaToUser.NotUser;
 
 			if ((bool)elsaToUser)
-				return ElsaToUser.Yes;
+				return ElsaToUser.SetupDone;
 
-			return ElsaToUser.No;
+			return ElsaToUser.NotSetup;
 		}
 
 		internal static Account ToGrpcDto(
@@ -45,7 +45,7 @@ namespace SecurityService.Configuration.IpcDtoHelpers
 			// still matched when selecting owned add-ons.
 			string brandAvDedicatedPlanCode = Config.Instance.BrandID switch
 			{
-				BrandID.ZensaRel or BrandID.FirstAidKit => PlanCode.AVESSENTIAL_12M_1DT_1.WithTerm(),
+				BrandID.ZensaRel => PlanCode.AVESSENTIAL_12M_1DT_1.WithTerm(),
 				_ => PlanCode.BSAVESSENTIAL_12M_1DT_1.WithTerm(),
 			};
 

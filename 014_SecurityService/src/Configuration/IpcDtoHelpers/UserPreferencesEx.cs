@@ -4,7 +4,6 @@ using Ipc.Protos.Antivirus;
 using Ipc.Protos.SSApp;
 using Ipc.Protos.Vpn;
 using Grpc.Core;
-using Ipc.Protos.Common;
 using Utilizr.Vpn;
 using vpn.wrapper;
 using ConnectProtocol = vpn.wrapper.ConnectProtocol;
@@ -105,9 +104,9 @@ internal static class UserPreferencesEx
     {
       UiTheme = userPreferences.Theme switch
       {
-        UITheme.Light => Ipc.Protos.SSApp.UITheme.ThemeLight,
-        UITheme.Dark => Ipc.Protos.SSApp.UITheme.ThemeDark,
-        _ => Ipc.Protos.SSApp.UITheme.ThemeUnknown
+        UITheme.Light => Ipc.Protos.SSApp.UITheme.Light,
+        UITheme.Dark => Ipc.Protos.SSApp.UITheme.Dark,
+        _ => Ipc.Protos.SSApp.UITheme.Automatic
       },
       PerformMissedScans = userPreferences.PerformMissedScans,
       ScanSchedule = new ScanSchedulePreferences()
@@ -184,10 +183,10 @@ internal static class UserPreferencesEx
   /// <returns>Equivalent <see cref="ConnectProtocol"/> value.</returns>
   internal static ConnectProtocol ToPango(this VpnConnectionType connectionType) => connectionType switch
   {
-    VpnConnectionType.Openvpn3 => ConnectProtocol.ProtocolUnknown,
-    VpnConnectionType.Hydra => ConnectProtocol.ProtocolHydra2,
-    VpnConnectionType.OpenVpn => ConnectProtocol.ProtocolOpenvpn3,
-    _ => ConnectProtocol.ProtocolIkev2
+    VpnConnectionType.Automatic => ConnectProtocol.DEFAULT,
+    VpnConnectionType.Hydra => ConnectProtocol.HYDRA,
+    VpnConnectionType.OpenVPN => ConnectProtocol.OPEN_VPN,
+    _ => ConnectProtocol.IKEv2
   };
 
   /// <summary>
@@ -198,10 +197,10 @@ internal static class UserPreferencesEx
   internal static ConnectProtocol ToPango(this Ipc.Protos.Vpn.VpnConnectionType vpnConnectionType)
     => vpnConnectionType switch
     {
-      Ipc.Protos.Vpn.VpnConnectionType.Hydra => ConnectProtocol.ProtocolHydra2,
-      Ipc.Protos.Vpn.VpnConnectionType.OpenVpn => ConnectProtocol.ProtocolOpenvpn3,
-      Ipc.Protos.Vpn.VpnConnectionType.Unknown => ConnectProtocol.ProtocolUnknown,
-      _ => ConnectProtocol.ProtocolIkev2
+      Ipc.Protos.Vpn.VpnConnectionType.Hydra => ConnectProtocol.HYDRA,
+      Ipc.Protos.Vpn.VpnConnectionType.OpenVpn => ConnectProtocol.OPEN_VPN,
+      Ipc.Protos.Vpn.VpnConnectionType.Wireguard => ConnectProtocol.DEFAULT,
+      _ => ConnectProtocol.IKEv2
     };
 
   /// <summary>
@@ -219,9 +218,9 @@ internal static class UserPreferencesEx
     LocalDisk.UserPreferences preferences)
       => connectionType switch
       {
-        VpnConnectionType.OpenVpn => preferences.VpnProtocolOpenVpn.ToPangoTransport(),
+        VpnConnectionType.OpenVPN => preferences.VpnProtocolOpenVpn.ToPangoTransport(),
         VpnConnectionType.Hydra => preferences.VpnProtocolHydra.ToPangoTransport(),
-        _ => ConnectTransport.Default
+        _ => ConnectTransport.DEFAULT
       };
 
   /// <summary>
@@ -233,9 +232,9 @@ internal static class UserPreferencesEx
   internal static ConnectTransport ToPangoTransport(this TransportLayerProtocol protocol)
     => protocol switch
     {
-      TransportLayerProtocol.Tcp => ConnectTransport.Tcp,
-      TransportLayerProtocol.Udp => ConnectTransport.Udp,
-      _ => ConnectTransport.Default
+      TransportLayerProtocol.TCP => ConnectTransport.TCP,
+      TransportLayerProtocol.UDP => ConnectTransport.UDP,
+      _ => ConnectTransport.DEFAULT
     };
 
   /// <summary>
@@ -247,10 +246,10 @@ internal static class UserPreferencesEx
   internal static Ipc.Protos.Vpn.VpnConnectionType ToGrpcVpnConnectionType(this VpnConnectionType connectionType)
     => connectionType switch
     {
-      VpnConnectionType.Ikev2 => Ipc.Protos.Vpn.VpnConnectionType.Ikev2,
+      VpnConnectionType.IPsec => Ipc.Protos.Vpn.VpnConnectionType.Ipsec,
       VpnConnectionType.Hydra => Ipc.Protos.Vpn.VpnConnectionType.Hydra,
-      VpnConnectionType.OpenVpn => Ipc.Protos.Vpn.VpnConnectionType.OpenVpn,
-      _ => Ipc.Protos.Vpn.VpnConnectionType.Unknown
+      VpnConnectionType.OpenVPN => Ipc.Protos.Vpn.VpnConnectionType.OpenVpn,
+      _ => Ipc.Protos.Vpn.VpnConnectionType.Wireguard
     };
 
   /// <summary>
@@ -262,10 +261,10 @@ internal static class UserPreferencesEx
   internal static VpnConnectionType ToUtilizrVpnConnectionType(this Ipc.Protos.Vpn.VpnConnectionType vpnConnectionType)
     => vpnConnectionType switch
     {
-      Ipc.Protos.Vpn.VpnConnectionType.Ikev2 => VpnConnectionType.Ikev2,
+      Ipc.Protos.Vpn.VpnConnectionType.Ipsec => VpnConnectionType.IPsec,
       Ipc.Protos.Vpn.VpnConnectionType.Hydra => VpnConnectionType.Hydra,
-      Ipc.Protos.Vpn.VpnConnectionType.OpenVpn => VpnConnectionType.OpenVpn,
-      _ => VpnConnectionType.Openvpn3
+      Ipc.Protos.Vpn.VpnConnectionType.OpenVpn => VpnConnectionType.OpenVPN,
+      _ => VpnConnectionType.Automatic
     };
 
   /// <summary>
@@ -274,6 +273,6 @@ internal static class UserPreferencesEx
   /// </summary>
   internal static Ipc.Protos.Vpn.TransportLayerProtocol ToGrpcVpnTransportProtocol(this OpenVpnProtocol openVpnProtocol)
     => openVpnProtocol == OpenVpnProtocol.TCP
-      ? Ipc.Protos.Vpn.TransportLayerProtocol.Tcp
-      : Ipc.Protos.Vpn.TransportLayerProtocol.Udp;
+      ? Ipc.Protos.Vpn.TransportLayerProtocol.TCP
+      : Ipc.Protos.Vpn.TransportLayerProtocol.UDP;
 }

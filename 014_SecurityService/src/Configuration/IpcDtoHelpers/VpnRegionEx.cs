@@ -1,4 +1,3 @@
-using Ipc.Protos.Common;
 using Ipc.Protos.SSApp;
 using Ipc.Protos.Vpn;
 using SecurityService.Configuration.LocalDisk;

@@ -152,9 +152,9 @@ internal static class MigrationAssistant
             var pwdVaultAutoLockAction = Convert<int>(source["pwdVaultAutoLockAction"], 1);
             userPreferences.PasswordVaultUnsavedAction = pwdVaultAutoLockAction switch
             {
-                1 => PasswordVaultAutoLockUnsavedAction.PWD_LOCK_UNSAVED_ACTION_SAVE,
-                2 => PasswordVaultAutoLockUnsavedAction.PWD_LOCK_UNSAVED_ACTION_KEEP_UNTIL_USER_ACTION,
-                _ => PasswordVaultAutoLockUnsavedAction.PWD_LOCK_UNSAVED_ACTION_SAVE
+                1 => PasswordVaultAutoLockUnsavedAction.Discard,
+                2 => PasswordVaultAutoLockUnsavedAction.Unlocked,
+                _ => PasswordVaultAutoLockUnsavedAction.Discard
             };
             userPreferences.ShowPasswordVaultAutoLockNotification = Convert(source["shouldShowPwdVaultAutoLockNotification"], true);
 
@@ -166,7 +166,7 @@ internal static class MigrationAssistant
                 if (vpnProtocol == 6)
                 {
                     userPreferences.VpnConnectionType = Utilizr.Vpn.ConnectionType.WireguardUserSpace;
-                    userPreferences.VpnProtocolOpenVpn = vpnOpenvpnTransportLayerProtocol == 0 ? TransportLayerProtocol.Udp : TransportLayerProtocol.Tcp;
+                    userPreferences.VpnProtocolOpenVpn = vpnOpenvpnTransportLayerProtocol == 0 ? TransportLayerProtocol.UDP : TransportLayerProtocol.TCP;
                 }
                 else
                 {
@@ -192,10 +192,10 @@ internal static class MigrationAssistant
             {
                 case Constants.APP_RELEASE_CHANNEL_BETA:
                 case Constants.APP_RELEASE_CHANNEL_STAGING:
-                    userPreferences.ReleaseChannel = ReleaseChannel.RELEASE_CHANNEL_BETA;
+                    userPreferences.ReleaseChannel = ReleaseChannel.Beta;
                     break;
                 default:
-                    userPreferences.ReleaseChannel = ReleaseChannel.RELEASE_CHANNEL_LIVE;
+                    userPreferences.ReleaseChannel = ReleaseChannel.Stable;
                     break;
             }
             
@@ -214,7 +214,7 @@ internal static class MigrationAssistant
             {
                 // Only changed when an antivirus schedule entry already exists; none is created
                 // here.
-                ScanScheduleSetting? antivirusScanScheduleSetting = userPreferences.ScanScheduleSettings.FirstOrDefault(s => s.ScanType == ScheduleScanType.SCHEDULE_SCAN_TYPE_ANTIVIRUS);
+                ScanScheduleSetting? antivirusScanScheduleSetting = userPreferences.ScanScheduleSettings.FirstOrDefault(s => s.ScanType == ScheduleScanType.AntivirusScan);
                 if (antivirusScanScheduleSetting != null)
                 {
                     antivirusScanScheduleSetting.Period = (ScheduledPeriod)Convert(source["scheduleScanProfileFrequency"], 0);
@@ -239,7 +239,7 @@ internal static class MigrationAssistant
                     // adds no duplicates.
                     if (!userPreferences.AllowedItems.Any(x => x.Name == s))
                     {
-                        userPreferences.AllowedItems.Add(new AllowedItem{Name = s, Type = AllowedItemType.POTENTIALLY_SAFE_FOLDER}); 
+                        userPreferences.AllowedItems.Add(new AllowedItem{Name = s, Type = AllowedItemType.Folder}); 
                         userPreferences.AddOnDemandExcludedFolders([s]);
                     }
                 });
@@ -249,14 +249,14 @@ internal static class MigrationAssistant
                     // nothing is added to the exclusions.
                     if (!userPreferences.GetOnDemandExcludedFiles().Any(x => x == path))
                     {
-                        userPreferences.AllowedItems.Add(new AllowedItem{Name = path, Type = AllowedItemType.POTENTIALLY_SAFE_FILE});
+                        userPreferences.AllowedItems.Add(new AllowedItem{Name = path, Type = AllowedItemType.File});
                     }
                 });
                 ArrayMap(avConfig, "excludedRtpFolders", s =>
                 {
                     if (!userPreferences.AllowedItems.Any(x => x.Name == s))
                     {
-                        userPreferences.AllowedItems.Add(new AllowedItem{Name = s, Type = AllowedItemType.POTENTIALLY_SAFE_FOLDER});
+                        userPreferences.AllowedItems.Add(new AllowedItem{Name = s, Type = AllowedItemType.Folder});
                         userPreferences.AddOnAccessExcludedFolders([s]);
                     }
                 });
@@ -264,7 +264,7 @@ internal static class MigrationAssistant
                 {
                     if (!userPreferences.AllowedItems.Any(x => x.Name == s))
                     {
-                        userPreferences.AllowedItems.Add(new AllowedItem{Name = s, Type = AllowedItemType.POTENTIALLY_SAFE_FILE});
+                        userPreferences.AllowedItems.Add(new AllowedItem{Name = s, Type = AllowedItemType.File});
                         userPreferences.AddOnAccessExcludedFiles([s]);
                     }
                 });
@@ -289,7 +289,7 @@ internal static class MigrationAssistant
                 // Executables are added with no duplicate check, so a second run adds them again.
                 ArrayMap(avFwConfig, "fw_process_allowlist", s =>
                 {
-                    userPreferences.AllowedItems.Add(new AllowedItem{Name = s, Type = AllowedItemType.ALLOWED_EXECUTABLE});
+                    userPreferences.AllowedItems.Add(new AllowedItem{Name = s, Type = AllowedItemType.Process});
                 });
             }
             
@@ -439,10 +439,10 @@ internal static class MigrationAssistant
         try
         {
             // Migrate the JSON state file
-            string oldJsonPath = SystemTools.StartupPrograms.StartupProgramsState.JsonFilePath(assumeAppOwner: true);
+            string oldJsonPath = SystemTools.StartupPrograms.StartupProgramsState.JsonFilePath(useLegacyPath: true);
             if (File.Exists(oldJsonPath))
             {
-                string newJsonPath = SystemTools.StartupPrograms.StartupProgramsState.JsonFilePath(assumeAppOwner: false);
+                string newJsonPath = SystemTools.StartupPrograms.StartupProgramsState.JsonFilePath(useLegacyPath: false);
                 // Ensure target directory exists
                 string? jsonTargetDir = Path.GetDirectoryName(newJsonPath);
                 if (!Directory.Exists(jsonTargetDir))
@@ -455,10 +455,10 @@ internal static class MigrationAssistant
             }
 
             // Migrate the backup exe files directory
-            string oldBackupDir = SystemTools.StartupPrograms.StartupProgramsState.FileOutputDirectory(assumeAppOwner: true, appSubdirectory: false);
+            string oldBackupDir = SystemTools.StartupPrograms.StartupProgramsState.FileOutputDirectory(useLegacyPath: true, create: false);
             if (Directory.Exists(oldBackupDir))
             {
-                string newBackupDir = SystemTools.StartupPrograms.StartupProgramsState.FileOutputDirectory(assumeAppOwner: false, appSubdirectory: true);
+                string newBackupDir = SystemTools.StartupPrograms.StartupProgramsState.FileOutputDirectory(useLegacyPath: false, create: true);
                 // Copy directory contents
                 Utilizr.FileSystem.DirectoryHelper.CopyDirectoryContents(oldBackupDir, newBackupDir, false, true, null, null, (path, isFile) =>
                 {

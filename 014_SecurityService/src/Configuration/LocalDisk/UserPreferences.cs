@@ -146,10 +146,10 @@ internal class UserPreferences
     public ConnectionType VpnConnectionType { get; set; } = ConnectionType.Automatic;
 
     [BsonField]
-    public Ipc.Protos.Vpn.TransportLayerProtocol VpnProtocolOpenVpn { get; set; } = Ipc.Protos.Vpn.TransportLayerProtocol.TransportLayerProtocolTcp;
+    public Ipc.Protos.Vpn.TransportLayerProtocol VpnProtocolOpenVpn { get; set; } = Ipc.Protos.Vpn.TransportLayerProtocol.TCP;
 
     [BsonField]
-    public Ipc.Protos.Vpn.TransportLayerProtocol VpnProtocolHydra { get; set; } = Ipc.Protos.Vpn.TransportLayerProtocol.TransportLayerProtocolTcp;
+    public Ipc.Protos.Vpn.TransportLayerProtocol VpnProtocolHydra { get; set; } = Ipc.Protos.Vpn.TransportLayerProtocol.TCP;
 
     [BsonField("OptimisationScanIncludesJunk")]
     public bool CleanUpScanIncludesJunk { get; set; } = true;
@@ -177,7 +177,7 @@ internal class UserPreferences
     /// default to doing nothing, and others to a fixed session.
     /// </summary>
     [BsonField("ShowUiOnStart")]
-    public UIOnStartType ShowUiOnStart { get; set; } = Loadable<InstallOptions>.Instance.OEM ? UIOnStartType.UiOnStartTypeDoNothing : UIOnStartType.UiOnStartTypeFixedSession;
+    public UIOnStartType ShowUiOnStart { get; set; } = Loadable<InstallOptions>.Instance.OEM ? UIOnStartType.Hide : UIOnStartType.Show;
 
     [BsonField]
     public List<AllowedItem> AllowedItems { get; set; } = [];
@@ -203,26 +203,26 @@ internal class UserPreferences
     [
         new ScanScheduleSetting
         {
-            ScanType = ScheduleScanType.ScheduleScanTypeFastOnDemand,
+            ScanType = ScheduleScanType.AntivirusScan,
             Enabled = false,
-            Period = ScheduledPeriod.ScheduledPeriodEvery2Weeks,
-            Day = ScheduledDayOfWeek.ScheduledDayOfWeekSaturday,
+            Period = ScheduledPeriod.TwoWeeks,
+            Day = ScheduledDayOfWeek.Saturday,
             Hour = 16,
         },
         new ScanScheduleSetting
         {
-            ScanType = ScheduleScanType.ScheduleScanTypeOnDemand,
+            ScanType = ScheduleScanType.FullSystemScan,
             Enabled = true,
-            Period = ScheduledPeriod.ScheduledPeriodEvery2Weeks,
-            Day = ScheduledDayOfWeek.ScheduledDayOfWeekThursday,
+            Period = ScheduledPeriod.TwoWeeks,
+            Day = ScheduledDayOfWeek.Thursday,
             Hour = 18,
         },
         new ScanScheduleSetting
         {
-            ScanType = ScheduleScanType.ScheduleScanTypeCleanup,
+            ScanType = ScheduleScanType.CleanUpScan,
             Enabled = true,
-            Period = ScheduledPeriod.ScheduledPeriodEvery2Weeks,
-            Day = ScheduledDayOfWeek.ScheduledDayOfWeekThursday,
+            Period = ScheduledPeriod.TwoWeeks,
+            Day = ScheduledDayOfWeek.Thursday,
             Hour = 21
         }
     ];
@@ -258,7 +258,7 @@ internal class UserPreferences
     public bool ScanArchivesOnDemand { get; set; } = true;
 
     [BsonField("VirusDefinitionsPeriod")]
-    public DefinitionsUpdatePeriod VirusDefinitionsPeriod { get; set; } = DefinitionsUpdatePeriod.DefinitionsUpdatePeriodDaily;
+    public DefinitionsUpdatePeriod VirusDefinitionsPeriod { get; set; } = DefinitionsUpdatePeriod.TwentyFourHours;
 
     /// <summary>
     /// While directory location is cached at service, there are some cases where we need to know if sysDir index has previously successfully completed
@@ -800,7 +800,7 @@ internal class UserPreferences
         {
             // ToList takes a snapshot, so removing items from AllowedItems later does not disturb
             // this enumeration.
-            var tempExclusions = AllowedItems.Where(p => p.Type == AllowedItemType.AllowedItemTypeTemporary)
+            var tempExclusions = AllowedItems.Where(p => p.Type == AllowedItemType.TemporaryWebsite)
                 .ToList();
             if (tempExclusions.Count > 0)
             {

@@ -47,7 +47,7 @@ namespace SecurityService.Services.Antivirus
         {
             // These hold the last status and progress written to the client, so an error reply can
             // repeat them.
-            DownloadInstallProgressState lastStatus = DownloadInstallProgressState.Pending;
+            DownloadInstallProgressState lastStatus = DownloadInstallProgressState.NotStarted;
             double lastProgress = 0;
             bool isDifferentAccount = false;
             SafeReply safeReply = new SafeReply();
@@ -57,7 +57,7 @@ namespace SecurityService.Services.Antivirus
                 { MetricKeys.UseTokenLogin, !string.IsNullOrEmpty(request.UseTokenLoginFirst) }
 
             };
-            async Task WriteProgress(DownloadInstallProgressState state, double progress, QualeRaInstallError error = QualeRaInstallError.None)
+            async Task WriteProgress(DownloadInstallProgressState state, double progress, QualeRaInstallError error = QualeRaInstallError.NoError)
             {
                 await safeReply.WriteResponse(context, () => responseStream.WriteAsync(new DownloadAndInstallAvEngineProgressResponse
                 {
@@ -77,7 +77,7 @@ namespace SecurityService.Services.Antivirus
 
                 try
                 {
-                    await WriteProgress(DownloadInstallProgressState.ValidatingComputer, 0);
+                    await WriteProgress(DownloadInstallProgressState.ClaimingLicence, 0);
 
                     try
                     {
@@ -111,7 +111,7 @@ namespace SecurityService.Services.Antivirus
                         }
                         else if (!NetworkHelper.HasWorkingInternetConnection())
                         {
-                            throw new QualeRaInstallException(QualeRaInstallError.NoInternetConnectionWasFound, innerException: ex);
+                            throw new QualeRaInstallException(QualeRaInstallError.NoInternet, innerException: ex);
                         }
                         else
                         {
@@ -124,7 +124,7 @@ namespace SecurityService.Services.Antivirus
                     if (!string.IsNullOrEmpty(request.UseTokenLoginFirst))
                     {
                         Log.Info(_logCat, "Attempting auto login before install");
-                        await WriteProgress(DownloadInstallProgressState.AutoLogin__Attempting, 0);
+                        await WriteProgress(DownloadInstallProgressState.TokenLogin, 0);
                         try
                         {
                             didAutoLogin = await _appStateProvider.AppState.TokenLogin(request.UseTokenLoginFirst);
@@ -132,17 +132,17 @@ namespace SecurityService.Services.Antivirus
 
                             if (didAutoLogin)
                             {
-                                await WriteProgress(DownloadInstallProgressState.AutoLogin__Validated, 0);
+                                await WriteProgress(DownloadInstallProgressState.TokenLoginSuccessfull, 0);
                             }
                             else
                             {
-                                await WriteProgress(DownloadInstallProgressState.AutoLogin__InvalidTokenSkipping, 0);
+                                await WriteProgress(DownloadInstallProgressState.TokenLoginFailure, 0);
                             }
                         }
                         catch (Exception ex)
                         {
                             Log.Exception(_logCat, ex, "Failed to auto login");
-                            if (!NetworkHelper.HasWorkingInternetConnection()) throw new QualeRaInstallException(QualeRaInstallError.NoInternetConnectionWasFound, innerException: ex);
+                            if (!NetworkHelper.HasWorkingInternetConnection()) throw new QualeRaInstallException(QualeRaInstallError.NoInternet, innerException: ex);
                         }
                     }
 
@@ -152,17 +152,17 @@ namespace SecurityService.Services.Antivirus
                     if (!didAutoLogin && request.DoAnonymousSignup)
                     {
                         Log.Info(_logCat, "Attempting anonymous signup");
-                        await WriteProgress(DownloadInstallProgressState.AnonymousSignup__Starting, 0);
+                        await WriteProgress(DownloadInstallProgressState.CreatingAccount, 0);
                         try
                         {
                             await _appStateProvider.AppState.CreateAnonymousAccount(0);
                             Log.Info(_logCat, "Anonymous signup success");
-                            await WriteProgress(DownloadInstallProgressState.AnonymousSignup__Success, 0);
+                            await WriteProgress(DownloadInstallProgressState.AccountCreatedSuccessfully, 0);
                         }
                         catch (Exception ex)
                         {
                             Log.Exception(_logCat, ex, "Failed to create anonymous account");
-                            if (!NetworkHelper.HasWorkingInternetConnection()) throw new QualeRaInstallException(QualeRaInstallError.NoInternetConnectionWasFound, innerException: ex);
+                            if (!NetworkHelper.HasWorkingInternetConnection()) throw new QualeRaInstallException(QualeRaInstallError.NoInternet, innerException: ex);
                         }
                     }
                     string? newAccount = _appStateProvider.AppState.ApiCredentials.EmailAddress;
@@ -262,9 +262,9 @@ namespace SecurityService.Services.Antivirus
             {
                 // Uninstall and Unregister both go through the CLI uninstall, and the flag tells
                 // them apart. Any other change type wipes the licence.
-                if (request.ChangeType == ChangeAvEngineType.Uninstall || request.ChangeType == ChangeAvEngineType.Unregister)
+                if (request.ChangeType == ChangeAvEngineType.AvUninstallKeepAllData || request.ChangeType == ChangeAvEngineType.AvUninstallRemoveAllData)
                 {
-                    exitCode = QualeRaHelper.UninstallCli(request.ChangeType == ChangeAvEngineType.Uninstall, request.KeepInstallerOnDiskInInstallDirectory);
+                    exitCode = QualeRaHelper.UninstallCli(request.ChangeType == ChangeAvEngineType.AvUninstallKeepAllData, request.KeepInstallerOnDiskInInstallDirectory, out _);
                 }
                 else
                 {
@@ -296,8 +296,8 @@ namespace SecurityService.Services.Antivirus
 
         public override async Task CurrentRepairAvEngineState(RepairAvEngineStateRequest request, IServerStreamWriter<RepairAvEngineProgressResponse> responseStream, ServerCallContext context)
         {
-            RepairAvEngineProgressState lastState = RepairAvEngineProgressState.Requesting;
-            QualeRaInstallError lastError = QualeRaInstallError.None;
+            RepairAvEngineProgressState lastState = RepairAvEngineProgressState.RepairNotRunning;
+            QualeRaInstallError lastError = QualeRaInstallError.NoError;
 
             // Ping replies resend the last state and error that were written, without changing
             // them.
@@ -311,7 +311,7 @@ namespace SecurityService.Services.Antivirus
                 };
             }
 
-            async Task Write(RepairAvEngineProgressState state, QualeRaInstallError error = QualeRaInstallError.None)
+            async Task Write(RepairAvEngineProgressState state, QualeRaInstallError error = QualeRaInstallError.NoError)
             {
                 try
                 {
@@ -391,7 +391,7 @@ namespace SecurityService.Services.Antivirus
             var cachedScanStartState = new StartOnDemandScanResponse()
             {
                 ScannerId = request.ScannerId,
-                State = ScanStartingState.StillStarting
+                State = ScanStartingState.ScannerSetup
             };
             // Until the scan reports starting or failing, pings keep sending the StillStarting
             // state.
@@ -443,7 +443,7 @@ namespace SecurityService.Services.Antivirus
                     try
                     {
                         Log.Info(_logCat, $"Scan start handle set due to {setError}");
-                        if (setError) cachedScanStartState.State = ScanStartingState.ErrorFailed;
+                        if (setError) cachedScanStartState.State = ScanStartingState.ScannerErrorNotStarted;
                         scanStartedHandle.Set();
                     }
                     catch (Exception ex)
@@ -455,20 +455,20 @@ namespace SecurityService.Services.Antivirus
                 Task OnScanIsStarting(string scannerId, OnDemandScanStartingState startState)
                 {
                     Log.Info(_logCat, $"OnScanIsStarting - {request.ScannerId}/{startState}");
-                    if (startState == OnDemandScanStartingState.Starting)
+                    if (startState == OnDemandScanStartingState.ScanRunning)
                     {
-                        cachedScanStartState.State = ScanStartingState.StartingNow;
+                        cachedScanStartState.State = ScanStartingState.ScannerStarted;
                         SetError(false);
 
                         //Save this scan id so we know where to view results from later
                         this._appStateProvider.AppState.UpdateMainScanId(request.ScannerId);
 
                         //Save the last scheduled scan timestamp
-                        if (request.IsScheduledScan && (request.ScanType == OnDemandScanType.Quick || request.ScanType == OnDemandScanType.Full))
+                        if (request.IsScheduledScan && (request.ScanType == OnDemandScanType.Quick || request.ScanType == OnDemandScanType.System))
                         {
                             try
                             {
-                                ScheduleScanType type = request.ScanType == OnDemandScanType.Quick ? ScheduleScanType.Quick : ScheduleScanType.Full;
+                                ScheduleScanType type = request.ScanType == OnDemandScanType.Quick ? ScheduleScanType.AntivirusScan : ScheduleScanType.FullSystemScan;
                                 _appStateProvider.AppState.UpdateLastScheduledScanTimestamp(type, DateTime.UtcNow.ToUnixTimestamp());
                             }
                             catch (Exception ex)
@@ -477,7 +477,7 @@ namespace SecurityService.Services.Antivirus
                             }
                         }
                     }
-                    else if (startState == OnDemandScanStartingState.FailedStart)
+                    else if (startState == OnDemandScanStartingState.ScanFailedToRun)
                     {
                         SetError(true);
                     }
@@ -503,7 +503,7 @@ namespace SecurityService.Services.Antivirus
                     Log.Info(_logCat, $"scanStartedHandle.Wait expired: {scanStarted}, will not write to the client stream again");
                     if (!scanStarted)
                     {
-                        cachedScanStartState.State = ScanStartingState.ErrorFailed;
+                        cachedScanStartState.State = ScanStartingState.ScannerErrorNotStarted;
                     }
                 }
                 catch (Exception ex)

@@ -24,11 +24,11 @@ namespace SecurityService.Services.ApplicationUninstaller
         {
 			foreach (var item in items)
             {
-                updateDelegate.Invoke(UninstallProgressState.Running, item);
+                updateDelegate.Invoke(UninstallProgressState.Starting, item);
 
 				bool res = Uninstall(item);
 
-				updateDelegate.Invoke(res ? UninstallProgressState.Succeeded : UninstallProgressState.Failed, item);
+				updateDelegate.Invoke(res ? UninstallProgressState.Removed : UninstallProgressState.Failed, item);
 			}
         }
 

@@ -244,7 +244,7 @@ namespace SecurityService.Services.Browser
                                 var progressUpdate = new BrowserItemCategory
                                 {
                                     Browser = browserItem.WebBrowser,
-                                    Category = BrowserCategory.Cache
+                                    Category = BrowserCategory.CachedItems
                                 };
 
                                 foreach (var item in browserItem.CacheCategory.CacheWrapper.Cache.Chunk(1000))
@@ -281,7 +281,7 @@ namespace SecurityService.Services.Browser
                                 var progressUpdate = new BrowserItemCategory
                                 {
                                     Browser = browserItem.WebBrowser,
-                                    Category = BrowserCategory.Logins
+                                    Category = BrowserCategory.SavedLogins
                                 };
 
                                 foreach (var item in browserItem.LoginsCategory.LoginsWrapper.Logins.Chunk(1000))

@@ -42,7 +42,7 @@ namespace SecurityService.Services.Vpn
         /// <summary>
         /// daysUntilStale is passed through to decide how old a cached configuration may be.
         /// </summary>
-        string GetOpenVpnConfig(int daysUntilStale);
+        string GetOpenVpnConfig(Utilizr.Info.AppInfo.AppProduct product);
 
         /// <summary>
         /// forceUpdate defaults to false.

@@ -159,7 +159,7 @@ public partial class PangoVpnServiceProvider : IVpnServiceProvider
         await EnsureOnDisk(); 
         Log.Info(_logCat, "Installing current pango service");
         
-        OnInstallProgressChanged(VpnInstallProgressState.VpnInstallingThirdPartyRequirements);
+        OnInstallProgressChanged(VpnInstallProgressState.Initialising);
         // The wrapper and its event handlers are created once per instance; repeated installs
         // reuse it so the handlers are not subscribed twice.
         if (_sdkWrapper == null)
@@ -182,7 +182,7 @@ public partial class PangoVpnServiceProvider : IVpnServiceProvider
             ServiceMutex.VpnInitializeDone.Set();
         }
 
-        OnInstallProgressChanged(VpnInstallProgressState.VpnInstallationComplete);
+        OnInstallProgressChanged(VpnInstallProgressState.Done);
     }
     
     private async Task Uninstall(PangoSDKConfig? config = null)
@@ -200,7 +200,7 @@ public partial class PangoVpnServiceProvider : IVpnServiceProvider
         if (IsOnDisk(CurrentIteration)) return;
         
         Log.Info(_logCat, "Downloading VPN");
-        OnInstallProgressChanged(VpnInstallProgressState.VpnDownload, 0);
+        OnInstallProgressChanged(VpnInstallProgressState.Downloading, 0);
         
         string sdkZip = Path.Combine(InstallPathCurrent, $"{SsSdkVersion}.zip");
             
@@ -253,7 +253,7 @@ public partial class PangoVpnServiceProvider : IVpnServiceProvider
             await NetUtil.DownloadFileAsync(VpnSdkDownloadForPlatform(), sdkZip,
                                             (percent, _, _) =>
                                             {
-                                                OnInstallProgressChanged(VpnInstallProgressState.VpnDownload, percent);
+                                                OnInstallProgressChanged(VpnInstallProgressState.Downloading, percent);
                                             });
 
             bool verified;
@@ -290,7 +290,7 @@ public partial class PangoVpnServiceProvider : IVpnServiceProvider
         zip.ExtractToDirectory(InstallPathCurrent, true,
                                (uncompressedSize, extractedSize, extractedPercentage) =>
                                {
-                                   OnInstallProgressChanged(VpnInstallProgressState.VpnExtraction, extractedPercentage);
+                                   OnInstallProgressChanged(VpnInstallProgressState.Extracting, extractedPercentage);
                                });
     }
 
@@ -396,7 +396,7 @@ public partial class PangoVpnServiceProvider : IVpnServiceProvider
         return new UserPass(SsSdkUsername, new System.Security.SecureString());
     }
 
-    public string GetOpenVpnConfig(int daysUntilStale)
+    public string GetOpenVpnConfig(AppInfo.AppProduct product)
     {
         return string.Empty;
     }

@@ -135,8 +135,8 @@ public class VpnService : Ipc.Protos.Vpn.Vpn.VpnBase
 		var preferredTransportLayer = request.VpnProtocol switch
 		{
 			VpnConnectionType.Hydra => request.HydraTransportLayerProtocol,
-			VpnConnectionType.Openvpn => request.OpenVpnTransportLayerProtocol,
-			_ => TransportLayerProtocol.Unknown,
+			VpnConnectionType.OpenVpn => request.OpenVpnTransportLayerProtocol,
+			_ => TransportLayerProtocol.Default,
 		};
 
         var accountDetails = _appStateProvider.AppState.Account.ToGrpcDto(_appStateProvider.AppState.ApiCredentials, _appStateProvider.AppState.AddonStatus);
@@ -527,13 +527,13 @@ public class VpnService : Ipc.Protos.Vpn.Vpn.VpnBase
 		        }
 		        else
 		        {
-			        await UpdateProgress(VpnInstallProgressState.Failed, 0);
+			        await UpdateProgress(VpnInstallProgressState.Error, 0);
 		        }
 	        }
 	        catch (Exception ex)
 	        {
 		        Log.Exception(LOG_CAT, ex);
-		        await UpdateProgress(VpnInstallProgressState.Failed, 0);
+		        await UpdateProgress(VpnInstallProgressState.Error, 0);
 	        }
         }
         finally

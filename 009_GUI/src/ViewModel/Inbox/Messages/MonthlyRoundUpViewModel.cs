@@ -143,7 +143,7 @@ namespace GUI.ViewModel.Inbox.Messages
                 }
                 // Returned for None and any unhandled type, so the binding gets an empty
                 // translatable instead of null.
-                return ITranslatableExtensions.WrapAsTranslatable(string.Empty);
+                return TranslatableStringExtensions.WrapAsTranslatable(string.Empty);
             }
         }
 
@@ -175,7 +175,7 @@ namespace GUI.ViewModel.Inbox.Messages
 
         public bool IsPaidExpiredVersion => _message.ViewId == InboxMessageType.MonthlyRoundupPaidExpired;
 
-        public bool IsTrialExpiredNowVersion => _message.ViewId == InboxMessageType.MonthlyRoundupTrialExpiredNow;
+        public bool IsTrialExpiredNowVersion => _message.ViewId == InboxMessageType.TrialExpiredNowRoundup;
 
         /// <summary>
         /// A feature counts as enabled when its estimated share is at least 0.5. For example, 0.5

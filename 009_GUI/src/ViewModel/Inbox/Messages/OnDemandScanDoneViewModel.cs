@@ -98,35 +98,35 @@ public class OnDemandScanDoneViewModel : NavigationBarFlyoutMenuItemInboxEntryVi
     /// Completed and stopped are separate lists, so a view id in neither gives the "stopped" title
     /// while IsStopped stays false.
     /// </summary>
-    private bool IsCompleted => _message.ViewId is InboxMessageType.AntivirusScanComplete
-                                               or InboxMessageType.AntivirusQuickScanComplete
-                                               or InboxMessageType.AntivirusSafeZoneScanComplete
-                                               or InboxMessageType.AntivirusCustomScanComplete
-                                               or InboxMessageType.AntivirusScheduledScanComplete
-                                               or InboxMessageType.AntivirusScheduledQuickScanComplete
-                                               or InboxMessageType.AntivirusScheduledSafeZoneScanComplete
-                                               or InboxMessageType.AntivirusScheduledCustomScanComplete;
+    private bool IsCompleted => _message.ViewId is InboxMessageType.OnDemandScanCompleteSystem
+                                               or InboxMessageType.OnDemandScanCompleteQuick
+                                               or InboxMessageType.OnDemandScanCompleteCustomFile
+                                               or InboxMessageType.OnDemandScanCompleteCustomFolder
+                                               or InboxMessageType.OnDemandScanCompleteScheduledSystem
+                                               or InboxMessageType.OnDemandScanCompleteScheduledQuick
+                                               or InboxMessageType.OnDemandScanCompleteScheduledCustomFile
+                                               or InboxMessageType.OnDemandScanCompleteScheduledCustomFolder;
     /// <summary>
     /// Covers both completed and stopped scheduled variants, so titles and the scan type name read
     /// as scheduled for either outcome.
     /// </summary>
-    private bool IsScheduled => _message.ViewId is InboxMessageType.AntivirusScheduledScanComplete
-                                                or InboxMessageType.AntivirusScheduledQuickScanComplete
-                                                or InboxMessageType.AntivirusScheduledSafeZoneScanComplete
-                                                or InboxMessageType.AntivirusScheduledCustomScanComplete   
-                                                or InboxMessageType.AntivirusScheduledScanStopped
-                                                or InboxMessageType.AntivirusScheduledQuickScanStopped
-                                                or InboxMessageType.AntivirusScheduledSafeZoneScanStopped
-                                                or InboxMessageType.AntivirusScheduledCustomScanStopped;
+    private bool IsScheduled => _message.ViewId is InboxMessageType.OnDemandScanCompleteScheduledSystem
+                                                or InboxMessageType.OnDemandScanCompleteScheduledQuick
+                                                or InboxMessageType.OnDemandScanCompleteScheduledCustomFile
+                                                or InboxMessageType.OnDemandScanCompleteScheduledCustomFolder   
+                                                or InboxMessageType.OnDemandScanStoppedScheduledSystem
+                                                or InboxMessageType.OnDemandScanStoppedScheduledQuick
+                                                or InboxMessageType.OnDemandScanStoppedScheduledCustomFile
+                                                or InboxMessageType.OnDemandScanStoppedScheduledCustomFolder;
 
-    private bool IsStopped => _message.ViewId is InboxMessageType.AntivirusScanStopped
-                                              or InboxMessageType.AntivirusQuickScanStopped
-                                              or InboxMessageType.AntivirusSafeZoneScanScanStopped
-                                              or InboxMessageType.AntivirusCustomScanStopped
-                                              or InboxMessageType.AntivirusScheduledScanStopped
-                                              or InboxMessageType.AntivirusScheduledQuickScanStopped
-                                              or InboxMessageType.AntivirusScheduledSafeZoneScanStopped
-                                              or InboxMessageType.AntivirusScheduledCustomScanStopped;
+    private bool IsStopped => _message.ViewId is InboxMessageType.OnDemandScanStoppedSystem
+                                              or InboxMessageType.OnDemandScanStoppedQuick
+                                              or InboxMessageType.OnDemandScanStoppedCustomFile
+                                              or InboxMessageType.OnDemandScanStoppedCustomFolder
+                                              or InboxMessageType.OnDemandScanStoppedScheduledSystem
+                                              or InboxMessageType.OnDemandScanStoppedScheduledQuick
+                                              or InboxMessageType.OnDemandScanStoppedScheduledCustomFile
+                                              or InboxMessageType.OnDemandScanStoppedScheduledCustomFolder;
     public OnDemandScanDoneViewModel(InboxMessage message, Action<InboxMessage> markAsReadCallback, MainWindowViewModel mainWindowViewModel) 
         : base(message, markAsReadCallback, "Scans")
     {
@@ -169,7 +169,7 @@ public class OnDemandScanDoneViewModel : NavigationBarFlyoutMenuItemInboxEntryVi
             return OnDemandScanDoneBanner.Stopped;
 
         // Offered only for a manual scan that was not itself scheduled.
-        if(!IsScheduled && ViewData.ScanType == OnDemandScanType.Manual)
+        if(!IsScheduled && ViewData.ScanType == OnDemandScanType.CustomUi)
             return OnDemandScanDoneBanner.SetupSchedule;
 
         return OnDemandScanDoneBanner.None;

@@ -22,30 +22,27 @@ namespace SecurityService.Configuration.SqlLite.Migrations
 
             // The entity name is the full CLR type name. Renaming or moving InboxItem changes this
             // string, and the next migration will see a different entity.
-            modelBuilder.Entity("SecurityService.Configuration.InboxItem", b =>
+            modelBuilder.Entity("SecurityService.Configuration.SqlLite.InboxEntry", b =>
                 {
                     b.Property<int>("Id")
                         .ValueGeneratedOnAdd()
                         .HasColumnType("INTEGER");
 
-                    b.Property<bool>("Consumed")
+                    b.Property<bool>("HasRead")
                         .HasColumnType("INTEGER");
 
-                    b.Property<long>("Timestamp")
+                    b.Property<long>("TimestampUtc")
                         .HasColumnType("INTEGER");
 
-                    // Only Payload needs IsRequired, because byte[] is a reference type. The other
-                    // properties are non-nullable value types.
-                    b.Property<byte[]>("Payload")
-                        .IsRequired()
+                    b.Property<byte[]>("ViewData")
                         .HasColumnType("BLOB");
 
-                    b.Property<int>("ProtoVersion")
+                    b.Property<int>("ViewId")
                         .HasColumnType("INTEGER");
 
                     b.HasKey("Id");
 
-                    b.ToTable("Inbox");
+                    b.ToTable("Messages");
                 });
 #pragma warning restore 612, 618
         }

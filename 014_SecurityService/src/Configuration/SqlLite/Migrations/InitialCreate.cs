@@ -17,34 +17,33 @@ namespace SecurityService.Configuration.SqlLite.Migrations
         /// <inheritdoc />
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            // Every column is non-nullable, so an insert must supply a timestamp, consumed flag,
-            // proto version and a non-null payload. In SQLite, bools and longs are both stored as
-            // INTEGER.
+            // Every column but ViewData is non-nullable, so an insert must supply a timestamp, read
+            // flag and message type. In SQLite, bools, enums and longs are all stored as INTEGER.
             migrationBuilder.CreateTable(
-                name: "Inbox",
+                name: "Messages",
                 columns: table => new
                 {
                     Id = table.Column<int>(type: "INTEGER", nullable: false)
                         .Annotation("Sqlite:Autoincrement", true),
-                    Timestamp = table.Column<long>(type: "INTEGER", nullable: false),
-                    Consumed = table.Column<bool>(type: "INTEGER", nullable: false),
-                    ProtoVersion = table.Column<int>(type: "INTEGER", nullable: false),
-                    Payload = table.Column<byte[]>(type: "BLOB", nullable: false)
+                    TimestampUtc = table.Column<long>(type: "INTEGER", nullable: false),
+                    HasRead = table.Column<bool>(type: "INTEGER", nullable: false),
+                    ViewId = table.Column<int>(type: "INTEGER", nullable: false),
+                    ViewData = table.Column<byte[]>(type: "BLOB", nullable: true)
                 },
                 constraints: table =>
                 {
                     // The key covers Id alone. Nothing here stops two rows from holding the same
-                    // timestamp or payload.
-                    table.PrimaryKey("PK_PLACEHOLDER", x => x.Id);
+                    // timestamp or view data.
+                    table.PrimaryKey("PK_Messages", x => x.Id);
                 });
         }
 
         /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
-            // Rolling back drops the whole table, so every queued row is lost, consumed or not.
+            // Rolling back drops the whole table, so every message is lost, read or not.
             migrationBuilder.DropTable(
-                name: "Inbox");
+                name: "Messages");
         }
 
         /// <inheritdoc />
@@ -56,30 +55,27 @@ namespace SecurityService.Configuration.SqlLite.Migrations
 
             // This model must match the snapshot's model. EF compares them to decide whether a new
             // migration is needed.
-            modelBuilder.Entity("SecurityService.Configuration.InboxItem", b =>
+            modelBuilder.Entity("SecurityService.Configuration.SqlLite.InboxEntry", b =>
                 {
                     b.Property<int>("Id")
                         .ValueGeneratedOnAdd()
                         .HasColumnType("INTEGER");
 
-                    b.Property<bool>("Consumed")
+                    b.Property<bool>("HasRead")
                         .HasColumnType("INTEGER");
 
-                    b.Property<long>("Timestamp")
+                    b.Property<long>("TimestampUtc")
                         .HasColumnType("INTEGER");
 
-                    // IsRequired is what makes the Payload column NOT NULL. The value-type columns
-                    // are non-nullable anyway.
-                    b.Property<byte[]>("Payload")
-                        .IsRequired()
+                    b.Property<byte[]>("ViewData")
                         .HasColumnType("BLOB");
 
-                    b.Property<int>("ProtoVersion")
+                    b.Property<int>("ViewId")
                         .HasColumnType("INTEGER");
 
                     b.HasKey("Id");
 
-                    b.ToTable("Inbox");
+                    b.ToTable("Messages");
                 });
 #pragma warning restore 612, 618
         }

@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using AccountApi;
+using Brand;
+using DorveNia.Api;
+using DorveNia.Api.Requests;
+using Ipc.Protos.SSApp;
+using Utilizr.Crypto;
+using Utilizr.Extensions;
+using Xunit;
+
+namespace FrontEnd.Tests.Service
+{
+    /// <summary>
+    /// Sign-in through the SSApp service against the account stand-in. (A successful sign-in stops
+    /// at storing the token: ApiCredentials encrypts it with a key made of hidden strings, which
+    /// read as "" here, so only the refused sign-ins run.)
+    /// </summary>
+    [Collection(FrontEnd.Tests.Utilizr.UtilizrGlobals.Name)]
+    public class AccountJobTests : IDisposable
+    {
+        private const string Password = "s3cret-Pass";
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "ss-account-" + Guid.NewGuid().ToString("N"));
+        private readonly AccountApiServer _server;
+        private readonly string _apiUrl;
+
+        public AccountJobTests()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            _server = new AccountApiServer(port, Path.Combine(_dir, "accounts.json"));
+            _server.Start();
+            _apiUrl = _server.BaseUrl.TrimEnd('/');
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            try { Directory.Delete(_dir, true); } catch { }
+        }
+
+        private async Task<string> CreateAccount()
+        {
+            var email = Guid.NewGuid().ToString("N") + "@example.test";
+            var client = new SSApiClient(_apiUrl, email, null, "hw-test", SSAppVersion.Version);
+            var challenge = await client.ExecuteAsync(new AccountChallengeRequest());
+            await client.ExecuteAsync(new CreateAccountRequest(new CreateAccountDto("Alice", email, Password, challenge.Result.ChallengeToken, "en")));
+            return email;
+        }
+
+        private static LoginRequest Login(string email, string password) => new LoginRequest
+        {
+            Email = email,
+            // The app sends the password encrypted with the phrase both sides share.
+            EncyptedPassword = StringEncrypter.EncryptString(password, LoginRequest.Phrase().ToUnsecureString()),
+        };
+
+        [Fact]
+        public async Task WrongPasswordAndEmptyEmailAreRefused()
+        {
+            var email = await CreateAccount();
+            await using var host = await ServiceHost.StartAsync(_apiUrl);
+            var client = new SSApp.SSAppClient(host.Channel);
+
+            var wrong = await client.LoginAsync(Login(email, "not-the-password"));
+            Assert.False(wrong.Success);
+            Assert.Equal(AccountApiServer.WrongCredentialsMessage, wrong.Error);
+            Assert.False(host.AppState.IsLoggedIn);
+
+            var empty = await client.LoginAsync(Login("", Password));
+            Assert.False(empty.Success);
+            Assert.False(host.AppState.IsLoggedIn);
+        }
+    }
+}

@@ -1,0 +1,143 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Grpc.Core;
+using Ipc.Protos.JunkCleaner;
+using Ipc.Protos.SSApp;
+using SecurityService.Configuration;
+using Utilizr.Extensions;
+using Xunit;
+using LocalPreferences = SecurityService.Configuration.LocalDisk.UserPreferences;
+
+namespace FrontEnd.Tests.Service
+{
+    /// <summary>
+    /// The service's IPC jobs called through 011's generated clients against the real services.
+    /// </summary>
+    [Collection(FrontEnd.Tests.Utilizr.UtilizrGlobals.Name)]
+    public class ServiceJobTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "ss-junk-" + Guid.NewGuid().ToString("N"));
+
+        public ServiceJobTests()
+        {
+            Directory.CreateDirectory(_dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_dir, true);
+        }
+
+        [Fact]
+        public async Task CleanUpPreferencesAreSavedAndReadBack()
+        {
+            await using var host = await ServiceHost.StartAsync();
+            var client = new SSApp.SSAppClient(host.Channel);
+            var wanted = new CleanUpScanPreferences { IncludeJunkScanner = false, IncludeStartupScanner = true, IncludeWebBrowserScanner = false };
+
+            await client.SaveCleanUpScanSettingsAsync(new SaveCleanUpScanSettingsRequest { Preferences = wanted });
+
+            var read = await client.GetPreferencesAsync(new PreferencesRequest());
+            Assert.Equal(wanted, read.UserPreferences.CleanUpScan);
+            // Saved to the settings database, not only kept in memory.
+            var stored = LiteDbManager.GetSingle<LocalPreferences>();
+            Assert.False(stored.CleanUpScanIncludesJunk);
+            Assert.True(stored.CleanUpScanIncludesStartup);
+            Assert.False(stored.CleanUpScanIncludesWebBrowser);
+        }
+
+        [Fact]
+        public async Task JunkScanStreamsItsSummaryAndDetectionsAreCleanedOnlyOnce()
+        {
+            await using var host = await ServiceHost.StartAsync();
+            var client = new JunkCleaner.JunkCleanerClient(host.Channel);
+            var scannerId = Guid.NewGuid().ToString();
+            var start = new StartJunkCleanerRequest
+            {
+                ScannerId = scannerId,
+                UserContext = new JunkCleanerUser { TemporaryFolder = _dir, WinDir = _dir, LocalAppData = _dir, HomeDrive = _dir, ThreadCount = 2 },
+            };
+
+            var updates = await ReadAll(client.StartScan(start).ResponseStream);
+
+            var summary = updates.Last().Summary;
+            Assert.NotNull(summary);
+            Assert.All(updates, u => Assert.Equal(scannerId, u.ScannerId));
+            Assert.Contains(summary.IndividualScannersSummary, s => s.ScannerType == JunkCleanerType.TemporaryFiles);
+            Assert.Equal(updates.Count - 1, summary.FoundCount);
+            // The scan's time is kept in the UI state.
+            Assert.True(host.AppState.UIState.LastJunkScanUtc > 0);
+
+            var remove = new RemoveScanDetectionsRequest { ScannerId = scannerId };
+            remove.DeleteCategories.Add(JunkCleanerType.TemporaryFiles);
+            var removal = await ReadAll(client.RemoveScanDetections(remove).ResponseStream);
+            Assert.NotNull(removal.Last().Summary);
+
+            // Cleaned detections are gone: a second clean of the same scan is refused.
+            var ex = await Assert.ThrowsAsync<RpcException>(() => ReadAll(client.RemoveScanDetections(remove).ResponseStream));
+            Assert.Contains("rescan", ex.Status.Detail);
+        }
+
+        [Fact]
+        public async Task InboxMessagesAreListedMarkedReadAndDeleted()
+        {
+            await using var host = await ServiceHost.StartAsync();
+            var tester = new Ipc.Protos.TesterApp.TesterApp.TesterAppClient(host.Channel);
+            var inbox = new Ipc.Protos.Inbox.Inbox.InboxClient(host.Channel);
+            await tester.DeleteAllInboxMessageAsync(new Ipc.Protos.TesterApp.TesterAppStandardRequest());
+
+            // The tester job writes one message per minute, hour and day back in time: 59 + 24 + 370.
+            var generated = await tester.GenerateAllInboxTimeThresholdsAsync(new Ipc.Protos.TesterApp.TesterAppStandardRequest());
+            Assert.True(string.IsNullOrEmpty(generated.ErrorMessage), generated.ErrorMessage);
+
+            var overview = await inbox.GetMessagesOverviewAsync(new Ipc.Protos.Inbox.GetMessagesOverviewRequest());
+            Assert.Equal(453, overview.MessageCount);
+            Assert.Equal(453, overview.MessageUnreadCount);
+
+            var page = await ReadAll(inbox.GetMessages(new Ipc.Protos.Inbox.GetMessagesRequest { MaxMessageCount = 10 }).ResponseStream);
+            Assert.Equal(10, page.Count);
+
+            await inbox.MarkAllAsReadAsync(new Google.Protobuf.WellKnownTypes.Empty());
+            overview = await inbox.GetMessagesOverviewAsync(new Ipc.Protos.Inbox.GetMessagesOverviewRequest());
+            Assert.Equal(453, overview.MessageCount);
+            Assert.Equal(0, overview.MessageUnreadCount);
+
+            var deleted = await tester.DeleteAllInboxMessageAsync(new Ipc.Protos.TesterApp.TesterAppStandardRequest());
+            Assert.True(string.IsNullOrEmpty(deleted.ErrorMessage), deleted.ErrorMessage);
+            overview = await inbox.GetMessagesOverviewAsync(new Ipc.Protos.Inbox.GetMessagesOverviewRequest());
+            Assert.Equal(0, overview.MessageCount);
+        }
+
+        [Fact]
+        public async Task DataBreachCheckWithoutTheAccountApiIsANetworkFailure()
+        {
+            // The default host's account API address is a closed port on 127.0.0.1; the client holds
+            // the signed-in user's details as after a sign-in, so the request goes out.
+            await using var host = await ServiceHost.StartAsync();
+            host.AppState.APIClient.Token = "token".ToSecureString();
+            host.AppState.APIClient.EmailAddress = "user@example.test";
+            host.AppState.APIClient.HardwareId = "hw-test";
+            var client = new Ipc.Protos.DataBreach.DataBreach.DataBreachClient(host.Channel);
+            const string email = "nobody@example.test";
+
+            var ex = await Assert.ThrowsAsync<RpcException>(() => client.CheckEmailAsync(new Ipc.Protos.DataBreach.CheckEmailRequest { Email = email }).ResponseAsync);
+
+            // The app tells "network unavailable" apart by this trailer.
+            Assert.Contains(ex.Trailers, t => t.Key == Ipc.Interceptors.MetadataKeys.StatusDetails);
+            // A failed check records no scan time.
+            Assert.False(host.AppState.UIState.DataBreachScans.ContainsKey(email));
+        }
+
+        private static async Task<System.Collections.Generic.List<T>> ReadAll<T>(IAsyncStreamReader<T> stream)
+        {
+            var items = new System.Collections.Generic.List<T>();
+            while (await stream.MoveNext(System.Threading.CancellationToken.None))
+            {
+                items.Add(stream.Current);
+            }
+            return items;
+        }
+    }
+}
