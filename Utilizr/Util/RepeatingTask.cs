@@ -86,7 +86,7 @@ namespace Utilizr.Util
         /// </summary>
         public Task RunNow() => RunOnce(swallow: false);
 
-        private void Pause()
+        public void Pause()
         {
             lock (_lock)
             {

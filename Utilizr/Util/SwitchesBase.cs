@@ -13,13 +13,13 @@ namespace Utilizr.Util
         protected System.Collections.Generic.IEnumerable<string> CommandLineArguments => Arguments;
 
         /// <summary>
-        /// The parts of a comma separated value, trimmed; empty parts dropped; empty list for null.
+        /// The parts of a comma separated value, trimmed; empty parts dropped; empty for null.
         /// </summary>
-        protected System.Collections.Generic.List<string> SplitCommaSeparatedArgValue(string value)
+        protected string[] SplitCommaSeparatedArgValue(string value)
         {
             if (string.IsNullOrEmpty(value))
-                return new System.Collections.Generic.List<string>();
-            return value.Split(',').Select(p => p.Trim()).Where(p => p.Length > 0).ToList();
+                return Array.Empty<string>();
+            return value.Split(',').Select(p => p.Trim()).Where(p => p.Length > 0).ToArray();
         }
 
         protected SwitchesBase()
