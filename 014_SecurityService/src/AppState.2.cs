@@ -313,8 +313,8 @@ namespace SecurityService
 		{
 			try
 			{
-				// OEM installs and paid accounts get the Prompt setting; everything else gets
-				// Normal. The return value is true only when the setting changed and was saved.
+				// OEM installs and paid accounts get the Unknown setting; everything else gets
+				// Show. The return value is true only when the setting changed and was saved.
 				var shouldSetPromptOnStartup = Loadable<InstallOptions>.Instance.OEM || account.IsPaid;
 				var showUiOnStartupSetting = shouldSetPromptOnStartup ? UIOnStartType.Unknown : UIOnStartType.Show;
 

@@ -290,8 +290,8 @@ namespace SecurityService
 					}
 				};
 
-				// None is always the first entry, and the set flags follow in a fixed order. For
-				// example, DeviceLicenced | Expired becomes [None, DeviceLicenced, Expired].
+				// Generic is always the first entry, and the set flags follow in a fixed order. For
+				// example, DeviceLicenced | Expired becomes [Generic, DeviceLicenced, AccountExpired].
 				response.AccountDataUpdated.UpdateType.Add(IpcAccountUpdateType.Generic);
 
 				if ((updateTypeFlags & AccountUpdateType.DeviceLicenced) != 0)

@@ -11,6 +11,27 @@ namespace Ipc.Protos.Browser
         /// </summary>
         public delegate void DeleteChangedDelegate(BrowserCategory category, bool oldIsPendingDelete, bool newIsPendingDelete);
 
+        /// <summary>Raised when the pending-delete flag of one of this item's categories changes.</summary>
+        public event DeleteChangedDelegate DeleteChanged;
+
+        /// <summary>
+        /// Hooks the item to its categories' pending-delete changes, so it raises DeleteChanged for
+        /// them. Calling it again does not hook a category twice.
+        /// </summary>
+        public void SetupHandlers()
+        {
+            foreach (var category in AllCategories)
+            {
+                category.DeleteChanged -= OnCategoryDeleteChanged;
+                category.DeleteChanged += OnCategoryDeleteChanged;
+            }
+        }
+
+        private void OnCategoryDeleteChanged(BrowserCategory category, bool oldIsPendingDelete, bool newIsPendingDelete)
+        {
+            DeleteChanged?.Invoke(category, oldIsPendingDelete, newIsPendingDelete);
+        }
+
         /// <summary>Whether the item's categories are shown under it.</summary>
         public bool IsExpanded { get; set; }
 

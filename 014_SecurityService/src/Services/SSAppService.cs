@@ -743,8 +743,8 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
             }
         }
 
-        // Each intermediate state is reported as In. Only the final message says whether
-        // generation succeeded (Fin) or failed (Fout). Write failures are logged and never end the
+        // Each intermediate state is reported as InProgress. Only the final message says whether
+        // generation succeeded (Complete) or failed (Failure). Write failures are logged and never end the
         // call.
         var success = TroubleshootingData.Generate(true, request, async state => await SendResult(LogGenerationState.InProgress));
         await SendResult(success ? LogGenerationState.Complete : LogGenerationState.Failure);

@@ -1228,7 +1228,7 @@ namespace SecurityService.Util
 		/// Walks the countdown series from seriesIndex and returns the first step whose task is
 		/// still worth prompting. Any skipped step advances seriesIndex through the ref, so the
 		/// caller stores the index of the step actually shown. For example, an index of 1 with a
-		/// breach scan done an hour ago skips to 2; if the suite menu is included, SecurityAudit is
+		/// breach scan done an hour ago skips to 2; if the suite menu is included, EvaluationEndingAdblock is
 		/// returned and the caller saves 3. When checkIfDone is false, the step at the current
 		/// index is returned without checking.
 		/// </summary>
@@ -1292,8 +1292,8 @@ namespace SecurityService.Util
 		}
 
 		/// <summary>
-		/// Only Offers, AvStatus, Vpn and Wifi are gated by a preference. Every other category,
-		/// such as Education and DataBreach, always shows.
+		/// Only Marketing, OnDemandScans, VpnConnections and VpnInsecure are gated by a preference. Every other category,
+		/// such as Account and DataBreach, always shows.
 		/// </summary>
 		public bool CanShowTrayNotification(NotificationCategory notificationCategory)
 		{

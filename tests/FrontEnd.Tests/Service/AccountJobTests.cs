@@ -44,13 +44,15 @@ namespace FrontEnd.Tests.Service
             try { Directory.Delete(_dir, true); } catch { }
         }
 
-        private async Task<string> CreateAccount()
+        private async Task<string> CreateAccount() => (await CreateAccountWithToken()).Email;
+
+        private async Task<(string Email, string Token)> CreateAccountWithToken()
         {
             var email = Guid.NewGuid().ToString("N") + "@example.test";
             var client = new SSApiClient(_apiUrl, email, null, "hw-test", SSAppVersion.Version);
             var challenge = await client.ExecuteAsync(new AccountChallengeRequest());
-            await client.ExecuteAsync(new CreateAccountRequest(new CreateAccountDto("Alice", email, Password, challenge.Result.ChallengeToken, "en")));
-            return email;
+            var created = await client.ExecuteAsync(new CreateAccountRequest(new CreateAccountDto("Alice", email, Password, challenge.Result.ChallengeToken, "en")));
+            return (email, created.Result.AuthToken);
         }
 
         private static LoginRequest Login(string email, string password) => new LoginRequest
@@ -75,6 +77,24 @@ namespace FrontEnd.Tests.Service
             var empty = await client.LoginAsync(Login("", Password));
             Assert.False(empty.Success);
             Assert.False(host.AppState.IsLoggedIn);
+        }
+
+        [Fact]
+        public async Task AddonPurchaseIsRefusedAndNoOrderIsRecorded()
+        {
+            var account = await CreateAccountWithToken();
+            await using var host = await ServiceHost.StartAsync(_apiUrl);
+            // The service's client as after a sign-in to this account.
+            host.AppState.APIClient.EmailAddress = account.Email;
+            host.AppState.APIClient.Token = account.Token.ToSecureString();
+            host.AppState.APIClient.HardwareId = "hw-test";
+            var client = new SSApp.SSAppClient(host.Channel);
+
+            // The store stand-in answers unpaid: no purchase token is handed out.
+            var ex = await Assert.ThrowsAsync<Grpc.Core.RpcException>(() => client.PurchaseAddonAsync(new AddonPurchaseRequest { PlanCode = PlanCodes.VpnSafeBrowsing, AgreedTerms = new AgreedTerms() }).ResponseAsync);
+
+            Assert.Contains("purchase token", ex.Status.Detail);
+            Assert.False(host.AppState.UIState.AddonOrderPlacedTimestampsUtc.ContainsKey(PlanCodes.VpnSafeBrowsing));
         }
     }
 }

@@ -35,6 +35,7 @@ namespace FrontEnd.Tests.Service
     /// </summary>
     public sealed class ServiceHost : IAsyncDisposable
     {
+        private static int _cleanupHooked;
         private readonly WebApplication _app;
 
         public GrpcChannel Channel { get; }
@@ -59,6 +60,11 @@ namespace FrontEnd.Tests.Service
             // The settings database lives in AppInfo.DataDirectory; LiteDbManager fixes the folder on
             // first use, so every host in the process shares it.
             AppInfo.AppName = "ss-service-tests-" + Environment.ProcessId;
+            if (Interlocked.Exchange(ref _cleanupHooked, 1) == 0)
+            {
+                var root = AppInfo.DirectoryRootPath;
+                AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(root, true); } catch (IOException) { } catch (UnauthorizedAccessException) { } };
+            }
 
             var appState = (AppState)RuntimeHelpers.GetUninitializedObject(typeof(AppState));
             foreach (var field in typeof(AppState).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))

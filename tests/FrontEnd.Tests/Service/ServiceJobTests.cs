@@ -130,6 +130,27 @@ namespace FrontEnd.Tests.Service
             Assert.False(host.AppState.UIState.DataBreachScans.ContainsKey(email));
         }
 
+        [Fact]
+        public async Task LogoutClearsTheStoredCredentials()
+        {
+            await using var host = await ServiceHost.StartAsync();
+            var credentials = (SecurityService.Configuration.LocalDisk.ApiCredentials)typeof(SecurityService.AppState)
+                .GetProperty("ApiCredentials", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.GetValue(host.AppState);
+            // Signed in as far as the service can tell: a stored token.
+            credentials.EncryptedToken = "stored-token";
+            credentials.UserId = "42";
+            Assert.True(host.AppState.IsLoggedIn);
+            var client = new SSApp.SSAppClient(host.Channel);
+
+            var logout = await client.LogoutAsync(new LogoutRequest { IsUserInitiated = true });
+
+            Assert.True(logout.WasUserInitiated);
+            Assert.False(host.AppState.IsLoggedIn);
+            var stored = LiteDbManager.GetSingle<SecurityService.Configuration.LocalDisk.ApiCredentials>();
+            Assert.Null(stored.EncryptedToken);
+            Assert.Null(stored.UserId);
+        }
+
         private static async Task<System.Collections.Generic.List<T>> ReadAll<T>(IAsyncStreamReader<T> stream)
         {
             var items = new System.Collections.Generic.List<T>();

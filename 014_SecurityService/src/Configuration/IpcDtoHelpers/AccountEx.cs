@@ -20,7 +20,7 @@ namespace SecurityService.Configuration.IpcDtoHelpers
 	internal static class AccountEx
 	{
 		/// <summary>
-		/// Maps an unknown setting to NotApplicable so the app can tell it apart from an explicit
+		/// Maps an unknown setting to NotUser so the app can tell it apart from an explicit
 		/// false.
 		/// </summary>
 		private static ElsaToUser ConvertToElsaToUser(bool? elsaToUser)

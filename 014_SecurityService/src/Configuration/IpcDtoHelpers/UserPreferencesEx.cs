@@ -98,7 +98,7 @@ internal static class UserPreferencesEx
     this UserPreferences userPreferences,
     bool includeAllowListInternals = false)
   {
-    // Any theme other than Light or Dark is sent as ThemeUnknown rather than failing the
+    // Any theme other than Light or Dark is sent as Automatic rather than failing the
     // conversion.
     var grpc = new Ipc.Protos.SSApp.UserPreferences
     {

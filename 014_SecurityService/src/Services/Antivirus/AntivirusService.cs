@@ -260,7 +260,7 @@ namespace SecurityService.Services.Antivirus
             Exception? exception = null;
             try
             {
-                // Uninstall and Unregister both go through the CLI uninstall, and the flag tells
+                // AvUninstallKeepAllData and AvUninstallRemoveAllData both go through the CLI uninstall, and the flag tells
                 // them apart. Any other change type wipes the licence.
                 if (request.ChangeType == ChangeAvEngineType.AvUninstallKeepAllData || request.ChangeType == ChangeAvEngineType.AvUninstallRemoveAllData)
                 {
@@ -393,7 +393,7 @@ namespace SecurityService.Services.Antivirus
                 ScannerId = request.ScannerId,
                 State = ScanStartingState.ScannerSetup
             };
-            // Until the scan reports starting or failing, pings keep sending the StillStarting
+            // Until the scan reports starting or failing, pings keep sending the ScannerSetup
             // state.
             var safeReply = SafeReply.CreateWithPingResponse<StartOnDemandScanResponse>(context, responseStream, () =>
             {
@@ -498,7 +498,7 @@ namespace SecurityService.Services.Antivirus
                 {
                     Log.Info(_logCat, "Waiting for scan commencing event");
                     // The wait is capped at 10 minutes, which is 600,000 ms. After a timeout the
-                    // reply is sent as ErrorFailed.
+                    // reply is sent as ScannerErrorNotStarted.
                     bool scanStarted = scanStartedHandle.Wait(10 * 60 * 1000); //Should have started within 10 minutes
                     Log.Info(_logCat, $"scanStartedHandle.Wait expired: {scanStarted}, will not write to the client stream again");
                     if (!scanStarted)

@@ -17,7 +17,7 @@ namespace SecurityService.Services.ApplicationUninstaller
         public static string LogCat => nameof(UninstallerHelper);
 
         /// <summary>
-        /// Items run one at a time. Each gets a Running update before its uninstall and a Succeeded
+        /// Items run one at a time. Each gets a Starting update before its uninstall and a Removed
         /// or Failed update after.
         /// </summary>
         public static void RunToUninstall(List<UninstallInfo> items, string userSid, OnScannerUpdateDelegate updateDelegate)

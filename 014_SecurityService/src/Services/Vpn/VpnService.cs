@@ -131,7 +131,7 @@ public class VpnService : Ipc.Protos.Vpn.Vpn.VpnBase
 
 	public override async Task<Empty> RefreshServers(RefreshServersRequest request, ServerCallContext context)
 	{
-		// Only Hydra and OpenVPN have a transport preference; any other protocol sends Unknown.
+		// Only Hydra and OpenVPN have a transport preference; any other protocol sends Default.
 		var preferredTransportLayer = request.VpnProtocol switch
 		{
 			VpnConnectionType.Hydra => request.HydraTransportLayerProtocol,
