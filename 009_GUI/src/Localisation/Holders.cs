@@ -1076,7 +1076,7 @@ namespace GUI
     }
     public static partial class Res
     {
-        public static readonly LocalisedKey AdblockStoryboard = new("AdblockStoryboard");
+        public const string AdblockStoryboard = "AdblockStoryboard";
         public static readonly LocalisedKey IeIcon = new("IeIcon");
         public static readonly LocalisedKey ChromeIcon = new("ChromeIcon");
         public static readonly LocalisedKey FirefoxIcon = new("FirefoxIcon");

@@ -1,0 +1,10 @@
+namespace Brand
+{
+    /// <summary>
+    /// Resource keys of the brand's GUI resources.
+    /// </summary>
+    public static class Res
+    {
+        public const string AdblockStoryboard = "AdblockStoryboard";
+    }
+}
