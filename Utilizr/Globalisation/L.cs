@@ -16,14 +16,15 @@ namespace Utilizr.Globalisation
     /// neither has it the key itself is used.
     ///
     /// Language resources are embedded resources, in any loaded assembly, whose names end with
-    /// "locale.{tag}.json" (e.g. "Gui.Resources.locale.de.json"). Each holds one JSON object:
+    /// "{tag}.locale.json" (e.g. "Gui.Resources.de.locale.json", "pt_BR.locale.json"). Each holds one JSON object:
     /// key -> text, or key -> [singular, plural] for plural forms.
     /// </summary>
     public static class L
     {
         private const string FallbackLanguage = "en";
-        private const string RESOURCE_SUFFIX = ".json";
-        private const string RESOURCE_MARKER = "locale.";
+        // "<tag>.locale.json": a name ending "locale.<tag>.json" would make MSBuild treat the
+        // file as a culture resource and move it into a satellite assembly.
+        private const string RESOURCE_SUFFIX = ".locale.json";
 
         private static readonly object LOCK = new object();
         private static readonly ConcurrentDictionary<string, Dictionary<string, string[]>> _languages =
@@ -356,12 +357,9 @@ namespace Utilizr.Globalisation
                 return null;
 
             var withoutSuffix = resourceName.Substring(0, resourceName.Length - RESOURCE_SUFFIX.Length);
-            var marker = withoutSuffix.LastIndexOf(RESOURCE_MARKER, StringComparison.OrdinalIgnoreCase);
-            if (marker < 0 || (marker > 0 && withoutSuffix[marker - 1] != '.'))
-                return null;
-
-            var tag = withoutSuffix.Substring(marker + RESOURCE_MARKER.Length);
-            return tag.Length == 0 || tag.Contains('.') ? null : tag.Replace('_', '-');
+            var dot = withoutSuffix.LastIndexOf('.');
+            var tag = dot < 0 ? withoutSuffix : withoutSuffix.Substring(dot + 1);
+            return tag.Length == 0 ? null : tag.Replace('_', '-');
         }
 
         private static void AddLanguageResource(string tag, string json)

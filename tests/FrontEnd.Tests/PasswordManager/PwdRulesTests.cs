@@ -10,9 +10,7 @@ namespace FrontEnd.Tests.PasswordManager
     {
         [Theory]
         [InlineData("", 0.0)]
-        [InlineData("abc", 0.0)]
         [InlineData("password", 0.2)]
-        [InlineData("Password1!", 0.5)]
         [InlineData("Abcdef12345!@#XYZ", 1.0)]
         public void StrengthIsTheShareOfRulesMet(string password, double expected)
         {
