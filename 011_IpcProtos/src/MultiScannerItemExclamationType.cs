@@ -8,5 +8,6 @@ namespace Ipc.Protos
 		None,
 		Orange,
 		Red,
+		Pending = 3,
 	}
 }

@@ -80,6 +80,10 @@ namespace metric_geezer
                     return CoreTechnologyEnum.Cleaner;
                 case MetricBrand.Integration:
                     return CoreTechnologyEnum.Integration;
+                case MetricBrand.Talbelio:
+                    return CoreTechnologyEnum.Av;
+                case MetricBrand.Pelberix:
+                    return CoreTechnologyEnum.Av;
             }
 
             throw new MetricGeezerException("unable to detect core techonology from brand for metrics");

@@ -11,6 +11,8 @@ namespace metric_geezer
         Scanguard,
         PCProtect,
         SpeedyCleaner,
-        Integration
+        Integration,
+        Talbelio,
+        Pelberix
     }
 }

@@ -40,6 +40,8 @@ namespace SecurityService
 {
 	public partial class AppState
 	{
+		private Ipc.Protos.DataBreach.CheckEmailResponse _cachedDataBreachScanByEmailResult;
+
 		private void SetupUpdateMangerEvents(UpdateManager updateManager)
 		{
 			updateManager.UpdateStatusChanged += (isUserAction, progress, status) =>
@@ -207,6 +209,17 @@ namespace SecurityService
 
 			VpnServiceProvider.LocationsUpdated += OnServersUpdated;
 			VpnServiceProvider.InstallProgressChanged += OnVpnUpdateStateChange;
+			VpnServiceProvider.InstallProgressChanged += (progressType, progress) =>
+			{
+				var response = new VpnClientInstallProgressResponse(new VpnClientInstallProgressChanged { Progress = progress })
+				{
+					// Progress 100 is the only value that marks the client as installed. The
+					// failed flag is always false on this path.
+					ClientInstalled = progress == 100,
+					FailedToInstallInages = false
+				};
+				OnQueueSubscriptionResponse(new SubscribeResponse { VpnInstallProgressChanged = response });
+			};
 			
 			TriggerOnDemandScan += OnTriggerCustomScan;
 			TriggerFullSystemScan += OnTriggerDeepScan;
@@ -241,6 +254,17 @@ namespace SecurityService
 				}
 			};
 
+			DataBreachScanPreformed += (sender, args) =>
+			{
+				// The cached breach result is cleared and the GUI notified only when a result was
+				// cached. Repeat scans with no cache send nothing.
+				if (_cachedDataBreachScanByEmailResult != null)
+				{
+					_cachedDataBreachScanByEmailResult = null;
+					OnQueueSubscriptionResponse(new SubscribeResponse{DataBreachScanResult = new Empty()});
+				}
+			};
+			
 			PreferencesUpdated += (sender, args) => OnQueueUserPreferencesInvalidated(false);
 			
 			VpnComponentSetupCheckRequired += (sender, args) =>
@@ -250,7 +274,7 @@ namespace SecurityService
 					// The install is fire-and-forget and skipped while one is in progress.
 					// InstallAndOrInitialisePangoVpn also logs and absorbs a concurrent-run
 					// exception.
-					if (Account.ToGrpcDto(ApiCredentials, AddonStatus).HasVpn && UserPreferences.EnableVpnAutoConnectOnUnsecuredWifi && !VpnController.IsInstallInProgress)
+					if (Account.ToGrpcDto(ApiCredentials, AddonStatus).HasVpn && UserPreferences.AutomaticVpnConnect && !VpnController.IsInstallInProgress)
 					{
 						Log.Info(LogTag, "VPN client missing");
 						_ = InstallAndOrInitialisePangoVpn();
@@ -313,10 +337,10 @@ namespace SecurityService
 		{
 			try
 			{
-				// OEM installs and paid accounts get the Unknown setting; everything else gets
+				// OEM installs and paid accounts get the Prompt setting; everything else gets
 				// Show. The return value is true only when the setting changed and was saved.
 				var shouldSetPromptOnStartup = Loadable<InstallOptions>.Instance.OEM || account.IsPaid;
-				var showUiOnStartupSetting = shouldSetPromptOnStartup ? UIOnStartType.Unknown : UIOnStartType.Show;
+				var showUiOnStartupSetting = shouldSetPromptOnStartup ? UIOnStartType.Prompt : UIOnStartType.Show;
 
 				if (UserPreferences.ShowUiOnStart != showUiOnStartupSetting)
 				{

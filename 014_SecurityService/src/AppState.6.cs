@@ -382,7 +382,7 @@ namespace SecurityService
 
 		private void OnTriggerScan(object s, TriggerScanEventArgs e)
 		{
-			SendScheduledScanDue(ScheduleScanType.CleanUpScan, e.ScanMissed, e.Target);
+			SendScheduledScanDue(ScheduleScanType.Short, e.ScanMissed, e.Target);
 		}
 
 		private void OnTriggerDeepScan(object s, TriggerScanEventArgs e)
@@ -392,7 +392,7 @@ namespace SecurityService
 
 		private void OnTriggerCustomScan(object s, TriggerScanEventArgs e)
 		{
-			SendScheduledScanDue(ScheduleScanType.AntivirusScan, e.ScanMissed, e.Target);
+			SendScheduledScanDue(ScheduleScanType.Custom, e.ScanMissed, e.Target);
 		}
 
 		private void OnGameModeDetectionScansPaused()

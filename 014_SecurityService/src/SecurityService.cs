@@ -720,7 +720,7 @@ namespace SecurityService
         // launch below.
         Sleeper.Sleep(delayGuiOpenForMs);
         bool isLoggedOut = this._cachedUserPreferencesOnStartup?.Advanced?.ShowUiOnStart ==
-                           Ipc.Protos.SSApp.UIOnStartType.Show;
+                           Ipc.Protos.SSApp.UIOnStartType.ConnectedOrLoggedOut;
         // With no preferences or an Unknown setting, OEM installs and paid accounts get the
         // connect-or-settings flag.
         if (this._cachedUserPreferencesOnStartup?.Advanced == null || 

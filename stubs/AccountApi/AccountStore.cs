@@ -49,7 +49,7 @@ public sealed class Account
         return new JsonObject
         {
             ["name"] = "Free",
-            ["planCode"] = "FREE",
+            ["planCode"] = string.Empty,
             ["expiry"] = created.ToString("o"),
             ["activeAddonPlanCodes"] = new JsonArray(),
         };

@@ -3,7 +3,7 @@ namespace Brand
     public enum BrandID
     {
         /// <summary>
-        /// With no explicit values these are 0 to 6 in this order. Reordering them or inserting one
+        /// With no explicit values these are 0 to 10 in this order. Reordering them or inserting one
         /// in the middle changes what a stored number means.
         /// </summary>
         ZensaRel,
@@ -12,6 +12,10 @@ namespace Brand
         MelvaVio,
         INCOGNITO,
         AVG,
-        TorlaDor
+        TorlaDor,
+        FirstAidKit,
+        ScanGuard,
+        PCProtect,
+        TotalAV
     }
 }

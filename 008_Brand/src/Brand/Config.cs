@@ -52,6 +52,7 @@ namespace Brand
         #endregion
 
         public static bool IncludeAdblockForZensaRel { get; } = true;
+        public static bool IncludeAdblockForTotalAV { get; } = true;
 
         /// <summary>
         /// The one file extension entry that selects every file type for the real-time filter.
@@ -76,9 +77,9 @@ namespace Brand
                 switch (BrandID)
                 {
                     case BrandID.Talbelio:
-                        return metric_geezer.MetricBrand.Scanguard;
+                        return metric_geezer.MetricBrand.Talbelio;
                     case BrandID.PelbeRix:
-                        return metric_geezer.MetricBrand.PCProtect;
+                        return metric_geezer.MetricBrand.Pelberix;
                     default:                                                                // ZensaRel | MelvaVio
                         return metric_geezer.MetricBrand.ZensaRel;
                 }

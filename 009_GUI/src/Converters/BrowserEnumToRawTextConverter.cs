@@ -28,6 +28,8 @@ namespace GUI.Converters
 
             switch (browser)
             {
+                case Browser.Ie:
+                    return ResourceHelper.GetImageSource(Res.IeIcon);
                 case Browser.Chrome:
                     return ResourceHelper.GetImageSource(Res.ChromeIcon);
                 case Browser.Firefox:

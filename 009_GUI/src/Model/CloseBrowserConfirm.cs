@@ -24,7 +24,7 @@ namespace GUI.Model
                     Browser.Chrome => "0",
                     Browser.Firefox => "1",
                     Browser.Edge => "2",
-                    Browser.Opera => "3",
+                    Browser.Brave => "3",
                     _ => "k"
                 };
             }

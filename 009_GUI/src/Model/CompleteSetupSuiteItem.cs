@@ -64,7 +64,7 @@ namespace GUI.Model
                        SuiteProduct.WebShieldBrowserExtension   => $"resource://Assets/Images/WebShield{size}.png",
                        SuiteProduct.CleanerWinApp        => $"resource://Assets/Images/Cleaner{size}.png",
                        SuiteProduct.DriveWinApp          => $"resource://Assets/Images/Drive{size}.png",
-                       SuiteProduct.UndefinedSuiteProduct       => $"resource://Assets/Images/Screenshots{size}.png",
+                       SuiteProduct.ScreenshotsApp       => $"resource://Assets/Images/Screenshots{size}.png",
                        SuiteProduct.VpnWinApp            => $"resource://Assets/Images/Vpn{size}.png",
                        _                                 => $"resource://Assets/Images/Product{size}.png"
                    };
@@ -91,7 +91,7 @@ namespace GUI.Model
                            SuiteProduct.CleanerWinApp        => GUI.Util.SuiteState.CleanerWinApp.IsInstalled,
                            SuiteProduct.DriveWinApp          => GUI.Util.SuiteState.DriveWinApp.IsInstalled,
                            SuiteProduct.VpnWinApp            => GUI.Util.SuiteState.VpnWinApp.IsInstalled,
-                           SuiteProduct.UndefinedSuiteProduct       => true,
+                           SuiteProduct.ScreenshotsApp       => true,
                            SuiteProduct.AntivirusWinApp => GUI.Util.SuiteState.AntivirusWinApp.IsInstalled,
                            _                                 => false,
                        };
@@ -139,7 +139,7 @@ namespace GUI.Model
                 SuiteProduct.WebShieldBrowserExtension   => L._I(".Page.GettingStarted.CompleteSetup.WebShield.Description"),
                 SuiteProduct.CleanerWinApp        => L._I(".Page.GettingStarted.CompleteSetup.Cleaner.Description"),
                 SuiteProduct.DriveWinApp          => L._I(".Page.GettingStarted.CompleteSetup.Drive.Description"),
-                SuiteProduct.UndefinedSuiteProduct       => L._I(".Page.GettingStarted.CompleteSetup.Screenshot.Description"),
+                SuiteProduct.ScreenshotsApp       => L._I(".Page.GettingStarted.CompleteSetup.Screenshot.Description"),
                 SuiteProduct.VpnWinApp            => L._I(".Page.GettingStarted.CompleteSetup.Vpn.Description"),
                 SuiteProduct.AntivirusWinApp => ServiceState.Account.IsFreeScanTrial 
                     ? L._I(".Page.GettingStarted.CompleteSetup.Antivirus.Description")
@@ -156,7 +156,7 @@ namespace GUI.Model
                 SuiteProduct.WebShieldBrowserExtension   => L._I(".Product.WebShield.Names.CasualContracted"),
                 SuiteProduct.CleanerWinApp        => L._I(".Product.Cleaner.Names.CasualContracted"),
                 SuiteProduct.DriveWinApp          => L._I(".Product.Drive.Names.CasualContracted"),
-                SuiteProduct.UndefinedSuiteProduct       => L._I(".Product.Screenshot.Names.CasualContracted"),
+                SuiteProduct.ScreenshotsApp       => L._I(".Product.Screenshot.Names.CasualContracted"),
                 SuiteProduct.VpnWinApp            => L._I(".Product.WebShield.Names.CasualContracted"),
                 SuiteProduct.AntivirusWinApp => L._I(".Product.Antivirus.Names.CasualContracted"),
                     
@@ -176,7 +176,7 @@ namespace GUI.Model
                 SuiteProduct.WebShieldBrowserExtension   => L._I(".CompleteSetup.TooltipDescriptions.WebShield", () => L.Args(Title)),
                 SuiteProduct.CleanerWinApp        => L._I(".CompleteSetup.TooltipDescriptions.Cleaner", () => L.Args(Title)),
                 SuiteProduct.DriveWinApp          => L._I(".CompleteSetup.TooltipDescriptions.Drive", () => L.Args(Title)),
-                SuiteProduct.UndefinedSuiteProduct       => L._I(".CompleteSetup.TooltipDescriptions.Screenshot", () => L.Args(Title)),
+                SuiteProduct.ScreenshotsApp       => L._I(".CompleteSetup.TooltipDescriptions.Screenshot", () => L.Args(Title)),
                 SuiteProduct.VpnWinApp            => L._I(".CompleteSetup.TooltipDescriptions.Vpn", () => L.Args(Title)),
                 SuiteProduct.AntivirusWinApp => L._I(".CompleteSetup.TooltipDescriptions.Antivirus", () => L.Args(Title)),
                 _                                 => string.Empty.WrapAsTranslatable(),
@@ -286,7 +286,7 @@ namespace GUI.Model
                 SuiteProduct.WebShieldBrowserExtension   => "WebShield",
                 SuiteProduct.CleanerWinApp        => "Cleaner",
                 SuiteProduct.DriveWinApp          => "Drive",
-                SuiteProduct.UndefinedSuiteProduct       => "Screenshot",
+                SuiteProduct.ScreenshotsApp       => "Screenshot",
                 SuiteProduct.VpnWinApp            => "VPN",
                 SuiteProduct.AntivirusWinApp => "Antivirus",
                 _                                 => string.Empty

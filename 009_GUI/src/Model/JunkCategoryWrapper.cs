@@ -30,17 +30,17 @@ namespace GUI.Model
             {
                 switch (Category)
                 {
-                    case JunkCleanerType.WindowsLogs:
+                    case JunkCleanerType.Desktop:
                         return UI.MASTER_JC_Index_Category_DeskTop;
                     case JunkCleanerType.RecycleBin:
                         return UI.MASTER_JC_Index_Category_RecycleBin;
-                    case JunkCleanerType.Thumbnails:
+                    case JunkCleanerType.BrowserCache:
                         return UI.MASTER_JC_Index_Category_BrowserCache;
-                    case JunkCleanerType.WindowsCachedUpdates:
+                    case JunkCleanerType.TempWindowsFiles:
                         return UI.MASTER_JC_Index_Category_WindowsTemp;
                     case JunkCleanerType.TemporaryFiles:
                         return UI.MASTER_JC_Index_Category_UserTemp;
-                    case JunkCleanerType.WindowsErrorReportingFiles:
+                    case JunkCleanerType.ApplicationCache:
                         return UI.MASTER_JC_Index_Category_AppCache;
                 }
                 // Categories not listed get empty text.
@@ -54,13 +54,13 @@ namespace GUI.Model
             {
                 switch (Category)
                 {
-                    case JunkCleanerType.WindowsLogs:
+                    case JunkCleanerType.Desktop:
                         return IMG.MASTER_ICON_Desktop_small;
                     case JunkCleanerType.RecycleBin:
                         return IMG.MASTER_RecycleBinIcon;
-                    case JunkCleanerType.Thumbnails:
+                    case JunkCleanerType.BrowserCache:
                         return IMG.MASTER_ICON_Browser;
-                    case JunkCleanerType.WindowsCachedUpdates:
+                    case JunkCleanerType.TempWindowsFiles:
                         return IMG.MASTER_WindowsIcon;
                     case JunkCleanerType.TemporaryFiles:
                         return IMG.MASTER_ICON_Avatar;

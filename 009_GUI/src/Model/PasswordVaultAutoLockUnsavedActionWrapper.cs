@@ -37,7 +37,7 @@ public class PasswordVaultAutoLockUnsavedActionWrapper : INotifyPropertyChanged,
     /// </summary>
     public ITranslatable ActionText => Action switch
     {
-        PasswordVaultAutoLockUnsavedAction.Unlocked => L._I(LocaleText.Onboarding.DoNotLockYourAccountNSave),
+        PasswordVaultAutoLockUnsavedAction.Save => L._I(LocaleText.Onboarding.DoNotLockYourAccountNSave),
         PasswordVaultAutoLockUnsavedAction.Discard => L._I(LocaleText.Onboarding.DoNotLockYourAccountNDontSave),
         _ => string.Empty.WrapAsTranslatable()
     };

@@ -27,8 +27,8 @@ namespace GUI.Model
                 ScheduledPeriod.Day => L._I("Every day"),
                 ScheduledPeriod.Week => L._I("Once a week"),
                 ScheduledPeriod.FourWeeks => L._I("Once a month"),
-                ScheduledPeriod.ThreeWeeks => L._I("Every 3 months"),
-                ScheduledPeriod.TwoWeeks => L._I("Every 6 months"),
+                ScheduledPeriod.Quarterly => L._I("Every 3 months"),
+                ScheduledPeriod.HalfYearly => L._I("Every 6 months"),
                 _ => string.Empty.WrapAsTranslatable(),
             };
 

@@ -36,9 +36,9 @@ namespace GUI.Model
             {
                 return ConnectionType switch
                 {
-                    VpnConnectionType.Wireguard => L._I(TX.UIVpnGsAutomatic),
-                    VpnConnectionType.Hydra => L._I(TX.UIVpnGsSmartguard),
-                    VpnConnectionType.OpenVpn => L._I(TX.UIVpnGsStealth),
+                    VpnConnectionType.Recommended => L._I(TX.UIVpnGsAutomatic),
+                    VpnConnectionType.Sgx => L._I(TX.UIVpnGsSmartguard),
+                    VpnConnectionType.Stealth => L._I(TX.UIVpnGsStealth),
                     _ => L._I(TX.UIVpnGsManual),
                 };
             }
@@ -51,9 +51,9 @@ namespace GUI.Model
 
                 return ConnectionType switch
                 {
-                    VpnConnectionType.Wireguard => L._I(TX.UIVpnSelectionRecommended),
-                    VpnConnectionType.Hydra => L._I(TX.UIVpnSelectionSmartGuard),
-                    VpnConnectionType.OpenVpn => L._I(TX.UIVpnSelectionStealth),
+                    VpnConnectionType.Recommended => L._I(TX.UIVpnSelectionRecommended),
+                    VpnConnectionType.Sgx => L._I(TX.UIVpnSelectionSmartGuard),
+                    VpnConnectionType.Stealth => L._I(TX.UIVpnSelectionStealth),
                     _ => L._I(TX.UIVpnSelectionManual),
                 };
             }

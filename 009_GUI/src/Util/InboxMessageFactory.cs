@@ -25,25 +25,25 @@ namespace GUI.Util
             {
                 InboxMessageType.RealtimeDetection => new RealtimeDetectionEventViewModel(message, markAsReadCallback),
 
-                InboxMessageType.OnDemandScanCompleteQuick or
-                InboxMessageType.OnDemandScanCompleteSystem or
-                InboxMessageType.OnDemandScanCompleteCustomFile or
-                InboxMessageType.OnDemandScanCompleteCustomFolder or
-                InboxMessageType.OnDemandScanStoppedQuick or
-                InboxMessageType.OnDemandScanStoppedSystem or
-                InboxMessageType.OnDemandScanStoppedCustomFile or
-                InboxMessageType.OnDemandScanStoppedCustomFolder or
-                InboxMessageType.OnDemandScanCompleteScheduledQuick or
-                InboxMessageType.OnDemandScanCompleteScheduledSystem or
-                InboxMessageType.OnDemandScanCompleteScheduledCustomFile or
-                InboxMessageType.OnDemandScanCompleteScheduledCustomFolder or
-                InboxMessageType.OnDemandScanStoppedScheduledQuick or
-                InboxMessageType.OnDemandScanStoppedScheduledSystem or
-                InboxMessageType.OnDemandScanStoppedScheduledCustomFile or
-                InboxMessageType.OnDemandScanStoppedScheduledCustomFolder => new OnDemandScanDoneViewModel(message, markAsReadCallback, mainWindowViewModel),
+                InboxMessageType.ResolvedResult or
+                InboxMessageType.ResolvedResultOneThreat or
+                InboxMessageType.ResolvedResultMultipleThreats or
+                InboxMessageType.ResolvedResultThreatRemoved or
+                InboxMessageType.ResolvedResultNoThreatsFound or
+                InboxMessageType.MultipleThreatsClean or
+                InboxMessageType.QuickScanMultipleThreatsClean or
+                InboxMessageType.FullScanMultipleThreatsClean or
+                InboxMessageType.QuickScanResultOneThreatRemoved or
+                InboxMessageType.QuickScanResultMultipleThreatsRemoved or
+                InboxMessageType.QuickScanResultMultipleThreats or
+                InboxMessageType.MultipleThreatsCleanResult or
+                InboxMessageType.QuickScanNoThreats or
+                InboxMessageType.MultipleThreatsThreatDeleted or
+                InboxMessageType.ScheduledScanResultMultipleThreats or
+                InboxMessageType.ManualScanResultMultipleThreats => new OnDemandScanDoneViewModel(message, markAsReadCallback, mainWindowViewModel),
 
-                InboxMessageType.CleanUpScanComplete or
-                InboxMessageType.ScheduledCleanUpScanComplete => new CleanUpScanDoneViewModel(message, markAsReadCallback),
+                InboxMessageType.CusLessThreats or
+                InboxMessageType.CusNoThreats => new CleanUpScanDoneViewModel(message, markAsReadCallback),
 
                 InboxMessageType.MonthlyRoundupFree or
                 InboxMessageType.MonthlyRoundupTrialExpired or

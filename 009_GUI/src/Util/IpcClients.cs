@@ -504,7 +504,7 @@ namespace GUI.Util
             {
                 ServiceState.OnThemeChanged(response.NewTheme);
             }
-            else if (response.UpdateCase == SubscribeResponse.UpdateOneofCase.None)
+            else if (response.UpdateCase == SubscribeResponse.UpdateOneofCase.ApplicationUpdateBackground)
             {
                 // Received and logged, but no action is taken on it.
                 Log.Info(_logCat, "Ignore ApplicationUpdateBackground response");

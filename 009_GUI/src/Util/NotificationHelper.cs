@@ -913,9 +913,9 @@ public class NotificationHelper
             new AdhocTrayNotification(
                 analyticsName: notification.Id.ToLowerSnakeCase(),
                 machineName: AnalyticsHelper.MACHINE_BALLOON_NATIVE,
-                userName: notification.Id == NotificationId.MonthlyRoundUpPaidExpired ? UserAnalyticsHelper.USER_BALLOON_NATIVE : AnalyticsHelper.USER_BALLOON_NATIVE,
-                title: notification.Id == NotificationId.MonthlyRoundUpPaidExpired ? L._I("BILLING_ADMIN_STATEMENT_READY") : L._I("BALLOON_STATEMENT_READY"),
-                translation2: notification.Id == NotificationId.MonthlyRoundUpPaidExpired ? L._I("BILLING_ADMIN_STATEMENT_READY_MSG", () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName)) : L._I("BALLOON_STATEMENT_READY_MESSAGE", () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName)),
+                userName: notification.Id == NotificationId.AccountStatementAvailableAdmin ? UserAnalyticsHelper.USER_BALLOON_NATIVE : AnalyticsHelper.USER_BALLOON_NATIVE,
+                title: notification.Id == NotificationId.AccountStatementAvailableAdmin ? L._I("BILLING_ADMIN_STATEMENT_READY") : L._I("BALLOON_STATEMENT_READY"),
+                translation2: notification.Id == NotificationId.AccountStatementAvailableAdmin ? L._I("BILLING_ADMIN_STATEMENT_READY_MSG", () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName)) : L._I("BALLOON_STATEMENT_READY_MESSAGE", () => L.Args(Loadable<Brand.Config>.Instance.BrandDisplayName)),
                 buttonText: L._I("COOKIE_CLEANUP_OPEN"),
                 onClick: () =>
                 {
@@ -1605,11 +1605,11 @@ public class NotificationHelper
                 {
                     if (response.Result)
                     {
-                        ShowAutoEvaluation(new ToastNotification { Id = NotificationId.AutoEvaluation, Category = NotificationCategory.Account }, waitForTaskBarInit: true);
+                        ShowAutoEvaluation(new ToastNotification { Id = NotificationId.AutoEvaluation, Category = NotificationCategory.ClusMandatory }, waitForTaskBarInit: true);
                     }
                     else
                     {
-                        ShowAutoEvaluationFailed(new ToastNotification { Id = NotificationId.AutoEvaluationFailed, Category = NotificationCategory.Account }, waitForTaskBarInit: true);
+                        ShowAutoEvaluationFailed(new ToastNotification { Id = NotificationId.AutoEvaluationFailed, Category = NotificationCategory.ClusMandatory }, waitForTaskBarInit: true);
                     }
                 });
             }).ConfigureAwait(false);
@@ -1855,13 +1855,13 @@ public class NotificationHelper
         // status, VPN connection and public wifi follow user preferences.
         return category switch
         {
-            NotificationCategory.Account => true,
+            NotificationCategory.ClusMandatory => true,
             NotificationCategory.Marketing => ServiceState.UserPreferences!.Notifications.OffersEnabled,
             NotificationCategory.OnDemandScans => ServiceState.UserPreferences!.Notifications.AvStartFinishScanEnabled,
             NotificationCategory.VpnConnections => ServiceState.UserPreferences!.Notifications.VpnEnabled,
             NotificationCategory.VpnError => true,
             NotificationCategory.VpnInsecure => ServiceState.UserPreferences!.Notifications.WifiInsecureEnabled,
-            NotificationCategory.DataBreach => true,
+            NotificationCategory.Suite => true,
             _ => true
         };
     }
@@ -1949,6 +1949,7 @@ public class NotificationHelper
                     ShowEvaluationEndingMobile(notification);
                     break;
 
+                case NotificationId.ErrorServiceEmailScanReminder:
                 case NotificationId.DataBreachCheckPromptWithEmail:
                     ShowDataBreachScanPrompt(notification);
                     break;
@@ -2008,9 +2009,9 @@ public class NotificationHelper
                     });
                     break;
 
-                case NotificationId.MonthlyRoundUpPaidExpired:
-                case NotificationId.TrialExpiredNowRoundUp:
-                case NotificationId.MonthlyRoundUpTrialExpired:
+                case NotificationId.AccountStatementAvailableAdmin:
+                case NotificationId.AccountStatementAvailable1d:
+                case NotificationId.AccountStatementAvailable7d:
                 case NotificationId.MonthlyRoundUpPaid:
                 case NotificationId.MonthlyRoundUpFree:
                     ShowMonthlyRoundUpReady(notification);

@@ -88,7 +88,7 @@ namespace GUI.Util
                             case LogGenerationState.Failure:
                                 wasGenerated = false;
                                 break;
-                            case LogGenerationState.UnknownGenerationState:
+                            case LogGenerationState.Cancelled:
                                 break;
                             case LogGenerationState.Started:
                                 break;

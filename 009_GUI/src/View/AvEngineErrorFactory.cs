@@ -13,7 +13,7 @@ namespace GUI.View
             // alone receives the repair and cached-setup flags.
             return error switch
             {
-                QualeRaInstallError.ConfigFile => new OutOfDiskSpaceErrorViewModel(mainWindowViewModel, retryAction),
+                QualeRaInstallError.FailToCopyFileDuringPduUpgrade => new OutOfDiskSpaceErrorViewModel(mainWindowViewModel, retryAction),
                 _ => new AvEngineErrorViewModel(error, isViaRepairMode, isCachedInitialSetupError, retryAction)
             };
         }

@@ -44,7 +44,7 @@ public class AvEngineErrorViewModel : ParentViewModel, IAvEngineErrorViewModel
     /// These errors are resolved by a reboot, so the primary button reads Restart instead of Retry.
     /// The restart messages embed that label, so both must change together.
     /// </summary>
-    public bool IsRestartError => CurrentError is QualeRaInstallError.AcsCodeSigningUpdateMissing or QualeRaInstallError.FailureAndRebootNeeded or QualeRaInstallError.SuccessButRebootNeeded;
+    public bool IsRestartError => CurrentError is QualeRaInstallError.ExternalSelfProtection or QualeRaInstallError.FailureAndRebootNeeded or QualeRaInstallError.SuccessButRebootNeeded;
 
     /// <summary>
     /// Any error without its own case, including values added to the enum later, gets the generic
@@ -52,11 +52,11 @@ public class AvEngineErrorViewModel : ParentViewModel, IAvEngineErrorViewModel
     /// </summary>
     public ITranslatable TitleText => CurrentError switch
     {
-        QualeRaInstallError.AcsCodeSigningUpdateMissing => _isViaRepairMode
+        QualeRaInstallError.ExternalSelfProtection => _isViaRepairMode
                                                        ? L._I(Translation.Base.Errors_AntiVirusStillRunResetSelfProtection, () => L.Args(SwishTextShape.DefaultSwitchCharacter))
                                                        : L._I(Translation.Base.Errors_AntiVirusStillRun),
         QualeRaInstallError.FailureAndRebootNeeded => L._I(Translation.Base.Errors_AntiVirusStillRun),
-        QualeRaInstallError.InstallerLaunchFailure => L._I(Translation.Base.Errors_AntiVirusEngineFail),
+        QualeRaInstallError.ExtractionCancelled => L._I(Translation.Base.Errors_AntiVirusEngineFail),
         QualeRaInstallError.SuccessButRebootNeeded => L._I(Translation.Base.Errors_AntiVirusInstallPendingReboot),
         QualeRaInstallError.Other => L._I(Translation.Base.Errors_AntiVirusGenericError),
         QualeRaInstallError.ConflictingAvDalrotia or QualeRaInstallError.ConflictingAvUnknown => L._I(Translation.Base.Errors_AntivirusSdkConflictAntivirus),
@@ -69,12 +69,12 @@ public class AvEngineErrorViewModel : ParentViewModel, IAvEngineErrorViewModel
     /// </summary>
     public ITranslatable MessageText => CurrentError switch
     {
-        QualeRaInstallError.AcsCodeSigningUpdateMissing => _isViaRepairMode && !_isCachedInitialSetupError
+        QualeRaInstallError.ExternalSelfProtection => _isViaRepairMode && !_isCachedInitialSetupError
                                                        ? L._I(Translation.Base.Errors_RepairModeAntiVirusStillRunResetSelfProtection, () => L.Args(Loadable<Config>.Instance.BrandDisplayName))
                                                        : L._I(Translation.Base.Errors_AntiVirusStillRunResetSelfProtection, () => L.Args(Loadable<Config>.Instance.BrandDisplayName)),
         QualeRaInstallError.FailureAndRebootNeeded => L._I(Translation.Base.Errors_AntiVirusStillRunRetryAgain, () => L.Args(Loadable<Config>.Instance.BrandDisplayName, PrimaryButtonText.Translation)),
         QualeRaInstallError.SuccessButRebootNeeded => L._I(Translation.Base.Errors_AntiVirusInstallPendingRebootRetryAgain, () => L.Args(PrimaryButtonText.Translation)),
-        QualeRaInstallError.InstallerLaunchFailure => !_isViaRepairMode && !_isCachedInitialSetupError
+        QualeRaInstallError.ExtractionCancelled => !_isViaRepairMode && !_isCachedInitialSetupError
                                                     ? L._I(Translation.Base.Errors_AntiVirusNewExtractionCancelled)
                                                     : L._I(Translation.Base.Errors_AntiVirusEngineFailNow),
         QualeRaInstallError.Other => _isViaRepairMode && !_isCachedInitialSetupError

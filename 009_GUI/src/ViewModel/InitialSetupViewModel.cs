@@ -176,13 +176,13 @@ namespace GUI.ViewModel
             {
                 return CurrentState switch
                 {
-                    DownloadInstallProgressState.NotStarted => L._I("Waiting..."),
-                    DownloadInstallProgressState.RestartingService => L._I("Downloading and installing Updater Service"),
+                    DownloadInstallProgressState.INSTALLSTATE_WAITING_FOR_DOWNLOADER => L._I("Waiting..."),
+                    DownloadInstallProgressState.INSTALLSTATE_DOWNLOAD_UPGRADE_SERVICE => L._I("Downloading and installing Updater Service"),
                     DownloadInstallProgressState.CreatingAccount => L._I("Logging in to account..."),
-                    DownloadInstallProgressState.ClaimingLicence => L._I("Creating account and setting up private WiFi..."),
+                    DownloadInstallProgressState.INSTALLSTATE_CREATING_PRIVATE_WIFI => L._I("Creating account and setting up private WiFi..."),
                     DownloadInstallProgressState.DownloadingEngine or DownloadInstallProgressState.AccountCreatedSuccessfully => L._I("Downloading and installing Protection Service"),
-                    DownloadInstallProgressState.InstallingEngine => L._I("Downloading installer"),
-                    DownloadInstallProgressState.InitialisingEngine => L._I("SDK installer is experiencing issues... retrying with different settings."),
+                    DownloadInstallProgressState.INSTALLSTATE_DOWNLOAD_INSTALLER => L._I("Downloading installer"),
+                    DownloadInstallProgressState.INSTALLSTATE_SDK_INSTALLER_MULTIPLE_ATTEMPTS => L._I("SDK installer is experiencing issues... retrying with different settings."),
                     _ => L._I("Waiting...")
                 };
             }
@@ -192,8 +192,8 @@ namespace GUI.ViewModel
         {
             get => CurrentState switch
             {
-                DownloadInstallProgressState.NotStarted => ImgNames.status_info_rounded_dark,
-                DownloadInstallProgressState.RestartingService => ImgNames.status_success_rounded_dark,
+                DownloadInstallProgressState.INSTALLSTATE_WAITING_FOR_DOWNLOADER => ImgNames.status_info_rounded_dark,
+                DownloadInstallProgressState.INSTALLSTATE_DOWNLOAD_UPGRADE_SERVICE => ImgNames.status_success_rounded_dark,
                 DownloadInstallProgressState.CreatingAccount => ImgNames.status_success_rounded_dark,
                 _ => ImgNames.status_waiting_rounded_dark
             };
@@ -556,7 +556,7 @@ namespace GUI.ViewModel
                         _createdAccountOrAlreadyLoggedIn |= (progress.Status == DownloadInstallProgressState.AccountCreatedSuccessfully || progress.Status == DownloadInstallProgressState.TokenLoginSuccessfull);
                         // Once set for an attempt this stays true until ResetForInstallAttempt
                         // clears it before a retry.
-                        IsRunningSdkInstaller |= (progress.Status == DownloadInstallProgressState.CreatingAccount || progress.Status == DownloadInstallProgressState.RestartingService);
+                        IsRunningSdkInstaller |= (progress.Status == DownloadInstallProgressState.CreatingAccount || progress.Status == DownloadInstallProgressState.INSTALLSTATE_DOWNLOAD_UPGRADE_SERVICE);
 
                         _isDiffUser |= progress.DifferentAccount;
                         if (progress.Status == DownloadInstallProgressState.TokenLoginSuccessfull)

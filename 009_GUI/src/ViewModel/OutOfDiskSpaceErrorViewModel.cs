@@ -359,7 +359,7 @@ namespace GUI.ViewModel
                     {
                         // Every found category except CompleteUser is marked for deletion; that
                         // one is left as found.
-                        if (cleanerType != JunkCleanerType.WindowsLogs)
+                        if (cleanerType != JunkCleanerType.CompleteUser)
                         {
                             category.IsDeletePending = true;
                         }

@@ -59,7 +59,7 @@ namespace GUI.ViewModel
                 if (IsRepairing)
                     return RepairAvEngineStrings.RepairCheckResList;
                 // AntivirusNotRunning is the only error with its own centre icon.
-                if (CurrentError == AvInstallError.Licence)
+                if (CurrentError == AvInstallError.AntivirusNotRunning)
                     return RepairAvEngineStrings.RepairFailResList;
                 return RepairAvEngineStrings.RepairCheckResCityFightResList;
             }

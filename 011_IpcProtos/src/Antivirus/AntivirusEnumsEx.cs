@@ -21,7 +21,8 @@ namespace Ipc.Protos.Antivirus
         {
             return scanType == OnDemandScanType.CustomUi
                 || scanType == OnDemandScanType.CustomExplorerContextMenu
-                || scanType == OnDemandScanType.CustomCommandLineArgs;
+                || scanType == OnDemandScanType.CustomCommandLineArgs
+                || scanType == OnDemandScanType.CustomFile;
         }
     }
 

@@ -17,15 +17,16 @@ namespace Ipc.Protos.Antivirus
 
         /// <summary>
         /// The inbox entry kind of a finished or stopped scan: scheduled or not, stopped or complete,
-        /// and which scan. A custom scan given only files counts as a file scan, otherwise as a
-        /// folder scan.
+        /// and which scan. A custom file scan, or a custom scan given only files, counts as a file
+        /// scan; any other custom scan as a folder scan.
         /// </summary>
         public InboxMessageType ToInboxViewId()
         {
             bool stopped = ScanStatus == OnDemandScanStatus.Stopped;
             bool scheduled = IsScheduledScan;
             var options = InitialScanRequest?.ExtraOptions;
-            bool customFile = options != null && options.Files.Count > 0 && options.Folders.Count == 0;
+            bool customFile = ScanType == OnDemandScanType.CustomFile
+                || (options != null && options.Files.Count > 0 && options.Folders.Count == 0);
 
             if (ScanType == OnDemandScanType.Quick)
             {

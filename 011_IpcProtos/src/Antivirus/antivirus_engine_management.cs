@@ -29,6 +29,13 @@ namespace Ipc.Protos.Antivirus {
     [pbr::OriginalName("REMOVING_LEGACY_ENGINE")] RemovingLegacyEngine = 9,
     [pbr::OriginalName("RESTARTING_SERVICE")] RestartingService = 10,
     [pbr::OriginalName("TOKEN_LOGIN_FAILURE")] TokenLoginFailure = 11,
+    [pbr::OriginalName("INSTALLSTATE_CREATING_PRIVATE_WIFI")] INSTALLSTATE_CREATING_PRIVATE_WIFI = 12,
+    [pbr::OriginalName("INSTALLSTATE_DOWNLOAD_INSTALLER")] INSTALLSTATE_DOWNLOAD_INSTALLER = 13,
+    [pbr::OriginalName("INSTALLSTATE_DOWNLOAD_UPGRADE_SERVICE")] INSTALLSTATE_DOWNLOAD_UPGRADE_SERVICE = 14,
+    [pbr::OriginalName("INSTALLSTATE_SDK_INSTALLER_MULTIPLE_ATTEMPTS")] INSTALLSTATE_SDK_INSTALLER_MULTIPLE_ATTEMPTS = 15,
+    [pbr::OriginalName("INSTALLSTATE_WAITING_FOR_DOWNLOADER")] INSTALLSTATE_WAITING_FOR_DOWNLOADER = 16,
+    [pbr::OriginalName("VALIDATING_COMPUTER")] ValidatingComputer = 17,
+    [pbr::OriginalName("DONE")] Done = 18,
   }
 
   /// <summary>
@@ -45,6 +52,7 @@ namespace Ipc.Protos.Antivirus {
     [pbr::OriginalName("REPAIR_NOT_RUNNING")] RepairNotRunning = 0,
     [pbr::OriginalName("REPAIR_RUNNING")] RepairRunning = 1,
     [pbr::OriginalName("REPAIR_CHECK_FINISHED")] RepairCheckFinished = 2,
+    [pbr::OriginalName("REQUESTING")] Requesting = 3,
   }
 
   /// <summary>
@@ -68,6 +76,11 @@ namespace Ipc.Protos.Antivirus {
     [pbr::OriginalName("CONFLICTING_AV_UNKNOWN")] ConflictingAvUnknown = 10,
     [pbr::OriginalName("OTHER")] Other = 11,
     [pbr::OriginalName("INSTALLER_LAUNCH_FAILURE")] InstallerLaunchFailure = 12,
+    [pbr::OriginalName("ANTIVIRUS_NOT_RUNNING")] AntivirusNotRunning = 13,
+    [pbr::OriginalName("EXTERNAL_SELF_PROTECTION")] ExternalSelfProtection = 14,
+    [pbr::OriginalName("EXTRACTION_CANCELLED")] ExtractionCancelled = 15,
+    [pbr::OriginalName("FAIL_TO_COPY_FILE_DURING_PDU_UPGRADE")] FailToCopyFileDuringPduUpgrade = 16,
+    [pbr::OriginalName("INSTALLER_NOT_DOWNLOADED")] InstallerNotDownloaded = 17,
   }
 
   #endregion

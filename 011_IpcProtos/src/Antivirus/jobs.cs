@@ -39,6 +39,7 @@ namespace Ipc.Protos.Antivirus {
     /// error occured while scanning
     /// </summary>
     [pbr::OriginalName("ERROR")] Error = 4,
+    [pbr::OriginalName("ABORTED")] Aborted = 5,
   }
 
   /// <summary>
@@ -52,6 +53,8 @@ namespace Ipc.Protos.Antivirus {
     [pbr::OriginalName("CUSTOM_UI")] CustomUi = 3,
     [pbr::OriginalName("CUSTOM_EXPLORER_CONTEXT_MENU")] CustomExplorerContextMenu = 4,
     [pbr::OriginalName("CUSTOM_COMMAND_LINE_ARGS")] CustomCommandLineArgs = 5,
+    [pbr::OriginalName("ALL_REMOVABLE")] AllRemovable = 6,
+    [pbr::OriginalName("CUSTOM_FILE")] CustomFile = 7,
   }
 
   /// <summary>
@@ -69,23 +72,30 @@ namespace Ipc.Protos.Antivirus {
   public enum VirusDetectedAction {
     [pbr::OriginalName("QUARANTINE")] Quarantine = 0,
     [pbr::OriginalName("DELETE")] Delete = 1,
+    [pbr::OriginalName("ASK")] Ask = 2,
+    [pbr::OriginalName("BLOCKED")] Blocked = 3,
+    [pbr::OriginalName("UNKNOWN")] Unknown = 4,
+    [pbr::OriginalName("VIRUS_DETECTED_ACTION_FIXED")] VirusDetectedAction_Fixed = 5,
   }
 
   public enum ScanStartingState {
     [pbr::OriginalName("SCANNER_SETUP")] ScannerSetup = 0,
     [pbr::OriginalName("SCANNER_STARTED")] ScannerStarted = 1,
     [pbr::OriginalName("SCANNER_ERROR_NOT_STARTED")] ScannerErrorNotStarted = 2,
+    [pbr::OriginalName("CONTINUED")] Continued = 3,
   }
 
   public enum QuarantineImplementation {
     [pbr::OriginalName("UNDEFINED_IMPLEMENATION")] UndefinedImplemenation = 0,
     [pbr::OriginalName("PW_AV")] QualeRa = 1,
     [pbr::OriginalName("SAVAPI")] Savapi = 2,
+    [pbr::OriginalName("WIN")] Win = 3,
   }
 
   public enum AvFileTypesToScan {
     [pbr::OriginalName("SMART")] Smart = 0,
     [pbr::OriginalName("ALL")] All = 1,
+    [pbr::OriginalName("SMART_ACCURATE")] SmartAccurate = 2,
   }
 
   /// <summary>
@@ -99,6 +109,7 @@ namespace Ipc.Protos.Antivirus {
     [pbr::OriginalName("SIX_HOURS")] SixHours = 6,
     [pbr::OriginalName("TWELVE_HOURS")] TwelveHours = 12,
     [pbr::OriginalName("TWENTY_FOUR_HOURS")] TwentyFourHours = 24,
+    [pbr::OriginalName("DO_NOT_UPDATE")] DoNotUpdate = 25,
   }
 
   #endregion

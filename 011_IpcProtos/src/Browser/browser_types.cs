@@ -19,6 +19,8 @@ namespace Ipc.Protos.Browser {
     [pbr::OriginalName("FIREFOX")] Firefox = 3,
     [pbr::OriginalName("OPERA")] Opera = 4,
     [pbr::OriginalName("SAFARI")] Safari = 5,
+    [pbr::OriginalName("BRAVE")] Brave = 6,
+    [pbr::OriginalName("IE")] Ie = 7,
   }
 
   /// <summary>

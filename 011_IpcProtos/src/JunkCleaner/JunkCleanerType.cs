@@ -20,6 +20,15 @@ namespace Ipc.Protos.JunkCleaner {
     [pbr::OriginalName("WINDOWS_ERROR_REPORTING_FILES")] WindowsErrorReportingFiles = 4,
     [pbr::OriginalName("THUMBNAILS")] Thumbnails = 5,
     [pbr::OriginalName("WINDOWS_LOGS")] WindowsLogs = 6,
+    [pbr::OriginalName("APPLICATION_CACHE")] ApplicationCache = 7,
+    [pbr::OriginalName("BROWSER_CACHE")] BrowserCache = 8,
+    [pbr::OriginalName("CACHE")] Cache = 9,
+    [pbr::OriginalName("COMPLETE_USER")] CompleteUser = 10,
+    [pbr::OriginalName("DESKTOP")] Desktop = 11,
+    [pbr::OriginalName("OTHER")] Other = 12,
+    [pbr::OriginalName("RESIDUAL")] Residual = 13,
+    [pbr::OriginalName("TEMP_WINDOWS_FILES")] TempWindowsFiles = 14,
+    [pbr::OriginalName("WEB_CACHE")] WebCache = 15,
   }
 
   #endregion

@@ -74,7 +74,7 @@ namespace Ipc.Protos.SSApp
         public bool CanEnableCloudScanning => CanEnableRealtime;
 
         // The account's original brand, told by its plan code (VPN, password or other products).
-        public bool IsOriginalBrandVpn => PlanCodeStartsWith("TOTALVPN", "VPN", PlanCodes.VpnTotal);
+        public bool IsOriginalBrandVpn => PlanCodeStartsWith("VPN", PlanCodes.VpnTotal);
 
         public bool IsOriginalBrandPassword => PlanCodeStartsWith("ELSATO", PlanCodes.ElsaTo, PlanCodes.PwdVault);
 

@@ -47,6 +47,10 @@ namespace Ipc.Protos.SSApp
         CreatingSystemRestorePoint = 15,
         [OriginalName("REBOOT_NEEDED_FIRST")]
         RebootNeededFirst = 16,
+        [OriginalName("UPDATED_COMPLETE")]
+        UpdatedComplete = 17,
+        [OriginalName("UPDATES_FOUND")]
+        UpdatesFound = 18,
     }
 
     /// <summary>
@@ -59,7 +63,11 @@ namespace Ipc.Protos.SSApp
         [OriginalName("Show")]
         Show,
         [OriginalName("Hide")]
-        Hide
+        Hide,
+        [OriginalName("CONNECTED_OR_LOGGED_OUT")]
+        ConnectedOrLoggedOut = 3,
+        [OriginalName("UI_ON_START_TYPE_PROMPT")]
+        Prompt = 4,
     }
 
     /// <summary>
@@ -70,7 +78,13 @@ namespace Ipc.Protos.SSApp
         [OriginalName("UNLOCKED")]
         Unlocked = 0,
         [OriginalName("DISCARD")]
-        Discard = 1
+        Discard = 1,
+        [OriginalName("LOCK")]
+        LOCK = 2,
+        [OriginalName("PROMPT")]
+        PROMPT = 3,
+        [OriginalName("SAVE")]
+        Save = 4,
     }
 
     /// <summary>
@@ -85,6 +99,10 @@ namespace Ipc.Protos.SSApp
         FullSystemScan,
         [OriginalName("CLEAN_UP_SCAN")]
         CleanUpScan,
+        [OriginalName("CUSTOM")]
+        Custom = 3,
+        [OriginalName("SHORT")]
+        Short = 4,
     }
 
     /// <summary>
@@ -102,7 +120,11 @@ namespace Ipc.Protos.SSApp
         [OriginalName("THREE_WEEKS")]
         ThreeWeeks,
         [OriginalName("FOUR_WEEKS")]
-        FourWeeks
+        FourWeeks,
+        [OriginalName("HALF_YEARLY")]
+        HalfYearly = 5,
+        [OriginalName("QUARTERLY")]
+        Quarterly = 6,
     }
 
     /// <summary>
@@ -146,6 +168,8 @@ namespace Ipc.Protos.SSApp
         Stable = 0,
         [OriginalName("BETA")]
         Beta = 1,
+        [OriginalName("RELEASE_CHANNEL_UNKNOWN")]
+        Unknown = 2,
     }
 
     /// <summary>
@@ -227,7 +251,31 @@ namespace Ipc.Protos.SSApp
         [OriginalName("DATA_BREACH_ALERT")]
         DataBreachAlert = 35,
         [OriginalName("EMAIL_BOUNCING_FIX")]
-        EmailBouncingFix = 36
+        EmailBouncingFix = 36,
+        [OriginalName("ACCOUNT_STATEMENT_AVAILABLE1D")]
+        AccountStatementAvailable1d = 37,
+        [OriginalName("ACCOUNT_STATEMENT_AVAILABLE7D")]
+        AccountStatementAvailable7d = 38,
+        [OriginalName("ACCOUNT_STATEMENT_AVAILABLE_ADMIN")]
+        AccountStatementAvailableAdmin = 39,
+        [OriginalName("AUTO_SCAN")]
+        AutoScan = 40,
+        [OriginalName("MONTHLY_ROUND_UP_AUTO_INSTALLS")]
+        MonthlyRoundUpAutoInstalls = 41,
+        [OriginalName("MONTHLY_ROUND_UP_ID_PROTECT")]
+        MonthlyRoundUpIdProtect = 42,
+        [OriginalName("MONTHLY_ROUND_UP_SCAN")]
+        MonthlyRoundUpScan = 43,
+        [OriginalName("MONTHLY_ROUND_UP_THREATS")]
+        MonthlyRoundUpThreats = 44,
+        [OriginalName("MONTHLY_ROUND_UP_VPN")]
+        MonthlyRoundUpVpn = 45,
+        [OriginalName("SECURITY_AUDIT")]
+        SecurityAudit = 46,
+        [OriginalName("SPEEDUP")]
+        Speedup = 47,
+        [OriginalName("ERROR_SERVICE_EMAIL_SCAN_REMINDER")]
+        ErrorServiceEmailScanReminder = 48,
     }
 
     public enum UITheme
@@ -237,7 +285,9 @@ namespace Ipc.Protos.SSApp
         [OriginalName("DARK")]
         Dark = 1,
         [OriginalName("AUTOMATIC")]
-        Automatic = 2
+        Automatic = 2,
+        [OriginalName("THEME_UNKNOWN")]
+        ThemeUnknown = 3,
     }
 
     /// <summary>
@@ -280,7 +330,12 @@ namespace Ipc.Protos.SSApp
         [OriginalName("VPN_WIN_APP")]
         VpnWinApp,
         [OriginalName("IDENTITY_WEB_APP")]
-        IdentityWebApp 
+        IdentityWebApp,
+        [OriginalName("MOBILE_ANTIVIRUS_APP")]
+        MobileAntivirusApp = 10,
+        [OriginalName("SCREENSHOTS_APP")]
+        ScreenshotsApp = 11,
+ 
     }
 
     public enum VirusDefinitionState
@@ -389,7 +444,15 @@ namespace Ipc.Protos.Vpn
         [OriginalName("IPSEC")]
         Ipsec,
         [OriginalName("OPEN_VPN")]
-        OpenVpn
+        OpenVpn,
+        [OriginalName("RECOMMENDED")]
+        Recommended = 4,
+        [OriginalName("SGX")]
+        Sgx = 5,
+        [OriginalName("STEALTH")]
+        Stealth = 6,
+        [OriginalName("VPN_CONNECTION_TYPE_UNKNOWN")]
+        Unknown = 7,
     }
 
     /// <summary>

@@ -142,6 +142,15 @@ namespace Ipc.Protos.SSApp {
           case UpdateOneofCase.UserPreferencesUpdated:
             UserPreferencesUpdated = other.UserPreferencesUpdated.Clone();
             break;
+          case UpdateOneofCase.DataBreachScanResult:
+            DataBreachScanResult = other.DataBreachScanResult.Clone();
+            break;
+          case UpdateOneofCase.ApplicationUpdateBackground:
+            ApplicationUpdateBackground = other.ApplicationUpdateBackground.Clone();
+            break;
+          case UpdateOneofCase.VpnInstallProgressChanged:
+            VpnInstallProgressChanged = other.VpnInstallProgressChanged.Clone();
+            break;
         }
 
         // Unknown fields are cloned as well, so the copy writes them out like the source does.
@@ -517,8 +526,44 @@ namespace Ipc.Protos.SSApp {
         }
       }
 
+      /// <summary>Field number for the "data_breach_scan_result" field.</summary>
+      public const int DataBreachScanResultFieldNumber = 29;
+      [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+      [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+      public global::Google.Protobuf.WellKnownTypes.Empty DataBreachScanResult {
+        get { return updateCase_ == UpdateOneofCase.DataBreachScanResult ? (global::Google.Protobuf.WellKnownTypes.Empty) update_ : null; }
+        set {
+          update_ = value;
+          updateCase_ = value == null ? UpdateOneofCase.None : UpdateOneofCase.DataBreachScanResult;
+        }
+      }
+
+      /// <summary>Field number for the "application_update_background" field.</summary>
+      public const int ApplicationUpdateBackgroundFieldNumber = 30;
+      [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+      [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+      public global::Google.Protobuf.WellKnownTypes.Empty ApplicationUpdateBackground {
+        get { return updateCase_ == UpdateOneofCase.ApplicationUpdateBackground ? (global::Google.Protobuf.WellKnownTypes.Empty) update_ : null; }
+        set {
+          update_ = value;
+          updateCase_ = value == null ? UpdateOneofCase.None : UpdateOneofCase.ApplicationUpdateBackground;
+        }
+      }
+
+      /// <summary>Field number for the "vpn_install_progress_changed" field.</summary>
+      public const int VpnInstallProgressChangedFieldNumber = 31;
+      [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+      [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+      public global::Ipc.Protos.SSApp.VpnClientInstallProgressResponse VpnInstallProgressChanged {
+        get { return updateCase_ == UpdateOneofCase.VpnInstallProgressChanged ? (global::Ipc.Protos.SSApp.VpnClientInstallProgressResponse) update_ : null; }
+        set {
+          update_ = value;
+          updateCase_ = value == null ? UpdateOneofCase.None : UpdateOneofCase.VpnInstallProgressChanged;
+        }
+      }
+
       /// <summary>
-      /// One slot shared by all 28 members. updateCase_ records which type it holds, and each
+      /// One slot shared by all 31 members. updateCase_ records which type it holds, and each
       /// getter casts only when the case matches.
       /// </summary>
       private object update_;
@@ -556,6 +601,9 @@ namespace Ipc.Protos.SSApp {
         VirusVaultInvalidated = 26,
         UiStateUpdated = 27,
         UserPreferencesUpdated = 28,
+        DataBreachScanResult = 29,
+        ApplicationUpdateBackground = 30,
+        VpnInstallProgressChanged = 31,
       }
       /// <summary>
       /// None together with a null update_ is the empty state. The two fields always change
@@ -626,6 +674,9 @@ namespace Ipc.Protos.SSApp {
         if (!object.Equals(VirusVaultInvalidated, other.VirusVaultInvalidated)) return false;
         if (!object.Equals(UiStateUpdated, other.UiStateUpdated)) return false;
         if (!object.Equals(UserPreferencesUpdated, other.UserPreferencesUpdated)) return false;
+        if (!object.Equals(DataBreachScanResult, other.DataBreachScanResult)) return false;
+        if (!object.Equals(ApplicationUpdateBackground, other.ApplicationUpdateBackground)) return false;
+        if (!object.Equals(VpnInstallProgressChanged, other.VpnInstallProgressChanged)) return false;
         // This check comes last because every getter above returns null (or Light for NewTheme)
         // when its case isn't active. For example, an empty message and one holding NewTheme =
         // Light agree on all 28 getters and differ only here.
@@ -668,6 +719,9 @@ namespace Ipc.Protos.SSApp {
         if (updateCase_ == UpdateOneofCase.VirusVaultInvalidated) hash ^= VirusVaultInvalidated.GetHashCode();
         if (updateCase_ == UpdateOneofCase.UiStateUpdated) hash ^= UiStateUpdated.GetHashCode();
         if (updateCase_ == UpdateOneofCase.UserPreferencesUpdated) hash ^= UserPreferencesUpdated.GetHashCode();
+        if (updateCase_ == UpdateOneofCase.DataBreachScanResult) hash ^= DataBreachScanResult.GetHashCode();
+        if (updateCase_ == UpdateOneofCase.ApplicationUpdateBackground) hash ^= ApplicationUpdateBackground.GetHashCode();
+        if (updateCase_ == UpdateOneofCase.VpnInstallProgressChanged) hash ^= VpnInstallProgressChanged.GetHashCode();
         // The case number is mixed in so that a message whose active value hashes to 0 doesn't
         // hash like an empty one. An empty message gives 1 ^ 0 = 1. A message holding NewTheme =
         // Light also XORs in 14, so the two hash differently whatever Light's own hash is.
@@ -817,6 +871,18 @@ namespace Ipc.Protos.SSApp {
           output.WriteRawTag(226, 1);
           output.WriteMessage(UserPreferencesUpdated);
         }
+        if (updateCase_ == UpdateOneofCase.DataBreachScanResult) {
+          output.WriteRawTag(234, 1);
+          output.WriteMessage(DataBreachScanResult);
+        }
+        if (updateCase_ == UpdateOneofCase.ApplicationUpdateBackground) {
+          output.WriteRawTag(242, 1);
+          output.WriteMessage(ApplicationUpdateBackground);
+        }
+        if (updateCase_ == UpdateOneofCase.VpnInstallProgressChanged) {
+          output.WriteRawTag(250, 1);
+          output.WriteMessage(VpnInstallProgressChanged);
+        }
         // Unknown fields are written last, as the bytes they were read from.
         if (_unknownFields != null) {
           _unknownFields.WriteTo(ref output);
@@ -919,6 +985,15 @@ namespace Ipc.Protos.SSApp {
         }
         if (updateCase_ == UpdateOneofCase.UserPreferencesUpdated) {
           size += 2 + pb::CodedOutputStream.ComputeMessageSize(UserPreferencesUpdated);
+        }
+        if (updateCase_ == UpdateOneofCase.DataBreachScanResult) {
+          size += 2 + pb::CodedOutputStream.ComputeMessageSize(DataBreachScanResult);
+        }
+        if (updateCase_ == UpdateOneofCase.ApplicationUpdateBackground) {
+          size += 2 + pb::CodedOutputStream.ComputeMessageSize(ApplicationUpdateBackground);
+        }
+        if (updateCase_ == UpdateOneofCase.VpnInstallProgressChanged) {
+          size += 2 + pb::CodedOutputStream.ComputeMessageSize(VpnInstallProgressChanged);
         }
         if (_unknownFields != null) {
           size += _unknownFields.CalculateSize();
@@ -1106,6 +1181,24 @@ namespace Ipc.Protos.SSApp {
               UserPreferencesUpdated = new global::Ipc.Protos.SSApp.UserPreferences();
             }
             UserPreferencesUpdated.MergeFrom(other.UserPreferencesUpdated);
+            break;
+          case UpdateOneofCase.DataBreachScanResult:
+            if (DataBreachScanResult == null) {
+              DataBreachScanResult = new global::Google.Protobuf.WellKnownTypes.Empty();
+            }
+            DataBreachScanResult.MergeFrom(other.DataBreachScanResult);
+            break;
+          case UpdateOneofCase.ApplicationUpdateBackground:
+            if (ApplicationUpdateBackground == null) {
+              ApplicationUpdateBackground = new global::Google.Protobuf.WellKnownTypes.Empty();
+            }
+            ApplicationUpdateBackground.MergeFrom(other.ApplicationUpdateBackground);
+            break;
+          case UpdateOneofCase.VpnInstallProgressChanged:
+            if (VpnInstallProgressChanged == null) {
+              VpnInstallProgressChanged = new global::Ipc.Protos.SSApp.VpnClientInstallProgressResponse();
+            }
+            VpnInstallProgressChanged.MergeFrom(other.VpnInstallProgressChanged);
             break;
         }
 
@@ -1402,6 +1495,33 @@ namespace Ipc.Protos.SSApp {
               }
               input.ReadMessage(subBuilder);
               UserPreferencesUpdated = subBuilder;
+              break;
+            }
+            case 234: {
+              global::Google.Protobuf.WellKnownTypes.Empty subBuilder = new global::Google.Protobuf.WellKnownTypes.Empty();
+              if (updateCase_ == UpdateOneofCase.DataBreachScanResult) {
+                subBuilder.MergeFrom(DataBreachScanResult);
+              }
+              input.ReadMessage(subBuilder);
+              DataBreachScanResult = subBuilder;
+              break;
+            }
+            case 242: {
+              global::Google.Protobuf.WellKnownTypes.Empty subBuilder = new global::Google.Protobuf.WellKnownTypes.Empty();
+              if (updateCase_ == UpdateOneofCase.ApplicationUpdateBackground) {
+                subBuilder.MergeFrom(ApplicationUpdateBackground);
+              }
+              input.ReadMessage(subBuilder);
+              ApplicationUpdateBackground = subBuilder;
+              break;
+            }
+            case 250: {
+              global::Ipc.Protos.SSApp.VpnClientInstallProgressResponse subBuilder = new global::Ipc.Protos.SSApp.VpnClientInstallProgressResponse();
+              if (updateCase_ == UpdateOneofCase.VpnInstallProgressChanged) {
+                subBuilder.MergeFrom(VpnInstallProgressChanged);
+              }
+              input.ReadMessage(subBuilder);
+              VpnInstallProgressChanged = subBuilder;
               break;
             }
           }

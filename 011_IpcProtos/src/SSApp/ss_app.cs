@@ -16,6 +16,8 @@ namespace Ipc.Protos.SSApp {
     EXPIRED = 0,
     UPGRADE = 1,
     ACTIVE = 2,
+    AddonAvailable = 3,
+    AddonInvalidTypeOrUnavailable = 4,
   }
 
   /// <summary>
@@ -30,6 +32,9 @@ namespace Ipc.Protos.SSApp {
     [pbr::OriginalName("VPN_INSECURE")] VpnInsecure = 5,
     [pbr::OriginalName("MARKETING")] Marketing = 6,
     [pbr::OriginalName("DATA_BREACH")] DataBreach = 7,
+    [pbr::OriginalName("CLUS_MANDATORY")] ClusMandatory = 8,
+    [pbr::OriginalName("EDUCATION")] Education = 9,
+    [pbr::OriginalName("SUITE")] Suite = 10,
   }
 
   /// <summary>
@@ -41,6 +46,7 @@ namespace Ipc.Protos.SSApp {
     [pbr::OriginalName("IN_PROGRESS")] InProgress = 2,
     [pbr::OriginalName("COMPLETE")] Complete = 3,
     [pbr::OriginalName("FAILURE")] Failure = 4,
+    [pbr::OriginalName("LOG_GENERATION_STATE_CANCELLED")] Cancelled = 5,
   }
 
   /// <summary>

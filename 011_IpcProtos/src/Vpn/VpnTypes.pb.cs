@@ -24,13 +24,14 @@ namespace Ipc.Protos.Vpn {
     static VpnTypesReflection() {
       byte[] descriptorData = global::System.Convert.FromBase64String(
           string.Concat(
-            "Cg5WcG5UeXBlcy5wcm90bxIOSXBjLlByb3Rvcy5WcG4qRgoRVnBuQ29ubmVj",
-            "dGlvblR5cGUSDQoJV0lSRUdVQVJEEAASCQoFSFlEUkEQARIJCgVJUFNFQxAC",
-            "EgwKCE9QRU5fVlBOEAMqbgoXVnBuSW5zdGFsbFByb2dyZXNzU3RhdGUSCwoH",
-            "VU5LTk9XThAAEg8KC0RPV05MT0FESU5HEAESDgoKRVhUUkFDVElORxACEhAK",
-            "DElOSVRJQUxJU0lORxADEggKBERPTkUQBBIJCgVFUlJPUhAFKjsKFlRyYW5z",
-            "cG9ydExheWVyUHJvdG9jb2wSCwoHRGVmYXVsdBAAEgkKBVVfRF9QEAESCQoF",
-            "VF9DX1AQAmIGcHJvdG8z"));
+            "Cg5WcG5UeXBlcy5wcm90bxIOSXBjLlByb3Rvcy5WcG4qjgEKEVZwbkNvbm5l",
+            "Y3Rpb25UeXBlEg0KCVdJUkVHVUFSRBAAEgkKBUhZRFJBEAESCQoFSVBTRUMQ",
+            "AhIMCghPUEVOX1ZQThADEg8KC1JFQ09NTUVOREVEEAQSBwoDU0dYEAUSCwoH",
+            "U1RFQUxUSBAGEh8KG1ZQTl9DT05ORUNUSU9OX1RZUEVfVU5LTk9XThAHKm4K",
+            "F1Zwbkluc3RhbGxQcm9ncmVzc1N0YXRlEgsKB1VOS05PV04QABIPCgtET1dO",
+            "TE9BRElORxABEg4KCkVYVFJBQ1RJTkcQAhIQCgxJTklUSUFMSVNJTkcQAxII",
+            "CgRET05FEAQSCQoFRVJST1IQBSo7ChZUcmFuc3BvcnRMYXllclByb3RvY29s",
+            "EgsKB0RlZmF1bHQQABIJCgVVX0RfUBABEgkKBVRfQ19QEAJiBnByb3RvMw=="));
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
           new pbr::FileDescriptor[] { },
           new pbr::GeneratedClrTypeInfo(new[] {typeof(global::Ipc.Protos.Vpn.VpnConnectionType), typeof(global::Ipc.Protos.Vpn.VpnInstallProgressState), typeof(global::Ipc.Protos.Vpn.TransportLayerProtocol), }, null, null));

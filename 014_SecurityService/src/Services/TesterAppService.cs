@@ -72,7 +72,7 @@ namespace SecurityService.Services
                             eventsToProcess.Add(new MalwareEventData(
                                 $"{location}\\test_{i}.exe", 
                                 "BadFile.A",
-                                i % 2 == 0 ? VirusDetectedAction.Delete : VirusDetectedAction.Quarantine,
+                                i % 2 == 0 ? VirusDetectedAction.Blocked : VirusDetectedAction.Quarantine,
                             true));
                         }
 
@@ -220,11 +220,11 @@ namespace SecurityService.Services
                     },
                     new OnDemandScanRequest
                     {
-                        ScanType = OnDemandScanType.CustomExplorerContextMenu
+                        ScanType = OnDemandScanType.CustomFile
                     },
                     new OnDemandScanRequest
                     {
-                       ScanType = OnDemandScanType.CustomCommandLineArgs
+                       ScanType = OnDemandScanType.AllRemovable
                     }
                 })
                 {
@@ -233,7 +233,7 @@ namespace SecurityService.Services
                     {
                         demandSummary.IsScheduledScan = type.IsScheduledScan = i > 1;
                         demandSummary.ScanType = type.ScanType;
-                        demandSummary.ScanStatus = i % 2 == 0 ? OnDemandScanStatus.Error : OnDemandScanStatus.Stopped;
+                        demandSummary.ScanStatus = i % 2 == 0 ? OnDemandScanStatus.Aborted : OnDemandScanStatus.Stopped;
                         demandSummary.InitialScanRequest = type;
 
                         if (OnDemandScanTypeEx.IsCustomScan(demandSummary.ScanType))
@@ -255,7 +255,7 @@ namespace SecurityService.Services
                     }
                 }
 
-                var realtimeFile = new MalwareEventData(@"c:\fake\path.exe", @"Fake.MalwareDetection.B", VirusDetectedAction.Delete, true);
+                var realtimeFile = new MalwareEventData(@"c:\fake\path.exe", @"Fake.MalwareDetection.B", VirusDetectedAction.Blocked, true);
                 var realtimeFile2 = new MalwareEventData(@"c:\fake\path.exe", @"Fake.MalwareDetection.B", VirusDetectedAction.Quarantine, true);
 
                 _appStateProvider.AppState.InboxManager.OnRealtimeDetectedFile(new[] { realtimeFile2, realtimeFile });
@@ -275,11 +275,11 @@ namespace SecurityService.Services
                 /// now for the inbox entries
                 var usedViews = new[] 
                 {
-                    InboxMessageType.MonthlyRoundupFree,
-                    InboxMessageType.MonthlyRoundupTrialExpired,
-                    InboxMessageType.TrialExpiredNowRoundup,
-                    InboxMessageType.MonthlyRoundupPaid,
-                    InboxMessageType.MonthlyRoundupPaidExpired
+                    InboxMessageType.RoundUpScheduledAvscanEnable,
+                    InboxMessageType.RoundUpScheduledAvscanDisabled,
+                    InboxMessageType.RoundUpScheduledCleanupEnable,
+                    InboxMessageType.RoundUpScheduledCleanupDisabled,
+                    InboxMessageType.RoundUpRealtimeDisabled
                 };
 
                 var usedVals = new[]
@@ -394,13 +394,13 @@ namespace SecurityService.Services
         {
             var id = new global::SecurityService.Configuration.SqlLite.InboxEntry
             {
-                ViewId = InboxMessageType.MonthlyRoundupFree,
+                ViewId = InboxMessageType.RoundUpDebug,
                 TimestampUtc = timestamp
             };
 
             id.SetViewData(new RealTimeDetectionData
             {
-                Action = VirusDetectedAction.Delete,
+                Action = VirusDetectedAction.Blocked,
                 DetectionName = "Fake.MalwareDetection.A",
                 FileLocation = $"C:\\fake\\inbox_test_{timestampPathHelp}_{i}"
             });

@@ -182,13 +182,13 @@ public class UpdateManager
         }
 
         // Fallback stream used when the user's channel cannot be converted.
-        var releaseStream = ReleaseChannelEx.ToReleaseStream(ReleaseChannel.Stable);
+        var releaseStream = ReleaseChannelEx.ToReleaseStream(ReleaseChannel.Unknown);
         try
         {
             releaseStream = releaseChannel.ToReleaseStream();
         } catch (Exception)
         {
-            Log.Info(_logCat, $"Could not convert \"{releaseChannel}\" to ReleaseStream, using \"{ReleaseChannel.Stable}\"");
+            Log.Info(_logCat, $"Could not convert \"{releaseChannel}\" to ReleaseStream, using \"{ReleaseChannel.Unknown}\"");
         }
 
         VersionItem? destinationVersion;
@@ -350,7 +350,7 @@ public class UpdateManager
     /// </summary>
     protected virtual void OnNoUpdateRequired(bool isUserAction)
     {
-        OnUpdateStatusChanged(isUserAction, 1, UpdateProgressStatus.AlreadyUpTodate);
+        OnUpdateStatusChanged(isUserAction, 1, UpdateProgressStatus.UpdatedComplete);
 
         NoUpdateRequired?.Invoke(isUserAction);
     }
@@ -371,7 +371,7 @@ public class UpdateManager
 
     protected virtual void OnUpdatedSuccessfully(bool isUserAction, bool isRepair)
     {
-        OnUpdateStatusChanged(isUserAction, 1, UpdateProgressStatus.Restarting);
+        OnUpdateStatusChanged(isUserAction, 1, UpdateProgressStatus.UpdatedComplete);
 
         UpdatedSuccessfully?.Invoke(isUserAction, isRepair);
     }
@@ -385,7 +385,7 @@ public class UpdateManager
 
     protected virtual void OnUpdatesFound(bool isUserAction, bool isRepair)
     {
-        OnUpdateStatusChanged(isUserAction, 1, UpdateProgressStatus.DownloadUpdatePackage);
+        OnUpdateStatusChanged(isUserAction, 1, UpdateProgressStatus.UpdatesFound);
 
         UpdatesFound?.Invoke(isUserAction, isRepair);
     }

@@ -307,7 +307,7 @@ public class InboxManager
 		if (roundUpType is not (
 				InboxMessageType.MonthlyRoundupFree or 
 				InboxMessageType.MonthlyRoundupTrialExpired or
-				InboxMessageType.TrialExpiredNowRoundup or 
+				InboxMessageType.CleanUpRoundUp or 
 				InboxMessageType.MonthlyRoundupPaid or
 				InboxMessageType.MonthlyRoundupPaidExpired))
 		{
@@ -365,7 +365,7 @@ public class InboxManager
 		{
 			var entry = new InboxEntry
 			{
-				ViewId = InboxMessageType.DataBreachFound,
+				ViewId = InboxMessageType.Information,
 				TimestampUtc = timestamp
 			};
 			
@@ -426,11 +426,11 @@ public class InboxManager
 			TimestampUtc = request.ScanFinishedUtc
 		};
 
-		var pluginIdCache = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.Thumbnails);
-		var pluginAppCaches = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.TemporaryFiles);
+		var pluginIdCache = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.Cache);
+		var pluginAppCaches = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.WebCache);
 		var pluginAppCrash = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.WindowsLogs);
 		var pluginErrorReport = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.WindowsErrorReportingFiles);
-		var pluginResidual = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.WindowsLogs);
+		var pluginResidual = request.JunkResults?.IndividualScannersSummary?.FirstOrDefault(p => p.ScannerType == JunkCleanerType.Residual);
 
 		var obj = new CleanUpScanData
 		{

@@ -476,7 +476,7 @@ namespace SecurityService.Util
 			_appState.UIState.AnonymousAccountErrorLastShownUtc = DateTime.UtcNow.ToUnixTimestamp();
 			LiteDbManager.Save<UIState>(_appState.UIState);
 
-			var toast = new ToastNotification{ Id = NotificationId.AccountError, Category = NotificationCategory.Account};
+			var toast = new ToastNotification{ Id = NotificationId.AccountError, Category = NotificationCategory.Education};
 
 			return OnShowNotification(toast);
 		}
@@ -500,7 +500,7 @@ namespace SecurityService.Util
 			if(lastShown.AddDays(2) > DateTime.UtcNow && canForceShow == false)
 				return false;
 
-			var toast = new ToastNotification{ Id = NotificationId.EmailBouncingFix, Category = NotificationCategory.Account};
+			var toast = new ToastNotification{ Id = NotificationId.EmailBouncingFix, Category = NotificationCategory.Education};
 
 			var wasShown = OnShowNotification(toast);
 
@@ -529,7 +529,7 @@ namespace SecurityService.Util
 				return false;
 			}
 
-			var toast = new ToastNotification { Id = NotificationId.ExpiredEvaluation, Category = NotificationCategory.Account };
+			var toast = new ToastNotification { Id = NotificationId.ExpiredEvaluation, Category = NotificationCategory.Education };
 
 			bool wasShown = OnShowNotification(toast);
 
@@ -556,7 +556,7 @@ namespace SecurityService.Util
                 return false;
             }
 
-			var toast = new ToastNotification { Id = NotificationId.ExpiredPaid, Category = NotificationCategory.Account };
+			var toast = new ToastNotification { Id = NotificationId.ExpiredPaid, Category = NotificationCategory.Education };
 
 			bool wasShown = OnShowNotification(toast);
 
@@ -787,7 +787,7 @@ namespace SecurityService.Util
 				return false;
 			}
 
-			var toast = new ToastNotification { Category = NotificationCategory.Account };
+			var toast = new ToastNotification { Category = NotificationCategory.Education };
 
 			if(_appState.Account.VpnUpsellExpired == true)
 			{
@@ -1060,7 +1060,7 @@ namespace SecurityService.Util
 						_appState.UIState.VerifyEmailUtcTimeSpanToShow = TimeSpan.MaxValue.Ticks;
 					}
 				}
-				var toast = new ToastNotification { Id = NotificationId.MergeAccounts, Category = NotificationCategory.Account, UserInitiated = userInitiated };
+				var toast = new ToastNotification { Id = NotificationId.MergeAccounts, Category = NotificationCategory.Education, UserInitiated = userInitiated };
 
 				var wasShown = OnShowNotification(toast);
 
@@ -1178,21 +1178,21 @@ namespace SecurityService.Util
 			var toast = new ToastNotification();
 			switch (roundUpType)
 			{
-				case Ipc.Protos.Inbox.InboxMessageType.MonthlyRoundupFree:
-					toast.Id = NotificationId.MonthlyRoundUpFree;
+				case Ipc.Protos.Inbox.InboxMessageType.MonthlyVpnRoundUpStats:
+					toast.Id = NotificationId.MonthlyRoundUpVpn;
 					break;
-				case Ipc.Protos.Inbox.InboxMessageType.MonthlyRoundupTrialExpired:
-					toast.Id = NotificationId.MonthlyRoundUpTrialExpired;
+				case Ipc.Protos.Inbox.InboxMessageType.MonthlyScanRoundUpStats:
+					toast.Id = NotificationId.MonthlyRoundUpScan;
 					break;
 
-				case Ipc.Protos.Inbox.InboxMessageType.MonthlyRoundupPaid:
-					toast.Id = NotificationId.MonthlyRoundUpPaid;
+				case Ipc.Protos.Inbox.InboxMessageType.MonthlySilentInstalls:
+					toast.Id = NotificationId.MonthlyRoundUpAutoInstalls;
 					break;
-				case Ipc.Protos.Inbox.InboxMessageType.MonthlyRoundupPaidExpired:
-					toast.Id = NotificationId.MonthlyRoundUpPaidExpired;
+				case Ipc.Protos.Inbox.InboxMessageType.MonthlyThreatsBlocked:
+					toast.Id = NotificationId.MonthlyRoundUpThreats;
 					break;
                 default:
-                    toast.Id = NotificationId.TrialExpiredNowRoundUp;
+                    toast.Id = NotificationId.MonthlyRoundUpIdProtect;
                     break;
             }
 			toast.Category = NotificationCategory.Marketing;
@@ -1228,7 +1228,7 @@ namespace SecurityService.Util
 		/// Walks the countdown series from seriesIndex and returns the first step whose task is
 		/// still worth prompting. Any skipped step advances seriesIndex through the ref, so the
 		/// caller stores the index of the step actually shown. For example, an index of 1 with a
-		/// breach scan done an hour ago skips to 2; if the suite menu is included, EvaluationEndingAdblock is
+		/// breach scan done an hour ago skips to 2; if the suite menu is included, SecurityAudit is
 		/// returned and the caller saves 3. When checkIfDone is false, the step at the current
 		/// index is returned without checking.
 		/// </summary>
@@ -1238,7 +1238,7 @@ namespace SecurityService.Util
 			{
 				if(checkIfDone == false || Loadable<Brand.Config>.Instance.IncludeSuiteMenu == true)
 				{
-					return NotificationId.EvaluationEndingMobile;
+					return NotificationId.Speedup;
 				}
 				seriesIndex++;
 			}
@@ -1254,7 +1254,7 @@ namespace SecurityService.Util
 			{
 				if(checkIfDone == false || Loadable<Brand.Config>.Instance.IncludeSuiteMenu == true)
 				{
-					return NotificationId.EvaluationEndingAdblock;
+					return NotificationId.SecurityAudit;
 				}
 				seriesIndex++;
 			}
@@ -1278,7 +1278,7 @@ namespace SecurityService.Util
 			{
 				if(checkIfDone == false || _appState.UIState.LastBrowserScanUtc.ToDateTime(DateTimeKind.Utc).AddDays(1) < DateTime.UtcNow)
 				{
-					return NotificationId.EvaluationEndingCookieCleanup;
+					return NotificationId.AutoScan;
 				}
 				seriesIndex++;
 			}
@@ -1288,12 +1288,12 @@ namespace SecurityService.Util
 			{
 				return NotificationId.EvaluationEndingDatabreach;
 			}
-			return NotificationId.EvaluationEndingMobile;
+			return NotificationId.Speedup;
 		}
 
 		/// <summary>
 		/// Only Marketing, OnDemandScans, VpnConnections and VpnInsecure are gated by a preference. Every other category,
-		/// such as Account and DataBreach, always shows.
+		/// such as Education and DataBreach, always shows.
 		/// </summary>
 		public bool CanShowTrayNotification(NotificationCategory notificationCategory)
 		{

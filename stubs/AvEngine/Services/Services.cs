@@ -31,21 +31,21 @@ public sealed class EventServiceImpl(Engine engine) : EventService.EventServiceB
 
 public sealed class ConfigurationServiceImpl(Engine engine) : Torroren.Sdk.Config.ConfigurationService.ConfigurationServiceBase
 {
-    // The engine stand-in is no license server: it answers with a new public key and checks
-    // neither the device license nor, later, any Authorization header.
+    // The engine stand-in is no license server and accepts no license: the handshake and a
+    // license update are refused (PermissionDenied, which MibeRex reports as AvLicenseException;
+    // UpdateLicenseResult has no failure value), and the license it reports has expired.
     public override Task<Torroren.Sdk.Config.ServicePubkey> SecurityHandshake(Torroren.Sdk.Config.DeviceLicense request, ServerCallContext context) =>
-        Task.FromResult(new Torroren.Sdk.Config.ServicePubkey { Pubkey = Convert.ToHexString(System.Security.Cryptography.RandomNumberGenerator.GetBytes(32)) });
+        throw new RpcException(new Status(StatusCode.PermissionDenied, "The license is not valid."));
 
     public override Task<Torroren.Sdk.Config.UpdateLicenseResponse> UpdateOemLicense(FilePathRequest request, ServerCallContext context)
     {
         if (!File.Exists(request.Path))
             throw new RpcException(new Status(StatusCode.InvalidArgument, $"License file does not exist: {request.Path}"));
-        return Task.FromResult(new Torroren.Sdk.Config.UpdateLicenseResponse { Version = UpdateLicenseResult.Success });
+        throw new RpcException(new Status(StatusCode.PermissionDenied, "The license is not valid."));
     }
 
-    // The stand-in knows of no license expiry.
     public override Task<StringResponse> GetLicenseExpirationDate(Empty request, ServerCallContext context) =>
-        Task.FromResult(new StringResponse { Value = string.Empty });
+        Task.FromResult(new StringResponse { Value = "2000-01-01T00:00:00Z" });
 }
 
 public sealed class ExtraAuthSessionServiceImpl(Engine engine) : Torroren.Sdk.ExtraAuthSession.ExtraAuthSessionService.ExtraAuthSessionServiceBase

@@ -278,14 +278,14 @@ public class SubscriptionPlanViewModel : ParentViewModel
             Addon? addon = param as Addon;
             // Unavailable add-ons do nothing when clicked; the analytics values are never built
             // for them.
-            if (addon is { ActiveState: AddonActiveState.EXPIRED })
+            if (addon is { ActiveState: AddonActiveState.AddonInvalidTypeOrUnavailable })
                 return;
 
             string analyticsViewName = _flyoutMenuViewModel.NavigationBarMenuItem.AnalyticsViewName + AnalyticsActions.PLAN_MANAGEMENT_MANAGE_ADDONS;
             // Only add-ons in the available state are tagged as an activation; every other state,
             // and no add-on, counts as a manage action.
-            string analyticsActionName = addon is { ActiveState: AddonActiveState.ACTIVE } ? AnalyticsActions.PLAN_MANAGEMENT_ACTIVATE : AnalyticsActions.PLAN_MANAGEMENT_MANAGE;
-            var analyticsActionType = addon is { ActiveState: AddonActiveState.ACTIVE } ? SS_URL_ACTION.ACTIVATE : SS_URL_ACTION.NONE;
+            string analyticsActionName = addon is { ActiveState: AddonActiveState.AddonAvailable } ? AnalyticsActions.PLAN_MANAGEMENT_ACTIVATE : AnalyticsActions.PLAN_MANAGEMENT_MANAGE;
+            var analyticsActionType = addon is { ActiveState: AddonActiveState.AddonAvailable } ? SS_URL_ACTION.ACTIVATE : SS_URL_ACTION.NONE;
 
             // A null parameter or an unlisted plan code matches no case, so the click does
             // nothing.

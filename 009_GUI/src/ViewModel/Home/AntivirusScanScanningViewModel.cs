@@ -314,7 +314,7 @@ public class AntivirusScanScanningViewModel : ParentViewModel
         catch (Exception e)
         {
             Log.Exception(LogCat, e, ami.loc.guib.AntivirusScanScanningViewModel.g());
-            request.ExtraOptions.DetectionAction = VirusDetectedAction.Quarantine;
+            request.ExtraOptions.DetectionAction = VirusDetectedAction.Unknown;
         }
 
         return StartScan(request, showStartScanNotification, analyticsStartSource);
@@ -521,7 +521,7 @@ public class AntivirusScanScanningViewModel : ParentViewModel
                         continue;
                     }
 
-                    if (scanUpdate.State != ScanStartingState.ScannerStarted)
+                    if (scanUpdate.State != ScanStartingState.Continued)
                     {
                         continue;
                     }

@@ -326,7 +326,7 @@ namespace GUI.ViewModel.Home
             // for those types.
             foreach (JunkCleanerType type in Enum.GetValues<JunkCleanerType>())
             {
-                if (type is JunkCleanerType.Undefied or JunkCleanerType.Undefied)
+                if (type is JunkCleanerType.Undefied or JunkCleanerType.Other)
                     continue;
                 
                 results.JunkCleanerFound[type] = new JunkCategoryWrapper(type);

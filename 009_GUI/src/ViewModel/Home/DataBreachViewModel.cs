@@ -196,14 +196,14 @@ public class DataBreachViewModel : ParentViewModel
     public Utilizr.Globalisation.ITranslatable SubscriptionBannerTitle => SubscriptionState switch
     {
         MonitorState.Subscribed => L._I(GUI.T.Jm5jzJICoUi), // - Email Address Monitored
-        MonitorState.Unverified => L._I(GUI.T.Gqj6tBctUC4), // - Email Address Monitored
+        MonitorState.Throttled => L._I(GUI.T.Gqj6tBctUC4), // - Email Address Monitored
         _ => L._I(GUI.T.J9gvKGcAJmA) // - Unlock Subscription
     };
  
     public Utilizr.Globalisation.ITranslatable SubscriptionBannerMessage => SubscriptionState switch
     {
         MonitorState.Subscribed => L._I(GUI.T.yYuvnsg5Ahg), // Your email inbox is being monitored for new Data Breaches.
-        MonitorState.Unverified => L._I(GUI.T.s3XJYRfHd4Q), // Your email inbox is being monitored for new Data Breaches.
+        MonitorState.Throttled => L._I(GUI.T.s3XJYRfHd4Q), // Your email inbox is being monitored for new Data Breaches.
         _ => L._I(GUI.T.DneRSVMwc7w), // Start receiving instant alerts when your email address appears in a new Data Breach.
     };
 
@@ -389,7 +389,7 @@ public class DataBreachViewModel : ParentViewModel
         {
             // Monitoring and Throttled both count as subscribed, matching IsSubscribeToggled, so
             // tapping in either state unsubscribes.
-            if (SubscriptionState == MonitorState.Subscribed || SubscriptionState == MonitorState.Unverified)
+            if (SubscriptionState == MonitorState.Subscribed || SubscriptionState == MonitorState.Throttled)
             {
                 await Util.IpcClients.InvokeAsync<Ipc.Protos.DataBreach.DataBreach.DataBreachClient>(async dataBreachClient =>
                 {

@@ -360,7 +360,7 @@ namespace GUI.ViewModel.Home
             foreach(var vm in this.ResultViewModels.OfType<IMultiScannerActionableResultsViewModel>())
             {
                 vm.OverviewItem.ExclamationIcon = vm.OverviewItem.HasResults
-                    ? MultiScannerItemExclamationType.None
+                    ? MultiScannerItemExclamationType.Pending
                     : MultiScannerItemExclamationType.None;
                 
                 // These handlers are added each time ProcessResults runs. The view models are

@@ -127,7 +127,7 @@ namespace GUI.ViewModel.Home
 			// be locked when there are no unsaved changes.
 			PasswordManager.PwdAutoLock.CanLockCheck += (s, e) =>
 			{
-				if (GUI.Util.ServiceState.UserPreferences.PasswordVaultPreferences.UnsavedAction == Ipc.Protos.SSApp.PasswordVaultAutoLockUnsavedAction.Discard)
+				if (GUI.Util.ServiceState.UserPreferences.PasswordVaultPreferences.UnsavedAction == Ipc.Protos.SSApp.PasswordVaultAutoLockUnsavedAction.LOCK)
 				{
 					e.InLockableState = true;
 					return;
@@ -141,9 +141,9 @@ namespace GUI.ViewModel.Home
 			PasswordManager.PwdAutoLock.ShowWarning += (s, e) =>
 			{
 				if (!GUI.Util.ServiceState.UserPreferences.Notifications.PasswordVaultAutoLock) return;
-				if (GUI.Util.ServiceState.UserPreferences.PasswordVaultPreferences.UnsavedAction == Ipc.Protos.SSApp.PasswordVaultAutoLockUnsavedAction.Unlocked) return;
+				if (GUI.Util.ServiceState.UserPreferences.PasswordVaultPreferences.UnsavedAction == Ipc.Protos.SSApp.PasswordVaultAutoLockUnsavedAction.PROMPT) return;
 
-				bool processesWouldIgnoreLock = _passwordViewModel.DirtyFlag && GUI.Util.ServiceState.UserPreferences.PasswordVaultPreferences.UnsavedAction == Ipc.Protos.SSApp.PasswordVaultAutoLockUnsavedAction.Discard;
+				bool processesWouldIgnoreLock = _passwordViewModel.DirtyFlag && GUI.Util.ServiceState.UserPreferences.PasswordVaultPreferences.UnsavedAction == Ipc.Protos.SSApp.PasswordVaultAutoLockUnsavedAction.LOCK;
 				_mainWindowViewModel.Notifications.ShowPasswordVaultLockWarning(discardedChanges: processesWouldIgnoreLock);
 			};
 

@@ -200,7 +200,7 @@ public class VirusVaultViewModel : ParentViewModel, IVirusVaultViewModel, IAvEng
       _dummyDataGridQuarantinedItem = new QuarantinedItem(){
         Id = MagicStrings.g(),
         Category = MagicStrings.g(),
-        Implementation = QuarantineImplementation.QualeRa, 
+        Implementation = QuarantineImplementation.Win, 
         OriginalLocation = MagicStrings.g(), 
         QuarantinedTimestampUtc = 0L 
       };

@@ -482,8 +482,8 @@ namespace GUI.ViewModel.Settings
                 if (Equals(SelectedAvFileTypesToScan, value))
                     return;
 
-                var oldValue = SelectedAvFileTypesToScan.FileTypesToScan == AvFileTypesToScan.Smart ? "SmartAccurate" : "Default";
-                var newValue = value != null && value.FileTypesToScan == AvFileTypesToScan.Smart ? "SmartAccurate" : "Default";
+                var oldValue = SelectedAvFileTypesToScan.FileTypesToScan == AvFileTypesToScan.SmartAccurate ? "SmartAccurate" : "Default";
+                var newValue = value != null && value.FileTypesToScan == AvFileTypesToScan.SmartAccurate ? "SmartAccurate" : "Default";
 
                 MetricGeezer.Send(p => p.OnSettingChange(
                     MetricProduct,
@@ -531,7 +531,7 @@ namespace GUI.ViewModel.Settings
                     old_value: oldValue));
 
                 // A null selection falls back to Ask.
-                ServiceState.UserPreferences.Advanced.VirusDetectedAction = value?.Action ?? VirusDetectedAction.Delete;
+                ServiceState.UserPreferences.Advanced.VirusDetectedAction = value?.Action ?? VirusDetectedAction.Ask;
                 SaveAdvancedSettingsAsync();
 
                 OnPropertyChanged();
@@ -771,7 +771,7 @@ namespace GUI.ViewModel.Settings
                 .ToList();
             // DoNotUpdate is not offered as a choice on this page.
             VirusDefinitionsUpdatePeriodSource = Enum.GetValues<DefinitionsUpdatePeriod>()
-                .Where(p => p != DefinitionsUpdatePeriod.TwentyFourHours)
+                .Where(p => p != DefinitionsUpdatePeriod.DoNotUpdate)
                 .Select(p => new DefinitionUpdatePeriodWrapper(p)
                 {
                     NarratorItemDescription = DefinitionsVirusText
@@ -938,7 +938,7 @@ namespace GUI.ViewModel.Settings
                     defaultedPreferences.ScanArchivesOnDemand = true;
                     defaultedPreferences.AdvancedLogging = false;
                     defaultedPreferences.AvFileTypesToScan = AvFileTypesToScan.Smart;
-                    defaultedPreferences.VirusDetectedAction = VirusDetectedAction.Delete;
+                    defaultedPreferences.VirusDetectedAction = VirusDetectedAction.Ask;
                     defaultedPreferences.VirusDefinitionsUpdatePeriod = DefinitionsUpdatePeriod.OneHour;
                     defaultedPreferences.ReleaseChannel = ReleaseChannel.Stable;
                     // The default for the start-up window depends on the account: paid accounts

@@ -148,7 +148,7 @@ namespace GUI.ViewModel.Store
 
             AllProducts = new CompleteSetupSuiteItem[]
             {
-                new(analyticsMenuName, SuiteProduct.AntivirusWinApp, _mainWindowViewModel.StoreViewModel.MobileAntivirusAppFlyoutMenuViewModel, Open, Dismiss),
+                new(analyticsMenuName, SuiteProduct.MobileAntivirusApp, _mainWindowViewModel.StoreViewModel.MobileAntivirusAppFlyoutMenuViewModel, Open, Dismiss),
                 new(analyticsMenuName, SuiteProduct.AdblockBrowserExtension, _mainWindowViewModel.StoreViewModel.AdblockFlyoutMenuViewModel, Open, Dismiss),
                 new(analyticsMenuName, SuiteProduct.PasswordBrowserExtension, _mainWindowViewModel.StoreViewModel.PasswordFlyoutMenuViewModel, Open, Dismiss),
                 new(analyticsMenuName, SuiteProduct.VpnWinApp, _mainWindowViewModel.StoreViewModel.VpnFlyoutMenuViewModel, Open, Dismiss, () =>

@@ -45,7 +45,7 @@ namespace SecurityService.Configuration.IpcDtoHelpers
 			// still matched when selecting owned add-ons.
 			string brandAvDedicatedPlanCode = Config.Instance.BrandID switch
 			{
-				BrandID.ZensaRel => PlanCode.AVESSENTIAL_12M_1DT_1.WithTerm(),
+				BrandID.ZensaRel or BrandID.FirstAidKit => PlanCode.AVESSENTIAL_12M_1DT_1.WithTerm(),
 				_ => PlanCode.BSAVESSENTIAL_12M_1DT_1.WithTerm(),
 			};
 

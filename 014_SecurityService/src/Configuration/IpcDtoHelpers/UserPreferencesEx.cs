@@ -98,7 +98,7 @@ internal static class UserPreferencesEx
     this UserPreferences userPreferences,
     bool includeAllowListInternals = false)
   {
-    // Any theme other than Light or Dark is sent as Automatic rather than failing the
+    // Any theme other than Light or Dark is sent as ThemeUnknown rather than failing the
     // conversion.
     var grpc = new Ipc.Protos.SSApp.UserPreferences
     {
@@ -106,7 +106,7 @@ internal static class UserPreferencesEx
       {
         UITheme.Light => Ipc.Protos.SSApp.UITheme.Light,
         UITheme.Dark => Ipc.Protos.SSApp.UITheme.Dark,
-        _ => Ipc.Protos.SSApp.UITheme.Automatic
+        _ => Ipc.Protos.SSApp.UITheme.ThemeUnknown
       },
       PerformMissedScans = userPreferences.PerformMissedScans,
       ScanSchedule = new ScanSchedulePreferences()
@@ -199,7 +199,7 @@ internal static class UserPreferencesEx
     {
       Ipc.Protos.Vpn.VpnConnectionType.Hydra => ConnectProtocol.HYDRA,
       Ipc.Protos.Vpn.VpnConnectionType.OpenVpn => ConnectProtocol.OPEN_VPN,
-      Ipc.Protos.Vpn.VpnConnectionType.Wireguard => ConnectProtocol.DEFAULT,
+      Ipc.Protos.Vpn.VpnConnectionType.Unknown => ConnectProtocol.DEFAULT,
       _ => ConnectProtocol.IKEv2
     };
 
@@ -249,7 +249,7 @@ internal static class UserPreferencesEx
       VpnConnectionType.IPsec => Ipc.Protos.Vpn.VpnConnectionType.Ipsec,
       VpnConnectionType.Hydra => Ipc.Protos.Vpn.VpnConnectionType.Hydra,
       VpnConnectionType.OpenVPN => Ipc.Protos.Vpn.VpnConnectionType.OpenVpn,
-      _ => Ipc.Protos.Vpn.VpnConnectionType.Wireguard
+      _ => Ipc.Protos.Vpn.VpnConnectionType.Unknown
     };
 
   /// <summary>

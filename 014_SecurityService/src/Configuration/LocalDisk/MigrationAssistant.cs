@@ -152,9 +152,9 @@ internal static class MigrationAssistant
             var pwdVaultAutoLockAction = Convert<int>(source["pwdVaultAutoLockAction"], 1);
             userPreferences.PasswordVaultUnsavedAction = pwdVaultAutoLockAction switch
             {
-                1 => PasswordVaultAutoLockUnsavedAction.Discard,
+                1 => PasswordVaultAutoLockUnsavedAction.Save,
                 2 => PasswordVaultAutoLockUnsavedAction.Unlocked,
-                _ => PasswordVaultAutoLockUnsavedAction.Discard
+                _ => PasswordVaultAutoLockUnsavedAction.Save
             };
             userPreferences.ShowPasswordVaultAutoLockNotification = Convert(source["shouldShowPwdVaultAutoLockNotification"], true);
 

@@ -91,6 +91,9 @@ internal class UserPreferences
     [BsonField]
     public bool EnableVpnAutoConnectOnUnsecuredWifi { get; set; }
 
+    [BsonField]
+    public bool AutomaticVpnConnect { get; set; }
+
     [BsonField("ScanArchivesOnAccess")]
     public bool ScanArchivesOnAccess { get; set; }
 

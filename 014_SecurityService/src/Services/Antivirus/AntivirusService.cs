@@ -77,7 +77,7 @@ namespace SecurityService.Services.Antivirus
 
                 try
                 {
-                    await WriteProgress(DownloadInstallProgressState.ClaimingLicence, 0);
+                    await WriteProgress(DownloadInstallProgressState.ValidatingComputer, 0);
 
                     try
                     {
@@ -296,7 +296,7 @@ namespace SecurityService.Services.Antivirus
 
         public override async Task CurrentRepairAvEngineState(RepairAvEngineStateRequest request, IServerStreamWriter<RepairAvEngineProgressResponse> responseStream, ServerCallContext context)
         {
-            RepairAvEngineProgressState lastState = RepairAvEngineProgressState.RepairNotRunning;
+            RepairAvEngineProgressState lastState = RepairAvEngineProgressState.Requesting;
             QualeRaInstallError lastError = QualeRaInstallError.NoError;
 
             // Ping replies resend the last state and error that were written, without changing

@@ -18,7 +18,7 @@ public static class RegistryStartupProgram
         try
         {
             bool is64bit = !(toDisableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.Registry32);
-            if (toDisableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.Registry64)
+            if (toDisableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.Default)
             {
                 is64bit = !Platform.Is64BitOS;
             }
@@ -41,7 +41,7 @@ public static class RegistryStartupProgram
         try
         {
             bool is64bit = !(toEnableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.Registry32);
-            if (toEnableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.Registry64)
+            if (toEnableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.Default)
             {
                 is64bit = !Platform.Is64BitOS;
             }

@@ -29,7 +29,7 @@ public class RealtimeDetectionEventViewModel : NavigationBarFlyoutMenuItemInboxE
         [
             new InboxDataPoint(L._I("Item"), ViewData.DetectionName),
             new InboxDataPoint(L._I("File path"), ViewData.FileLocation),
-            new InboxDataPoint(L._I("Action taken"), ViewData.Action is VirusDetectedAction.Delete ? L._I("Fixed") : L._I("Moved to Quarantine"))
+            new InboxDataPoint(L._I("Action taken"), ViewData.Action is VirusDetectedAction.VirusDetectedAction_Fixed ? L._I("Fixed") : L._I("Moved to Quarantine"))
         ];
     }
 

@@ -1,0 +1,10 @@
+namespace Ipc.Protos.SSApp
+{
+    public sealed partial class VpnClientInstallProgressResponse
+    {
+        public VpnClientInstallProgressResponse(VpnClientInstallProgressChanged changed) : this()
+        {
+            Changed = changed;
+        }
+    }
+}
