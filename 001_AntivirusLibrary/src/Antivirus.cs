@@ -307,6 +307,13 @@ public class Antivirus
 
     #endregion
 
+    public void Initialise(UserPreferences userPreferences, UpdaterProgressDelegate progressCallback, UpdateDefinitionsType triggerType, bool doDefinitionsUpdateCheck)
+    {
+        Initialise(userPreferences);
+        if (doDefinitionsUpdateCheck)
+            DoDefinitionUpdate(triggerType, progressCallback);
+    }
+
     public void Initialise(UserPreferences userPreferences)
     {
         DateTime start;

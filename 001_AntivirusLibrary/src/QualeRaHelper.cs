@@ -276,7 +276,7 @@ namespace AntivirusLibrary
 
             RunEngineInstaller(isRepairingEngine, progressCallback, beforeEngineInstallerStated, installerRanCallback, installSwitchedToRepairCallback, isPostAppUpdate);
 
-            progressCallback?.Invoke(DownloadInstallProgressState.InitialisingEngine, 1);
+            progressCallback?.Invoke(DownloadInstallProgressState.Done, 1);
         }
 
         private static void RunEngineInstaller(bool forceRepair = false
@@ -296,7 +296,7 @@ namespace AntivirusLibrary
             Log.Info(LOG_CAT, "RunEngineInstaller, verifying installer configuration file ...");
             if (!File.Exists(avAppExecutablePath))
             {
-                throw new QualeRaInstallException(QualeRaInstallError.ConfigFile, 
+                throw new QualeRaInstallException(QualeRaInstallError.InstallerNotDownloaded, 
                     message: $"QualeRaHelper: installer {avAppExecutablePath} does not exist");
             }
 

@@ -380,7 +380,7 @@ namespace SecurityService
 				
 				await Task.Run(() =>
 				{
-					_antivirus.Initialise(UserPreferences.ToGrpcDto());
+					_antivirus.Initialise(UserPreferences.ToGrpcDto(), null, default, doDefinitionsUpdateCheck);
 					SetupAvEngineHelperEvents();
 				});
 			}
