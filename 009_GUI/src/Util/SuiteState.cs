@@ -324,7 +324,7 @@ public static class SuiteState
     }
 
     /// <summary>
-    /// Built once and cached, so a later change to Config.IncludeAdblockForZensaRel has no effect
+    /// Built once and cached, so a later change to Config.IncludeAdblockForTotalAV has no effect
     /// after the first read. WebShield and IdentityProtection are always excluded.
     /// </summary>
     public static SuiteProduct[] InstallingNotSupported
@@ -338,7 +338,7 @@ public static class SuiteState
                     SuiteProduct.WebShieldBrowserExtension,
                     SuiteProduct.IdentityWebApp
                 };
-                if (!Config.IncludeAdblockForZensaRel)
+                if (!Config.IncludeAdblockForTotalAV)
                 {
                     removed.Add(SuiteProduct.AdblockBrowserExtension);
                 }

@@ -28,11 +28,11 @@ namespace GUI.ViewModel.Windows
         /// </summary>
         public static ReviewProduct GetReviewProduct()
         {
-            if (Config.Instance.BrandID == BrandID.Talbelio)
+            if (Config.Instance.BrandID == BrandID.ScanGuard)
                 return ReviewProduct.ScanGuard;
-            else if (Config.Instance.BrandID == BrandID.PelbeRix)
+            else if (Config.Instance.BrandID == BrandID.PCProtect)
                 return ReviewProduct.PcProtect;
-            else if (Config.Instance.BrandID == BrandID.ZensaRel && ServiceState.Account.IsOriginalBrandVpn)
+            else if (Config.Instance.BrandID == BrandID.TotalAV && ServiceState.Account.IsOriginalBrandVpn)
                 return ReviewProduct.TotalVPN;
             
             return ReviewProduct.TotalAV;
