@@ -4,34 +4,26 @@ using System.Windows.Input;
 namespace Utilizr.WPF
 {
     /// <summary>
-    /// An ICommand that runs a delegate; CanExecute asks the optional predicate and is re-queried
-    /// whenever WPF's CommandManager suggests it.
+    /// An ICommand that runs a delegate; it can always execute.
     /// </summary>
     public class RelayCommand : ICommand
     {
         private readonly Action<object> _execute;
-        private readonly Predicate<object> _canExecute;
 
         public RelayCommand(Action<object> execute)
-            : this(execute, null)
-        {
-        }
-
-        public RelayCommand(Action<object> execute, Predicate<object> canExecute)
         {
             _execute = execute ?? throw new ArgumentNullException(nameof(execute));
-            _canExecute = canExecute;
         }
 
         public event EventHandler CanExecuteChanged
         {
-            add => CommandManager.RequerySuggested += value;
-            remove => CommandManager.RequerySuggested -= value;
+            add { }
+            remove { }
         }
 
         public bool CanExecute(object parameter)
         {
-            return _canExecute == null || _canExecute(parameter);
+            return true;
         }
 
         public void Execute(object parameter)

@@ -15,7 +15,6 @@ namespace Utilizr.WPF.Attached
         public static readonly DependencyProperty EscapeKeyActionProperty = DependencyProperty.RegisterAttached(
             "EscapeKeyAction", typeof(Action<UIElement>), typeof(EscapeKeyBehaviour), new PropertyMetadata(null));
 
-        public static bool GetEnableEscapeKey(this UIElement element) => (bool)element.GetValue(EnableEscapeKeyProperty);
 
         public static void SetEnableEscapeKey(this UIElement element, bool value) => element.SetValue(EnableEscapeKeyProperty, value);
 

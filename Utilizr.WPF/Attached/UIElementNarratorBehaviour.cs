@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Automation;
-using Utilizr.Globalisation;
 
 namespace Utilizr.WPF.Attached
 {
@@ -12,11 +11,6 @@ namespace Utilizr.WPF.Attached
         public static void SetNarratorDescription(UIElement element, string description)
         {
             element?.SetValue(AutomationProperties.NameProperty, description ?? string.Empty);
-        }
-
-        public static void SetNarratorDescription(UIElement element, ITranslatable description)
-        {
-            SetNarratorDescription(element, description?.Translation);
         }
     }
 }

@@ -16,8 +16,6 @@ namespace Utilizr.WPF.Util
             _factory = factory ?? throw new ArgumentNullException(nameof(factory));
         }
 
-        public bool IsValueCreated => _value != null;
-
         public T Value
         {
             get

@@ -16,16 +16,11 @@ namespace Utilizr.WPF.Util
         /// <summary>
         /// The type the view will have, when given; otherwise known once it is built.
         /// </summary>
-        public Type LazyUiType { get; }
-
-        public bool IsValueCreated => _value != null;
-
         public UIElement Value => _value ??= _lazyUiInit();
 
         public LazyUI(Func<UIElement> lazyUiInit, Type lazyUiType = null, Action<UIElement> onUiInit = null, Action onUiRelease = null)
         {
             _lazyUiInit = lazyUiInit ?? throw new ArgumentNullException(nameof(lazyUiInit));
-            LazyUiType = lazyUiType;
             _onUiInit = onUiInit;
             _onUiRelease = onUiRelease;
         }

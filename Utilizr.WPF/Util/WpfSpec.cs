@@ -13,7 +13,7 @@ namespace Utilizr.WPF.Util
         /// <summary>
         /// Tier 2 is full hardware acceleration, tier 0 software rendering.
         /// </summary>
-        public static int RenderingTier => RenderCapability.Tier >> 16;
+        private static int RenderingTier => RenderCapability.Tier >> 16;
 
         /// <summary>
         /// Animations run at 60 frames a second with full hardware acceleration, at 30 with

@@ -11,7 +11,6 @@ namespace Utilizr.Crypto
     {
         public static string MD5(string text) => MD5(Encoding.UTF8.GetBytes(text ?? string.Empty));
         public static string MD5(byte[] data) => ToHex(System.Security.Cryptography.MD5.HashData(data));
-        public static string MD5(Stream stream) => ToHex(System.Security.Cryptography.MD5.HashData(stream));
 
         public static string SHA256(string text) => SHA256(Encoding.UTF8.GetBytes(text ?? string.Empty));
         public static string SHA256(byte[] data) => ToHex(System.Security.Cryptography.SHA256.HashData(data));

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using Utilizr.Win.Extensions;
 
 namespace Utilizr.Win
 {
@@ -13,8 +14,7 @@ namespace Utilizr.Win
             try
             {
                 using var process = Process.GetProcessById((int)processId);
-                process.WaitForExit();
-                return process.ExitCode;
+                return process.SafeWaitForExit();
             }
             catch (Exception)
             {

@@ -207,7 +207,7 @@ public sealed class AccountApiServer : IDisposable
                 return Reply.Ok(new JsonObject { ["status"] = false }, account);
 
             case ("POST", "user/datastore"):
-                return Reply.Ok(new JsonObject { ["result"] = true }, account);
+                return Reply.Ok(new JsonObject { ["result"] = _store.Store(account, (string)json["key"], (string)json["value"], (bool?)json["overwrite"] ?? false) }, account);
 
             case ("POST", "databreach/unsubscribe"):
                 return Reply.Ok(new JsonObject { ["success"] = true }, account);

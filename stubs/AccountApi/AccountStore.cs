@@ -15,6 +15,7 @@ public sealed class Account
     public string PasswordHash { get; set; }
     public string Token { get; set; }
     public DateTime Created { get; set; }
+    public Dictionary<string, string> Data { get; set; } = new Dictionary<string, string>();
 
     public bool CheckPassword(string password)
     {
@@ -96,6 +97,18 @@ public sealed class AccountStore
         _accounts.Add(account);
         Save();
         return account;
+    }
+
+    /// <summary>
+    /// Keeps a key/value pair against the account; an existing key is replaced only with overwrite.
+    /// </summary>
+    public bool Store(Account account, string key, string value, bool overwrite)
+    {
+        if (string.IsNullOrEmpty(key) || (!overwrite && account.Data.ContainsKey(key)))
+            return false;
+        account.Data[key] = value;
+        Save();
+        return true;
     }
 
     private void Save()

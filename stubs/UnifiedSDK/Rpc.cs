@@ -12,16 +12,13 @@ namespace UnifiedSDK.Core.RPC
     }
 
     /// <summary>
-    /// Names of the two pipes the SDK talks to its engine over.
+    /// Pipes the SDK talks to its engine over; this in-process stand-in opens none.
     /// </summary>
     public class PipeOptions
     {
-        public string CommandPipeName { get; private set; }
-        public string EventPipeName { get; private set; }
-
         public static PipeOptions CreateWithFixedNaming(string commandPipeName, string eventPipeName)
         {
-            return new PipeOptions { CommandPipeName = commandPipeName, EventPipeName = eventPipeName };
+            return new PipeOptions();
         }
     }
 

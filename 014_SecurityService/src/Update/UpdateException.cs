@@ -8,11 +8,8 @@ namespace SecurityService.Update;
 /// </summary>
 public class UpdateException : Exception
 {
-    public ITranslatable TranslatableMessage { get; }
-
     public UpdateException(ITranslatable message, Exception innerException = null)
         : base(message?.Translation, innerException)
     {
-        TranslatableMessage = message;
     }
 }

@@ -1,6 +1,4 @@
 using System;
-using System.Threading.Tasks;
-using Utilizr.Logging;
 
 namespace Utilizr.Vpn.OpenVpn
 {
@@ -18,7 +16,7 @@ namespace Utilizr.Vpn.OpenVpn
     public delegate void KillConnectionCallback(Exception error);
 
     /// <summary>
-    /// Runs OpenVPN work on the thread pool; subclasses do the launching.
+    /// OpenVPN work a subclass does: launching and killing the processes.
     /// </summary>
     public abstract class AbstractOpenVPNHelper
     {
@@ -27,29 +25,5 @@ namespace Utilizr.Vpn.OpenVpn
         protected abstract void ConnectWorkWithConfig(string host, string configFile, string mode, int ovpnPort, string managementPwd, ConnectWorkCallback callback);
 
         protected abstract void KillAllOpenVPNConnectionsWork(KillConnectionCallback callback);
-
-        public Task Connect(string host, string caFilePath, string mode, int ovpnPort, ConnectWorkCallback callback)
-            => Run(() => ConnectWorkWithCA(host, caFilePath, mode, ovpnPort, callback));
-
-        public Task ConnectWithConfig(string host, string configFile, string mode, int ovpnPort, string managementPwd, ConnectWorkCallback callback)
-            => Run(() => ConnectWorkWithConfig(host, configFile, mode, ovpnPort, managementPwd, callback));
-
-        public Task KillAllOpenVPNConnections(KillConnectionCallback callback)
-            => Run(() => KillAllOpenVPNConnectionsWork(callback));
-
-        private static Task Run(Action work)
-        {
-            return Task.Run(() =>
-            {
-                try
-                {
-                    work();
-                }
-                catch (Exception ex)
-                {
-                    Log.Exception("openvpn", ex);
-                }
-            });
-        }
     }
 }

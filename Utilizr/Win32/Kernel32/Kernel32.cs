@@ -21,9 +21,6 @@ namespace Utilizr.Win32.Kernel32
         [DllImport(DLL, CharSet = CharSet.Unicode, SetLastError = true)]
         public static extern IntPtr FindFirstFileW(string lpFileName, out WIN32_FIND_DATAW lpFindFileData);
 
-        [DllImport(DLL, CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern bool FindNextFileW(IntPtr hFindFile, out WIN32_FIND_DATAW lpFindFileData);
-
         [DllImport(DLL, SetLastError = true)]
         public static extern bool FindClose(IntPtr hFindFile);
 
@@ -36,12 +33,6 @@ namespace Utilizr.Win32.Kernel32
             uint dwCreationDisposition,
             uint dwFlagsAndAttributes,
             IntPtr hTemplateFile);
-
-        [DllImport(DLL, CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern bool CreateDirectoryW(string lpPathName, IntPtr lpSecurityAttributes);
-
-        [DllImport(DLL, CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern uint GetFileAttributesW(string lpFileName);
 
         [DllImport(DLL, SetLastError = true)]
         public static extern bool CloseHandle(IntPtr hObject);

@@ -158,8 +158,6 @@ public class WlanClient
             _info = info;
         }
 
-        public Guid InterfaceGuid => _info.interfaceGuid;
-
         public Wlan.WlanAvailableNetwork[] GetAvailableNetworkList(uint flags)
         {
             Wlan.ThrowIfError(Wlan.WlanGetAvailableNetworkList(_client._clientHandle, _info.interfaceGuid, flags, IntPtr.Zero, out IntPtr listPtr));
