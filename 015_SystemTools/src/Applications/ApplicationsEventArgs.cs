@@ -116,11 +116,11 @@ public class ApplicationsEventArgs : EventArgs
     {
         string cliString = UninstallStringOptimal;
 
-        var regex = new Regex(@"^(?:""((?:[^""/:*?\s]|(?:\s))+)"")\s?(.*)", RegexOptions.IgnoreCase);
+        var regex = new Regex(@"^(?:""(?<exe>[^""/*?]+)""|(?<exe>[^""/*?\s]+))\s?(?<args>.*)", RegexOptions.IgnoreCase);
         var match = regex.Match(cliString);
 
-        targetExe = match.Groups[1].Value;
-        targetArgs = match.Groups[2].Value;
+        targetExe = match.Groups["exe"].Value;
+        targetArgs = match.Groups["args"].Value;
 
         return cliString;
     }

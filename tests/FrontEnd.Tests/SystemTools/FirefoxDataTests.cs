@@ -58,7 +58,9 @@ namespace FrontEnd.Tests.SystemTools
             _firefox.TryGetHistory();
             _firefox.TryGetCookies();
 
-            Assert.Equal(3, _firefox.HistoryCount);
+            // One entry per page, with its number of visits.
+            Assert.Equal(new[] { "https://example.net/a 1", "https://example.org/ 2" },
+                _firefox.History.Select(h => $"{h.Url} {h.VisitCount}").OrderBy(s => s));
             Assert.Equal(new[] { ".example.org session abc", "shop.example.net cart x1" },
                 _firefox.Cookies.Select(c => $"{c.Host} {c.Name} {c.Path}").OrderBy(s => s));
 

@@ -9,9 +9,6 @@ namespace SecurityService.Services.Browser
         public static readonly Dictionary<string, string> TrackingCookies = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
             { "doubleclick.net", "advertising" },
-            { "googleadservices.com", "advertising" },
-            { "googlesyndication.com", "advertising" },
-            { "google-analytics.com", "analytics" },
             { "adnxs.com", "advertising" },
             { "adsrvr.org", "advertising" },
             { "advertising.com", "advertising" },

@@ -85,7 +85,7 @@ public class ChromeData : AbstractWebData
         Cookies = new List<CookieInfo>();
         foreach (var filePath in ProfileFiles("Network", "Cookies"))
         {
-            var cookies = GetColumnEntriesInSQLite3Table(filePath, "cookies", new[] { "host_key", "path", "name" });
+            var cookies = GetColumnEntriesInSQLite3Table(filePath, "cookies", new[] { "host_key", "name", "path" });
             Cookies.AddRange(CookieInfo.FromSqlString(WebBrowser, filePath, cookies));
         }
 
