@@ -30,11 +30,11 @@ namespace Brand
 
         #region Services
         #region API ServiceUrl
-        public string ApiServiceUrl { get; set; }
+        public string ApiServiceUrl { get; set; } = "http://127.0.0.1:5080";
         #endregion
 
         #region WebShield API
-        public string WebShieldServiceApi { get; set; }
+        public string WebShieldServiceApi { get; set; } = "http://127.0.0.1:5080";
         #endregion
         #endregion
 
@@ -88,13 +88,13 @@ namespace Brand
         #endregion
 
         #region Brand Name
-        public string BrandName { get; set; }
-        public string BrandDisplayName { get; set; }
+        public string BrandName { get; set; } = "ZensaRel";
+        public string BrandDisplayName { get; set; } = "ZensaRel";
         #endregion
 
         #region AdBlock Brand Name
-        public string AdlbockBrandName { get; set; }
-        public string AdblockBrandDisplayName { get; set; }
+        public string AdlbockBrandName { get; set; } = "ZensaRelAdblock";
+        public string AdblockBrandDisplayName { get; set; } = "ZensaRel Adblock";
         public string AdblockBrandUrl { get; set; }
         #endregion
 
@@ -105,43 +105,43 @@ namespace Brand
         #endregion
 
         #region Cleaner Brand Name
-        public string CleanerBrandName { get; set; }
-        public string CleanerBrandDisplayName { get; set; }
+        public string CleanerBrandName { get; set; } = "ZensaRelCleaner";
+        public string CleanerBrandDisplayName { get; set; } = "ZensaRel Cleaner";
         public string CleanerBrandUrl { get; set; }
         #endregion
 
         #region Coupon Brand Name
-        public string CouponBrandName { get; set; }
-        public string CouponBrandDisplayName { get; set; }
+        public string CouponBrandName { get; set; } = "ZensaRelCoupon";
+        public string CouponBrandDisplayName { get; set; } = "ZensaRel Coupon";
         public string CouponBrandUrl { get; set; }
         #endregion
 
         #region Drive Brand Name
-        public string DriveBrandName { get; set; }
-        public string DriveBrandDisplayName { get; set; }
+        public string DriveBrandName { get; set; } = "ZensaRelDrive";
+        public string DriveBrandDisplayName { get; set; } = "ZensaRel Drive";
         public string DriveBrandUrl { get; set; }
         #endregion
 
         #region Identity
-        public string IdentityBrandDisplayName { get; set; }
+        public string IdentityBrandDisplayName { get; set; } = "ZensaRel Identity";
         public string IdentityBrandDisplayNameSwishFormatText { get; set; }
         #endregion
 
         #region Password Brand Name
-        public string PasswordBrandName { get; set; }
-        public string PasswordBrandDisplayName { get; set; }
+        public string PasswordBrandName { get; set; } = "ZensaRelPassword";
+        public string PasswordBrandDisplayName { get; set; } = "ZensaRel Password";
         public string PasswordBrandUrl { get; set; }
         #endregion
 
         #region WebShield Brand Name
-        public string WebShieldBrandName { get; set; }
-        public string WebShieldBrandDisplayName { get; set; }
+        public string WebShieldBrandName { get; set; } = "ZensaRelWebShield";
+        public string WebShieldBrandDisplayName { get; set; } = "ZensaRel WebShield";
         public string WebShieldBrandUrl { get; set; }
         #endregion
 
         #region VPN
-        public string VpnBrandName { get; set; }
-        public string VpnBrandDisplayName{ get; set; }
+        public string VpnBrandName { get; set; } = "ZensaRelVpn";
+        public string VpnBrandDisplayName{ get; set; } = "ZensaRel VPN";
         public string VpnBrandUrl{ get; set; }
         #endregion
 

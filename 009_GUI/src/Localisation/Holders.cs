@@ -402,7 +402,7 @@ namespace GUI
     public static partial class ConsoleConstants
     {
         public static readonly LocalisedKey Info_FirstInstanceReceivedSignalToShowApp = new("Info_FirstInstanceReceivedSignalToShowApp");
-        public const string GUIProcessNameWoEXE = "GUI";
+        public const string GUIProcessNameWoEXE = "ZensaRel";
         public const string BrandZipFolder = "brand";
         public static readonly LocalisedKey Error_ManualResetEventIsLikelyDisposedWhileTaskbarIconIsInitializing = new("Error_ManualResetEventIsLikelyDisposedWhileTaskbarIconIsInitializing");
         public static readonly LocalisedKey Info_WaitingForTaskbarIconInitialization = new("Info_WaitingForTaskbarIconInitialization");

@@ -224,6 +224,8 @@ namespace GUI.Util
                     MenuActivation = PopupActivationMode.RightClick,
                     Icon = trayIcon
                 };
+                // Built in code, so never loaded into a visual tree: without this the icon stays unshown.
+                _taskbarIcon.ForceCreate(false);
                 _taskbarIcon.TrayLeftMouseUp += (s, e) =>
                 {
                     IpcClients.DumpIpcStats();
