@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Controls;
+using GUI.Model;
 
 namespace GUI.View.Home
 {
@@ -13,6 +15,18 @@ namespace GUI.View.Home
         public MultiScannerStartupProgramsResults()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// A row's toggle asks its wrapper's check, which changes the program's state through the
+        /// service; the box then follows the program's IsEnabled as the service leaves it.
+        /// </summary>
+        private void StartupProgramToggle_Click(object sender, RoutedEventArgs e)
+        {
+            if ((sender as FrameworkElement)?.DataContext is StartupProgramWrapper wrapper)
+            {
+                wrapper.PreToggledCheck(!wrapper.StartupProgram.IsEnabled);
+            }
         }
     }
 }
