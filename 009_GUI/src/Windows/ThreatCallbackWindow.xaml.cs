@@ -1,15 +1,21 @@
 using System.Windows;
+using GUI.ViewModel.Windows;
 
 namespace GUI.Windows
 {
     public partial class ThreatCallbackWindow
     {
         /// <summary>
-        /// Has no code-behind logic; the window's content comes from its markup.
+        /// The window's content comes from its markup; it closes when its view model asks to.
         /// </summary>
         public ThreatCallbackWindow()
         {
             InitializeComponent();
+            DataContextChanged += (s, e) =>
+            {
+                if (e.NewValue is ThreatCallbackWindowViewModel vm)
+                    vm.CloseWindowRequest += (sender, args) => Close();
+            };
         }
     }
 }

@@ -27,6 +27,7 @@ public class AllowListAddConfirmViewModel : ParentViewModel
     public ITranslatable Title { get; } = L._I("Are you sure you want to allow this?");
     public ITranslatable AddButtonText { get; } = L._I("Confirm");
     public ITranslatable CancelButtonText { get; } = L._I("Cancel");
+    public ITranslatable LearnMoreButtonText { get; } = L._I("Learn more");
     public string Message
     {
         get

@@ -130,6 +130,8 @@ namespace GUI.ViewModel.Windows
             get { return L._I(GUI.Language.Strings.FILE_COUNT, () => L.Args(CurrentIndex + 1, _threats.Count) ); }
         }
 
+        public ITranslatable NextButtonText => L._I("Next");
+
         public string Logo { get; } = Language.Images.BRAND_LOGO;
 
         private int _currentIndex;
