@@ -1,6 +1,7 @@
 // Stand-in for the AV engine that MibeRex connects to: its only signature is the EICAR test string.
 
 using System.Text;
+using Mono.Unix.Native;
 
 namespace AvEngine;
 
@@ -13,6 +14,12 @@ public static class EicarDetector
         @"X5O!P%@AP[4\PZX54(P^)7CC)7}$EIC",
         "AR-STANDARD-ANTIV",
         "IRUS-TEST-FILE!$H+H*"));
+
+    /// <summary>
+    /// True when the path (or the file a link there leads to) is a regular file.
+    /// </summary>
+    public static bool IsRegularFile(string path) =>
+        Syscall.stat(path, out var stat) == 0 && (stat.st_mode & FilePermissions.S_IFMT) == FilePermissions.S_IFREG;
 
     /// <summary>
     /// True when the file holds the EICAR test string anywhere in its contents.

@@ -7,13 +7,14 @@ namespace AvEngine;
 /// </summary>
 public sealed class Engine
 {
-    public Engine(string dataFolder)
+    public Engine(string dataFolder, IEnumerable<string> watchFolders = null)
     {
         Directory.CreateDirectory(dataFolder);
         Events = new EventHub();
         Exclusions = new Exclusions(Events);
         Quarantine = new QuarantineStore(Path.Combine(dataFolder, "quarantine"), Events, Exclusions);
         Scanner = new Scanner(Events, Quarantine, Exclusions);
+        Realtime = new RealtimeWatcher((watchFolders ?? []).Select(Path.GetFullPath).ToList(), Events, Quarantine, Exclusions, () => QuarantineEnabled) { Enabled = true };
     }
 
     public EventHub Events { get; }
@@ -24,10 +25,17 @@ public sealed class Engine
 
     public Scanner Scanner { get; }
 
+    public RealtimeWatcher Realtime { get; }
+
+    public bool RealTimeProtectionEnabled
+    {
+        get => Realtime.Enabled;
+        set => Realtime.Enabled = value;
+    }
+
     public object Lock { get; } = new();
 
-    // Settings the services only keep and report.
-    public bool RealTimeProtectionEnabled { get; set; } = true;
+    // Settings the services keep and report; real-time protection reads QuarantineEnabled.
     public bool BehaviorDetectionsEnabled { get; set; } = true;
     public bool UrlBackendScanEnabled { get; set; } = true;
     public bool ProtectionBackendScanEnabled { get; set; } = true;

@@ -26,12 +26,15 @@ public sealed class EngineHost : IAsyncDisposable
 
     public Engine Engine { get; }
 
-    public static async Task<EngineHost> StartAsync(string socketPath, string dataFolder)
+    /// <summary>
+    /// watchFolders are the folders real-time protection watches while it is on.
+    /// </summary>
+    public static async Task<EngineHost> StartAsync(string socketPath, string dataFolder, IEnumerable<string> watchFolders = null)
     {
         if (File.Exists(socketPath))
             File.Delete(socketPath);
 
-        var engine = new Engine(dataFolder);
+        var engine = new Engine(dataFolder, watchFolders);
 
         var builder = WebApplication.CreateSlimBuilder();
         builder.Logging.ClearProviders();
@@ -58,7 +61,6 @@ public sealed class EngineHost : IAsyncDisposable
         app.MapGrpcService<LogSettingsServiceImpl>();
         app.MapGrpcService<WscConfigurationServiceImpl>();
         app.MapGrpcService<AllowedProcessManagerImpl>();
-        app.MapGrpcService<MacosConfigurationServiceImpl>();
 
         await app.StartAsync();
         return new EngineHost(app, engine);
@@ -69,6 +71,7 @@ public sealed class EngineHost : IAsyncDisposable
     public async ValueTask DisposeAsync()
     {
         Engine.Scanner.Stop();
+        Engine.Realtime.Enabled = false;
         await _app.StopAsync();
         await _app.DisposeAsync();
     }

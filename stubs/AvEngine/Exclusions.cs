@@ -71,8 +71,8 @@ public sealed class Exclusions(EventHub events)
     }
 
     private static ExclusionType ExclusionTypeOf(string path) =>
-        !string.IsNullOrWhiteSpace(path) && Directory.Exists(path) ? ExclusionType.Folder : ExclusionType.File;
+        !string.IsNullOrWhiteSpace(path) && Directory.Exists(LongPath.Strip(path)) ? ExclusionType.Folder : ExclusionType.File;
 
     private static string NormalizePath(string path) =>
-        string.IsNullOrWhiteSpace(path) ? path : Path.GetFullPath(path);
+        string.IsNullOrWhiteSpace(path) ? path : Path.GetFullPath(LongPath.Strip(path));
 }

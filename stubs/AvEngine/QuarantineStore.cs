@@ -81,6 +81,26 @@ public sealed class QuarantineStore
     }
 
     /// <summary>
+    /// Moves the infected file into the quarantine, or only deletes it, and tells how that went.
+    /// </summary>
+    public RemediationItem Remediate(string path, bool quarantineFirst)
+    {
+        var item = new RemediationItem { FilePath = path, MalwareName = EicarDetector.MalwareName };
+        try
+        {
+            if (quarantineFirst)
+                item.QuarantineGroupId = Add(path, EicarDetector.MalwareName, 0).Index.ToString();
+            else
+                File.Delete(path);
+            item.Success = true;
+        }
+        catch (Exception ex) when (ex is IOException or UnauthorizedAccessException)
+        {
+        }
+        return item;
+    }
+
+    /// <summary>
     /// Puts the file back where it came from, or into <paramref name="destinationFolder"/> when given.
     /// </summary>
     public void Restore(ulong index, string destinationFolder, bool addToExclusion)
@@ -96,9 +116,16 @@ public sealed class QuarantineStore
             }
             else
             {
+                destinationFolder = LongPath.Strip(destinationFolder);
                 if (string.IsNullOrWhiteSpace(destinationFolder) || !Directory.Exists(destinationFolder))
                     throw new RpcException(new Status(StatusCode.InvalidArgument, $"Destination folder does not exist: {destinationFolder}"));
-                target = Path.Combine(destinationFolder, Path.GetFileName(entry.OriginalPath));
+                // The folder is given, the name is the engine's: the first of "name.ext",
+                // "name (1).ext", ... that is free there.
+                var name = Path.GetFileNameWithoutExtension(entry.OriginalPath);
+                var extension = Path.GetExtension(entry.OriginalPath);
+                target = Path.Combine(destinationFolder, name + extension);
+                for (int i = 1; File.Exists(target); i++)
+                    target = Path.Combine(destinationFolder, $"{name} ({i}){extension}");
             }
 
             if (File.Exists(target))
@@ -128,61 +155,6 @@ public sealed class QuarantineStore
         }
 
         _events.Publish(new Event { QuarantineItemRemoved = new EventQuarantineItemRemoved { Index = index } });
-    }
-
-    /// <summary>
-    /// Takes over a file quarantined elsewhere (stored as is) into this quarantine.
-    /// </summary>
-    public bool Migrate(string quarantinedPath, string originalPath, string malware, string datetimeUtc, ulong detectionSource)
-    {
-        MigrationStatus status;
-        if (string.IsNullOrEmpty(quarantinedPath) || string.IsNullOrEmpty(originalPath))
-        {
-            status = MigrationStatus.MigrationInvalidData;
-        }
-        else if (!File.Exists(quarantinedPath))
-        {
-            status = MigrationStatus.MigrationFileNotFound;
-        }
-        else
-        {
-            lock (_lock)
-            {
-                var content = File.ReadAllBytes(quarantinedPath);
-                var time = DateTime.TryParse(datetimeUtc, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var utc)
-                    ? utc.ToLocalTime()
-                    : DateTime.Now;
-                var entry = new Entry
-                {
-                    Index = _entries.Count == 0 ? 1 : _entries.Max(e => e.Index) + 1,
-                    DetectionSource = detectionSource,
-                    OriginalPath = originalPath,
-                    Malware = malware,
-                    Time = time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
-                    Md5 = Convert.ToHexString(MD5.HashData(content)).ToLowerInvariant(),
-                };
-                entry.FileName = entry.Index.ToString(CultureInfo.InvariantCulture) + ".qua";
-                File.WriteAllBytes(Path.Combine(_folder, entry.FileName), Scramble(content));
-                File.Delete(quarantinedPath);
-                _entries.Add(entry);
-                Save();
-            }
-            status = MigrationStatus.MigrationSuccess;
-        }
-
-        _events.Publish(new Event
-        {
-            QuarantineMigrationCompleted = new EventQuarantineMigrationCompleted
-            {
-                MigrationResponse = new MigrateQuarantineResponse
-                {
-                    QuarantinedFilePath = quarantinedPath ?? string.Empty,
-                    OriginalFilePath = originalPath ?? string.Empty,
-                    Status = status
-                }
-            }
-        });
-        return status == MigrationStatus.MigrationSuccess;
     }
 
     private Entry Find(ulong index) =>

@@ -62,7 +62,7 @@ public sealed class Scanner(EventHub events, QuarantineStore quarantine, Exclusi
     public void Start(IEnumerable<string> paths, IEnumerable<ScanTemplates> templates, ScanSettings settings)
     {
         var roots = new List<string>();
-        foreach (var path in paths)
+        foreach (var path in paths.Select(LongPath.Strip))
         {
             if (string.IsNullOrWhiteSpace(path) || (!File.Exists(path) && !Directory.Exists(path)))
                 throw new RpcException(new Status(StatusCode.InvalidArgument, $"Path does not exist: {path}"));
@@ -202,20 +202,11 @@ public sealed class Scanner(EventHub events, QuarantineStore quarantine, Exclusi
 
     private void Remediate(string file, ScanSettings settings, ScanSummary summary)
     {
-        var item = new RemediationItem { FilePath = file, MalwareName = EicarDetector.MalwareName };
-        try
-        {
-            if (settings.QuarantineInfectedFileBeforeDeletion)
-                item.QuarantineGroupId = quarantine.Add(file, EicarDetector.MalwareName, 0).Index.ToString();
-            else
-                File.Delete(file);
-            item.Success = true;
+        var item = quarantine.Remediate(file, settings.QuarantineInfectedFileBeforeDeletion);
+        if (item.Success)
             summary.RemediationSuccessCount++;
-        }
-        catch (Exception ex) when (ex is IOException or UnauthorizedAccessException)
-        {
+        else
             summary.RemediationFailedCount++;
-        }
 
         events.Publish(new Event { RemediationFinished = new EventRemediationFinished { RemediationItem = item } });
     }
@@ -231,7 +222,9 @@ public sealed class Scanner(EventHub events, QuarantineStore quarantine, Exclusi
 
         if (File.Exists(root))
         {
-            files.Add(root);
+            // A FIFO, socket or device is not read: its read may block for ever.
+            if (EicarDetector.IsRegularFile(root))
+                files.Add(root);
             return;
         }
 

@@ -1,6 +1,5 @@
 // Stand-in for the AV engine that MibeRex connects to: the Torroren.Sdk gRPC services it calls.
 
-using System.Diagnostics;
 using System.Globalization;
 using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
@@ -73,9 +72,6 @@ public sealed class ExtraAuthSessionServiceImpl(Engine engine) : Torroren.Sdk.Ex
         return Task.FromResult(new Empty());
     }
 
-    public override Task<StringResponse> TestHook(Torroren.Sdk.ExtraAuthSession.ExtraAuthSessionTestHookParameters request, ServerCallContext context) =>
-        Task.FromResult(new StringResponse { Value = request.Config });
-
     private void SetSignedIn(bool signedIn)
     {
         lock (engine.Lock) engine.ExtraAuthSignedIn = signedIn;
@@ -147,12 +143,6 @@ public sealed class QuarantineServiceImpl(Engine engine) : Torroren.Sdk.Quaranti
         list.Items.AddRange(engine.Quarantine.Items);
         return Task.FromResult(list);
     }
-
-    public override Task<BooleanResponse> MigrateQuarantinedItem(Torroren.Sdk.Quarantine.MigrateQuarantine request, ServerCallContext context) =>
-        Task.FromResult(new BooleanResponse
-        {
-            Value = engine.Quarantine.Migrate(request.QuarantinedFilePath, request.OriginalFilePath, request.MalwareName, request.DatetimeUtc, request.DetectionSource)
-        });
 }
 
 public sealed class ScanExclusionsServiceImpl(Engine engine) : Torroren.Sdk.Scanexclusions.ScanExclusionsService.ScanExclusionsServiceBase
@@ -475,20 +465,4 @@ public sealed class AllowedProcessManagerImpl(Engine engine) : Torroren.Sdk.Allo
         lock (engine.Lock)
             return Task.FromResult(new BooleanResponse { Value = engine.AllowedProcesses.Contains((int)request.Pid) });
     }
-
-    public override Task<Torroren.Sdk.Allowedprocess.StartAllowedProcessResponse> StartAllowedProcess(Torroren.Sdk.Allowedprocess.StartAllowedProcessRequest request, ServerCallContext context)
-    {
-        if (!File.Exists(request.Path))
-            throw new RpcException(new Status(StatusCode.InvalidArgument, $"Program does not exist: {request.Path}"));
-
-        using var process = Process.Start(new ProcessStartInfo(request.Path, request.CommandArgs ?? string.Empty) { UseShellExecute = false });
-        lock (engine.Lock) engine.AllowedProcesses.Add(process!.Id);
-        return Task.FromResult(new Torroren.Sdk.Allowedprocess.StartAllowedProcessResponse { Pid = process.Id });
-    }
-}
-
-public sealed class MacosConfigurationServiceImpl : Torroren.Sdk.Macos.ConfigurationService.ConfigurationServiceBase
-{
-    public override Task<Torroren.Sdk.Macos.EnvironmentState> GetEnvironmentState(Empty request, ServerCallContext context) =>
-        Task.FromResult(new Torroren.Sdk.Macos.EnvironmentState { FullDiskAccessAvailable = true });
 }
