@@ -125,8 +125,9 @@ public sealed class AccountApiServer : IDisposable
 
             case ("GET", ""):
                 // The sign-in key, and any other read from the base address (licences, VPN
-                // account, monitored emails): those get nothing, i.e. no licence.
-                return Reply.Ok(new JsonObject { ["key"] = LoginKey, ["subscribedEmails"] = new JsonArray() }, account);
+                // account: those get nothing, i.e. no licence; the signed-in account's monitored
+                // e-mails).
+                return Reply.Ok(new JsonObject { ["key"] = LoginKey, ["subscribedEmails"] = SubscribedEmails(account) }, account);
 
             case ("POST", "") when json.ContainsKey("challengeToken"):
                 return CreateAccount(json);
@@ -144,10 +145,9 @@ public sealed class AccountApiServer : IDisposable
                     : Reply.Ok(new JsonObject { ["email"] = recovered.Email });
 
             case ("GET", "versions"):
-                return Reply.Ok(new JsonObject { ["streams"] = new JsonObject() });
+                return Reply.Ok(new JsonObject { ["streams"] = _store.Streams.DeepClone() });
 
             case ("POST", "analytics/installation"):
-            case ("POST", "analytics/build"):
                 return Reply.Ok(new JsonObject { ["result"] = true });
         }
 
@@ -210,12 +210,19 @@ public sealed class AccountApiServer : IDisposable
                 return Reply.Ok(new JsonObject { ["result"] = _store.Store(account, (string)json["key"], (string)json["value"], (bool?)json["overwrite"] ?? false) }, account);
 
             case ("POST", "databreach/unsubscribe"):
-                return Reply.Ok(new JsonObject { ["success"] = true }, account);
+                return _store.Unsubscribe(account, (string)json["email"])
+                    ? Reply.Ok(new JsonObject { ["success"] = true }, account)
+                    : Reply.Error(HttpStatusCode.NotFound, "The e-mail is not monitored.");
 
             case ("POST", "") when json.ContainsKey("lastBreachId"):
-                return Reply.Ok(new JsonObject { ["lastBreachId"] = (long?)json["lastBreachId"] ?? 0, ["breaches"] = new JsonArray() }, account);
+                // Breach poll: the breaches listed for the e-mail after the last one the client has.
+                var since = (long?)json["lastBreachId"] ?? 0;
+                return Breaches((string)json["email"], since, account);
 
             case ("POST", "") when json.ContainsKey("emailAddress"):
+                if (string.IsNullOrWhiteSpace((string)json["emailAddress"]))
+                    return Reply.Error(HttpStatusCode.UnprocessableEntity, "An e-mail address is required.");
+                _store.Subscribe(account, (string)json["emailAddress"]);
                 return Reply.Ok(new JsonObject { ["success"] = true }, account);
 
             case ("POST", "") when json.ContainsKey("hash"):
@@ -229,11 +236,28 @@ public sealed class AccountApiServer : IDisposable
                 }, account);
 
             case ("POST", ""):
-                // Breach look-up of an email: no breaches known here.
-                return Reply.Ok(new JsonObject { ["lastBreachId"] = 0, ["breaches"] = new JsonArray() }, account);
+                // Breach look-up of an e-mail: the breaches the data file lists for it.
+                return Breaches((string)json["email"], 0, account);
         }
 
         return Reply.Error(HttpStatusCode.NotFound, $"No route {method} /{path}");
+    }
+
+    private Reply Breaches(string email, long since, Account account)
+    {
+        var breaches = new JsonArray(_store.BreachesOf(email).Where(b => ((long?)b["id"] ?? 0) > since).Select(b => b.DeepClone()).ToArray());
+        var last = breaches.Select(b => (long?)b["id"] ?? 0).DefaultIfEmpty(since).Max();
+        return Reply.Ok(new JsonObject { ["lastBreachId"] = last, ["breaches"] = breaches }, account);
+    }
+
+    private JsonArray SubscribedEmails(Account account)
+    {
+        return new JsonArray((account?.BreachSubscriptions ?? new List<BreachSubscription>()).Select(p => (JsonNode)new JsonObject
+        {
+            ["email"] = p.Email,
+            ["subscriptionVerified"] = p.Verified,
+            ["mostRecentBreachUtc"] = _store.BreachesOf(p.Email).Select(b => (long?)b["breachTimestamp"]).Max(),
+        }).ToArray());
     }
 
     private Reply CreateAccount(JsonObject json)

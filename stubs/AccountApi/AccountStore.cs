@@ -1,4 +1,5 @@
-// Stand-in for the account backend: the accounts it creates, kept in a JSON file.
+// Stand-in for the account backend: the accounts it creates, kept in a JSON file with the
+// breaches and release streams it answers.
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -16,6 +17,11 @@ public sealed class Account
     public string Token { get; set; }
     public DateTime Created { get; set; }
     public Dictionary<string, string> Data { get; set; } = new Dictionary<string, string>();
+
+    /// <summary>
+    /// The e-mails monitored for data breaches; each verified (the time) or not yet (null).
+    /// </summary>
+    public List<BreachSubscription> BreachSubscriptions { get; set; } = new List<BreachSubscription>();
 
     public bool CheckPassword(string password)
     {
@@ -57,17 +63,46 @@ public sealed class Account
     }
 }
 
+public sealed class BreachSubscription
+{
+    public string Email { get; set; }
+    public string Verified { get; set; }
+}
+
+/// <summary>
+/// What the data file holds: the accounts, the breaches known for each e-mail (in the shape the
+/// breach look-up answers them) and the release streams (name: {"version", "url"}).
+/// </summary>
+public sealed class DataFile
+{
+    public List<Account> Accounts { get; set; } = new List<Account>();
+    public Dictionary<string, JsonArray> Breaches { get; set; } = new Dictionary<string, JsonArray>();
+    public JsonObject Streams { get; set; } = new JsonObject();
+}
+
 public sealed class AccountStore
 {
     private readonly string _file;
+    private readonly DataFile _data;
     private readonly List<Account> _accounts;
 
     public AccountStore(string file)
     {
         _file = file;
-        _accounts = File.Exists(file)
-            ? JsonSerializer.Deserialize<List<Account>>(File.ReadAllText(file)) ?? new List<Account>()
-            : new List<Account>();
+        _data = File.Exists(file)
+            ? JsonSerializer.Deserialize<DataFile>(File.ReadAllText(file)) ?? new DataFile()
+            : new DataFile();
+        _accounts = _data.Accounts;
+    }
+
+    public JsonObject Streams => _data.Streams;
+
+    /// <summary>
+    /// The breaches the data file lists for the e-mail (the case of its letters aside).
+    /// </summary>
+    public JsonArray BreachesOf(string email)
+    {
+        return _data.Breaches.FirstOrDefault(p => string.Equals(p.Key, email, StringComparison.OrdinalIgnoreCase)).Value ?? new JsonArray();
     }
 
     public Account FindByEmail(string email)
@@ -85,7 +120,8 @@ public sealed class AccountStore
         var salt = RandomNumberGenerator.GetBytes(16);
         var account = new Account
         {
-            Id = Guid.NewGuid().ToString("N"),
+            // Numbered from 1, as the callers read an account id as a number.
+            Id = (_accounts.Select(a => int.TryParse(a.Id, out var id) ? id : 0).DefaultIfEmpty().Max() + 1).ToString(),
             Name = name,
             Email = email,
             Salt = Convert.ToBase64String(salt),
@@ -111,12 +147,35 @@ public sealed class AccountStore
         return true;
     }
 
+    /// <summary>
+    /// Monitors the e-mail for the account; the account's own e-mail counts as verified.
+    /// </summary>
+    public void Subscribe(Account account, string email)
+    {
+        if (account.BreachSubscriptions.Any(p => string.Equals(p.Email, email, StringComparison.OrdinalIgnoreCase)))
+            return;
+        var verified = string.Equals(email, account.Email, StringComparison.OrdinalIgnoreCase) ? DateTime.UtcNow.ToString("o") : null;
+        account.BreachSubscriptions.Add(new BreachSubscription { Email = email, Verified = verified });
+        Save();
+    }
+
+    /// <summary>
+    /// Stops monitoring the e-mail; false when it was not monitored.
+    /// </summary>
+    public bool Unsubscribe(Account account, string email)
+    {
+        if (account.BreachSubscriptions.RemoveAll(p => string.Equals(p.Email, email, StringComparison.OrdinalIgnoreCase)) == 0)
+            return false;
+        Save();
+        return true;
+    }
+
     private void Save()
     {
         var dir = Path.GetDirectoryName(Path.GetFullPath(_file));
         Directory.CreateDirectory(dir!);
         var tmp = _file + ".tmp";
-        File.WriteAllText(tmp, JsonSerializer.Serialize(_accounts, new JsonSerializerOptions { WriteIndented = true }));
+        File.WriteAllText(tmp, JsonSerializer.Serialize(_data, new JsonSerializerOptions { WriteIndented = true }));
         File.Move(tmp, _file, true);
     }
 }

@@ -99,7 +99,8 @@ namespace UnifiedSDK
             var entry = request.VpnNode switch
             {
                 VpnCustomLocation custom => locations.FirstOrDefault(l => l.Name == custom.Location),
-                OptimalLocationNode => locations.FirstOrDefault(),
+                // The first location that is available ("ok", as the wrapper reads the status).
+                OptimalLocationNode => locations.FirstOrDefault(l => string.Equals(l.Status ?? "ok", "ok", StringComparison.OrdinalIgnoreCase)),
                 _ => null,
             };
             if (entry == null)

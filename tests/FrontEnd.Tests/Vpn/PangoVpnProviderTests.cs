@@ -29,9 +29,10 @@ namespace FrontEnd.Tests.Vpn
         {
             Directory.CreateDirectory(_dir);
             var config = Path.Combine(_dir, "unifiedsdk.json");
+            // The first location is unavailable, so the fastest location is not simply the first.
             File.WriteAllText(config, @"{ ""Locations"": [
-                { ""Name"": ""de-fra"", ""Description"": ""Frankfurt"", ""Country"": ""DE"", ""City"": ""Frankfurt"", ""Status"": ""ok"" },
-                { ""Name"": ""nl-ams"", ""Description"": ""Amsterdam"", ""Country"": ""NL"", ""City"": ""Amsterdam"", ""Status"": ""offline"" } ] }");
+                { ""Name"": ""nl-ams"", ""Description"": ""Amsterdam"", ""Country"": ""NL"", ""City"": ""Amsterdam"", ""Status"": ""offline"" },
+                { ""Name"": ""de-fra"", ""Description"": ""Frankfurt"", ""Country"": ""DE"", ""City"": ""Frankfurt"", ""Status"": ""ok"" } ] }");
             Environment.SetEnvironmentVariable("UNIFIEDSDK_CONFIG", config);
 
             _wrapper = new PangoSdkWrapper(new PangoSDKConfig(_dir, "Tests_VPN"), enableLogging: false);
