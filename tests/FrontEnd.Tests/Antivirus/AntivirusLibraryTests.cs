@@ -26,7 +26,7 @@ namespace FrontEnd.Tests.Antivirus
     /// Drives 001's Antivirus (OnDemandScanManager, Quarantine, RealtimeManager) against the
     /// stand-in engine (stubs/AvEngine) started on a Unix socket in a temp folder.
     /// </summary>
-    public sealed class AntivirusLibraryTests : IAsyncLifetime
+    public sealed partial class AntivirusLibraryTests : IAsyncLifetime
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
 
@@ -45,7 +45,7 @@ namespace FrontEnd.Tests.Antivirus
         {
             Directory.CreateDirectory(_root);
             var socket = Path.Combine(_root, "engine.sock");
-            _engine = await EngineHost.StartAsync(socket, Path.Combine(_root, "engine-data"));
+            _engine = await EngineHost.StartAsync(socket, Path.Combine(_root, "engine-data"), [Directory.CreateDirectory(Path.Combine(_root, "watched")).FullName]);
 
             // 001 treats the engine as installed when its folder beside the app holds files.
             var engineDir = Path.Combine(AppInfo.AppDirectory, "SecurityService");

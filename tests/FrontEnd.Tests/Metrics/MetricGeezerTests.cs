@@ -22,7 +22,7 @@ namespace FrontEnd.Tests.Metrics
     /// Sends events through MetricGeezer's queue, HelperClient.Client and the generated DefaultApi to a
     /// metrics server on 127.0.0.1 that serves the credential route and the collect route.
     /// </summary>
-    public class MetricGeezerTests : IDisposable
+    public partial class MetricGeezerTests : IDisposable
     {
         private readonly MetricsServer _server;
         private readonly IReadableConfiguration _savedConfig = GlobalConfiguration.Instance;

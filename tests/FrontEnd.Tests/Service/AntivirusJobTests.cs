@@ -23,7 +23,7 @@ namespace FrontEnd.Tests.Service
     /// connected to the engine stand-in behind the licence check (as 001's tests connect them).
     /// </summary>
     [Collection(FrontEnd.Tests.Utilizr.UtilizrGlobals.Name)]
-    public sealed class AntivirusJobTests : IAsyncLifetime
+    public sealed partial class AntivirusJobTests : IAsyncLifetime
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
 
