@@ -124,9 +124,8 @@ public sealed class AccountApiServer : IDisposable
                 return EncryptedLogin((string)json["payload"]);
 
             case ("GET", ""):
-                // The sign-in key, and any other read from the base address (licences, VPN
-                // account: those get nothing, i.e. no licence; the signed-in account's monitored
-                // e-mails).
+                // The sign-in key, the signed-in account's monitored e-mails, and any other read from
+                // the base address (licences, VPN account): those get nothing, i.e. no licence.
                 return Reply.Ok(new JsonObject { ["key"] = LoginKey, ["subscribedEmails"] = SubscribedEmails(account) }, account);
 
             case ("POST", "") when json.ContainsKey("challengeToken"):
@@ -216,12 +215,9 @@ public sealed class AccountApiServer : IDisposable
 
             case ("POST", "") when json.ContainsKey("lastBreachId"):
                 // Breach poll: the breaches listed for the e-mail after the last one the client has.
-                var since = (long?)json["lastBreachId"] ?? 0;
-                return Breaches((string)json["email"], since, account);
+                return Breaches((string)json["email"], (long?)json["lastBreachId"] ?? 0, account);
 
             case ("POST", "") when json.ContainsKey("emailAddress"):
-                if (string.IsNullOrWhiteSpace((string)json["emailAddress"]))
-                    return Reply.Error(HttpStatusCode.UnprocessableEntity, "An e-mail address is required.");
                 _store.Subscribe(account, (string)json["emailAddress"]);
                 return Reply.Ok(new JsonObject { ["success"] = true }, account);
 
