@@ -148,6 +148,7 @@ namespace GUI.ViewModel
                     InboxViewModel = new InboxViewModel(this);
                     AccountViewModel = new AccountViewModel(this);
                     OnboardingScanViewModel = new OnboardingScanViewModel(this);
+                    InitialSetupViewModel.Complete += OnInitialSetupComplete;
 
                     RootButtons = new INavigationBarButtonProvider[] { HomeViewModel, StoreViewModel, InboxViewModel, SettingsViewModel, AccountViewModel }
                         .Select(p => p.NavigationBarButton)
@@ -170,6 +171,25 @@ namespace GUI.ViewModel
                 {
                     Log.Exception(LogCat, ex, "Failed to set up the main window");
                 }
+            });
+        }
+
+        /// <summary>
+        /// Once setup ends, the onboarding scan runs in place of the setup page when setup asks for
+        /// it (its results page goes home when done); otherwise home is shown.
+        /// </summary>
+        private void OnInitialSetupComplete(bool startOnboardingScan, GUI.Model.OnboardingScanStartReason? reason, bool isDifferentUser, bool browserShouldHaveLoginCookie)
+        {
+            Application.Current.Dispatcher.SafeInvoke(() =>
+            {
+                if (!startOnboardingScan)
+                {
+                    UpdateView(true, HomeViewModel, HomeViewModel.StatusFlyoutMenuViewModel);
+                    return;
+                }
+                IsNavigationBarEnabled = false;
+                FullPageView = new LazyUI(() => new View.Home.OnboardingScan { DataContext = OnboardingScanViewModel });
+                _ = OnboardingScanViewModel.StartScan();
             });
         }
 
