@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace GUI.View.Settings
@@ -8,5 +9,7 @@ namespace GUI.View.Settings
         {
             InitializeComponent();
         }
+
+        private void PreToggled_Click(object sender, RoutedEventArgs e) => Advanced.AskPreToggledCheck(sender);
     }
 }
