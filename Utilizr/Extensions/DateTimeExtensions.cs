@@ -19,26 +19,26 @@ namespace Utilizr.Extensions
         public static string ToUnixTimestampString(this DateTime dateTime) => ToUnixTimestamp(dateTime).ToString(System.Globalization.CultureInfo.InvariantCulture);
 
         /// <summary>
-        /// The same day with the given hour, minute and second (null keeps that part; milliseconds are dropped).
+        /// The same day with the given hour, minute and second (a null hour keeps the hour, a null
+        /// minute or second is 0, so an hour alone means that hour sharp; milliseconds are dropped).
         /// </summary>
         public static DateTime SetTime(this DateTime dateTime, int? hour, int? minute, int? second)
         {
             return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day,
-                hour ?? dateTime.Hour, minute ?? dateTime.Minute, second ?? dateTime.Second, dateTime.Kind);
+                hour ?? dateTime.Hour, minute ?? 0, second ?? 0, dateTime.Kind);
         }
 
         /// <summary>
         /// The next date falling on that weekday (the date itself counts when includeToday).
-        /// crossedMonth tells whether that date is in a later month.
+        /// isToday tells whether that date is the date itself.
         /// </summary>
-        public static DateTime GetNextDay(this DateTime dateTime, DayOfWeek day, bool includeToday, out bool crossedMonth)
+        public static DateTime GetNextDay(this DateTime dateTime, DayOfWeek day, bool includeToday, out bool isToday)
         {
             int days = ((int)day - (int)dateTime.DayOfWeek + 7) % 7;
             if (days == 0 && !includeToday)
                 days = 7;
-            var next = dateTime.AddDays(days);
-            crossedMonth = next.Month != dateTime.Month || next.Year != dateTime.Year;
-            return next;
+            isToday = days == 0;
+            return dateTime.AddDays(days);
         }
 
         /// <summary>
