@@ -45,7 +45,7 @@ namespace Utilizr.Rest.Client
         /// </summary>
         public virtual Dictionary<string, string> GetExtraRequestSpecificHeaders()
         {
-            return null;
+            return new Dictionary<string, string>();
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace FrontEnd.Tests.Account
     /// <summary>
     /// SSApiClient against the account backend stand-in, started here on 127.0.0.1.
     /// </summary>
-    public class SSApiClientTests : IDisposable
+    public partial class SSApiClientTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "ssapi-" + Guid.NewGuid().ToString("N"));
         private readonly AccountApiServer _server;
