@@ -553,11 +553,11 @@ public class Antivirus
         {
             Log.Info(_logCat, $"Updater_UpdateFinished: {result}");
             _lastUpdateResult = result;
-            // Signalled before metrics and logging, so waiters are released as soon as the result
-            // is known.
-            _definitionsWaitHandle.Set();
             var state = GetUpdatedStateViaVersionChangeOrUpdateResult(oldVdfVersion, result);
             ret = new CheckForNewDefinitionsResponse {DefinitionState = state};
+            // Signalled once ret holds the result and before metrics and logging, so waiters are
+            // released as soon as the result is known.
+            _definitionsWaitHandle.Set();
 
             var props = new Dictionary<string, object>
             {
