@@ -333,8 +333,8 @@ namespace AntivirusLibrary.OnDemand
                  $"IsUrlBackendScanEnabled({_cloudScanningEnabled}), " +
                  $"EnableCpuThrottling({scanSettings.EnableCpuThrottling})");
 
-            // Set before the engine call and not cleared if that call throws; only OnComplete sets
-            // it back to false.
+            // Set before the engine call; OnComplete sets it back to false, also when that call
+            // throws.
             IsScanning = true;
 
             List<ScanTemplates> scans = PredefinedScanHelper.GetPredefinedScans(ScanRequest.ScanType);
@@ -353,6 +353,8 @@ namespace AntivirusLibrary.OnDemand
                 Log.Exception(_logCat, ex);
 
                 OnStartupState(OnDemandScanStartingState.ScanFailedToRun);
+                ScanSummary = new ScanSummary { EndScanStatus = ScanStatus.Error };
+                OnComplete(ScanSummary);
             }
         }
 

@@ -26,7 +26,7 @@ namespace FrontEnd.Tests.Antivirus
     /// Drives 001's Antivirus (OnDemandScanManager, Quarantine, RealtimeManager) against the
     /// stand-in engine (stubs/AvEngine) started on a Unix socket in a temp folder.
     /// </summary>
-    public sealed class AntivirusLibraryTests : IAsyncLifetime
+    public sealed partial class AntivirusLibraryTests : IAsyncLifetime
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
 
@@ -201,16 +201,19 @@ namespace FrontEnd.Tests.Antivirus
         }
 
         [Fact]
-        public async Task CustomScan_OfAMissingPath_ReportsAFailedStartAndNoResults()
+        public async Task CustomScan_OfAMissingPath_ReportsAFailedStartAndCompletesWithAnError()
         {
             var request = CustomScan(Path.Combine(_root, "no-such-folder"));
 
             var scan = StartScan(request);
             await scan.Failed.Task.WaitAsync(Timeout);
+            var results = await scan.Complete.Task.WaitAsync(Timeout);
 
             Assert.DoesNotContain(OnDemandScanStartingState.ScanRunning, scan.States);
-            Assert.False(scan.Complete.Task.IsCompleted);
+            Assert.Equal(OnDemandScanStatus.Error, results.ScanStatus);
             Assert.Empty(scan.Detections);
+            // Released: what waits for no active scan (licence apply, update checks) goes on.
+            Assert.False(_antivirus.OnDemandScanManager.IsAnyScanRunningOrPaused());
         }
 
         [Fact]
