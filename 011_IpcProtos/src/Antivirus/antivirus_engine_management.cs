@@ -79,7 +79,7 @@ namespace Ipc.Protos.Antivirus {
     [pbr::OriginalName("ANTIVIRUS_NOT_RUNNING")] AntivirusNotRunning = 13,
     [pbr::OriginalName("EXTERNAL_SELF_PROTECTION")] ExternalSelfProtection = 14,
     [pbr::OriginalName("EXTRACTION_CANCELLED")] ExtractionCancelled = 15,
-    [pbr::OriginalName("FAIL_TO_COPY_FILE_DURING_PDU_UPGRADE")] FailToCopyFileDuringPduUpgrade = 16,
+    [pbr::OriginalName("FAIL_TO_COPY_FILE_DURING_PDU_UPGRADE", PreferredAlias = false)] FailToCopyFileDuringPduUpgrade = 6,
     [pbr::OriginalName("INSTALLER_NOT_DOWNLOADED")] InstallerNotDownloaded = 17,
   }
 

@@ -99,10 +99,10 @@ namespace Ipc.Protos.SSApp
         FullSystemScan,
         [OriginalName("CLEAN_UP_SCAN")]
         CleanUpScan,
-        [OriginalName("CUSTOM")]
-        Custom = 3,
-        [OriginalName("SHORT")]
-        Short = 4,
+        [OriginalName("CUSTOM", PreferredAlias = false)]
+        Custom = 0,
+        [OriginalName("SHORT", PreferredAlias = false)]
+        Short = 2,
     }
 
     /// <summary>
@@ -252,28 +252,28 @@ namespace Ipc.Protos.SSApp
         DataBreachAlert = 35,
         [OriginalName("EMAIL_BOUNCING_FIX")]
         EmailBouncingFix = 36,
-        [OriginalName("ACCOUNT_STATEMENT_AVAILABLE1D")]
-        AccountStatementAvailable1d = 37,
-        [OriginalName("ACCOUNT_STATEMENT_AVAILABLE7D")]
-        AccountStatementAvailable7d = 38,
-        [OriginalName("ACCOUNT_STATEMENT_AVAILABLE_ADMIN")]
-        AccountStatementAvailableAdmin = 39,
-        [OriginalName("AUTO_SCAN")]
-        AutoScan = 40,
-        [OriginalName("MONTHLY_ROUND_UP_AUTO_INSTALLS")]
-        MonthlyRoundUpAutoInstalls = 41,
-        [OriginalName("MONTHLY_ROUND_UP_ID_PROTECT")]
-        MonthlyRoundUpIdProtect = 42,
-        [OriginalName("MONTHLY_ROUND_UP_SCAN")]
-        MonthlyRoundUpScan = 43,
-        [OriginalName("MONTHLY_ROUND_UP_THREATS")]
-        MonthlyRoundUpThreats = 44,
-        [OriginalName("MONTHLY_ROUND_UP_VPN")]
-        MonthlyRoundUpVpn = 45,
-        [OriginalName("SECURITY_AUDIT")]
-        SecurityAudit = 46,
-        [OriginalName("SPEEDUP")]
-        Speedup = 47,
+        [OriginalName("ACCOUNT_STATEMENT_AVAILABLE1D", PreferredAlias = false)]
+        AccountStatementAvailable1d = 34,
+        [OriginalName("ACCOUNT_STATEMENT_AVAILABLE7D", PreferredAlias = false)]
+        AccountStatementAvailable7d = 31,
+        [OriginalName("ACCOUNT_STATEMENT_AVAILABLE_ADMIN", PreferredAlias = false)]
+        AccountStatementAvailableAdmin = 33,
+        [OriginalName("AUTO_SCAN", PreferredAlias = false)]
+        AutoScan = 17,
+        [OriginalName("MONTHLY_ROUND_UP_AUTO_INSTALLS", PreferredAlias = false)]
+        MonthlyRoundUpAutoInstalls = 32,
+        [OriginalName("MONTHLY_ROUND_UP_ID_PROTECT", PreferredAlias = false)]
+        MonthlyRoundUpIdProtect = 34,
+        [OriginalName("MONTHLY_ROUND_UP_SCAN", PreferredAlias = false)]
+        MonthlyRoundUpScan = 31,
+        [OriginalName("MONTHLY_ROUND_UP_THREATS", PreferredAlias = false)]
+        MonthlyRoundUpThreats = 33,
+        [OriginalName("MONTHLY_ROUND_UP_VPN", PreferredAlias = false)]
+        MonthlyRoundUpVpn = 30,
+        [OriginalName("SECURITY_AUDIT", PreferredAlias = false)]
+        SecurityAudit = 12,
+        [OriginalName("SPEEDUP", PreferredAlias = false)]
+        Speedup = 13,
         [OriginalName("ERROR_SERVICE_EMAIL_SCAN_REMINDER")]
         ErrorServiceEmailScanReminder = 48,
     }
@@ -366,14 +366,14 @@ namespace Ipc.Protos.SSApp
         Updating,
         [OriginalName("RECEIVED")]
         Received,
-        [OriginalName("UPDATED")]
-        Updated,
-        [OriginalName("UP_TO_DATE")]
-        UpToDate,
+        [OriginalName("UPDATED", PreferredAlias = false)]
+        Updated = 4,
+        [OriginalName("UP_TO_DATE", PreferredAlias = false)]
+        UpToDate = 3,
         [OriginalName("UPDATE_CHECKED_WHILE_IN_PROGRESS")]
-        UpdateCheckedWhileInProgress,
-        [OriginalName("ERRORED")]
-        Errored
+        UpdateCheckedWhileInProgress = 13,
+        [OriginalName("ERRORED", PreferredAlias = false)]
+        Errored = 6
     }
 }
 
