@@ -5,6 +5,8 @@ using AvLibrary = global::AntivirusLibrary.Antivirus;
 
 namespace FrontEnd.Tests.Antivirus
 {
+    // A definitions update sends a metric through MetricGeezer's process-wide queue.
+    [Collection(FrontEnd.Tests.Utilizr.UtilizrGlobals.Name)]
     public sealed partial class AntivirusLibraryTests
     {
         [Fact]
