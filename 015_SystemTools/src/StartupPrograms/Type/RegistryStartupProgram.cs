@@ -17,12 +17,12 @@ public static class RegistryStartupProgram
         bool success = false;
         try
         {
-            bool is64bit = !(toDisableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.Registry32);
+            bool is32bit = toDisableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.Registry32;
             if (toDisableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.Default)
             {
-                is64bit = !Platform.Is64BitOS;
+                is32bit = !Platform.Is64BitOS;
             }
-            RegistryKey key = RegistryHelper.GetKeyFromPath(toDisableData.Location, is64bit, userSID, true);
+            RegistryKey key = RegistryHelper.GetKeyFromPath(toDisableData.Location, is32bit, userSID, true);
             key?.DeleteValue(toDisable.Name);
 
             success = true;
@@ -40,12 +40,12 @@ public static class RegistryStartupProgram
         bool success = false;
         try
         {
-            bool is64bit = !(toEnableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.Registry32);
+            bool is32bit = toEnableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.Registry32;
             if (toEnableData.RegistryView == Ipc.Protos.StartupPrograms.RegistryViewType.Default)
             {
-                is64bit = !Platform.Is64BitOS;
+                is32bit = !Platform.Is64BitOS;
             }
-            RegistryKey key = RegistryHelper.GetKeyFromPath(toEnableData.Location, is64bit, userSID, true);
+            RegistryKey key = RegistryHelper.GetKeyFromPath(toEnableData.Location, is32bit, userSID, true);
             RegistryValueKind kind = Ipc.Protos.StartupPrograms.RegistryValueKindHelper.FromGrpcDto(toEnableData.RegistryDataType);
             key.SetValue(toEnable.Name, RegistryHelper.ConvertToCorrectType(toEnableData.Data, kind), kind);
             success = true;
