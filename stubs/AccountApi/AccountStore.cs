@@ -91,7 +91,7 @@ public sealed class AccountStore
         _file = file;
         _data = File.Exists(file)
             ? JsonSerializer.Deserialize<DataFile>(File.ReadAllText(file)) ?? new DataFile()
-            : new DataFile();
+            : new DataFile { Streams = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "releases.json"))).AsObject() };
         _accounts = _data.Accounts;
     }
 
