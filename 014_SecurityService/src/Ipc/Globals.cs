@@ -6,7 +6,7 @@ namespace Ipc.Util
     /// </summary>
     public static class Globals
     {
-        public const string SERVICE_NAME = "SecurityService";
+        public const string SERVICE_NAME = Brand.ServiceConfig.SERVICE_NAME;
 
         public const string SWITCH_RUNNINGASSERVICE = "--run-service";
         /// <summary>

@@ -24,8 +24,8 @@ namespace SecurityService.Raygun.Users
                 return UserPropertyBillingStatusEnum.Paid;
             }
 
-            bool isEvaluation = account.EvaluationLength > 0;
-            if (account.Expires > 0 && account.Expires < DateTimeOffset.UtcNow.ToUnixTimeSeconds())
+            bool isEvaluation = account.IsEvaluationTrial;
+            if (account.IsExpired)
             {
                 return isEvaluation ? UserPropertyBillingStatusEnum.ExpiredTrial : UserPropertyBillingStatusEnum.ExpiredPaid;
             }

@@ -8,19 +8,8 @@ namespace SecurityService.Update;
 public static class ReleaseChannelEx
 {
     /// <summary>
-    /// Beta, internal, ppi and dev channels get their own stream; every other channel gets live.
+    /// The beta channel gets the beta stream; every other channel gets live.
     /// </summary>
     public static string ToReleaseStream(this ReleaseChannel releaseChannel)
-    {
-        string name = releaseChannel.ToString().ToUpperInvariant();
-        if (name.Contains("BETA"))
-            return UpdateManager.RELEASE_BETA;
-        if (name.Contains("INTERNAL"))
-            return UpdateManager.RELEASE_INTERNAL;
-        if (name.Contains("PPI"))
-            return UpdateManager.RELEASE_PPI;
-        if (name.Contains("DEV"))
-            return UpdateManager.RELEASE_DEV;
-        return UpdateManager.RELEASE_LIVE;
-    }
+        => releaseChannel == ReleaseChannel.Beta ? UpdateManager.RELEASE_BETA : UpdateManager.RELEASE_LIVE;
 }
