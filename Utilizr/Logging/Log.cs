@@ -27,7 +27,7 @@ namespace Utilizr.Logging
         /// </summary>
         public static void BasicConfigure(string filename, string loggerName = "default", string format = null, LoggingLevel level = LoggingLevel.Info, bool rotate = false)
         {
-            var root = new Logger(loggerName ?? "default", level) { Format = format };
+            var root = new Logger(loggerName ?? "default", level);
             root.Handlers.Add(rotate
                 ? new RotatingFileHandler(filename, 10L * 1024 * 1024, 5)
                 : new FileHandler(filename));
@@ -47,7 +47,6 @@ namespace Utilizr.Logging
         public static void Message(LoggingLevel level, string category, string message, params object[] args) => Root.Write(level, category, message, args);
 
         public static void Debug(string category, string message, params object[] args) => Root.Write(LoggingLevel.Debug, category, message, args);
-        public static void Debug(string message) => Root.Write(LoggingLevel.Debug, null, message, null);
 
         public static void Info(string category, string message, params object[] args) => Root.Write(LoggingLevel.Info, category, message, args);
         public static void Info(string message) => Root.Write(LoggingLevel.Info, null, message, null);

@@ -15,11 +15,6 @@ namespace Utilizr.Util
 
         public string String { get; private set; }
 
-        public PinnedString(SecureString secureString)
-            : this(secureString, null)
-        {
-        }
-
         public PinnedString(SecureString secureString, Action<Exception> onError)
         {
             _onError = onError;

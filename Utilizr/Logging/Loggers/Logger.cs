@@ -16,7 +16,6 @@ namespace Utilizr.Logging.Loggers
         public LoggingLevel Level { get; set; }
         public bool Propagate { get; set; }
         public List<Handler> Handlers { get; } = new List<Handler>();
-        public string Format { get; set; }
 
         public Logger(string logger_name, LoggingLevel level = LoggingLevel.Debug, bool propagate = false)
         {
@@ -30,11 +29,6 @@ namespace Utilizr.Logging.Loggers
         public void Message(LoggingLevel level, string message, params object[] args)
         {
             Write(level, null, message, args);
-        }
-
-        public void Message(LoggingLevel level, string category, string message, params object[] args)
-        {
-            Write(level, category, message, args);
         }
 
         public void Info(string message, params object[] args) => Write(LoggingLevel.Info, null, message, args);

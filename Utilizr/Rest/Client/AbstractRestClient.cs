@@ -21,7 +21,6 @@ namespace Utilizr.Rest.Client
         private readonly Dictionary<Type, List<Action<object, object>>> _hooks = new Dictionary<Type, List<Action<object, object>>>();
 
         public string ServiceUrl { get; }
-        public string UserAgent { get; }
 
         /// <summary>
         /// Raised with every successful response and the type of its request.
@@ -41,7 +40,6 @@ namespace Utilizr.Rest.Client
         protected AbstractRestClient(string serviceUrl, string userAgent)
         {
             ServiceUrl = serviceUrl;
-            UserAgent = userAgent;
             var options = new RestClientOptions(serviceUrl)
             {
                 UserAgent = userAgent,
@@ -127,7 +125,7 @@ namespace Utilizr.Rest.Client
 
             if (response.ResponseStatus != ResponseStatus.Completed && statusCode == 0)
             {
-                throw new ApiException(0, $"No response from {request.Endpoint}: {response.ErrorMessage}", request.Endpoint, null, response.ErrorException);
+                throw new ApiException(0, $"No response from {request.Endpoint}: {response.ErrorMessage}", response.ErrorException);
             }
 
             if (!response.IsSuccessStatusCode)
@@ -149,7 +147,7 @@ namespace Utilizr.Rest.Client
                 AnyHttpStatusError?.Invoke(request.MethodLogStr, ServiceUrl, request.Endpoint, response.StatusCode, message);
                 if (response.StatusCode == HttpStatusCode.Unauthorized || response.StatusCode == HttpStatusCode.Forbidden)
                     AuthenticationError?.Invoke(statusCode, message);
-                throw new ApiException(statusCode, message, request.Endpoint, response.Content);
+                throw new ApiException(statusCode, message);
             }
 
             TResponse result;
@@ -159,7 +157,7 @@ namespace Utilizr.Rest.Client
             }
             catch (JsonException ex)
             {
-                throw new ApiException(statusCode, $"Invalid response from {request.Endpoint}", request.Endpoint, response.Content, ex);
+                throw new ApiException(statusCode, $"Invalid response from {request.Endpoint}", ex);
             }
 
             request.Response = result;

@@ -11,16 +11,10 @@ namespace Utilizr.Rest.Client
         /// <summary>HTTP status code; 0 when no response arrived.</summary>
         public int StatusCode { get; }
 
-        public string ResponseContent { get; }
-
-        public string Endpoint { get; }
-
-        public ApiException(int statusCode, string message, string endpoint = null, string responseContent = null, Exception innerException = null)
+        public ApiException(int statusCode, string message, Exception innerException = null)
             : base(message, innerException)
         {
             StatusCode = statusCode;
-            Endpoint = endpoint;
-            ResponseContent = responseContent;
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Utilizr.Info;
 using Utilizr.Logging;
+using Utilizr.Win.Info;
 
 namespace Utilizr.Vpn.OpenVpn
 {
@@ -74,24 +75,7 @@ namespace Utilizr.Vpn.OpenVpn
             throw new TimeoutException("OpenVPN management interface did not start in time");
         }
 
-        public static void StopAllOpenVPNProcesses()
-        {
-            foreach (var process in Process.GetProcessesByName("openvpn"))
-            {
-                using (process)
-                {
-                    try
-                    {
-                        process.Kill();
-                        process.WaitForExit(5000);
-                    }
-                    catch (Exception ex)
-                    {
-                        Log.Exception(LOG_CAT, ex, "Failed to stop OpenVPN ({0})", process.Id);
-                    }
-                }
-            }
-        }
+        public static void StopAllOpenVPNProcesses() => ProcessHelper.StopAllProcessesByName(LOG_CAT, "openvpn", 5000);
 
         private static int GetFreePort()
         {

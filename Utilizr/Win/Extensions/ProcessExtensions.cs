@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Text;
+using Utilizr.Win32.Kernel32;
 
 namespace Utilizr.Win.Extensions
 {
@@ -10,14 +11,8 @@ namespace Utilizr.Win.Extensions
         private const uint PROCESS_QUERY_LIMITED_INFORMATION = 0x1000;
         private const uint PROCESS_SUSPEND_RESUME = 0x0800;
 
-        [DllImport("kernel32.dll", SetLastError = true)]
-        private static extern IntPtr OpenProcess(uint access, bool inherit, int processId);
-
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
         private static extern bool QueryFullProcessImageNameW(IntPtr process, int flags, StringBuilder exeName, ref int size);
-
-        [DllImport("kernel32.dll", SetLastError = true)]
-        private static extern bool CloseHandle(IntPtr handle);
 
         [DllImport("ntdll.dll")]
         private static extern int NtResumeProcess(IntPtr process);
@@ -27,7 +22,7 @@ namespace Utilizr.Win.Extensions
         /// </summary>
         public static string SafeGetProcessFilename(this Process process)
         {
-            var handle = OpenProcess(PROCESS_QUERY_LIMITED_INFORMATION, false, process.Id);
+            var handle = Kernel32.OpenProcess(PROCESS_QUERY_LIMITED_INFORMATION, false, process.Id);
             if (handle == IntPtr.Zero)
                 return null;
             try
@@ -38,7 +33,7 @@ namespace Utilizr.Win.Extensions
             }
             finally
             {
-                CloseHandle(handle);
+                Kernel32.CloseHandle(handle);
             }
         }
 
@@ -63,7 +58,7 @@ namespace Utilizr.Win.Extensions
         /// </summary>
         public static bool ResumeProcess(this Process process)
         {
-            var handle = OpenProcess(PROCESS_SUSPEND_RESUME, false, process.Id);
+            var handle = Kernel32.OpenProcess(PROCESS_SUSPEND_RESUME, false, process.Id);
             if (handle == IntPtr.Zero)
                 return false;
             try
@@ -72,7 +67,7 @@ namespace Utilizr.Win.Extensions
             }
             finally
             {
-                CloseHandle(handle);
+                Kernel32.CloseHandle(handle);
             }
         }
     }

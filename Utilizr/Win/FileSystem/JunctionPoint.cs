@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using Microsoft.Win32.SafeHandles;
+using Utilizr.Win32.Kernel32;
+using Utilizr.Win32.Kernel32.Flags;
 
 namespace Utilizr.Win.FileSystem
 {
@@ -14,9 +16,6 @@ namespace Utilizr.Win.FileSystem
         private const uint FSCTL_GET_REPARSE_POINT = 0x000900A8;
         private const uint IO_REPARSE_TAG_MOUNT_POINT = 0xA0000003;
         private const int MAX_REPARSE_BUFFER = 16 * 1024;
-
-        [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        private static extern SafeFileHandle CreateFileW(string lpFileName, uint dwDesiredAccess, FileShare dwShareMode, IntPtr lpSecurityAttributes, uint dwCreationDisposition, uint dwFlagsAndAttributes, IntPtr hTemplateFile);
 
         [DllImport("kernel32.dll", SetLastError = true)]
         private static extern bool DeviceIoControl(SafeFileHandle hDevice, uint dwIoControlCode, IntPtr inBuffer, int nInBufferSize, IntPtr outBuffer, int nOutBufferSize, out int pBytesReturned, IntPtr lpOverlapped);
@@ -31,7 +30,7 @@ namespace Utilizr.Win.FileSystem
             if ((File.GetAttributes(path) & FileAttributes.ReparsePoint) == 0)
                 return false;
 
-            using var handle = CreateFileW(path, FILE_READ_EA, FileShare.ReadWrite | FileShare.Delete, IntPtr.Zero, OPEN_EXISTING,
+            using var handle = Kernel32.CreateFileW(path, FILE_READ_EA, FileShareRightsFlags.FILE_SHARE_READ | FileShareRightsFlags.FILE_SHARE_WRITE | FileShareRightsFlags.FILE_SHARE_DELETE, IntPtr.Zero, OPEN_EXISTING,
                 FILE_FLAG_BACKUP_SEMANTICS | FILE_FLAG_OPEN_REPARSE_POINT, IntPtr.Zero);
             if (handle.IsInvalid)
                 return false;

@@ -15,15 +15,6 @@ namespace Utilizr.Win.Info
         private const uint PROCESS_QUERY_LIMITED_INFORMATION = 0x1000;
         private const uint TOKEN_QUERY = 0x0008;
 
-        [DllImport("kernel32.dll", SetLastError = true)]
-        private static extern IntPtr OpenProcess(uint dwDesiredAccess, bool bInheritHandle, int dwProcessId);
-
-        [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern bool OpenProcessToken(IntPtr processHandle, uint desiredAccess, out IntPtr tokenHandle);
-
-        [DllImport("kernel32.dll", SetLastError = true)]
-        private static extern bool CloseHandle(IntPtr hObject);
-
         [DllImport("userenv.dll", SetLastError = true)]
         private static extern bool CreateEnvironmentBlock(out IntPtr lpEnvironment, IntPtr hToken, bool bInherit);
 
@@ -132,8 +123,8 @@ namespace Utilizr.Win.Info
             }
             finally
             {
-                CloseHandle(pi.hThread);
-                CloseHandle(pi.hProcess);
+                Win32.Kernel32.Kernel32.CloseHandle(pi.hThread);
+                Win32.Kernel32.Kernel32.CloseHandle(pi.hProcess);
             }
         }
 
@@ -168,13 +159,14 @@ namespace Utilizr.Win.Info
         /// </summary>
         public static bool ProcessOwnedByUser(int processId, string userSid)
         {
-            var hProcess = OpenProcess(PROCESS_QUERY_LIMITED_INFORMATION, false, processId);
+            var hProcess = Win32.Kernel32.Kernel32.OpenProcess(PROCESS_QUERY_LIMITED_INFORMATION, false, processId);
             if (hProcess == IntPtr.Zero)
                 return false;
 
             try
             {
-                if (!OpenProcessToken(hProcess, TOKEN_QUERY, out var hToken))
+                var hToken = IntPtr.Zero;
+                if (Win32.Advapi32.Advapi32.OpenProcessToken(hProcess, TOKEN_QUERY, ref hToken) == 0)
                     return false;
 
                 try
@@ -184,12 +176,12 @@ namespace Utilizr.Win.Info
                 }
                 finally
                 {
-                    CloseHandle(hToken);
+                    Win32.Kernel32.Kernel32.CloseHandle(hToken);
                 }
             }
             finally
             {
-                CloseHandle(hProcess);
+                Win32.Kernel32.Kernel32.CloseHandle(hProcess);
             }
         }
     }
@@ -209,14 +201,8 @@ namespace Utilizr.Win.Info
     /// </summary>
     public static class User
     {
-        [DllImport("kernel32.dll")]
-        private static extern uint WTSGetActiveConsoleSessionId();
-
         [DllImport("wtsapi32.dll", SetLastError = true)]
         private static extern bool WTSQueryUserToken(uint sessionId, out IntPtr token);
-
-        [DllImport("kernel32.dll", SetLastError = true)]
-        private static extern bool CloseHandle(IntPtr hObject);
 
         /// <summary>SID of the account this process runs as.</summary>
         public static string GetCurrentUserSIDString()
@@ -233,7 +219,7 @@ namespace Utilizr.Win.Info
         /// </summary>
         public static SecurityIdentifier GetLogonUserSID()
         {
-            var session = WTSGetActiveConsoleSessionId();
+            var session = Win32.Kernel32.Kernel32.WTSGetActiveConsoleSessionId();
             if (session == 0xFFFFFFFF || !WTSQueryUserToken(session, out var token))
                 return null;
             try
@@ -243,7 +229,7 @@ namespace Utilizr.Win.Info
             }
             finally
             {
-                CloseHandle(token);
+                Win32.Kernel32.Kernel32.CloseHandle(token);
             }
         }
     }

@@ -27,24 +27,10 @@ namespace Utilizr.Win.Threading
         }
 
         /// <summary>
-        /// WaitOne that gives false instead of throwing when the handle was disposed; an abandoned
-        /// wait counts as signalled when abandonAnyWaiters is set.
+        /// WaitOne that gives false instead of throwing when the handle was disposed (an event is never
+        /// abandoned, so abandonAnyWaiters, kept for the mutex's callers, changes nothing).
         /// </summary>
-        public bool SafeWaitOne(int millisecondsTimeout = -1, bool abandonAnyWaiters = true)
-        {
-            try
-            {
-                return WaitOne(millisecondsTimeout);
-            }
-            catch (AbandonedMutexException)
-            {
-                return abandonAnyWaiters;
-            }
-            catch (ObjectDisposedException)
-            {
-                return false;
-            }
-        }
+        public bool SafeWaitOne(int millisecondsTimeout = -1, bool abandonAnyWaiters = true) => Extensions.WaitHandleExtensions.SafeWaitOne(this, millisecondsTimeout);
     }
 
     /// <summary>
@@ -86,11 +72,6 @@ namespace Utilizr.Win.Threading
             var fullName = name.StartsWith(@"Global\", StringComparison.OrdinalIgnoreCase) ? name : @"Global\" + name;
             return new GlobalMutex(initiallyOwned, fullName);
         }
-
-        /// <summary>
-        /// Runs the action while holding the mutex (an abandoned mutex is taken over).
-        /// </summary>
-        public void ExecuteSynchronized(Action action) => ExecuteSynchronized(action, Timeout.Infinite, false);
 
         /// <summary>
         /// Runs the action while holding the mutex, waiting for it up to millisecondsTimeout.

@@ -37,6 +37,9 @@ namespace Utilizr.Win32.Kernel32
         [DllImport(DLL, SetLastError = true)]
         public static extern bool CloseHandle(IntPtr hObject);
 
+        [DllImport(DLL, SetLastError = true)]
+        public static extern IntPtr OpenProcess(uint dwDesiredAccess, bool bInheritHandle, int dwProcessId);
+
         [DllImport(DLL, CharSet = CharSet.Unicode, SetLastError = true)]
         public static extern IntPtr CreateJobObject(IntPtr lpJobAttributes, string lpName);
 
