@@ -51,18 +51,12 @@ public sealed class Engine
     public string MalwareBlockPage { get; set; } = string.Empty;
     public string CategoryBlockPage { get; set; } = string.Empty;
     public string ExtraAuthConfig { get; set; } = string.Empty;
-    public bool ExtraAuthSignedIn { get; set; }
     public string ClientName { get; set; } = string.Empty;
     public string ClientVersion { get; set; } = string.Empty;
-    public bool AutoUpdateEnabled { get; set; }
-    public int AutoUpdateIntervalMinutes { get; set; }
     public bool UpdateRunning { get; set; }
     public DateTime LastLiveUpdate { get; set; } = DateTime.Now;
-    public Torroren.Sdk.LogLevel LogLevel { get; set; } = Torroren.Sdk.LogLevel.Basic;
-    public bool WscRegistered { get; set; }
     public string WscExpirationDate { get; set; } = string.Empty;
     public bool FreeFunctionality { get; set; }
-    public HashSet<int> AllowedProcesses { get; } = new();
 
     public static readonly string[] DefaultFilteredFileExtensions = { ".exe", ".dll", ".com", ".scr", ".bat", ".cmd", ".js", ".vbs", ".ps1", ".zip", ".txt" };
 

@@ -58,9 +58,7 @@ public sealed class EngineHost : IAsyncDisposable
         app.MapGrpcService<RealTimeProtectionServiceImpl>();
         app.MapGrpcService<NetGuardServiceImpl>();
         app.MapGrpcService<AvEngineControlServiceImpl>();
-        app.MapGrpcService<LogSettingsServiceImpl>();
         app.MapGrpcService<WscConfigurationServiceImpl>();
-        app.MapGrpcService<AllowedProcessManagerImpl>();
 
         await app.StartAsync();
         return new EngineHost(app, engine);

@@ -17,11 +17,6 @@ public sealed class Scanner(EventHub events, QuarantineStore quarantine, Exclusi
     private CancellationTokenSource _stop;
     private Task _task = Task.CompletedTask;
     private ScanStatus _status = ScanStatus.Stopped;
-    private List<string> _paths = new();
-    private ulong _total;
-    private ulong _scanned;
-    private ulong _threats;
-    private bool _totalCalculated;
 
     public static ScanSettings DefaultSettings() => new()
     {
@@ -40,24 +35,6 @@ public sealed class Scanner(EventHub events, QuarantineStore quarantine, Exclusi
         FileScanPolicy = FileScanPolicy.FileScanTypeOptimized,
         ArchiveScanOption = ArchiveScanOption.ArchiveScanModeDefault,
     };
-
-    public ScannerStatus Status()
-    {
-        lock (_lock)
-        {
-            var status = new ScannerStatus
-            {
-                ScanStatus = _status,
-                TotalFileCountCalculated = _total,
-                TotalScannedFileCount = _scanned,
-                ScanProgress = _total == 0 ? 0 : _scanned * 100 / _total,
-                TotalThreatsDetected = _threats,
-                IsTotalFilesCalculationCompleted = _totalCalculated,
-            };
-            status.Paths.AddRange(_paths);
-            return status;
-        }
-    }
 
     public void Start(IEnumerable<string> paths, IEnumerable<ScanTemplates> templates, ScanSettings settings)
     {
@@ -84,14 +61,11 @@ public sealed class Scanner(EventHub events, QuarantineStore quarantine, Exclusi
             if (_status is ScanStatus.Running or ScanStatus.Paused or ScanStatus.PreparingToPause)
                 throw new RpcException(new Status(StatusCode.FailedPrecondition, "A scan is already running."));
 
-            _paths = roots.Distinct().ToList();
-            _total = _scanned = _threats = 0;
-            _totalCalculated = false;
             _status = ScanStatus.Running;
             _stop = new CancellationTokenSource();
             _running.Set();
             var stop = _stop.Token;
-            var scanRoots = _paths.ToList();
+            var scanRoots = roots.Distinct().ToList();
             _task = Task.Run(() => Run(scanRoots, settings, stop));
         }
     }
@@ -142,11 +116,6 @@ public sealed class Scanner(EventHub events, QuarantineStore quarantine, Exclusi
         foreach (var root in roots)
             Collect(root, files, summary);
 
-        lock (_lock)
-        {
-            _total = (ulong)files.Count;
-            _totalCalculated = true;
-        }
         summary.TotalAmountOfFilesToBeScanned = (ulong)files.Count;
         events.Publish(new Event { TotalFilesCalculated = new EventTotalFilesCalculated { Count = (ulong)files.Count } });
         events.Publish(new Event { TotalFilesCalculationCompleted = new EventTotalFilesCalculationFinished { Count = (ulong)files.Count } });
@@ -174,7 +143,6 @@ public sealed class Scanner(EventHub events, QuarantineStore quarantine, Exclusi
             if (infected)
             {
                 summary.DetectedFilesCount++;
-                lock (_lock) _threats++;
                 events.Publish(new Event { MalwareFound = new EventMalwareFound { MalwareItem = new MalwareItem { FilePath = file, MalwareName = EicarDetector.MalwareName } } });
                 if (settings.DeleteInfectedFile)
                     Remediate(file, settings, summary);
@@ -185,10 +153,8 @@ public sealed class Scanner(EventHub events, QuarantineStore quarantine, Exclusi
             }
 
             summary.ScannedFilesCount++;
-            ulong scanned;
-            lock (_lock) scanned = ++_scanned;
             events.Publish(new Event { FileScanFinished = new EventFileScanFinished { FileItem = new FileItem { FilePath = file, ScanResult = result } } });
-            events.Publish(new Event { OndemandScanprogressCount = new EventScanProgressCount { Count = scanned } });
+            events.Publish(new Event { OndemandScanprogressCount = new EventScanProgressCount { Count = summary.ScannedFilesCount } });
         }
 
         var end = stop.IsCancellationRequested ? ScanStatus.Stopped : ScanStatus.Finished;

@@ -28,20 +28,13 @@ public sealed class EventServiceImpl(Engine engine) : EventService.EventServiceB
     }
 }
 
-public sealed class ConfigurationServiceImpl(Engine engine) : Torroren.Sdk.Config.ConfigurationService.ConfigurationServiceBase
+public sealed class ConfigurationServiceImpl : Torroren.Sdk.Config.ConfigurationService.ConfigurationServiceBase
 {
-    // The engine stand-in is no license server and accepts no license: the handshake and a
-    // license update are refused (PermissionDenied, which MibeRex reports as AvLicenseException;
-    // UpdateLicenseResult has no failure value), and the license it reports has expired.
+    // The engine stand-in is no license server and accepts no license: the handshake is refused
+    // (PermissionDenied, which MibeRex reports as AvLicenseException), and the license it reports
+    // has expired.
     public override Task<Torroren.Sdk.Config.ServicePubkey> SecurityHandshake(Torroren.Sdk.Config.DeviceLicense request, ServerCallContext context) =>
         throw new RpcException(new Status(StatusCode.PermissionDenied, "The license is not valid."));
-
-    public override Task<Torroren.Sdk.Config.UpdateLicenseResponse> UpdateOemLicense(FilePathRequest request, ServerCallContext context)
-    {
-        if (!File.Exists(request.Path))
-            throw new RpcException(new Status(StatusCode.InvalidArgument, $"License file does not exist: {request.Path}"));
-        throw new RpcException(new Status(StatusCode.PermissionDenied, "The license is not valid."));
-    }
 
     public override Task<StringResponse> GetLicenseExpirationDate(Empty request, ServerCallContext context) =>
         Task.FromResult(new StringResponse { Value = "2000-01-01T00:00:00Z" });
@@ -53,32 +46,6 @@ public sealed class ExtraAuthSessionServiceImpl(Engine engine) : Torroren.Sdk.Ex
     {
         lock (engine.Lock) engine.ExtraAuthConfig = request.ExtraAuthConfig;
         return Task.FromResult(new Empty());
-    }
-
-    public override Task<Empty> SetExtraAuthRefreshToken(StringRequest request, ServerCallContext context)
-    {
-        if (string.IsNullOrEmpty(request.Value))
-            throw new RpcException(new Status(StatusCode.InvalidArgument, "Empty refresh token."));
-        SetSignedIn(true);
-        return Task.FromResult(new Empty());
-    }
-
-    public override Task<BooleanResponse> IsSignedIn(Empty request, ServerCallContext context) =>
-        Task.FromResult(new BooleanResponse { Value = engine.ExtraAuthSignedIn });
-
-    public override Task<Empty> SignOut(Empty request, ServerCallContext context)
-    {
-        SetSignedIn(false);
-        return Task.FromResult(new Empty());
-    }
-
-    private void SetSignedIn(bool signedIn)
-    {
-        lock (engine.Lock) engine.ExtraAuthSignedIn = signedIn;
-        engine.Events.Publish(new Event
-        {
-            ExtraAuthUserStatusChanged = new EventExtraAuthUserStatusChanged { Status = signedIn ? ExtraAuthUserStatus.SignedIn : ExtraAuthUserStatus.SignedOut }
-        });
     }
 }
 
@@ -109,9 +76,6 @@ public sealed class OnDemandScanServiceImpl(Engine engine) : Torroren.Sdk.Ondema
         engine.Scanner.Resume();
         return Task.FromResult(new Empty());
     }
-
-    public override Task<ScannerStatus> GetScannerStatus(Empty request, ServerCallContext context) =>
-        Task.FromResult(engine.Scanner.Status());
 
     public override Task<ScanSettings> GetDefaultSettings(Empty request, ServerCallContext context) =>
         Task.FromResult(Scanner.DefaultSettings());
@@ -209,8 +173,6 @@ public sealed class RealTimeProtectionServiceImpl(Engine engine) : Torroren.Sdk.
 
     public override Task<Empty> SetProtectionBackendScanEnabled(BooleanRequest request, ServerCallContext context) => Set(() => engine.ProtectionBackendScanEnabled = request.Value);
 
-    public override Task<BooleanResponse> GetQuarantineEnabled(Empty request, ServerCallContext context) => Bool(engine.QuarantineEnabled);
-
     public override Task<Empty> SetQuarantineEnabled(BooleanRequest request, ServerCallContext context) => Set(() => engine.QuarantineEnabled = request.Value);
 
     private Task<Empty> SetProtection(bool enabled)
@@ -269,8 +231,6 @@ public sealed class NetGuardServiceImpl(Engine engine) : Torroren.Sdk.Netguard.N
 
     public override Task<Empty> SetTlsProxyEnabled(BooleanRequest request, ServerCallContext context) => Set(() => engine.TlsProxyEnabled = request.Value);
 
-    public override Task<BooleanResponse> GetTlsProxyEnabled(Empty request, ServerCallContext context) => Task.FromResult(new BooleanResponse { Value = engine.TlsProxyEnabled });
-
     private Task<Empty> SetActive(bool active)
     {
         lock (engine.Lock) engine.NetGuardActive = active;
@@ -316,14 +276,6 @@ public sealed class AvEngineControlServiceImpl(Engine engine) : Torroren.Sdk.Ave
         return Task.FromResult(new Empty());
     }
 
-    public override Task<Torroren.Sdk.Avenginecontrol.ClientAppInfo> GetClientApp(Empty request, ServerCallContext context)
-    {
-        lock (engine.Lock)
-            return Task.FromResult(new Torroren.Sdk.Avenginecontrol.ClientAppInfo { ClientName = engine.ClientName, ClientVersion = engine.ClientVersion });
-    }
-
-    public override Task<BooleanResponse> IsUpdateRunning(Empty request, ServerCallContext context) => Bool(engine.UpdateRunning);
-
     /// <summary>
     /// The stand-in has no definitions to download: an update runs its steps and finishes at once.
     /// </summary>
@@ -351,47 +303,12 @@ public sealed class AvEngineControlServiceImpl(Engine engine) : Torroren.Sdk.Ave
         return Bool(true);
     }
 
-    public override Task<BooleanResponse> StopUpdate(Empty request, ServerCallContext context) => Bool(!engine.UpdateRunning);
-
-    public override Task<BooleanResponse> EnableAutoUpdate(Torroren.Sdk.Avenginecontrol.EnableAutoUpdateRequest request, ServerCallContext context)
-    {
-        if (request.IntervalMinutes <= 0)
-            throw new RpcException(new Status(StatusCode.InvalidArgument, "The interval must be positive."));
-        lock (engine.Lock)
-        {
-            engine.AutoUpdateEnabled = true;
-            engine.AutoUpdateIntervalMinutes = request.IntervalMinutes;
-        }
-        return Bool(true);
-    }
-
-    public override Task<BooleanResponse> DisableAutoUpdate(Empty request, ServerCallContext context)
-    {
-        lock (engine.Lock) engine.AutoUpdateEnabled = false;
-        return Bool(true);
-    }
-
-    public override Task<Torroren.Sdk.Avenginecontrol.AutoUpdateStatusResponse> GetAutoUpdateStatus(Empty request, ServerCallContext context)
-    {
-        lock (engine.Lock)
-            return Task.FromResult(new Torroren.Sdk.Avenginecontrol.AutoUpdateStatusResponse
-            {
-                Status = new AutoUpdateStatus { IsEnabled = engine.AutoUpdateEnabled, IntervalMinutes = engine.AutoUpdateIntervalMinutes }
-            });
-    }
-
     public override Task<Torroren.Sdk.Avenginecontrol.UpdateErrorCodeResponse> GetLastUpdateErrorCode(Empty request, ServerCallContext context) =>
         Task.FromResult(new Torroren.Sdk.Avenginecontrol.UpdateErrorCodeResponse { ErrorCode = 0 });
 
     public override Task<VersionResponse> GetMalwareDbVersion(Empty request, ServerCallContext context) => Version();
 
-    public override Task<VersionResponse> GetVersion(Empty request, ServerCallContext context) => Version();
-
     public override Task<VersionResponse> GetProductVersion(Empty request, ServerCallContext context) => Version();
-
-    public override Task<VersionResponse> GetDriversVersion(Empty request, ServerCallContext context) => Version();
-
-    public override Task<DateTimeResponse> GetLastLiveUpdateDate(Empty request, ServerCallContext context) => Date(engine.LastLiveUpdate);
 
     public override Task<DateTimeResponse> GetPublishDate(Empty request, ServerCallContext context) => Date(engine.LastLiveUpdate);
 
@@ -407,23 +324,8 @@ public sealed class AvEngineControlServiceImpl(Engine engine) : Torroren.Sdk.Ave
         Task.FromResult(new DateTimeResponse { DateTime = date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) });
 }
 
-public sealed class LogSettingsServiceImpl(Engine engine) : Torroren.Sdk.Logsettings.LogSettingsService.LogSettingsServiceBase
-{
-    public override Task<Torroren.Sdk.Logsettings.LogLevelResponse> GetLogLevel(Empty request, ServerCallContext context) =>
-        Task.FromResult(new Torroren.Sdk.Logsettings.LogLevelResponse { Level = engine.LogLevel });
-
-    public override Task<Empty> SetLogLevel(Torroren.Sdk.Logsettings.SetLogLevelRequest request, ServerCallContext context)
-    {
-        lock (engine.Lock) engine.LogLevel = request.Level;
-        return Task.FromResult(new Empty());
-    }
-}
-
 public sealed class WscConfigurationServiceImpl(Engine engine) : Torroren.Sdk.Wscconfig.WscConfigurationService.WscConfigurationServiceBase
 {
-    public override Task<DateTimeResponse> GetWscExpirationDate(Empty request, ServerCallContext context) =>
-        Task.FromResult(new DateTimeResponse { DateTime = engine.WscExpirationDate });
-
     public override Task<Empty> SetWscExpirationDate(DateTimeRequest request, ServerCallContext context)
     {
         if (!DateTime.TryParse(request.DateTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out _))
@@ -431,38 +333,13 @@ public sealed class WscConfigurationServiceImpl(Engine engine) : Torroren.Sdk.Ws
         return Set(() => engine.WscExpirationDate = request.DateTime);
     }
 
-    public override Task<Empty> RemoveWscExpirationDate(Empty request, ServerCallContext context) => Set(() => engine.WscExpirationDate = string.Empty);
-
     public override Task<Empty> EnableFreeFunctionality(Empty request, ServerCallContext context) => Set(() => engine.FreeFunctionality = true);
 
     public override Task<Empty> DisableFreeFunctionality(Empty request, ServerCallContext context) => Set(() => engine.FreeFunctionality = false);
-
-    public override Task<Empty> Register(Torroren.Sdk.Wscconfig.RegisterRequestMsg request, ServerCallContext context) => SetRegistered(true);
-
-    public override Task<Empty> Unregister(Empty request, ServerCallContext context) => SetRegistered(false);
-
-    public override Task<BooleanResponse> IsRegistered(Empty request, ServerCallContext context) =>
-        Task.FromResult(new BooleanResponse { Value = engine.WscRegistered });
-
-    private Task<Empty> SetRegistered(bool registered)
-    {
-        lock (engine.Lock) engine.WscRegistered = registered;
-        engine.Events.Publish(new Event { WscRegistered = new EventWscRegistered { State = registered ? WscRegisterState.WscRegistered : WscRegisterState.WscUnregistered } });
-        return Task.FromResult(new Empty());
-    }
 
     private Task<Empty> Set(Action change)
     {
         lock (engine.Lock) change();
         return Task.FromResult(new Empty());
-    }
-}
-
-public sealed class AllowedProcessManagerImpl(Engine engine) : Torroren.Sdk.Allowedprocess.AllowedProcessManager.AllowedProcessManagerBase
-{
-    public override Task<BooleanResponse> IsAllowedProcess(Torroren.Sdk.Allowedprocess.ProcessIdRequest request, ServerCallContext context)
-    {
-        lock (engine.Lock)
-            return Task.FromResult(new BooleanResponse { Value = engine.AllowedProcesses.Contains((int)request.Pid) });
     }
 }

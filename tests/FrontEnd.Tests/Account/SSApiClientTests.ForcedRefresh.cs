@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using DorveNia.Api;
 using DorveNia.Api.Requests;
-using Utilizr.Extensions;
+using FrontEnd.Tests.StandIns;
 using Xunit;
 
 namespace FrontEnd.Tests.Account
@@ -11,17 +11,13 @@ namespace FrontEnd.Tests.Account
         [Fact]
         public async Task ForcedAccountRefreshIsSentAndAnswered()
         {
-            const string email = "carol@example.test";
-            var client = NewClient(email);
-            var challenge = await client.ExecuteAsync(new AccountChallengeRequest());
-            var created = await client.ExecuteAsync(new CreateAccountRequest(
-                new CreateAccountDto("Carol", email, "s3cret-Pass", challenge.Result.ChallengeToken, "en")));
-            client.Token = created.Result.AuthToken.ToSecureString();
+            var client = NewClient(null);
+            await AccountBackend.SignUp(client);
 
             // As the service asks for the account when a refresh is forced.
             var user = await client.ExecuteAsync(new UserRequest { ForceFresh = true });
 
-            Assert.Equal(email, user.Data.User.Email);
+            Assert.Equal(client.EmailAddress, user.Data.User.Email);
         }
     }
 }

@@ -1,12 +1,11 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using AccountApi;
 using Brand;
 using DorveNia.Api;
 using DorveNia.Api.Requests;
+using FrontEnd.Tests.StandIns;
 using Utilizr.Extensions;
 using Utilizr.Rest.Client;
 using Xunit;
@@ -23,13 +22,7 @@ namespace FrontEnd.Tests.Account
 
         public SSApiClientTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
-            _server = new AccountApiServer(port, Path.Combine(_dir, "accounts.json"));
-            _server.Start();
+            _server = AccountBackend.Start(Path.Combine(_dir, "accounts.json"));
             Config.Instance.ApiServiceUrl = _server.BaseUrl.TrimEnd('/');
         }
 

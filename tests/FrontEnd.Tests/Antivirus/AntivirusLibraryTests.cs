@@ -3,17 +3,13 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 using AntivirusLibrary.OnDemand;
-using AntivirusLibrary.Realtime;
-using AntivirusLibrary.WebShield;
 using Ipc.Protos.Antivirus;
 using Ipc.Protos.SSApp;
 using MibeRex;
 using MibeRex.Common;
-using Microsoft.Extensions.Logging.Abstractions;
 using Utilizr.Info;
 using FrontEnd.Tests.AvEngine;
 using Xunit;
@@ -30,11 +26,7 @@ namespace FrontEnd.Tests.Antivirus
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
 
-        // Put together at run time so that this file does not hold the test string.
-        private static readonly string Eicar = string.Concat(
-            @"X5O!P%@AP[4\PZX54(P^)7CC)7}$EIC",
-            "AR-STANDARD-ANTIV",
-            "IRUS-TEST-FILE!$H+H*");
+        private static readonly string Eicar = AvClientBehindLicenceCheck.Eicar;
 
         private readonly string _root = Path.Combine(Path.GetTempPath(), "antivirus-test-" + Guid.NewGuid().ToString("N"));
         private EngineHost _engine;
@@ -43,39 +35,23 @@ namespace FrontEnd.Tests.Antivirus
 
         public async Task InitializeAsync()
         {
-            Directory.CreateDirectory(_root);
-            var socket = Path.Combine(_root, "engine.sock");
-            _engine = await EngineHost.StartAsync(socket, Path.Combine(_root, "engine-data"), [Directory.CreateDirectory(Path.Combine(_root, "watched")).FullName]);
+            // The licence check stays in force (the stand-in licence library refuses every licence),
+            // so the client is put behind it as the engine's own tests do.
+            (_engine, _client) = await AvClientBehindLicenceCheck.StartEngine(_root, Directory.CreateDirectory(Path.Combine(_root, "watched")).FullName);
 
             // 001 treats the engine as installed when its folder beside the app holds files.
             var engineDir = Path.Combine(AppInfo.AppDirectory, "SecurityService");
             Directory.CreateDirectory(engineDir);
             File.WriteAllText(Path.Combine(engineDir, "engine.installed"), "");
-
-            // The licence check stays in force (the stand-in licence library refuses every licence),
-            // so the client is put behind it as the engine's own tests do.
-            _client = new AVClient(NullLogger<AVClient>.Instance);
-            AvClientBehindLicenceCheck.Connect(_client, socket);
             Assert.True(await _engine.Engine.Events.WaitForSubscriberAsync(Timeout), "the client never subscribed to the event stream");
 
-            _antivirus = new AvLibrary(null, Preferences(),
-                () => new RealtimePermissionsInfo(true, DateTime.UtcNow.AddDays(30)),
-                () => new WebShieldPermissionsInfo(true, true, "account"),
-                _ => { }, new global::Ipc.Protos.SSApp.Account(), 0);
-            // Antivirus would start its own client (behind the licence check, on the engine's fixed
-            // socket path); the test hands it the client already connected to the stand-in.
-            typeof(AvLibrary).GetField("_avClient", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(_antivirus, _client);
+            _antivirus = AvClientBehindLicenceCheck.Antivirus(_client, Preferences());
         }
 
         public async Task DisposeAsync()
         {
             _antivirus?.Shutdown();
-            if (_client != null)
-                AvClientBehindLicenceCheck.Disconnect(_client);
-            _client?.Dispose();
-            if (_engine != null)
-                await _engine.DisposeAsync();
-            Directory.Delete(_root, true);
+            await AvClientBehindLicenceCheck.StopEngine(_root, _engine, _client);
         }
 
         private static UserPreferences Preferences() => new UserPreferences

@@ -1,12 +1,16 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Grpc.Core;
+using Ipc.Protos.SSApp;
 using MibeRex;
 using MibeRex.Common;
 using Microsoft.Extensions.Logging.Abstractions;
+using AvLibrary = global::AntivirusLibrary.Antivirus;
+using EngineHost = global::AvEngine.EngineHost;
 
 namespace FrontEnd.Tests.AvEngine
 {
@@ -20,6 +24,50 @@ namespace FrontEnd.Tests.AvEngine
     public static class AvClientBehindLicenceCheck
     {
         private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
+        // Put together at run time so that no test file holds the test string.
+        public static readonly string Eicar = string.Concat(@"X5O!P%@AP[4\PZX54(P^)7CC)7}$EIC", "AR-STANDARD-ANTIV", "IRUS-TEST-FILE!$H+H*");
+
+        /// <summary>
+        /// Starts the engine stand-in with its socket and data in <paramref name="root"/>, and a client
+        /// connected to it.
+        /// </summary>
+        public static async Task<(EngineHost Engine, AVClient Client)> StartEngine(string root, params string[] watchFolders)
+        {
+            Directory.CreateDirectory(root);
+            var socket = Path.Combine(root, "engine.sock");
+            var engine = await EngineHost.StartAsync(socket, Path.Combine(root, "engine-data"), watchFolders);
+            var client = new AVClient(NullLogger<AVClient>.Instance);
+            Connect(client, socket);
+            return (engine, client);
+        }
+
+        /// <summary>
+        /// Disconnects and disposes the client, stops the engine and deletes <paramref name="root"/>.
+        /// </summary>
+        public static async Task StopEngine(string root, EngineHost engine, AVClient client)
+        {
+            if (client != null)
+                Disconnect(client);
+            client?.Dispose();
+            if (engine != null)
+                await engine.DisposeAsync();
+            Directory.Delete(root, true);
+        }
+
+        /// <summary>
+        /// 001's Antivirus with <paramref name="preferences"/>, handed <paramref name="client"/>: it
+        /// would start its own (behind the licence check, on the engine's fixed socket path).
+        /// </summary>
+        public static AvLibrary Antivirus(AVClient client, UserPreferences preferences)
+        {
+            var antivirus = new AvLibrary(null, preferences,
+                () => new AntivirusLibrary.Realtime.RealtimePermissionsInfo(true, DateTime.UtcNow.AddDays(30)),
+                () => new AntivirusLibrary.WebShield.WebShieldPermissionsInfo(true, true, "account"),
+                _ => { }, new Ipc.Protos.SSApp.Account(), 0);
+            typeof(AvLibrary).GetField("_avClient", Private)!.SetValue(antivirus, client);
+            return antivirus;
+        }
 
         /// <summary>
         /// Connects <paramref name="client"/> to the engine on <paramref name="socketPath"/> and starts

@@ -24,11 +24,7 @@ namespace FrontEnd.Tests.AvEngine
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
 
-        // Put together at run time so that this file does not hold the test string.
-        private static readonly string Eicar = string.Concat(
-            @"X5O!P%@AP[4\PZX54(P^)7CC)7}$EIC",
-            "AR-STANDARD-ANTIV",
-            "IRUS-TEST-FILE!$H+H*");
+        private static readonly string Eicar = AvClientBehindLicenceCheck.Eicar;
 
         private readonly string _root = Path.Combine(Path.GetTempPath(), "avengine-test-" + Guid.NewGuid().ToString("N"));
         private EngineHost _engine;
@@ -36,25 +32,12 @@ namespace FrontEnd.Tests.AvEngine
 
         public async Task InitializeAsync()
         {
-            Directory.CreateDirectory(_root);
-            var socket = Path.Combine(_root, "engine.sock");
-            _engine = await EngineHost.StartAsync(socket, Path.Combine(_root, "engine-data"));
-
             // The jobs begin behind the licence check (see LicenceCheck_RefusesStart_AndTheClientNeverConnects).
-            _client = new AVClient(NullLogger<AVClient>.Instance);
-            AvClientBehindLicenceCheck.Connect(_client, socket);
+            (_engine, _client) = await AvClientBehindLicenceCheck.StartEngine(_root);
             Assert.True(await _engine.Engine.Events.WaitForSubscriberAsync(Timeout), "the client never subscribed to the event stream");
         }
 
-        public async Task DisposeAsync()
-        {
-            if (_client != null)
-                AvClientBehindLicenceCheck.Disconnect(_client);
-            _client?.Dispose();
-            if (_engine != null)
-                await _engine.DisposeAsync();
-            Directory.Delete(_root, true);
-        }
+        public Task DisposeAsync() => AvClientBehindLicenceCheck.StopEngine(_root, _engine, _client);
 
         [Fact]
         public void LicenceCheck_RefusesStart_AndTheClientNeverConnects()

@@ -1,12 +1,11 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using AccountApi;
 using Brand;
 using DorveNia.Api;
 using DorveNia.Api.Requests;
+using FrontEnd.Tests.StandIns;
 using Ipc.Protos.SSApp;
 using Utilizr.Crypto;
 using Utilizr.Extensions;
@@ -29,12 +28,7 @@ namespace FrontEnd.Tests.Service
 
         public AccountJobTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            _server = new AccountApiServer(port, Path.Combine(_dir, "accounts.json"));
-            _server.Start();
+            _server = AccountBackend.Start(Path.Combine(_dir, "accounts.json"));
             _apiUrl = _server.BaseUrl.TrimEnd('/');
         }
 
@@ -44,15 +38,11 @@ namespace FrontEnd.Tests.Service
             try { Directory.Delete(_dir, true); } catch { }
         }
 
-        private async Task<string> CreateAccount() => (await CreateAccountWithToken()).Email;
-
-        private async Task<(string Email, string Token)> CreateAccountWithToken()
+        private async Task<SSApiClient> SignUp()
         {
-            var email = Guid.NewGuid().ToString("N") + "@example.test";
-            var client = new SSApiClient(_apiUrl, email, null, "hw-test", SSAppVersion.Version);
-            var challenge = await client.ExecuteAsync(new AccountChallengeRequest());
-            var created = await client.ExecuteAsync(new CreateAccountRequest(new CreateAccountDto("Alice", email, Password, challenge.Result.ChallengeToken, "en")));
-            return (email, created.Result.AuthToken);
+            var account = new SSApiClient(_apiUrl, null, null, "hw-test", SSAppVersion.Version);
+            await AccountBackend.SignUp(account);
+            return account;
         }
 
         private static LoginRequest Login(string email, string password) => new LoginRequest
@@ -65,7 +55,7 @@ namespace FrontEnd.Tests.Service
         [Fact]
         public async Task WrongPasswordAndEmptyEmailAreRefused()
         {
-            var email = await CreateAccount();
+            var email = (await SignUp()).EmailAddress;
             await using var host = await ServiceHost.StartAsync(_apiUrl);
             var client = new SSApp.SSAppClient(host.Channel);
 
@@ -82,12 +72,10 @@ namespace FrontEnd.Tests.Service
         [Fact]
         public async Task AddonPurchaseIsRefusedAndNoOrderIsRecorded()
         {
-            var account = await CreateAccountWithToken();
+            var account = await SignUp();
             await using var host = await ServiceHost.StartAsync(_apiUrl);
             // The service's client as after a sign-in to this account.
-            host.AppState.APIClient.EmailAddress = account.Email;
-            host.AppState.APIClient.Token = account.Token.ToSecureString();
-            host.AppState.APIClient.HardwareId = "hw-test";
+            (host.AppState.APIClient.EmailAddress, host.AppState.APIClient.Token, host.AppState.APIClient.HardwareId) = (account.EmailAddress, account.Token, account.HardwareId);
             var client = new SSApp.SSAppClient(host.Channel);
 
             // The store stand-in answers unpaid: no purchase token is handed out.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -11,7 +10,6 @@ using Grpc.Core;
 using Ipc.Protos.Antivirus;
 using Ipc.Protos.SSApp;
 using MibeRex;
-using Microsoft.Extensions.Logging.Abstractions;
 using Xunit;
 using AvLibrary = global::AntivirusLibrary.Antivirus;
 using EngineHost = global::AvEngine.EngineHost;
@@ -27,8 +25,7 @@ namespace FrontEnd.Tests.Service
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
 
-        // Put together at run time so that this file does not hold the test string.
-        private static readonly string Eicar = string.Concat(@"X5O!P%@AP[4\PZX54(P^)7CC)7}$EIC", "AR-STANDARD-ANTIV", "IRUS-TEST-FILE!$H+H*");
+        private static readonly string Eicar = AvClientBehindLicenceCheck.Eicar;
 
         private readonly string _root = Path.Combine(Path.GetTempPath(), "ss-av-" + Guid.NewGuid().ToString("N"));
         private EngineHost _engine;
@@ -38,11 +35,7 @@ namespace FrontEnd.Tests.Service
 
         public async Task InitializeAsync()
         {
-            Directory.CreateDirectory(_root);
-            var socket = Path.Combine(_root, "engine.sock");
-            _engine = await EngineHost.StartAsync(socket, Path.Combine(_root, "engine-data"));
-            _client = new AVClient(NullLogger<AVClient>.Instance);
-            AvClientBehindLicenceCheck.Connect(_client, socket);
+            (_engine, _client) = await AvClientBehindLicenceCheck.StartEngine(_root);
             Assert.True(await _engine.Engine.Events.WaitForSubscriberAsync(Timeout), "the client never subscribed to the event stream");
 
             var preferences = new UserPreferences
@@ -50,11 +43,7 @@ namespace FrontEnd.Tests.Service
                 Advanced = new AdvancedPreferences { VirusDetectedAction = VirusDetectedAction.Quarantine, VirusDefinitionsUpdatePeriod = DefinitionsUpdatePeriod.TwentyFourHours },
                 AllowList = new AllowListPreferences(),
             };
-            _antivirus = new AvLibrary(null, preferences,
-                () => new AntivirusLibrary.Realtime.RealtimePermissionsInfo(true, DateTime.UtcNow.AddDays(30)),
-                () => new AntivirusLibrary.WebShield.WebShieldPermissionsInfo(true, true, "account"),
-                _ => { }, new Ipc.Protos.SSApp.Account(), 0);
-            typeof(AvLibrary).GetField("_avClient", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(_antivirus, _client);
+            _antivirus = AvClientBehindLicenceCheck.Antivirus(_client, preferences);
             _antivirus.Quarantine.Initialise(() => VirusDetectedAction.Quarantine);
             _host = await ServiceHost.StartAsync(antivirus: _antivirus);
         }
@@ -64,12 +53,7 @@ namespace FrontEnd.Tests.Service
             if (_host != null)
                 await _host.DisposeAsync();
             _antivirus?.Shutdown();
-            if (_client != null)
-                AvClientBehindLicenceCheck.Disconnect(_client);
-            _client?.Dispose();
-            if (_engine != null)
-                await _engine.DisposeAsync();
-            Directory.Delete(_root, true);
+            await AvClientBehindLicenceCheck.StopEngine(_root, _engine, _client);
         }
 
         private async Task<(string Clean, string Infected, OnDemandScanProgressUpdate Final, List<OnDemandScanProgressUpdate> Updates)> ScanFolderWithEicar(string name)
