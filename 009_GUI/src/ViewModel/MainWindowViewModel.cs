@@ -11,7 +11,6 @@ using GUI.ViewModel.Settings;
 using GUI.ViewModel.Store;
 using GUI.ViewModel.Windows;
 using Ipc.Protos.SSApp;
-using Microsoft.Win32;
 using Utilizr.Logging;
 using Utilizr.WPF;
 using Utilizr.WPF.Extension;
@@ -51,11 +50,6 @@ namespace GUI.ViewModel
         /// Raised after the UI theme was applied.
         /// </summary>
         public static event Action ThemeUpdated;
-
-        /// <summary>
-        /// The theme in effect: Light or Dark (Automatic follows Windows' app theme).
-        /// </summary>
-        public static UITheme AppliedTheme { get; private set; } = UITheme.Dark;
 
         public event Action AppNowReady;
         public event Action<WindowState> WindowStateChanged;
@@ -281,8 +275,8 @@ namespace GUI.ViewModel
         }
 
         /// <summary>
-        /// Applies a theme; null takes the one cached for the GUI. Default follows the Windows
-        /// app theme, which is re-read when Windows reports a change.
+        /// Raises ThemeUpdated for a theme set (null takes the one cached for the GUI); a change
+        /// Windows reports matters only to the Automatic theme.
         /// </summary>
         public static void SetUiTheme(UITheme? theme, bool fromSystemChange)
         {
@@ -292,23 +286,12 @@ namespace GUI.ViewModel
                 if (fromSystemChange && requested != UITheme.Automatic)
                     return;
 
-                var applied = requested == UITheme.Automatic
-                    ? (WindowsUsesLightTheme() ? UITheme.Light : UITheme.Dark)
-                    : requested;
-
-                AppliedTheme = applied;
                 Application.Current?.Dispatcher.SafeInvoke(() => ThemeUpdated?.Invoke());
             }
             catch (Exception ex)
             {
                 Log.Exception(LogCat, ex, "Failed to set the UI theme");
             }
-        }
-
-        private static bool WindowsUsesLightTheme()
-        {
-            using var key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Themes\Personalize");
-            return key?.GetValue("AppsUseLightTheme") is int value && value > 0;
         }
 
         /// <summary>

@@ -5,5 +5,4 @@ namespace GUI.ViewModel.Navigation;
 /// </summary>
 public interface INavigationBarDefaultFlyoutMenuItemGroup : INavigationBarFlyoutDefaultMenuItem
 {
-    string Icon { get; }
 }
