@@ -25,6 +25,11 @@ namespace Utilizr.WPF.Validation
                 merged.Messages.AddRange(other.Messages);
             return merged;
         }
+
+        /// <summary>
+        /// The messages, one a line: what a caller shows for the result.
+        /// </summary>
+        public override string ToString() => Messages.ToString();
     }
 
     /// <summary>
