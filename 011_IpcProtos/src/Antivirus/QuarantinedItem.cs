@@ -1,28 +1,9 @@
-using System;
 using System.IO;
 
 namespace Ipc.Protos.Antivirus
 {
-    public sealed partial class QuarantinedItem
+    public sealed partial class QuarantinedItem : SelectableItem
     {
-        private bool _isSelected;
-
-        /// <summary>Raised when IsSelected changes value, unless set through BatchInvalidateSelection.</summary>
-        public event EventHandler IsSelectedChanged;
-
-        public bool IsSelected
-        {
-            get => _isSelected;
-            set
-            {
-                if (_isSelected == value)
-                    return;
-
-                _isSelected = value;
-                IsSelectedChanged?.Invoke(this, EventArgs.Empty);
-            }
-        }
-
         /// <summary>Sets IsSelected without raising IsSelectedChanged, for select-all/none.</summary>
         public void BatchInvalidateSelection(bool isSelected)
         {

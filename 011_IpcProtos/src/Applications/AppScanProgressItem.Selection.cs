@@ -1,27 +1,7 @@
-using System;
-
 namespace Ipc.Protos.Applications
 {
-    public sealed partial class AppScanProgressItem
+    public sealed partial class AppScanProgressItem : SelectableItem
     {
-        private bool _isSelected;
-
-        /// <summary>Raised when IsSelected changes value.</summary>
-        public event EventHandler IsSelectedChanged;
-
-        public bool IsSelected
-        {
-            get => _isSelected;
-            set
-            {
-                if (_isSelected == value)
-                    return;
-
-                _isSelected = value;
-                IsSelectedChanged?.Invoke(this, EventArgs.Empty);
-            }
-        }
-
         /// <summary>Size as given, or null when none was found.</summary>
         public string SizeSafe => string.IsNullOrEmpty(Size) ? null : Size;
 

@@ -3,26 +3,8 @@ using Utilizr.Win.FileSystem;
 
 namespace Ipc.Protos.SSApp
 {
-    public sealed partial class AllowListItem
+    public sealed partial class AllowListItem : SelectableItem
     {
-        private bool _isSelected;
-
-        /// <summary>Raised when IsSelected changes value.</summary>
-        public event EventHandler IsSelectedChanged;
-
-        public bool IsSelected
-        {
-            get => _isSelected;
-            set
-            {
-                if (_isSelected == value)
-                    return;
-
-                _isSelected = value;
-                IsSelectedChanged?.Invoke(this, EventArgs.Empty);
-            }
-        }
-
         /// <summary>
         /// The host of a website entry: the scheme, path, query and port of an address are dropped
         /// and the host is lower-cased, so "https://Example.com/a?b" gives "example.com"; text that
