@@ -5,8 +5,8 @@ using System.Windows;
 namespace Utilizr.WPF.Model
 {
     /// <summary>
-    /// What a light box shows and how it may be closed. Setting Show to false after it was shown
-    /// runs the close callback once per closing.
+    /// What a light box shows and how it may be closed. One made with a view starts shown. Setting
+    /// Show to false after it was shown runs the close callback once per closing.
     /// </summary>
     public class LightBoxInfo : INotifyPropertyChanged
     {
@@ -54,6 +54,7 @@ namespace Utilizr.WPF.Model
         public LightBoxInfo(UIElement view, bool showCloseButton = false, bool canCloseOnBgClicked = false, bool preventNavigation = false, Action onLightBoxClose = null)
         {
             _view = view;
+            _show = view != null;
             ShowCloseButton = showCloseButton;
             CanCloseOnBgClicked = canCloseOnBgClicked;
             PreventNavigation = preventNavigation;

@@ -191,7 +191,9 @@ namespace GUI.ViewModel
             Application.Current.Dispatcher.SafeInvoke(() =>
             {
                 OpenWindowAndBringIntoFocus(null, userInitiated);
-                FullPageView = new LazyUI(() => new View.AppUpdate { DataContext = new AppUpdaterViewModel(this) });
+                var vm = new AppUpdaterViewModel(this);
+                FullPageView = new LazyUI(() => new View.AppUpdate { DataContext = vm });
+                _ = vm.CheckForUpdates(userInitiated);
             });
         }
 

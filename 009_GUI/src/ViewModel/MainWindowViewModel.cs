@@ -10,6 +10,7 @@ using GUI.ViewModel.Navigation;
 using GUI.ViewModel.Settings;
 using GUI.ViewModel.Store;
 using GUI.ViewModel.Windows;
+using GUI.Windows;
 using Ipc.Protos.SSApp;
 using Utilizr.Logging;
 using Utilizr.WPF;
@@ -71,7 +72,25 @@ namespace GUI.ViewModel
         /// </summary>
         public List<INavigationBarButton> RootButtons { get; private set; }
 
-        public INavigationBarButton ActiveNavigationButton { get; set; }
+        private INavigationBarButton _activeNavigationButton;
+
+        /// <summary>
+        /// The button whose page is shown; a change runs the old button's BeforeUiRemoved and the
+        /// new one's BeforeUiShown.
+        /// </summary>
+        public INavigationBarButton ActiveNavigationButton
+        {
+            get => _activeNavigationButton;
+            set
+            {
+                if (_activeNavigationButton == value)
+                    return;
+                _activeNavigationButton?.BeforeUiRemoved?.Invoke();
+                _activeNavigationButton = value;
+                value?.BeforeUiShown?.Invoke();
+                OnPropertyChanged(nameof(ActiveNavigationButton));
+            }
+        }
         public INavigationBarFlyoutMenuItem ActiveNavigationFlyoutMenuItem { get; set; }
         public LazyUI CurrentView { get; set; }
         public bool IsNavigationBarEnabled { get; set; } = true;
@@ -143,6 +162,15 @@ namespace GUI.ViewModel
                     AccountViewModel = new AccountViewModel(this);
                     OnboardingScanViewModel = new OnboardingScanViewModel(this);
                     InitialSetupViewModel.Complete += OnInitialSetupComplete;
+                    LoginViewModel.Complete += (startOnboardingScan, reason, isDifferentUser, browserShouldHaveLoginCookie) =>
+                    {
+                        _loginWindow?.Close();
+                        OnInitialSetupComplete(startOnboardingScan, reason, isDifferentUser, browserShouldHaveLoginCookie);
+                    };
+                    IpcClients.AntivirusBroken += (s, e) => EnterAvEngineRepairMode(false, null, "AntivirusBroken");
+                    IpcClients.AntivirusRepaired += (s, e) => ExitAvEngineRepairMode();
+                    IpcClients.AntivirusRepairedRebootNeeded += (s, e) => Notifications.ShowRebootNeededForAvEngine(ServiceState.Antivirus.AvEngineRemovedForAppUpdate);
+                    IpcClients.AutoAppUpdateStarted += (s, e) => ShowAppUpdateUi(false);
 
                     RootButtons = new INavigationBarButtonProvider[] { HomeViewModel, StoreViewModel, InboxViewModel, SettingsViewModel, AccountViewModel }
                         .Select(p => p.NavigationBarButton)
@@ -169,13 +197,25 @@ namespace GUI.ViewModel
         }
 
         /// <summary>
-        /// Once setup ends, the onboarding scan runs in place of the setup page when setup asks for
-        /// it (its results page goes home when done); otherwise home is shown.
+        /// Once setup or login ends, the browser extension sync window opens when the browser
+        /// should hold the login cookie. In repair mode the repair page stays; otherwise the
+        /// onboarding scan runs in place of the setup page when asked for (its results page goes
+        /// home when done), or home is shown.
         /// </summary>
         private void OnInitialSetupComplete(bool startOnboardingScan, GUI.Model.OnboardingScanStartReason? reason, bool isDifferentUser, bool browserShouldHaveLoginCookie)
         {
             Application.Current.Dispatcher.SafeInvoke(() =>
             {
+                if (browserShouldHaveLoginCookie)
+                {
+                    var syncWindow = new BrowserExtensionSyncWindow();
+                    var syncViewModel = new BrowserExtensionSyncViewModel(syncWindow);
+                    syncWindow.DataContext = syncViewModel;
+                    syncWindow.Closed += (s, e) => syncViewModel.Dispose();
+                    ShowWindow(syncWindow, false);
+                }
+                if (IsInRepairMode)
+                    return;
                 if (!startOnboardingScan)
                 {
                     UpdateView(true, HomeViewModel, HomeViewModel.StatusFlyoutMenuViewModel);
