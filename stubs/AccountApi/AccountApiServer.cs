@@ -1,4 +1,5 @@
-// Stand-in for the account backend (sign-in service) that 002_DorveNiaApi's SSApiClient calls.
+// Stand-in for the account backend (sign-in service) that 002_DorveNiaApi's SSApiClient calls,
+// and for the web shield backend that 014's WebShieldApiClient calls.
 // An HTTP server on 127.0.0.1 that creates accounts (kept in a JSON file), checks their passwords
 // on sign-in, signs requests in with the account token, and answers every purchase and licence
 // question as unpaid/refused.
@@ -83,7 +84,7 @@ public sealed class AccountApiServer : IDisposable
 
             var path = ctx.Request.Url!.AbsolutePath.Trim('/');
             lock (_lock)
-                reply = Route(ctx.Request.HttpMethod, path, body, ctx.Request.Headers);
+                reply = Route(ctx.Request.HttpMethod, path, body, ctx.Request.Headers, ctx.Request.QueryString);
         }
         catch (Exception ex)
         {
@@ -102,9 +103,9 @@ public sealed class AccountApiServer : IDisposable
     /// The client's base address may end in "/v1" and its endpoints start with "v1/", and the
     /// endpoints it cannot read are empty (so those requests reach the base address): the route is
     /// the path without its leading "v1" segments, and requests to the base are told apart by
-    /// method and body.
+    /// method and body. The query is read by the web shield's safelist only.
     /// </summary>
-    private Reply Route(string method, string path, string body, System.Collections.Specialized.NameValueCollection headers)
+    private Reply Route(string method, string path, string body, System.Collections.Specialized.NameValueCollection headers, System.Collections.Specialized.NameValueCollection query)
     {
         var route = path;
         while (route == "v1" || route.StartsWith("v1/", StringComparison.Ordinal))
@@ -147,6 +148,17 @@ public sealed class AccountApiServer : IDisposable
                 return Reply.Ok(new JsonObject { ["streams"] = _store.Streams.DeepClone() });
 
             case ("POST", "analytics/installation"):
+                return Reply.Ok(new JsonObject { ["result"] = true });
+
+            case ("GET", "e3/safelist"):
+                // The web shield's safelist from the data file; a client already at its version gets no changes.
+                var safelist = _store.Safelist.DeepClone().AsObject();
+                return Reply.Data(((string)safelist["version"] ?? "") == (query["version"] ?? "")
+                    ? new JsonObject { ["version"] = safelist["version"]?.DeepClone() }
+                    : safelist);
+
+            case ("POST", "e3/inapphit"):
+                _store.RecordInAppHit(json);
                 return Reply.Ok(new JsonObject { ["result"] = true });
         }
 
@@ -387,6 +399,14 @@ public sealed class AccountApiServer : IDisposable
                     ["data"] = data,
                 },
             };
+        }
+
+        /// <summary>
+        /// The web shield backend's answers: their data itself, not under "response".
+        /// </summary>
+        public static Reply Data(JsonObject data)
+        {
+            return new Reply { Status = HttpStatusCode.OK, Envelope = new JsonObject { ["data"] = data } };
         }
 
         public static Reply Error(HttpStatusCode status, string message)

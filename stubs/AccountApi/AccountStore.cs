@@ -1,5 +1,5 @@
 // Stand-in for the account backend: the accounts it creates, kept in a JSON file with the
-// breaches and release streams it answers.
+// breaches, release streams and web shield safelist it answers and the web shield's in-app hits.
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -71,13 +71,16 @@ public sealed class BreachSubscription
 
 /// <summary>
 /// What the data file holds: the accounts, the breaches known for each e-mail (in the shape the
-/// breach look-up answers them) and the release streams (name: {"version", "url"}).
+/// breach look-up answers them), the release streams (name: {"version", "url"}), the web shield's
+/// safelist ({"version", "add", "remove", "clear"}) and the in-app hits it was told of.
 /// </summary>
 public sealed class DataFile
 {
     public List<Account> Accounts { get; set; } = new List<Account>();
     public Dictionary<string, JsonArray> Breaches { get; set; } = new Dictionary<string, JsonArray>();
     public JsonObject Streams { get; set; } = new JsonObject();
+    public JsonObject Safelist { get; set; } = new JsonObject();
+    public JsonArray InAppHits { get; set; } = new JsonArray();
 }
 
 public sealed class AccountStore
@@ -96,6 +99,14 @@ public sealed class AccountStore
     }
 
     public JsonObject Streams => _data.Streams;
+
+    public JsonObject Safelist => _data.Safelist;
+
+    public void RecordInAppHit(JsonObject hit)
+    {
+        _data.InAppHits.Add(hit.DeepClone());
+        Save();
+    }
 
     /// <summary>
     /// The breaches the data file lists for the e-mail (the case of its letters aside).

@@ -51,7 +51,8 @@ namespace FrontEnd.Tests.Service
 
         /// <summary>
         /// apiServiceUrl is the account API the service's client talks to (the brand config's
-        /// ApiServiceUrl in the service); by default a closed port on 127.0.0.1.
+        /// ApiServiceUrl in the service), and the web shield API, which the brand config's
+        /// WebShieldServiceApi points at the same stand-in; by default a closed port on 127.0.0.1.
         /// antivirus, when given, is the AV library the service's AV jobs use (the service builds
         /// it on named global events; tests build it over the engine stand-in).
         /// </summary>
@@ -84,7 +85,7 @@ namespace FrontEnd.Tests.Service
             var credentials = LiteDbManager.GetSingle<ApiCredentials>();
             Set(appState, "ApiCredentials", credentials);
             Set(appState, "APIClient", new SSApiClient(apiServiceUrl, credentials.EmailAddress, credentials.Token(), credentials.GetHardwareId(), SSAppVersion.Version));
-            Set(appState, "WebShieldApiClient", new Api.WebShield.WebShieldApiClient("http://127.0.0.1:9/", SSAppVersion.Version, false, credentials.UserId));
+            Set(appState, "WebShieldApiClient", new Api.WebShield.WebShieldApiClient(apiServiceUrl, SSAppVersion.Version, false, credentials.UserId));
             typeof(AppState).GetMethod("SetupApiHooks", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(appState, null);
             typeof(AppState).GetField("<VpnController>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!
                 .SetValue(appState, new VpnController(VpnConfigHandlers.UserPassHandler, true, SSApp.GetVpnControllers()));

@@ -16,9 +16,9 @@ using Xunit;
 namespace FrontEnd.Tests.StandIns
 {
     /// <summary>
-    /// The service's data-breach and update jobs against the account backend stand-in, whose data
-    /// file lists a breach of one e-mail and the release streams: "live" a newer version than the
-    /// app's, "beta" the app's own.
+    /// The service's data-breach, update and web shield safelist jobs against the account backend
+    /// stand-in, whose data file lists a breach of one e-mail, the release streams ("live" a newer
+    /// version than the app's, "beta" the app's own) and a safelist of one name.
     /// </summary>
     [Collection(FrontEnd.Tests.Utilizr.UtilizrGlobals.Name)]
     public sealed class AccountBackendJobTests : IDisposable
@@ -35,7 +35,8 @@ namespace FrontEnd.Tests.StandIns
             File.WriteAllText(Path.Combine(_dir, "accounts.json"), $$"""
                 { "Breaches": { "{{BreachedEmail}}": [ { "id": 7, "title": "Example shop", "domain": "example.test", "breachTimestamp": 1500000000, "hasPasswords": true, "userIsAffected": true } ] },
                   "Streams": { "live": { "version": "{{newer}}", "url": "http://127.0.0.1:9/setup.exe" },
-                               "beta": { "version": "{{app}}", "url": "http://127.0.0.1:9/setup.exe" } } }
+                               "beta": { "version": "{{app}}", "url": "http://127.0.0.1:9/setup.exe" } },
+                  "Safelist": { "version": "2", "add": [ "safe.example.test" ], "remove": [], "clear": false } }
                 """);
             _server = AccountBackend.Start(Path.Combine(_dir, "accounts.json"));
         }
@@ -89,6 +90,18 @@ namespace FrontEnd.Tests.StandIns
             Assert.Equal(MonitorState.Unsubscribed, (await client.UnsubscribeEmailAsync(new UnsubscribeEmailRequest { Email = BreachedEmail })).State);
             await host.AppState.APIClient.ExecuteAsync(new DataBreachSubscribedEmailsRequest());
             Assert.Equal(own, Assert.Single(host.AppState.Account.GetBreachSubscribedEmails()).Email);
+        }
+
+        [Fact]
+        public async Task SafelistOfTheDataIsInTheAllowListAfterTheAccountRefresh()
+        {
+            await using var host = await ServiceHost.StartAsync(_server.BaseUrl.TrimEnd('/'));
+            // The safelist hook waits for the AV engine to be ready, as the service sets it once the engine is up.
+            ((System.Threading.ManualResetEvent)typeof(SecurityService.AppState).GetField("_avReady", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.GetValue(host.AppState)).Set();
+            // The account refresh asks the web shield backend for the safelist changes since the version the service holds.
+            await host.AppState.WebShieldApiClient.ExecuteAsync(new Api.WebShield.Requests.SafelistRequest(host.AppState.UIState.WebshieldE3SafelistVersion));
+
+            Assert.True(Assert.Single(host.AppState.UserPreferences.AllowedItems, i => i.Name == "safe.example.test").Internal);
         }
 
         [Fact]

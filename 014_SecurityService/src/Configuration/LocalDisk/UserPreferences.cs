@@ -91,8 +91,8 @@ internal class UserPreferences
     [BsonField]
     public bool EnableVpnAutoConnectOnUnsecuredWifi { get; set; }
 
-    [BsonField]
-    public bool AutomaticVpnConnect { get; set; }
+    [BsonIgnore]
+    public bool AutomaticVpnConnect => EnableVpnAutoConnectOnUnsecuredWifi;
 
     [BsonField("ScanArchivesOnAccess")]
     public bool ScanArchivesOnAccess { get; set; }

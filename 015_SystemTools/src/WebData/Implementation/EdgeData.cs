@@ -228,7 +228,7 @@ public class EdgeData : AbstractWebData
 
         foreach (var filePath in CookieSQLiteFiles)
         {
-            var cookies = GetColumnEntriesInSQLite3Table(filePath, "cookies", new[] { "host_key", "path", "name" },
+            var cookies = GetColumnEntriesInSQLite3Table(filePath, "cookies", new[] { "host_key", "name", "path" },
                 string.Empty);
             Cookies.AddRange(CookieInfo.FromSqlString(WebBrowser, Path.Combine(GetEdgeUserDataLocalPath(), "Default", "Cookies"), cookies));
         }
@@ -438,7 +438,7 @@ public class EdgeData : AbstractWebData
         // statement.
         if (cookie.CookieType == CookieStorage.Sqlite)
         {
-            var sqlQuery = cookie.GenerateRemoveSql("cookies", "host_key", "path", "name");
+            var sqlQuery = cookie.GenerateRemoveSql("cookies", "host_key", "name", "path");
             int updatedRowTotal = 0;
 
             foreach (var filePath in CookieSQLiteFiles)
