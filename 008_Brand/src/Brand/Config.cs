@@ -124,7 +124,7 @@ namespace Brand
 
         #region Identity
         public string IdentityBrandDisplayName { get; set; } = "ZensaRel Identity";
-        public string IdentityBrandDisplayNameSwishFormatText { get; set; }
+        public string IdentityBrandDisplayNameSwishFormatText { get; set; } = "ZensaRel {0}Identity{0}";
         #endregion
 
         #region Password Brand Name

@@ -16,7 +16,7 @@ public class SwishTextShape : Shape
     /// Rebuilt from SwishFill on every property change so it follows the current fill brush.
     /// </summary>
     public Pen fillPen = new(Brushes.Black, 1);
-    public static char DefaultSwitchCharacter { get; } = '§';
+    public const char DefaultSwitchCharacter = '§';
     private static readonly Geometry _swishGeometry;
     private static readonly Point _zeroPoint;
 
