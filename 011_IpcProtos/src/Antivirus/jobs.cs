@@ -82,7 +82,9 @@ namespace Ipc.Protos.Antivirus {
     [pbr::OriginalName("SCANNER_SETUP")] ScannerSetup = 0,
     [pbr::OriginalName("SCANNER_STARTED")] ScannerStarted = 1,
     [pbr::OriginalName("SCANNER_ERROR_NOT_STARTED")] ScannerErrorNotStarted = 2,
-    [pbr::OriginalName("CONTINUED")] Continued = 3,
+    [pbr::OriginalName("STARTED", PreferredAlias = false)] Started = 0,
+    [pbr::OriginalName("CONTINUED", PreferredAlias = false)] Continued = 1,
+    [pbr::OriginalName("FAILED", PreferredAlias = false)] Failed = 2,
   }
 
   public enum QuarantineImplementation {

@@ -25,8 +25,9 @@ namespace Ipc.Protos.DataBreach {
       byte[] descriptorData = global::System.Convert.FromBase64String(
           string.Concat(
             "ChVEYXRhQnJlYWNoVHlwZXMucHJvdG8SFUlwYy5Qcm90b3MuRGF0YUJyZWFj",
-            "aCpPCgxNb25pdG9yU3RhdGUSEAoMVU5TVUJTQ1JJQkVEEAASDgoKVU5WRVJJ",
-            "RklFRBABEg4KClNVQlNDUklCRUQQAhINCglUSFJPVFRMRUQQA2IGcHJvdG8z"));
+            "aCpTCgxNb25pdG9yU3RhdGUSEAoMVU5TVUJTQ1JJQkVEEAASDgoKVU5WRVJJ",
+            "RklFRBABEg4KClNVQlNDUklCRUQQAhINCglUSFJPVFRMRUQQARoCEAFiBnBy",
+            "b3RvMw=="));
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
           new pbr::FileDescriptor[] { },
           new pbr::GeneratedClrTypeInfo(new[] {typeof(global::Ipc.Protos.DataBreach.MonitorState), }, null, null));

@@ -24,7 +24,7 @@ namespace Ipc.Protos.DataBreach {
     ///User has subscribed and confirmed their email
     /// </summary>
     [pbr::OriginalName("SUBSCRIBED")] Subscribed = 2,
-    [pbr::OriginalName("THROTTLED")] Throttled = 3,
+    [pbr::OriginalName("THROTTLED", PreferredAlias = false)] Throttled = 1,
   }
 
   #endregion

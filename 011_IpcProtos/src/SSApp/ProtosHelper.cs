@@ -47,8 +47,8 @@ namespace Ipc.Protos.SSApp
         CreatingSystemRestorePoint = 15,
         [OriginalName("REBOOT_NEEDED_FIRST")]
         RebootNeededFirst = 16,
-        [OriginalName("UPDATED_COMPLETE")]
-        UpdatedComplete = 17,
+        [OriginalName("UPDATED_COMPLETE", PreferredAlias = false)]
+        UpdatedComplete = 12,
         [OriginalName("UPDATES_FOUND")]
         UpdatesFound = 18,
     }
@@ -274,8 +274,8 @@ namespace Ipc.Protos.SSApp
         SecurityAudit = 12,
         [OriginalName("SPEEDUP", PreferredAlias = false)]
         Speedup = 13,
-        [OriginalName("ERROR_SERVICE_EMAIL_SCAN_REMINDER")]
-        ErrorServiceEmailScanReminder = 48,
+        [OriginalName("ERROR_SERVICE_EMAIL_SCAN_REMINDER", PreferredAlias = false)]
+        ErrorServiceEmailScanReminder = 14,
     }
 
     public enum UITheme
@@ -286,8 +286,8 @@ namespace Ipc.Protos.SSApp
         Dark = 1,
         [OriginalName("AUTOMATIC")]
         Automatic = 2,
-        [OriginalName("THEME_UNKNOWN")]
-        ThemeUnknown = 3,
+        [OriginalName("THEME_UNKNOWN", PreferredAlias = false)]
+        ThemeUnknown = 2,
     }
 
     /// <summary>
@@ -446,12 +446,12 @@ namespace Ipc.Protos.Vpn
         [OriginalName("OPEN_VPN")]
         OpenVpn,
         [OriginalName("RECOMMENDED")]
-        Recommended = 4,
+        Recommended = 7,
         [OriginalName("SGX")]
         Sgx = 5,
         [OriginalName("STEALTH")]
         Stealth = 6,
-        [OriginalName("VPN_CONNECTION_TYPE_UNKNOWN")]
+        [OriginalName("VPN_CONNECTION_TYPE_UNKNOWN", PreferredAlias = false)]
         Unknown = 7,
     }
 

@@ -24,14 +24,15 @@ namespace Ipc.Protos.Vpn {
     static VpnTypesReflection() {
       byte[] descriptorData = global::System.Convert.FromBase64String(
           string.Concat(
-            "Cg5WcG5UeXBlcy5wcm90bxIOSXBjLlByb3Rvcy5WcG4qjgEKEVZwbkNvbm5l",
+            "Cg5WcG5UeXBlcy5wcm90bxIOSXBjLlByb3Rvcy5WcG4qkgEKEVZwbkNvbm5l",
             "Y3Rpb25UeXBlEg0KCVdJUkVHVUFSRBAAEgkKBUhZRFJBEAESCQoFSVBTRUMQ",
-            "AhIMCghPUEVOX1ZQThADEg8KC1JFQ09NTUVOREVEEAQSBwoDU0dYEAUSCwoH",
-            "U1RFQUxUSBAGEh8KG1ZQTl9DT05ORUNUSU9OX1RZUEVfVU5LTk9XThAHKm4K",
-            "F1Zwbkluc3RhbGxQcm9ncmVzc1N0YXRlEgsKB1VOS05PV04QABIPCgtET1dO",
-            "TE9BRElORxABEg4KCkVYVFJBQ1RJTkcQAhIQCgxJTklUSUFMSVNJTkcQAxII",
-            "CgRET05FEAQSCQoFRVJST1IQBSo7ChZUcmFuc3BvcnRMYXllclByb3RvY29s",
-            "EgsKB0RlZmF1bHQQABIJCgVVX0RfUBABEgkKBVRfQ19QEAJiBnByb3RvMw=="));
+            "AhIMCghPUEVOX1ZQThADEg8KC1JFQ09NTUVOREVEEAcSBwoDU0dYEAUSCwoH",
+            "U1RFQUxUSBAGEh8KG1ZQTl9DT05ORUNUSU9OX1RZUEVfVU5LTk9XThAHGgIQ",
+            "ASpuChdWcG5JbnN0YWxsUHJvZ3Jlc3NTdGF0ZRILCgdVTktOT1dOEAASDwoL",
+            "RE9XTkxPQURJTkcQARIOCgpFWFRSQUNUSU5HEAISEAoMSU5JVElBTElTSU5H",
+            "EAMSCAoERE9ORRAEEgkKBUVSUk9SEAUqOwoWVHJhbnNwb3J0TGF5ZXJQcm90",
+            "b2NvbBILCgdEZWZhdWx0EAASCQoFVV9EX1AQARIJCgVUX0NfUBACYgZwcm90",
+            "bzM="));
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
           new pbr::FileDescriptor[] { },
           new pbr::GeneratedClrTypeInfo(new[] {typeof(global::Ipc.Protos.Vpn.VpnConnectionType), typeof(global::Ipc.Protos.Vpn.VpnInstallProgressState), typeof(global::Ipc.Protos.Vpn.TransportLayerProtocol), }, null, null));

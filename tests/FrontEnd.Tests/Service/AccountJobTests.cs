@@ -6,6 +6,7 @@ using Brand;
 using DorveNia.Api;
 using DorveNia.Api.Requests;
 using FrontEnd.Tests.StandIns;
+using Ipc.Protos.DataBreach;
 using Ipc.Protos.SSApp;
 using Utilizr.Crypto;
 using Utilizr.Extensions;
@@ -45,6 +46,15 @@ namespace FrontEnd.Tests.Service
             return account;
         }
 
+        private async Task<ServiceHost> SignedInHost()
+        {
+            var account = await SignUp();
+            var host = await ServiceHost.StartAsync(_apiUrl);
+            // The service's client as after a sign-in to this account.
+            (host.AppState.APIClient.EmailAddress, host.AppState.APIClient.Token, host.AppState.APIClient.HardwareId) = (account.EmailAddress, account.Token, account.HardwareId);
+            return host;
+        }
+
         private static LoginRequest Login(string email, string password) => new LoginRequest
         {
             Email = email,
@@ -72,10 +82,7 @@ namespace FrontEnd.Tests.Service
         [Fact]
         public async Task AddonPurchaseIsRefusedAndNoOrderIsRecorded()
         {
-            var account = await SignUp();
-            await using var host = await ServiceHost.StartAsync(_apiUrl);
-            // The service's client as after a sign-in to this account.
-            (host.AppState.APIClient.EmailAddress, host.AppState.APIClient.Token, host.AppState.APIClient.HardwareId) = (account.EmailAddress, account.Token, account.HardwareId);
+            await using var host = await SignedInHost();
             var client = new SSApp.SSAppClient(host.Channel);
 
             // The store stand-in answers unpaid: no purchase token is handed out.
@@ -83,6 +90,18 @@ namespace FrontEnd.Tests.Service
 
             Assert.Contains("purchase token", ex.Status.Detail);
             Assert.False(host.AppState.UIState.AddonOrderPlacedTimestampsUtc.ContainsKey(PlanCodes.VpnSafeBrowsing));
+        }
+
+        [Fact]
+        public async Task UnverifiedBreachMonitorReadsAsThrottledAndUnsubscribes()
+        {
+            await using var host = await SignedInHost();
+            var client = new DataBreach.DataBreachClient(host.Channel);
+
+            // The app shows Throttled as monitored and unsubscribes it on a tap.
+            Assert.Equal(MonitorState.Throttled, (await client.SubscribeEmailAsync(new SubscribeEmailRequest { Email = "other@example.test" })).State);
+            Assert.Equal(MonitorState.Unsubscribed, (await client.UnsubscribeEmailAsync(new UnsubscribeEmailRequest { Email = "other@example.test" })).State);
+            Assert.Empty(host.AppState.Account.GetBreachSubscribedEmails());
         }
     }
 }

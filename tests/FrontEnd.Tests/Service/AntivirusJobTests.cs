@@ -56,7 +56,15 @@ namespace FrontEnd.Tests.Service
             await AvClientBehindLicenceCheck.StopEngine(_root, _engine, _client);
         }
 
-        private async Task<(string Clean, string Infected, OnDemandScanProgressUpdate Final, List<OnDemandScanProgressUpdate> Updates)> ScanFolderWithEicar(string name)
+        private static OnDemandScanRequest CustomScan(string folder)
+        {
+            var request = new OnDemandScanRequest { ScannerId = Guid.NewGuid().ToString(), ScanType = OnDemandScanType.CustomUi, ExtraOptions = CustomScanDetails.NewDefault() };
+            request.ExtraOptions.DetectionAction = VirusDetectedAction.Quarantine;
+            request.ExtraOptions.Folders.Add(folder);
+            return request;
+        }
+
+        private async Task<(string Clean, string Infected, OnDemandScanProgressUpdate Final, List<OnDemandScanProgressUpdate> Updates, List<StartOnDemandScanResponse> Started)> ScanFolderWithEicar(string name)
         {
             var folder = Path.Combine(_root, name);
             Directory.CreateDirectory(folder);
@@ -65,9 +73,7 @@ namespace FrontEnd.Tests.Service
             File.WriteAllText(clean, "nothing to see here");
             File.WriteAllText(infected, Eicar, Encoding.ASCII);
             var client = new Ipc.Protos.Antivirus.Antivirus.AntivirusClient(_host.Channel);
-            var request = new OnDemandScanRequest { ScannerId = Guid.NewGuid().ToString(), ScanType = OnDemandScanType.CustomUi, ExtraOptions = CustomScanDetails.NewDefault() };
-            request.ExtraOptions.DetectionAction = VirusDetectedAction.Quarantine;
-            request.ExtraOptions.Folders.Add(folder);
+            var request = CustomScan(folder);
 
             var started = await ReadAll(client.StartOnDemandScan(request).ResponseStream);
             Assert.Equal(ScanStartingState.ScannerStarted, started.Last().State);
@@ -82,7 +88,7 @@ namespace FrontEnd.Tests.Service
                 final = updates.LastOrDefault(u => u.Results?.ScanStatus == OnDemandScanStatus.Finished);
                 cts.Token.ThrowIfCancellationRequested();
             }
-            return (clean, infected, final, updates);
+            return (clean, infected, final, updates, started);
         }
 
         private async Task<List<QuarantinedItem>> Quarantined()
@@ -115,6 +121,21 @@ namespace FrontEnd.Tests.Service
             // A restored file is allowed from then on.
             Assert.Contains(_host.AppState.UserPreferences.AllowedItems, a => a.Name == scan.Infected && a.Type == AllowedItemType.File);
             Assert.DoesNotContain(await Quarantined(), q => q.OriginalLocation == scan.Infected);
+        }
+
+        [Fact]
+        public async Task ScanStartReadsAsTheAppNamesItsStates()
+        {
+            // The app's DoOnDemandScan logs Started (the keep-alive while the scan is set up),
+            // follows the progress stream on Continued and ends on Failed.
+            var scan = await ScanFolderWithEicar("app");
+            Assert.All(scan.Started.SkipLast(1), s => Assert.Equal(ScanStartingState.Started, s.State));
+            Assert.Equal(ScanStartingState.Continued, scan.Started.Last().State);
+            Assert.Equal(scan.Infected, Assert.Single(scan.Final.Results.Detections).FilePath);
+
+            var client = new Ipc.Protos.Antivirus.Antivirus.AntivirusClient(_host.Channel);
+            var missing = await ReadAll(client.StartOnDemandScan(CustomScan(Path.Combine(_root, "missing"))).ResponseStream);
+            Assert.Equal(ScanStartingState.Failed, missing.Last().State);
         }
 
         [Fact]

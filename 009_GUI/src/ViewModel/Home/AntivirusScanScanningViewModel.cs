@@ -509,13 +509,13 @@ public class AntivirusScanScanningViewModel : ParentViewModel
                     // Only Continued hands over to the progress stream. Started is just logged,
                     // Failed ends the loop and leaves the Error result, and other states are
                     // skipped.
-                    if (scanUpdate.State == ScanStartingState.ScannerErrorNotStarted)
+                    if (scanUpdate.State == ScanStartingState.Failed)
                     {
                         Log.Error(logCat, ami.loc.guib.AntivirusScanScanningViewModel.aIA());
                         break;
                     }
 
-                    if (scanUpdate.State == ScanStartingState.ScannerStarted)
+                    if (scanUpdate.State == ScanStartingState.Started)
                     {
                         Log.Debug(logCat, $"{ami.loc.guib.AntivirusScanScanningViewModel.aIa()}{scanRequest.ScannerId}");
                         continue;

@@ -132,7 +132,7 @@ namespace GUI.ViewModel.Settings
 
             // Builds one entry for each enum value; types other than OpenVpn and Hydra get null
             // for both the transport and its options.
-            Protocols = Enum.GetValues<VpnConnectionType>().Select(protocol => new VpnConnectionProtocol(protocol, protocol == ServiceState.UserPreferences.Vpn.VpnConnectionProtocol, protocol switch
+            Protocols = Enum.GetValues<VpnConnectionType>().Distinct().Select(protocol => new VpnConnectionProtocol(protocol, protocol == ServiceState.UserPreferences.Vpn.VpnConnectionProtocol, protocol switch
             {
                 VpnConnectionType.OpenVpn => ServiceState.UserPreferences.Vpn.OpenVpnProtocol,
                 VpnConnectionType.Hydra => ServiceState.UserPreferences.Vpn.HydraProtocol,
