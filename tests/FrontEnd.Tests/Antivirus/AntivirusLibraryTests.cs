@@ -10,7 +10,6 @@ using Ipc.Protos.Antivirus;
 using Ipc.Protos.SSApp;
 using MibeRex;
 using MibeRex.Common;
-using Utilizr.Info;
 using FrontEnd.Tests.AvEngine;
 using Xunit;
 using AvLibrary = global::AntivirusLibrary.Antivirus;
@@ -39,10 +38,6 @@ namespace FrontEnd.Tests.Antivirus
             // so the client is put behind it as the engine's own tests do.
             (_engine, _client) = await AvClientBehindLicenceCheck.StartEngine(_root, Directory.CreateDirectory(Path.Combine(_root, "watched")).FullName);
 
-            // 001 treats the engine as installed when its folder beside the app holds files.
-            var engineDir = Path.Combine(AppInfo.AppDirectory, "SecurityService");
-            Directory.CreateDirectory(engineDir);
-            File.WriteAllText(Path.Combine(engineDir, "engine.installed"), "");
             Assert.True(await _engine.Engine.Events.WaitForSubscriberAsync(Timeout), "the client never subscribed to the event stream");
 
             _antivirus = AvClientBehindLicenceCheck.Antivirus(_client, Preferences());

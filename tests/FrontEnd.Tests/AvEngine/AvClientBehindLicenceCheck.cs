@@ -9,6 +9,7 @@ using Ipc.Protos.SSApp;
 using MibeRex;
 using MibeRex.Common;
 using Microsoft.Extensions.Logging.Abstractions;
+using Utilizr.Info;
 using AvLibrary = global::AntivirusLibrary.Antivirus;
 using EngineHost = global::AvEngine.EngineHost;
 
@@ -57,10 +58,14 @@ namespace FrontEnd.Tests.AvEngine
 
         /// <summary>
         /// 001's Antivirus with <paramref name="preferences"/>, handed <paramref name="client"/>: it
-        /// would start its own (behind the licence check, on the engine's fixed socket path).
+        /// would start its own (behind the licence check, on the engine's fixed socket path). 001
+        /// treats the engine as installed when its folder beside the app holds files, so one is put there.
         /// </summary>
         public static AvLibrary Antivirus(AVClient client, UserPreferences preferences)
         {
+            var engineDir = Path.Combine(AppInfo.AppDirectory, "SecurityService");
+            Directory.CreateDirectory(engineDir);
+            File.WriteAllText(Path.Combine(engineDir, "engine.installed"), "");
             var antivirus = new AvLibrary(null, preferences,
                 () => new AntivirusLibrary.Realtime.RealtimePermissionsInfo(true, DateTime.UtcNow.AddDays(30)),
                 () => new AntivirusLibrary.WebShield.WebShieldPermissionsInfo(true, true, "account"),
