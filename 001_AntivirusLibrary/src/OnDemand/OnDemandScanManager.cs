@@ -248,15 +248,18 @@ public class OnDemandScanManager
                     scanner.StartingState += startingStateDelegate;
                     scanner.Detection += OnScannerDetection;
                     scanner.UnexpectedDisconnect += OnScannerUnexpectedDisconnect;
-                    scanner.Start();
+                    // A scanner stopped while it waited for definition updates is not started.
+                    bool stoppedBeforeStart = scanner.Cancelled;
+                    if (!stoppedBeforeStart)
+                        scanner.Start();
 
                     try
                     {
-                        // Covers a scanner whose Start returned with it already cancelled and
-                        // already recorded as finished: completion is raised here directly,
+                        // Covers a scanner stopped before Start: its completion went out before any
+                        // handler was attached, so it is raised here directly,
                         // because no Complete event is waited for and waiting on the event would
                         // block forever.
-                        if (_finishedScanners.ContainsKey(scanner.ScannerId) && scanner.Cancelled)
+                        if (stoppedBeforeStart)
                         {
                             await OnScannerComplete(request.ScannerId, request, scanner.Results);
 
