@@ -431,6 +431,7 @@ namespace AntivirusLibrary.OnDemand
             {
                 Log.Info(_logCat, $"{ScannerId}.Stop()");
                 Cancelled = true;
+                _pausedWaitHandle.Set();
                 FinishedUtc = DateTime.UtcNow;
                 _scanner.StopScan();
             }
