@@ -466,6 +466,7 @@ namespace AntivirusLibrary
 
         public static void Repair(bool isDueToAppUpdate = false)
         {
+            bool repairStarted = false;
             try
             {
                 Log.Info(LOG_CAT, $"QualeRaHelper: RepairAvEngine {nameof(isDueToAppUpdate)}={isDueToAppUpdate}");
@@ -480,6 +481,7 @@ namespace AntivirusLibrary
 
                     Log.Info(LOG_CAT, "QualeRaHelper: RepairAvEngine repair starting ");
                     _repairAvEngineWaitHandle.Reset();
+                    repairStarted = true;
                 }
 
                 DownloadAndInstall(
@@ -513,8 +515,11 @@ namespace AntivirusLibrary
             }
             finally
             {
-                Log.Info(LOG_CAT, "QualeRaHelper: RepairAvEngine repair done signal ");
-                _repairAvEngineWaitHandle.Set();
+                if (repairStarted)
+                {
+                    Log.Info(LOG_CAT, "QualeRaHelper: RepairAvEngine repair done signal ");
+                    _repairAvEngineWaitHandle.Set();
+                }
             }
         }
 
