@@ -121,7 +121,7 @@ namespace AntivirusLibrary.Quarantine.LegacyV5
 
             try
             {
-                DoRestore(originalLocation);
+                DoRestore(originalLocation = PathHelper.DistinctlyNumberedFileName(originalLocation));
             }
             catch (Exception ex)
             {
@@ -129,6 +129,7 @@ namespace AntivirusLibrary.Quarantine.LegacyV5
                     throw;
 
                 originalLocation = GetFailoverRestoreLocation(userDesktop, OriginalPath, restoreFailoverFolder);
+                originalLocation = PathHelper.DistinctlyNumberedFileName(originalLocation);
                 Log.Exception(_logCat, ex, $"Unable to restore to the original location. Trying to restore to {originalLocation}.");
 
                 DoRestore(originalLocation);
