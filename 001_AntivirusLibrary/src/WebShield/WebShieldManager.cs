@@ -33,6 +33,7 @@ public class WebShieldManager : IWebShieldManager, IVerboseLogging, IDisposable
     private bool _startupDone;
     private bool? _enabledStateForInit;
     private bool? _enabledCloudScanStateForInit;
+    private AdvancedPreferences? _advancedPreferences;
 
     private Dictionary<string, long> _blockedAnalyticsTotals;
     private static readonly object ANALYTICS_LOCK = new object();
@@ -90,6 +91,7 @@ public class WebShieldManager : IWebShieldManager, IVerboseLogging, IDisposable
         this._antivirus = antivirus;
         _blockedHtmlInjectHandlePages = new Dictionary<BlockPageType, SafeFileHandle>();
         _checkWebShieldPermissionsDelegate = checkWebShieldPermissionsDelegate;
+        _advancedPreferences = userPreferences?.Advanced;
 
         try
         {
@@ -349,7 +351,7 @@ public class WebShieldManager : IWebShieldManager, IVerboseLogging, IDisposable
         try
         {
             var perms = _checkWebShieldPermissionsDelegate.Invoke();
-            SetCloudScanMode(perms.CanEnable, waitForUpdateToFinish, false);
+            SetCloudScanMode(perms.CanEnable && (_advancedPreferences?.EnableCloudScanningWebShield ?? true), waitForUpdateToFinish, false);
 
             if (perms.CanEnable)
             {
@@ -370,6 +372,7 @@ public class WebShieldManager : IWebShieldManager, IVerboseLogging, IDisposable
 
     public void UpdateAdvancedSettings(AdvancedPreferences preferences, bool forStartup)
     {
+        _advancedPreferences = preferences;
         if (forStartup)
         {
             return;
