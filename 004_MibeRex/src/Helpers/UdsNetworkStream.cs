@@ -107,6 +107,9 @@ namespace MibeRex.Helpers
 
                 if (available == 0)
                 {
+                    // An empty queue can also mean the peer has closed, which reads as end of stream.
+                    if (PeerClosed())
+                        return 0;
                     // If cancellation happens during the delay, TaskCanceledException propagates
                     // out of ReadAsync.
                     await Task.Delay(50, cancellationToken).ConfigureAwait(false);
@@ -273,6 +276,25 @@ namespace MibeRex.Helpers
             }
         }
 
+        // A non-blocking one-byte peek returns 0 only after the peer has shut down its side.
+        private bool PeerClosed()
+        {
+            IntPtr s = _socketHandle.DangerousGetHandle();
+            int mode = 1;
+            if (NetNativeMethods.ioctlsocket(s, NetNativeMethods.FIONBIO, ref mode) == NetNativeMethods.SOCKET_ERROR)
+                return false;
+            try
+            {
+                byte[] probe = new byte[1];
+                return NetNativeMethods.recv(s, probe, 1, NetNativeMethods.MSG_PEEK) == 0;
+            }
+            finally
+            {
+                mode = 0;
+                NetNativeMethods.ioctlsocket(s, NetNativeMethods.FIONBIO, ref mode);
+            }
+        }
+
         private static void ValidateBuffer(byte[] buffer, int offset, int count)
         {
             if (buffer == null)
@@ -320,6 +342,7 @@ namespace MibeRex.Helpers
         internal const int WSA_FLAG_OVERLAPPED = 0x00000001;
         internal const uint FIONREAD = 0x4004667F;
         internal const int MSG_DONTWAIT = 0x40;
+        internal const int MSG_PEEK = 0x2;
         /// <summary>
         /// Winsock returns this when an operation on a non-blocking socket cannot complete
         /// immediately.
