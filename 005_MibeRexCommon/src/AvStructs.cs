@@ -164,7 +164,7 @@ namespace MibeRex.Common
                 // Equals treats them as different.
                 if (ExcludedArchiveTypes != null)
                 {
-                    foreach (var x in ExcludedArchiveTypes)
+                    foreach (var x in ExcludedArchiveTypes.OrderBy(t => t))
                     {
                         hashCode = hashCode * 31 + x.GetHashCode();
                     }
