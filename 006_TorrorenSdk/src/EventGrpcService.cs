@@ -83,7 +83,7 @@ namespace Torroren.Sdk {
     {
       // Registers the same single method as the overload above, through a binder that the host
       // supplies.
-      serviceBinder.AddMethod(__Method_SubscribeEvents, serviceImpl.SubscribeEvents);
+      serviceBinder.AddMethod(__Method_SubscribeEvents, serviceImpl == null ? null : new grpc::ServerStreamingServerMethod<global::Google.Protobuf.WellKnownTypes.Empty, global::Torroren.Sdk.Event>(serviceImpl.SubscribeEvents));
     }
   }
 }
