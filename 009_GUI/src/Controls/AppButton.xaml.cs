@@ -531,7 +531,7 @@ namespace GUI.Controls
         public static readonly DependencyProperty NarratorAutoSetProperty =
             DependencyProperty.Register(
                 nameof(NarratorAutoSet),
-                typeof(bool),
+                typeof(bool?),
                 typeof(AppButton),
                 new PropertyMetadata(true));
 
