@@ -149,7 +149,7 @@ public partial class AppProgressBar : UserControl, IDisposable
         _animationNeeded = false;
         try
         {
-            _indeterminateStoryboard?.Stop();
+            _indeterminateStoryboard?.Stop(LayoutRoot);
             _indeterminateStoryboard = null;
         }
         catch (Exception e)
