@@ -195,9 +195,10 @@ namespace GUI.Controls
             {
                 if (d is AppTextBox appTextBox)
                 {
-                    // The PasswordBox is cleared directly. Setting Password to null below goes
+                    // The PasswordBox and SecureTextBlock are cleared directly. Setting Password to null below goes
                     // through OnPasswordChanged, which ignores null values.
                     appTextBox.PasswordBox?.Clear();
+                    appTextBox.SecureTextBlock?.UpdateText(null);
                     appTextBox.SetCurrentValue(ClearPasswordNowProperty, false);
                     appTextBox.SetCurrentValue(PasswordProperty, null);
                     // SetCurrentValue skips the CLR setters, so the watermark and reveal toggle
@@ -760,7 +761,9 @@ namespace GUI.Controls
             {
                 if (IsPassword)
                 {
+                    PasswordBox?.Clear();
                     UpdatePassword(null);
+                    SetShowWatermark(Text, null);
                 }
                 else
                 {
