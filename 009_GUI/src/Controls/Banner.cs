@@ -228,6 +228,8 @@ namespace GUI.Controls
                 banner.IconStartListenForThemeChange();
             else
                 banner.IconStopListenForThemeChange();
+
+            banner.UpdateIcon(banner.Icon);
         }
 
         public bool IconListenForThemeChange
