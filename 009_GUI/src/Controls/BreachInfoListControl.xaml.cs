@@ -30,7 +30,7 @@ namespace GUI.Controls
         public static readonly DependencyProperty ResetScrollViewerToTopProperty =
             DependencyProperty.Register(nameof(ResetScrollViewerToTop), typeof(bool), typeof(BreachInfoListControl), new PropertyMetadata(false));
         public static readonly DependencyProperty ItemsProperty =
-            DependencyProperty.Register(nameof(Items), typeof(ListCollectionView), typeof(BreachInfoListControl), new PropertyMetadata(null));
+            DependencyProperty.Register(nameof(Items), typeof(List<ListCollectionView>), typeof(BreachInfoListControl), new PropertyMetadata(null));
         public static readonly DependencyProperty ShowingPreviousBreachesProperty =
             DependencyProperty.Register(nameof(ShowingPreviousBreaches), typeof(bool), typeof(BreachInfoListControl), new PropertyMetadata(false));
         /// <summary>
