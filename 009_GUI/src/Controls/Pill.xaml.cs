@@ -226,7 +226,7 @@ namespace GUI.Controls
 
             if (pill != null)
             {
-                pill.OnPropertyChanged("IconLeftName");
+                pill.OnPropertyChanged("IconLeftName", nameof(FeatureTypeText));
             }
         }
         public PillType FeatureType
@@ -271,7 +271,7 @@ namespace GUI.Controls
             }
         }
         public static readonly DependencyProperty CustomTextProperty = DependencyProperty.Register(nameof(CustomText), typeof(ITranslatable), typeof(Pill),
-            new PropertyMetadata((PropertyChangedCallback)null));
+            new PropertyMetadata(null, (d, e) => (d as Pill)?.OnPropertyChanged(nameof(FeatureTypeText))));
         public ITranslatable CustomText
         {
             get { return (ITranslatable)GetValue(CustomTextProperty); }
