@@ -1,12 +1,19 @@
 using System;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
 namespace GUI.Controls
 {
-    public partial class ProgressCircle : UserControl
+    public partial class ProgressCircle : UserControl, INotifyPropertyChanged
     {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        void OnPropertyChanged (string propertyName) {
+            PropertyChanged?.Invoke (this, new PropertyChangedEventArgs (propertyName));
+            }
+
         //routed events
         public event RoutedEventHandler AnimationStart {
             add { AddHandler (AnimationStartEvent, value); }
@@ -184,7 +191,7 @@ namespace GUI.Controls
         /// </summary>
         void CalculateIndeterminateGradientPathData (double newDiameter) {
             double newRadius = newDiameter / 2;
-            IndeterminateGradientPathData = Geometry.Parse($"M 0,{newRadius} A {newRadius},{newRadius} 0 0 1 {newDiameter},{newRadius} A {newRadius},{newRadius} 0 0 1 0,{newRadius}");
+            IndeterminateGradientPathData = Geometry.Parse(FormattableString.Invariant($"M 0,{newRadius} A {newRadius},{newRadius} 0 0 1 {newDiameter},{newRadius} A {newRadius},{newRadius} 0 0 1 0,{newRadius}"));
             }
         }
     }
