@@ -232,10 +232,25 @@ namespace GUI.Controls
             // these properties resolve, while the inner XAML binds to this control.
             this.LayoutRoot.DataContext = this;
             // Subscribes through a property descriptor because IsPressed has no change event; the
-            // descriptor holds a reference to this control's handler for as long as CustomButton
-            // lives, and nothing here removes it.
+            // descriptor holds a reference to this control's handler until it is removed on
+            // Unloaded, and it is added again on Loaded.
             DependencyPropertyDescriptor.FromProperty(ButtonBase.IsPressedProperty, typeof(System.Windows.Controls.Button))
                 .AddValueChanged(this.CustomButton, this.IsPressedChanged);
+            this.Loaded += this.OnPulseButtonLoaded;
+            this.Unloaded += this.OnPulseButtonUnloaded;
+        }
+
+        private void OnPulseButtonLoaded(object sender, RoutedEventArgs e)
+        {
+            var descriptor = DependencyPropertyDescriptor.FromProperty(ButtonBase.IsPressedProperty, typeof(System.Windows.Controls.Button));
+            descriptor.RemoveValueChanged(this.CustomButton, this.IsPressedChanged);
+            descriptor.AddValueChanged(this.CustomButton, this.IsPressedChanged);
+        }
+
+        private void OnPulseButtonUnloaded(object sender, RoutedEventArgs e)
+        {
+            DependencyPropertyDescriptor.FromProperty(ButtonBase.IsPressedProperty, typeof(System.Windows.Controls.Button))
+                .RemoveValueChanged(this.CustomButton, this.IsPressedChanged);
         }
 
         private void IsPressedChanged(object sender, EventArgs e)
