@@ -1,4 +1,5 @@
 #nullable enable
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -62,15 +63,23 @@ namespace GUI.Controls
             
             LayoutRoot.DataContext = this;
             
-            // The handler keeps this control reachable from L for as long as L lives, because it
-            // is never unsubscribed.
-            L.LocaleChanged += (s, e) =>
+            // The handler is attached while the control is loaded and detached when it is
+            // unloaded, so L does not keep this control reachable after it leaves the tree.
+            Loaded += (s, e) =>
             {
-                OnPropertyChanged(nameof(Title));
-                // Texts are only re-read from the current locale here. The list itself is not
-                // rebuilt, so the order and count of items stay the same.
-                Items?.ForEach(p => p.InvalidateLocale());
+                L.LocaleChanged -= OnLocaleChanged;
+                L.LocaleChanged += OnLocaleChanged;
+                OnLocaleChanged(this, EventArgs.Empty);
             };
+            Unloaded += (s, e) => L.LocaleChanged -= OnLocaleChanged;
+        }
+
+        private void OnLocaleChanged(object? s, EventArgs e)
+        {
+            OnPropertyChanged(nameof(Title));
+            // Texts are only re-read from the current locale here. The list itself is not
+            // rebuilt, so the order and count of items stay the same.
+            Items?.ForEach(p => p.InvalidateLocale());
         }
 
         private void CalculateItems()
