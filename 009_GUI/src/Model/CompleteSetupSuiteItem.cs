@@ -157,7 +157,7 @@ namespace GUI.Model
                 SuiteProduct.CleanerWinApp        => L._I(".Product.Cleaner.Names.CasualContracted"),
                 SuiteProduct.DriveWinApp          => L._I(".Product.Drive.Names.CasualContracted"),
                 SuiteProduct.ScreenshotsApp       => L._I(".Product.Screenshot.Names.CasualContracted"),
-                SuiteProduct.VpnWinApp            => L._I(".Product.WebShield.Names.CasualContracted"),
+                SuiteProduct.VpnWinApp            => L._I(".Product.Vpn.Names.CasualContracted"),
                 SuiteProduct.AntivirusWinApp => L._I(".Product.Antivirus.Names.CasualContracted"),
                     
                 _ => string.Empty.WrapAsTranslatable(),
