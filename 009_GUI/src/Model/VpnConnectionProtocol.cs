@@ -95,8 +95,8 @@ namespace GUI.Model
         public List<TransportLayerProtocolWrapper>? SupportedProtocols { get; }
 
         /// <summary>
-        /// The drop-down depends on IsSelected, but changing IsSelected does not announce this
-        /// property, so a binding to it is not told to refresh.
+        /// The drop-down depends on IsSelected, so changing IsSelected also announces this
+        /// property, and a binding to it is told to refresh.
         /// </summary>
         public bool ShowProtocolDropDown => IsSelected && SupportedProtocols != null;
 
@@ -182,7 +182,7 @@ namespace GUI.Model
             {
                 return;
             }
-            OnPropertyChanged(nameof(IsSelected), nameof(TransportLayerProtocolText));
+            OnPropertyChanged(nameof(IsSelected), nameof(ShowProtocolDropDown));
         }
 
         /// <summary>
