@@ -115,6 +115,9 @@ public class HollowTextShape : Shape
     {
         get
         {
+            if (Typeface == null)
+                return Geometry.Empty;
+
             var text = GenerateForamattedText(Text);
             // The shape reports the bounds of the laid-out text as its geometry, so measuring
             // follows the text size.
