@@ -274,7 +274,9 @@ namespace GUI.Util
                 // The server may give its key in query form, such as "?t=". Trimming the leading
                 // '?' and trailing '=' leaves "t". When the server supplies no key, the built-in
                 // default key is used.
-                string tokenKey = sso?.QueryParam?.TrimStart('?')?.TrimEnd('=') ?? bol.SU();
+                string? tokenKey = sso?.QueryParam?.TrimStart('?')?.TrimEnd('=');
+                if (string.IsNullOrEmpty(tokenKey))
+                    tokenKey = bol.SU();
 
                 queryParams.Add((tokenKey, token));
             }
