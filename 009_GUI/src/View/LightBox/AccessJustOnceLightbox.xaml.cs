@@ -29,7 +29,7 @@ public partial class AccessJustOnceLightbox : UserControl, INotifyPropertyChange
     /// This is computed on every read, so a locale change rebuilds the sentence around the stored
     /// URL. The URL is the third format argument.
     /// </summary>
-    public ITranslatable Description1 => ami.Description1("not specified", "</span>", this._url , "<span class=\"bold\">", "</span>");
+    public ITranslatable Description1 => ami.Description1("<span class=\"bold\">", "</span>", this._url , "<span class=\"bold\">", "</span>");
     #endregion
     private readonly Action _confirmAction;
     private readonly Action _onDispose;
