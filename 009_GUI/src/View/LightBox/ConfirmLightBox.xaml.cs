@@ -85,10 +85,13 @@ public partial class ConfirmLightBox : UserControl, INotifyPropertyChanged
 
         // Only the title, cancel text, left icon and message are re-announced on a locale change;
         // the other texts keep their first values.
-        L.LocaleChanged += delegate
-        {
-            OnPropertyChanged(nameof(Title), nameof(CancelButtonText), nameof(ConfirmButtonLeftIcon), nameof(Message));
-        };
+        Loaded += (s, e) => { L.LocaleChanged -= OnLocaleChanged; L.LocaleChanged += OnLocaleChanged; };
+        Unloaded += (s, e) => L.LocaleChanged -= OnLocaleChanged;
+    }
+
+    private void OnLocaleChanged(object sender, EventArgs e)
+    {
+        OnPropertyChanged(nameof(Title), nameof(CancelButtonText), nameof(ConfirmButtonLeftIcon), nameof(Message));
     }
 
     /// <summary>
