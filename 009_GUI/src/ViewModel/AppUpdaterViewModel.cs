@@ -102,13 +102,13 @@ public class AppUpdaterViewModel : ParentViewModel, IDisposable
             var errorIcon = X.ag();
             var checkmarkIcon = X.aG();
             // State 12 shows the checkmark, the error and cancelled states (13, 14, 16) show the
-            // default icon, and every other state, including in-progress ones, falls to the error
+            // error icon, and every other state, including in-progress ones, falls to the default
             // icon.
             var iconToShow = UiState switch
             {
                 (Ipc.Protos.SSApp.UpdateProgressStatus)12 => checkmarkIcon,
-                (Ipc.Protos.SSApp.UpdateProgressStatus)13 or (Ipc.Protos.SSApp.UpdateProgressStatus)14 or (Ipc.Protos.SSApp.UpdateProgressStatus)16 => defaultIcon,
-                _ => errorIcon
+                (Ipc.Protos.SSApp.UpdateProgressStatus)13 or (Ipc.Protos.SSApp.UpdateProgressStatus)14 or (Ipc.Protos.SSApp.UpdateProgressStatus)16 => errorIcon,
+                _ => defaultIcon
             };
 
             return iconToShow;
