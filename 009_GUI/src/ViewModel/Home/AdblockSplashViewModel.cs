@@ -29,11 +29,11 @@ public class AdblockSplashViewModel : ParentViewModel
 
     public ITranslatable SmallHeader1Text { get; } = L._I("Immune to from annoying popups");
     /// <summary>
-    /// The {0} placeholder here is given no arguments, unlike Message1Text.
+    /// The {0} placeholder here is given the brand name, like Message1Text.
     /// </summary>
-    public ITranslatable SmallMessage1Text { get; } = L._I("{0} removes ads, site trackers, and social button trackers while you browse - so web pages load faster and scrolling is smooth. That means you laugh at popup ads, not wait for them.");
+    public ITranslatable SmallMessage1Text { get; } = L._I("{0} removes ads, site trackers, and social button trackers while you browse - so web pages load faster and scrolling is smooth. That means you laugh at popup ads, not wait for them.", () => L.Args(Loadable<Brand.Config>.Instance.AdblockBrandDisplayName));
     public ITranslatable SmallHeader2Text { get; } = L._I("Seamlessly integrates with desktop applications");
-    public ITranslatable SmallMessage2Text { get; } = L._I("Looking around and videos on platforms such as YouTube will no longer be interrupted if you have {0} running in your browser.");
+    public ITranslatable SmallMessage2Text { get; } = L._I("Looking around and videos on platforms such as YouTube will no longer be interrupted if you have {0} running in your browser.", () => L.Args(Loadable<Brand.Config>.Instance.AdblockBrandDisplayName));
     public ITranslatable AlsoAvailableForText { get; } = L._I("Also available for:");
     
     public AdblockSplashViewModel(AdblockViewModel adblockViewModel)
