@@ -47,6 +47,7 @@ namespace GUI.ViewModel.Home
             {
                 if (Equals(_currentBreach, value))
                 {
+                    CurrentBreachIndex = value == null ? -1 : _sortedBreaches.IndexOf(value);
                     return;
                 }
 
