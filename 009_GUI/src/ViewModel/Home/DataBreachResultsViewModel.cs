@@ -241,9 +241,9 @@ namespace GUI.ViewModel.Home
                     });
                 }
 
-                // Max throws on an empty sequence. A non-zero LastScanTimestamp with no breaches
-                // at all would end up here.
-                var maxBreachTimestamp = breaches.Max(x => x.Timestamp);
+                // A non-zero LastScanTimestamp with no breaches at all ends up here, so an empty
+                // list falls back to a default timestamp and no "new" sub-header is made.
+                var maxBreachTimestamp = breaches.Select(x => x.Timestamp).DefaultIfEmpty().Max();
 
                 if (LastScanTimestamp <= maxBreachTimestamp)
                 {
