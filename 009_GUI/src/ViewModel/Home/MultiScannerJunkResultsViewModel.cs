@@ -487,7 +487,8 @@ public class MultiScannerJunkResultsViewModel : ParentViewModel, IMultiScannerAc
 
         // HeaderText and MessageText switch wording once _removalSummary is set, so they are
         // raised by hand here.
-        OnPropertyChanged(nameof(HeaderText), nameof(MessageText), nameof(UpsellBannerButtonText), nameof(ShowingReturnButton));
+        OnPropertyChanged(nameof(HeaderText), nameof(MessageText), nameof(UpsellBannerButtonText), nameof(ShowingReturnButton),
+            nameof(CompletedProgressText), nameof(CompletedProgressUpsellText));
 
         // While the upsell window shows, the next results are loaded behind it. NextCommand then
         // only closes the window and does not advance a second time.
