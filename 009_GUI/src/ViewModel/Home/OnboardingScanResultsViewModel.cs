@@ -318,14 +318,14 @@ namespace GUI.ViewModel.Home
             if (results.MalwareScan.HasMalwareOrPua)
             {
                 this.HeaderText = totalCleanupIssues > 0
-                    ? L._I("{0}2 threats{0} and {0}{1} issues{0} found", () => L.Args(SwishTextShape.DefaultSwitchCharacter))
+                    ? L._I("{0}{2} threats{0} and {0}{1} issues{0} found", () => L.Args(SwishTextShape.DefaultSwitchCharacter, totalCleanupIssues, results.MalwareScan.MalwareCount))
                     : L._I("{0}Threats Found{0}", () => L.Args(SwishTextShape.DefaultSwitchCharacter));
             }
             else if (totalCleanupIssues > 0)
             {
                 this.HeaderText = L._IP(
-                    "{0}No Threats, {1} Issues Found{2}",
-                    "{0}Threats Found, {1} Issues Found{2}",
+                    "{0}No Threats, {1} Issues Found{0}",
+                    "{0}No Threats, {1} Issues Found{0}",
                     () => totalCleanupIssues,
                     () => L.Args(SwishTextShape.DefaultSwitchCharacter, totalCleanupIssues)
                 );
@@ -339,7 +339,7 @@ namespace GUI.ViewModel.Home
                     "{0}{1} Threats, {1} Issues Found{0}",
                     "{0}{1} Threats, {1} Issue Found{0}",
                     () => none,
-                    () => L.Args(none)
+                    () => L.Args(SwishTextShape.DefaultSwitchCharacter, none)
                 );
             }
             
@@ -426,9 +426,9 @@ namespace GUI.ViewModel.Home
         private IMultiScannerResultsViewModel GetNextScanner(IMultiScannerActionableResultsViewModel lastResultsVm = null)
         {
             // An unfinished antivirus result always takes precedence. After that, the first
-            // actionable result that still has unremoved items is chosen, in ResultViewModels
-            // order. Null means every result is done, and DoNext then moves on to the
-            // recommendations.
+            // actionable result, other than lastResultsVm, that still has unremoved items is
+            // chosen, in ResultViewModels order. Null means every result is done, and DoNext then
+            // moves on to the recommendations.
             if (!this.AntivirusResultsViewModel.ActionCompleted)
             {
                 //Always show AV first if it's unfinished
@@ -437,7 +437,7 @@ namespace GUI.ViewModel.Home
 
             return ResultViewModels
                 .OfType<IMultiScannerActionableResultsViewModel>()
-                .Where(p => !p.HasFinishedRemovingOrNoResults)
+                .Where(p => !p.HasFinishedRemovingOrNoResults && p != lastResultsVm)
                 .FirstOrDefault();
         }
 
@@ -621,7 +621,7 @@ namespace GUI.ViewModel.Home
             ITranslatable lightboxMessage;
             if (_uiState == CurrentUiState.Recommendation)
             {
-                lightboxMessage = L._I("If you dismiss the recommendations, you'll always be able to find them by clicking the {0} menu and going to the {1} section.", () => L.Args(Environment.NewLine, Loadable<Config>.Instance.BrandDisplayName, Loadable<Config>.Instance.AdblockBrandDisplayName));
+                lightboxMessage = L._I("If you dismiss the recommendations, you'll always be able to find them by clicking the {0} menu and going to the {1} section.", () => L.Args(Loadable<Config>.Instance.BrandDisplayName, Loadable<Config>.Instance.AdblockBrandDisplayName));
             }
             else
             {
