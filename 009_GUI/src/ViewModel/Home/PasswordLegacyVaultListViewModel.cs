@@ -256,6 +256,7 @@ namespace GUI.ViewModel.Home
 			if (pwEntry == null) return;
 
 			// The username is placed on the clipboard as plain text.
+			if (pwEntry.PwdEntry.Username == null) return;
 			Clipboard.SetDataObject(pwEntry.PwdEntry.Username);
 		}
 
