@@ -186,7 +186,7 @@ namespace GUI.ViewModel.Home
                     return L._I("Webshield and Real-time is turned off.", () => L.Args(SwishTextShape.DefaultSwitchCharacter));
                 }
 
-                return L._I("Hugely reduced protection fromyy {0}", () => L.Args(SwishTextShape.DefaultSwitchCharacter));
+                return L._I("You're Protectedyy", () => L.Args(Brand.Config.Instance.BrandDisplayName));
             }
         }
 
