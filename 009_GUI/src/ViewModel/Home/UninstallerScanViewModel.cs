@@ -153,8 +153,8 @@ namespace GUI.ViewModel.Home
         }
 
         /// <summary>
-        /// Async void: callers cannot await it, and an exception thrown outside the inner try, such
-        /// as from the IPC invoke itself, is not caught here.
+        /// Async void: callers cannot await it; an exception from the IPC invoke itself is logged
+        /// and the summary is still shown.
         /// </summary>
         public async void Uninstall(List<AppScanProgressItem> items)
         {
@@ -196,6 +196,8 @@ namespace GUI.ViewModel.Home
             int uninstallCount = 0;
             int uninstallFailureCount = 0;
 
+            try
+            {
             await IpcClients.InvokeAsync<ApplicationUninstaller.ApplicationUninstallerClient>(async appUninstallClient => {
                 try
                 {
@@ -237,6 +239,11 @@ namespace GUI.ViewModel.Home
                     Log.Exception(LogCat, e, "Uninstall app task failed.");
                 }
             });
+            }
+            catch (Exception ex)
+            {
+                Log.Exception(LogCat, ex, "Uninstall failed (Service Unavailable)");
+            }
 
             // Called again after the inner Next, and also reached when the stream threw, so the
             // summary is shown either way.
