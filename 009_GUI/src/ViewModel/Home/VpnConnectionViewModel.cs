@@ -596,6 +596,7 @@ public class VpnConnectionViewModel : ParentViewModel
             // Prefers the server recorded when disconnect was asked, falling back to the one last
             // requested.
             var disconnectServer = _serverLocationWhenDisconnectRequested ?? _serverLocationWhenConnectRequested;
+            _serverLocationWhenDisconnectRequested = null;
             if (disconnectServer != null && VpnState == ConnectionState.Disconnected)
             {
                 // The kill switch tray option appears only for drops the user did not ask for
