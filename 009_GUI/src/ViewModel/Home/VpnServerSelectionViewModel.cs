@@ -207,6 +207,7 @@ namespace GUI.ViewModel.Home
             Locations.IsLiveSorting = false;
             Locations.SortDescriptions.Add(new System.ComponentModel.SortDescription(nameof(ServerLocationWrapperInstance.AscSortValue), System.ComponentModel.ListSortDirection.Ascending));
             Locations.Filter = (obj) => { return IsMatchOnSearchCriteria(obj, SearchTerm); };
+            OnPropertyChanged(nameof(ShowingLocations));
 
             // Position 0 is expected to be a header after sorting, so the cursor starts on the
             // first real row. This only happens when there is more than one item.
