@@ -226,7 +226,7 @@ namespace GUI.ViewModel.Inbox
                 else if (readDelta == null || (readDelta != null && NavigationBarButton.NotificationCount + readDelta.Value < 0))
                     NavigationBarButton.NotificationCount = _flyoutInboxMenuViewModel.FlyoutMenuItems
                         .OfType<INavigationBarFlyoutInboxMenuItemEntry>()
-                        .Where(p => !p.CountForBadge)
+                        .Where(p => p.CountForBadge)
                         .Count();
                 
                 else
