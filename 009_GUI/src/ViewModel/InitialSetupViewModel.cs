@@ -659,7 +659,7 @@ namespace GUI.ViewModel
 
             // Any of these conditions skips the almost-done page and goes straight to the home
             // view; the dev flag forces the page to show.
-            if ((ServiceState.IsLoggedIn && wasLoggedInPreviously || isSuccessfulTokenLogin || ServiceState.Account.IsPaid) && forceShowCompleteViewForDevOnly == false)
+            if ((ServiceState.IsLoggedIn && wasLoggedInPreviously || isSuccessfulTokenLogin || ServiceState.Account?.IsPaid == true) && forceShowCompleteViewForDevOnly == false)
             {
                 // A scan starts right away only for a free account that was not logged in before
                 // setup.
