@@ -91,10 +91,9 @@ public class ProgressViewModel : ParentViewModel
 
                 return this.OverallProgressBarCurrentItem.ScanProgress;
             }
-            // Searches only the segments after the current one and stops before the last, so the
-            // final segment is never used here. If nothing qualifies, the fallback below reports
-            // 0.
-            for (int i = this.OverallProgressBarCurrentIndex + 1; i < this.OverallProgressBarSegments.Count-1; i++)
+            // Searches only the segments after the current one, up to and including the last.
+            // If nothing qualifies, the fallback below reports 0.
+            for (int i = this.OverallProgressBarCurrentIndex + 1; i < this.OverallProgressBarSegments.Count; i++)
             {
                 if(this.OverallProgressBarSegments[i].CanUseProgressAsOverviewPercentage)
                     return this.OverallProgressBarSegments[i].ScanProgress;
