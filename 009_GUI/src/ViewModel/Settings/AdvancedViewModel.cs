@@ -1036,7 +1036,14 @@ namespace GUI.ViewModel.Settings
                     nameof(SelectedVirusDefinitionsUpdatePeriod),
                     nameof(LogFilesAdvancedToggleNarration),
                     nameof(SelectedReleaseChannel),
-                    nameof(ShowUiOnStartToggleNarration));
+                    nameof(ShowUiOnStartToggleNarration),
+                    nameof(ShowUiOnStart),
+                    nameof(FasterOnDemandScans),
+                    nameof(FasterOnDemandScansToggleNarration),
+                    nameof(EnableScanExternalDrives),
+                    nameof(IsAdvancedLoggingEnabled),
+                    nameof(VirusVaultRestoreFailoverLocation),
+                    nameof(CurrentFailoverLocation));
             });
         }
 
@@ -1341,10 +1348,11 @@ namespace GUI.ViewModel.Settings
 
                 if (saveSuccessful)
                 {
-                    // Only the realtime cloud flag is copied into the local preferences after a
-                    // successful save. The web-protection and on-demand flags stay as they were
-                    // until a UserPreferencesUpdated refresh replaces them.
-                    ServiceState.UserPreferences.Advanced.EnableCloudScanningRealtime = !IsCloudScanningEnabled;
+                    // The saved cloud flags are copied into the local preferences after a
+                    // successful save.
+                    ServiceState.UserPreferences.Advanced.EnableCloudScanningRealtime = preferences.EnableCloudScanningRealtime;
+                    ServiceState.UserPreferences.Advanced.EnableCloudScanningWebShield = preferences.EnableCloudScanningWebShield;
+                    ServiceState.UserPreferences.Advanced.EnableCloudScanningOnDemand = preferences.EnableCloudScanningOnDemand;
                 }
 
                 var action = newToggledState ? "On" : "Off";
