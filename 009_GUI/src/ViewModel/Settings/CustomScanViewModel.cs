@@ -402,12 +402,12 @@ public class CustomScanViewModel : ParentViewModel
                     // preferences copy is replaced, so a later Refresh or comparison sees the
                     // saved scan without asking the service again.
                     LastSavedScan = _newCustomScan;
-                    // ReloadScanInformation replaces _newCustomScan's view state but keeps the
-                    // same object as LastSavedScan, which is why the Saved list below receives it
-                    // too.
-                    ReloadScanInformation(LastSavedScan);
+                    // The edit buffer becomes a fresh clone of the saved scan, so later edits do
+                    // not change the baseline; the Saved list below receives the baseline.
+                    _newCustomScan = LastSavedScan.Clone();
+                    ReloadScanInformation(_newCustomScan);
                     ServiceState.UserPreferences.CustomScans.Saved.Clear();
-                    ServiceState.UserPreferences.CustomScans.Saved.Add(_newCustomScan);
+                    ServiceState.UserPreferences.CustomScans.Saved.Add(LastSavedScan);
                     if (ShowReturnButton)
                     {
                         BackToAntivirusScan();
@@ -435,7 +435,8 @@ public class CustomScanViewModel : ParentViewModel
     {
         //cancel button was clicked, so make the reloaded information the new saved one
         var lastSavedScan = LastSavedScan ?? CustomScanDetails.NewDefault(); //this shouldn't get used... here to prevent potential errors
-        ReloadScanInformation(lastSavedScan);
+        _newCustomScan = lastSavedScan.Clone();
+        ReloadScanInformation(_newCustomScan);
         if (ShowReturnButton)
         {
             BackToAntivirusScan();
