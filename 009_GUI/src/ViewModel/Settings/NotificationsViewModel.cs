@@ -335,6 +335,7 @@ public class NotificationsViewModel : ParentViewModel
 		_passwordVaultAutoLock = ServiceState.UserPreferences.Notifications.PasswordVaultAutoLock;
 
 		OnPropertyChanged(ami.bol.hJ(),
+						  ami.bol.hi(),
 						  ami.bol.hf(),
 						  ami.bol.hG(),
 						  ami.bol.hg(),
