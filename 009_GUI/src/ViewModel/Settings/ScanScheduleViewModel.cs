@@ -114,8 +114,8 @@ namespace GUI.ViewModel.Settings
         public ITranslatable MissedScansOptionDelayed { get; } = L._I(k._965722a35ea4aa15.k._b40fa76ed6f85813);
 
         /// <summary>
-        /// Loads saved preferences into the items. The initial RunScheduledScansEnabled assignment
-        /// goes through the setter, so it can send a metric and call SaveSettings.
+        /// Loads saved preferences into the items. The initial scheduled-scans state is assigned
+        /// to the field directly, so loading does not send a metric or call SaveSettings.
         /// </summary>
         public ScanScheduleViewModel()
         {
@@ -124,11 +124,11 @@ namespace GUI.ViewModel.Settings
             if (ServiceState.UserPreferences?.ScanSchedule != null &&
                 ServiceState.UserPreferences.ScanSchedule.ScheduledScans.Count > 0)
             {
-                RunScheduledScansEnabled = ServiceState.UserPreferences.ScanSchedule.IsEnabled;
+                _enableScheduledScans = ServiceState.UserPreferences.ScanSchedule.IsEnabled;
             }
             else
             {
-                RunScheduledScansEnabled = false;
+                _enableScheduledScans = false;
             }
 
             // Assigned to the field directly so loading does not send a metric or save. A missing
