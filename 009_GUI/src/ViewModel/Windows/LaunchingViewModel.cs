@@ -333,10 +333,12 @@ namespace GUI.ViewModel.Windows
                 MetricGeezer.Send(p => p.OnInternalFeatureError(Util._I(0x8da, 0x3e5, 0x84b, 0x3f6, 0xf30, 0xa51, Node.PANEL_MANAGEMENT), Util._I(0x4c0, 0x42, 0x440, 0x2b36, 0x866, 0xa7b, Node.PANEL_MANAGEMENT), Util._I(0xbbd, 0x8ef, 0x974, 0x861, 0x889, 0x8d5, Node.PANEL_MANAGEMENT), props));
 
                 //Wait for a little bit, then retry
-                _retryBackoffCt = new CancellationTokenSource();
+                var backoffCt = new CancellationTokenSource();
+                _retryBackoffCt = backoffCt;
                 // retry after 1 second. Increases with each retry, it's unlikely this won't work on the first
                 // retry, so can be a quick re-connect.
-                Sleeper.Sleep(_connectionAttempts * 1000);
+                if (backoffCt.Token.WaitHandle.WaitOne(_connectionAttempts * 1000))
+                    return;
                 // Each failed attempt sleeps for attempts × 1000 ms and then calls Connect again
                 // from the same thread, so the third failure waits 3 s before the fourth attempt.
                 // There is no upper limit on the attempt count or the delay.
@@ -363,9 +365,9 @@ namespace GUI.ViewModel.Windows
         {
             try
             {
-                // Cancelling the backoff token does not cut short the sleep inside Connect. A
-                // manual retry starts a separate attempt, and the lock check may turn it away if
-                // an attempt is already running.
+                // Cancelling the backoff token ends the wait inside Connect without a further
+                // attempt. A manual retry starts a separate attempt, and the lock check may turn
+                // it away if an attempt is already running.
                 _retryBackoffCt?.Cancel();
                 Task.Run(() =>
                 {
