@@ -86,8 +86,8 @@ public partial class Validation
 
     /// <summary>
     /// The input is cut to 24 chars before the disallowed chars are removed, so the result can be
-    /// shorter than 24. The "v_" and "alt_" prefixes are added after the cut and can push it past
-    /// 24.
+    /// shorter than 24. The "v_" and "alt_" prefixes are added after the cut, and the result is
+    /// then cut again to 24.
     /// </summary>
     public static string CleanUserPropertyName(string name)
     {
@@ -105,7 +105,7 @@ public partial class Validation
 
         if (ReservedUserPropertyNamePrefixes.Any(cleaned_name.StartsWith)) { cleaned_name = "alt_" + cleaned_name; }
 
-        return cleaned_name;
+        return CleanGenericString(cleaned_name, UserPropertyNameLength);
     }
 
     /// <summary>
@@ -170,7 +170,7 @@ public partial class Validation
         // becomes "alt_session_start".
         if (ReservedEventNames.Contains(cleaned_event_name)) { cleaned_event_name = "alt_" + cleaned_event_name; }
 
-        return cleaned_event_name;
+        return CleanGenericString(cleaned_event_name, EventNameLength);
     }
 
     public static bool ValidParameterName(string parameterName)
@@ -190,7 +190,7 @@ public partial class Validation
 
         if (ReservedParameterNames.Contains(cleaned_parameter_name)) { cleaned_parameter_name = "alt_" + cleaned_parameter_name; }
 
-        return cleaned_parameter_name;
+        return CleanGenericString(cleaned_parameter_name, ParameterNameLength);
     }
 
     /// <summary>
