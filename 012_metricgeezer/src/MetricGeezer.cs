@@ -66,7 +66,7 @@ namespace metric_geezer
         {
             get
             {
-                return Instance?.MetricQueue?.Sent ?? 0;
+                return _instance?.MetricQueue?.Sent ?? 0;
             }
         }
 
@@ -74,7 +74,7 @@ namespace metric_geezer
         {
             get
             {
-                return Instance?.MetricQueue?.BatchesSent ?? 0;
+                return _instance?.MetricQueue?.BatchesSent ?? 0;
             }
         }
 
