@@ -102,13 +102,14 @@ namespace metric_geezer
 
             try
             {
-                // Waits at most two seconds; the dump only runs here if the wait throws.
+                // Waits at most two seconds, then writes whatever is still queued.
                 _processTask.Wait(TimeSpan.FromSeconds(2));
             }
             catch
             {
-                DumpToFile().Wait();
             }
+
+            DumpToFile().Wait();
         }
 
         private async Task UpdateCredentials()
@@ -198,11 +199,12 @@ namespace metric_geezer
                         break;
                     }
 
+                    // Reset before TryDequeue, so an Add between TryDequeue and the wait still
+                    // sets the event and wakes the consumer.
+                    _queueItemAdded.Reset();
+
                     if (!_queue.TryDequeue(out var next2))
                     {
-                        // Reset before waiting, so an Add between TryDequeue and the wait still
-                        // sets the event and wakes the consumer.
-                        _queueItemAdded.Reset();
 
                         //if we have no items but we already have items in batch then break out and send
                         //else wait for queue items to arrive
@@ -211,9 +213,9 @@ namespace metric_geezer
                         //after waiting check if we're done and cancelled
                         if (_cancelTokenSource.IsCancellationRequested)
                         {
-                            // Exits without the final dump; the items stay in memory for Dispose
-                            // or the crash handler to write.
-                            return;
+                            // Stops collecting and sends what is already in the batch; the outer
+                            // loop then ends.
+                            break;
                         }
 
                         //check if item on queue can be added
