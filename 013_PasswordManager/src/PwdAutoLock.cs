@@ -73,7 +73,7 @@ namespace PasswordManager
         {
             lock (LOCK)
             {
-                if (_lastActivity.AddMilliseconds(_autoLockMilliseconds) <= DateTime.UtcNow)
+                if (_autoLockMilliseconds > 0 && _lastActivity.AddMilliseconds(_autoLockMilliseconds) <= DateTime.UtcNow)
                 {
                     bool isLockable = OnCanLockCheck();
                     if (!isLockable)
