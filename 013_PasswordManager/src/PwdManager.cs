@@ -95,7 +95,7 @@ namespace PasswordManager
                     int secondLastEtldChars = parts[parts.Length - 2].Length;
 
                     int i = 0;
-                    var end = (lastEtldChars < 3 && secondLastEtldChars < 3) ? parts.Length - 2 : parts.Length - 1;
+                    var end = Math.Max(1, (lastEtldChars < 3 && secondLastEtldChars < 3) ? parts.Length - 2 : parts.Length - 1);
                     for (; i < end; i++)
                     {
                         domains.Add(string.Join(".", parts, i, parts.Length - i));
