@@ -192,7 +192,7 @@ public static class LiteDbManager
                 sleep *= 2;
                 // If restoring keeps failing, the loop starts over at one try without reaching
                 // this branch, so each extra round waits another 16 s; it only ends once opening
-                // works or no backup is left.
+                // works, a restore copy fails, or no backup is left.
                 if(tries >= 5) // 5 is max
                 {
                     DateTime? latestBackup = BackupFileExtremityDate(true, out int backupCount);
@@ -224,6 +224,7 @@ public static class LiteDbManager
                     catch (Exception restoreEx)
                     {
                         Log.Exception(restoreEx);
+                        throw;
                     }
                 }
                 continue;
@@ -328,12 +329,12 @@ public static class LiteDbManager
     }
 
     /// <summary>
-    /// Close already takes the read-only locks when the db closed, so this second open replaces
-    /// those handles without closing them first.
+    /// Closes the db without taking locks there, then takes the read-only locks here once the db
+    /// is closed.
     /// </summary>
     private static void LockDb()
     {
-        Close(keepLocked: true);
+        Close(keepLocked: false);
         if (Closed)
         {
             try
