@@ -132,6 +132,8 @@ namespace SecurityService.Configuration.SqlLite
                 {
                     return false;
                 }
+                File.Delete(Path.Combine(InboxContext.InboxDbFolder, InboxContext.InboxDbWriteAheadLogFileName));
+                File.Delete(Path.Combine(InboxContext.InboxDbFolder, InboxContext.InboxDbSharedMemoryFileName));
                 // Copies every file in the backup folder, so the WAL and SHM files are restored
                 // with the main file.
                 foreach (string filePath in Directory.EnumerateFiles(backupPathLatest))
