@@ -407,7 +407,7 @@ namespace SecurityService
 			// Reads as "doDeleteFolder is not false", so a null result (AV CLI skipped, or it
 			// threw) still cleans per-user data; only an explicit false from the AV uninstaller
 			// keeps it.
-			if (!doDeleteFolder == false)
+			if (doDeleteFolder != false)
 			{
 				if (!keepPreferencesOnDisk)
 				{
