@@ -306,7 +306,7 @@ namespace SecurityService.Services.Antivirus
                 {
                     // Reads the logged-on user's AppData from HKEY_USERS so the Ubisoft path
                     // points to that user's profile and not to the service account's.
-                    using (RegistryKey uKey = RegistryHelper.GetKeyFromPath(@"HKEY_USERS", userSid, false))
+                    using (RegistryKey uKey = RegistryHelper.GetKeyFromPath(@"HKEY_CURRENT_USER\Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders", userSid, false))
                     { 
                         if (uKey != null)
                         {
