@@ -115,12 +115,11 @@ public class ProcessTraceTree
                 Log.Info(_logCat, "Process Tree: Child not present, adding....");
                 toCheck.Children.Add(toAddOrUpdate);
             }
-            else
+            else if (toAddOrUpdate.ProcessTraceType == ProcessTraceType.Stopped)
             {
                 Log.Info(_logCat, "Process Tree: Child present, updating....");
-                // A Running update for a child that is already present reaches here too, and
-                // ProcessFinished then marks it Stopped. ExitCode also throws unless the update is
-                // Stopped.
+                // Only a Stopped update marks a child that is already present as finished; a
+                // Running update leaves it as it is.
                 converted.ProcessFinished(toAddOrUpdate.ExitCode);
             }
             // Unlike the stop case above, this checks exit state from the root of the whole tree.
