@@ -22,7 +22,7 @@ namespace SecurityService.Services.Browser
 
         //can't use job scheduler for this as we need to send status messages since it gets all gnarly when it
         //needs to query the user about any open browsers.
-        private readonly object DICT_LOCK = new object();
+        private static readonly object DICT_LOCK = new object();
 
         public BrowserCleanerService(IAppStateProvider appStateProvider)
         {
@@ -367,7 +367,7 @@ namespace SecurityService.Services.Browser
             }
 
             var wdm = SystemTools.WebData.WebDataManagement.Create(request.UserSid);
-            async void OnCleared(BrowserCategory category,
+            void OnCleared(BrowserCategory category,
                            long count,
                            bool success,
                            double progress,
@@ -375,11 +375,11 @@ namespace SecurityService.Services.Browser
             {
                 try
                 {
-                    await responseStream.WriteAsync(new BrowserCleanProgressUpdate
+                    responseStream.WriteAsync(new BrowserCleanProgressUpdate
                     {
                         ScannerId = request.ScannerId,
                         Progress = Math.Min(progress, 1), //just in case
-                    });
+                    }).GetAwaiter().GetResult();
                 }
                 catch (Exception ex)
                 {
