@@ -39,6 +39,7 @@ namespace SecurityService.Services.Vpn
 			}
 			catch (Exception ex)
 			{
+				exc = ex;
 				Log.Exception(LOG_CAT, ex, FailedAsTryingToConnect);
 			}
 
@@ -61,6 +62,7 @@ namespace SecurityService.Services.Vpn
 			}
 			catch (Exception ex)
 			{
+				exc = ex;
 				Log.Exception(LOG_CAT, ex, FailedAsTryingToConnect);
 			}
 
@@ -79,8 +81,7 @@ namespace SecurityService.Services.Vpn
 			}
 			catch (Exception ex)
 			{
-				// Here the exception is handed to the callback, while the connect paths only log
-				// it.
+				// Here the exception is handed to the callback, as in the connect paths.
 				exc = ex;
 				Log.Exception(LOG_CAT, ex, FailedAsTryingToConnect);
 			}
