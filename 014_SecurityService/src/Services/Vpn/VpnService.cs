@@ -415,7 +415,7 @@ public class VpnService : Ipc.Protos.Vpn.Vpn.VpnBase
         }
 
         // The stream is served from a dedicated long-running task that blocks on the event until
-        // the tunnel drops, so the gRPC call stays open for as long as the connection lasts.
+        // the tunnel drops or the client cancels, so the gRPC call stays open while both last.
         var task = new Task(() =>
         {
 	        var vpnController = _appStateProvider.AppState.VpnController;
@@ -448,6 +448,8 @@ public class VpnService : Ipc.Protos.Vpn.Vpn.VpnBase
 		        {
 					mre.Set();
 		        }
+
+		        using var cancelRegistration = context.CancellationToken.Register(() => mre.Set());
 
 		        mre.Wait();
 
