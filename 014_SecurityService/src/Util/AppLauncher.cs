@@ -248,10 +248,9 @@ public static class AppLauncher
                 var ptr = IntPtr.Zero;
                 try
                 {
-                    // Four bytes hold the single handle in TOKEN_LINKED_TOKEN on 32-bit builds
-                    // only. On 64-bit the call needs 8 bytes and fails, which leads to the
-                    // fallback launch below.
-                    var cb = 4;
+                    // The buffer is sized to the pointer width so it holds the single handle in
+                    // TOKEN_LINKED_TOKEN on both 32-bit and 64-bit builds.
+                    var cb = IntPtr.Size;
                     ptr = Marshal.AllocHGlobal(cb);
 
                     result = Advapi32.GetTokenInformation(token, Utilizr.Win32.Advapi32.Flags.TOKEN_INFORMATION_CLASS.TokenLinkedToken, ptr, cb, ref cb);
