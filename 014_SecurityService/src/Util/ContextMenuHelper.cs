@@ -119,19 +119,18 @@ public static class ContextMenuHelper
     {
         try
         {
-            // The folder key is only opened, so a missing key is skipped. The other two use
-            // CreateSubKey, which creates their keys with just a label if they are missing.
+            // The keys are only opened, so a missing key is skipped.
             using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(@"Folder\Shell\" + Config.Instance.BrandName, true))
             {
                 key?.SetValue("", GetScanText());
             }
 
-            using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(@"Directory\background\shell\" + Config.Instance.BrandName))
+            using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(@"Directory\background\shell\" + Config.Instance.BrandName, true))
             {
                 key?.SetValue("", GetScanText());
             }
 
-            using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(@"*\shell\" + Config.Instance.BrandName))
+            using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(@"*\shell\" + Config.Instance.BrandName, true))
             {
                 key?.SetValue("", GetScanText());
             }
