@@ -151,9 +151,9 @@ public class InboxManager
 	{
 		var roundUpDay = roundUpStart.Day;
 
-		// True during the first seven days of a month, when the window that may still be open
-		// belongs to the previous month.
-		var wasLastDayOfMonth = (utcNow.AddDays(-7).Month != utcNow.Month);
+		// True during the first seven days of a month while this month's roundup day has not yet
+		// been reached, when the window that may still be open belongs to the previous month.
+		var wasLastDayOfMonth = (utcNow.AddDays(-7).Month != utcNow.Month) && utcNow.Day < roundUpDay;
 		var roundupDisplayMonth = wasLastDayOfMonth ? (utcNow.Month == 1 ? 12 : utcNow.Month - 1) : utcNow.Month;
 		var roundupDisplayYear = (wasLastDayOfMonth && utcNow.Month == 1) ? (utcNow.Year - 1) : utcNow.Year;
 
