@@ -412,7 +412,7 @@ public class ApplicationScanning
             var manifestRoot = "Package";
 
             var getManifestScript =
-                $"{packageNames} | %{{Get-AppxPackageManifest -Package $_ -User {sid} | Select-Object -ExpandProperty {manifestRoot} | Select-Object {string.Join(",", manifestProperties)} | ConvertTo-Json -Compress}}";
+                $"{packageNames} | %{{try {{ Get-AppxPackageManifest -Package $_ -User {sid} -ErrorAction Stop | Select-Object -ExpandProperty {manifestRoot} | Select-Object {string.Join(",", manifestProperties)} | ConvertTo-Json -Compress }} catch {{ 'null' }}}}";
 
             var args = WrapRawArgs(getManifestScript);
 
