@@ -54,7 +54,7 @@ namespace SystemTools.Applications
                     if (File.Exists(priPath))
                     {
                         var doc = new XmlDocument();
-                        doc.Load(priPath);
+                        doc.Load(manifestPath);
                         var elements = doc.GetElementsByTagName("DisplayName");
                         // If the file has no DisplayName element, Item(0) is null, DisplayName
                         // becomes null and the empty branch tries the resource lookups.
@@ -68,7 +68,7 @@ namespace SystemTools.Applications
                                 {
                                     // Builds the shell indirect-string form "@{file? resource}" so
                                     // SHLoadIndirectString can resolve the ms-resource reference.
-                                    string resource = $"@{{{manifestPath}? {DisplayName}}}";
+                                    string resource = $"@{{{priPath}? {DisplayName}}}";
 
                                     var sb = new StringBuilder(4096);
                                     var result = ShlwApi.SHLoadIndirectString(resource, sb, (uint)sb.Capacity, IntPtr.Zero);
@@ -77,13 +77,13 @@ namespace SystemTools.Applications
                                     DisplayName = sb.ToString();
                                     if (result != 0)
                                     {
-                                        GetNameFromResources(manifestPath);
+                                        GetNameFromResources(priPath);
                                     }
                                 }
                             }
                             else
                             {
-                                GetNameFromResources(manifestPath);
+                                GetNameFromResources(priPath);
                             }
                         }
                     }
