@@ -116,8 +116,8 @@ namespace SystemTools.DiskCleaner.Cleaners
         // own version of emptying the bin
         public virtual void EmptyRecycleBinImpl(string drive)
         {
-            // An empty root path makes SHEmptyRecycleBin act on the recycle bins of all drives.
-            SHEmptyRecycleBin(IntPtr.Zero, string.Empty, SHERB_NOCONFIRMATION | SHERB_NOPROGRESSUI | SHERB_NOSOUND);
+            // The root path limits SHEmptyRecycleBin to the recycle bin of the given drive.
+            SHEmptyRecycleBin(IntPtr.Zero, drive, SHERB_NOCONFIRMATION | SHERB_NOPROGRESSUI | SHERB_NOSOUND);
         }
 
         private string GetLocation(string userSID)
