@@ -41,7 +41,7 @@ namespace SystemTools.DiskCleaner.Cleaners
                 // case-insensitive comparison.
                 foreach (var dir in Directory.GetDirectories(Path.GetPathRoot(userContext.LocalAppData) + "Users"))
                 {
-                    var thumbpath = Path.Combine(dir, "AppData", @"Microsoft\Windows\Explorer");
+                    var thumbpath = Path.Combine(dir, "AppData", "Local", @"Microsoft\Windows\Explorer");
                     if (Directory.Exists(thumbpath) && Path.Combine(userContext.LocalAppData,
                             @"Microsoft\Windows\Explorer").ToLower() != thumbpath.ToLower())
                     {
