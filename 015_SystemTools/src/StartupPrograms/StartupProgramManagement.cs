@@ -586,7 +586,7 @@ namespace SystemTools.StartupPrograms
 
             succeedEnable = State.Enable(item);
             if (!succeedEnable)
-                succeedEnable = DisableItemForType(item, userSID);
+                DisableItemForType(item, userSID);
 
             return succeedEnable;
         }
