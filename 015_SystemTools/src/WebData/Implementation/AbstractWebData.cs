@@ -11,6 +11,7 @@ using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.ExceptionServices;
 
 
 using Utilizr.Logging;
@@ -485,13 +486,26 @@ namespace SystemTools.WebData.Implementation
                 }
                 int result = 0;
 
-                // result stays 0 when ExecuteSQLite3 swallows an error, so 0 means both "no rows
-                // changed" and "failed".
+                // Without rethrowException, result stays 0 when the statement fails, so 0 means
+                // both "no rows changed" and "failed".
+                Exception actionError = null;
                 ExecuteSQLite3(filePath, connection =>
                 {
-                    var command = new SQLiteCommand(sqlCommand, connection);
-                    result = command.ExecuteNonQuery();
-                });
+                    try
+                    {
+                        var command = new SQLiteCommand(sqlCommand, connection);
+                        result = command.ExecuteNonQuery();
+                    }
+                    catch (Exception sqlEx)
+                    {
+                        actionError = sqlEx;
+                        throw;
+                    }
+                }, false);
+                if (actionError != null && rethrowException)
+                {
+                    ExceptionDispatchInfo.Capture(actionError).Throw();
+                }
                 return result;
             }
             catch (Exception ex)
