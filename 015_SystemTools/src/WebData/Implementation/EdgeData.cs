@@ -498,11 +498,11 @@ public class EdgeData : AbstractWebData
             {
                 using var command = new SQLiteCommand(connection);
                 command.CommandType = CommandType.Text;
-                // A row is returned only when the same id matches both the path subquery and the
-                // state subquery. Each "=" subquery uses only its first row. LIKE treats % and _
+                // A row is returned only when the id belongs to a download matching both the path
+                // and the state. The "=" subquery uses only its first row. LIKE treats % and _
                 // in the file name as wildcards.
                 command.CommandText =
-                    "SELECT * FROM downloads_url_chains a WHERE id = (select id FROM downloads where current_path like @currentPath) AND id = (select id FROM downloads d where state=@downloadState)";
+                    "SELECT * FROM downloads_url_chains a WHERE id = (select id FROM downloads where current_path like @currentPath AND state=@downloadState)";
 
                 command.Parameters.Add(new SQLiteParameter("currentPath", downloadedFile));
                 // Only downloads whose state equals "1" are considered.
@@ -692,7 +692,7 @@ public class EdgeData : AbstractWebData
 
     private JObject GetSettingsRootFromJsonFile()
     {
-        string[] fileNameOptions = ["secure_preferences"];
+        string[] fileNameOptions = ["Secure Preferences"];
         foreach (var fileNameOption in fileNameOptions)
         {
             // Only the Default profile's file is read. A missing file or invalid JSON throws here,
