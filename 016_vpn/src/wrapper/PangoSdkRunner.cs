@@ -113,7 +113,14 @@ public class PangoSdkRunner : IDisposable
     public async Task Uninstall()
     {
         // Runs before stopping the child process, so any legacy service instance is handled first.
-        await UninstallLegacyPangoService();
+        try
+        {
+            await UninstallLegacyPangoService();
+        }
+        catch (Exception ex)
+        {
+            Log.Exception(ex);
+        }
 
         await StopPangoProcess();
 
@@ -448,6 +455,7 @@ public class PangoSdkRunner : IDisposable
         Process[] processes = Process.GetProcessesByName(_config.PangoExeName);
         foreach (var pangoProc in processes)
         {
+            bool notOurs = false;
             try
             {
                 Log.Info($"checking to stop pango process: {pangoProc.Id}");
@@ -461,6 +469,10 @@ public class PangoSdkRunner : IDisposable
                         // A timeout cancels the wait by throwing. The outer catch logs it and the
                         // kill below ends the process.
                         await pangoProc.WaitForExitAsync(new CancellationTokenSource(10 * 1000).Token);
+                    }
+                    else
+                    {
+                        notOurs = true;
                     }
                 }
                 catch (Win32Exception ex)
@@ -480,7 +492,7 @@ public class PangoSdkRunner : IDisposable
             {
                 Log.Exception(ex);
             }
-            if (!pangoProc.HasExited)
+            if (!notOurs && !pangoProc.HasExited)
             {
                 try
                 {
