@@ -231,9 +231,8 @@ namespace vpn.wrapper
             }
             catch (PangoSDKNotAuthorizedException)
             {
-                // An unauthorised response is swallowed after the logout attempt, so the caller
-                // sees success with default results (an empty country string, or false for the
-                // killswitch state) and the next call logs in again through EnsureLoggedIn.
+                // An unauthorised response is passed on to the caller after the logout attempt,
+                // and the next call logs in again through EnsureLoggedIn.
                 try
                 {
                     await Logout();
@@ -241,6 +240,7 @@ namespace vpn.wrapper
                 catch (PangoSDKException)
                 {
                 }
+                throw;
             }
         }
 
