@@ -111,6 +111,7 @@ namespace AntivirusLibrary.Realtime
         /// </summary>
         private bool? _enabledStateForInit;
         private bool? _enabledCloudScanStateForInit;
+        private AdvancedPreferences _advancedPreferences;
 
         /// <summary>
         /// Reference to the instance the definition manager is a part of.
@@ -138,6 +139,7 @@ namespace AntivirusLibrary.Realtime
             _antivirus = antivirus;
             _realtimeFilter = new ConcurrentDictionary<string, DateTime>();
             _checkRealtimePermissionsDelegate = checkRealtimePermissionsDelegate;
+            _advancedPreferences = userPreferences?.Advanced;
         }
 
         #region Public functions
@@ -161,9 +163,9 @@ namespace AntivirusLibrary.Realtime
                 // notified.
                 var permissionsInfo = _checkRealtimePermissionsDelegate.Invoke();
                 UpdateWscExpiryDate(permissionsInfo.WscLicenceExpiry);
-                // Cloud scanning follows the licence permission only, not the user preference for
+                // Cloud scanning needs both the licence permission and the user preference for
                 // cloud scanning.
-                SetCloudScanMode(permissionsInfo.CanEnable, waitForUpdateToFinish, notifySubscribers: true);
+                SetCloudScanMode(permissionsInfo.CanEnable && (_advancedPreferences?.EnableCloudScanningRealtime ?? true), waitForUpdateToFinish, notifySubscribers: true);
 
                 if (permissionsInfo.CanEnable)
                 {
@@ -343,6 +345,7 @@ namespace AntivirusLibrary.Realtime
         /// <param name="forStartup"></param>
         public void UpdateAdvancedSettings(AdvancedPreferences preferences, bool forStartup)
         {
+            _advancedPreferences = preferences;
             Log.Info(LogCat, "Applying advanced preferences");
 
             if (!_antivirus.AssertConnected())
