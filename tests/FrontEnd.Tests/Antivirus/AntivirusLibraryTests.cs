@@ -3,7 +3,9 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using AntivirusLibrary.OnDemand;
 using Ipc.Protos.Antivirus;
@@ -185,6 +187,28 @@ namespace FrontEnd.Tests.Antivirus
             Assert.Empty(scan.Detections);
             // Released: what waits for no active scan (licence apply, update checks) goes on.
             Assert.False(_antivirus.OnDemandScanManager.IsAnyScanRunningOrPaused());
+        }
+
+        [Fact]
+        public async Task CustomScan_StoppedWhileWaitingForADefinitionsUpdate_CompletesStoppedWithoutScanning()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(_root, "stop-before-start")).FullName;
+            var infected = Path.Combine(folder, "eicar.com");
+            File.WriteAllText(infected, Eicar, Encoding.ASCII);
+            _antivirus.Quarantine.Initialise(() => VirusDetectedAction.Quarantine);
+            // An update in progress holds this handle, as CheckForNewDefinitions does.
+            var updating = (ManualResetEvent)typeof(AvLibrary).GetField("_definitionsWaitHandle", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(_antivirus);
+            updating.Reset();
+            var request = CustomScan(folder);
+
+            var scan = StartScan(request);
+            Assert.True(SpinWait.SpinUntil(() => _antivirus.OnDemandScanManager.GetActiveScanner(request.ScannerId) != null, Timeout));
+            _antivirus.OnDemandScanManager.UpdateScanState(request.ScannerId, ScanSupportedAction.Stop);
+            updating.Set();
+            var results = await scan.Complete.Task.WaitAsync(Timeout);
+
+            Assert.Equal(OnDemandScanStatus.Stopped, results.ScanStatus);
+            Assert.True(File.Exists(infected));
         }
 
         [Fact]
