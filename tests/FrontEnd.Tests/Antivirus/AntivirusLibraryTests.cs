@@ -227,6 +227,19 @@ namespace FrontEnd.Tests.Antivirus
         }
 
         [Fact]
+        public void WebShield_AnAccountRefresh_KeepsCloudScanningOffAsTheUserSetIt()
+        {
+            var preferences = Preferences();
+            preferences.Advanced.EnableCloudScanningWebShield = false;
+            _antivirus.WebShield.Initialise(preferences);
+            Assert.False(_engine.Engine.BackendUrlAnalysisEnabled);
+
+            _antivirus.WebShield.UpdateEnabledStateForAccount("account refresh", false);
+
+            Assert.False(_engine.Engine.BackendUrlAnalysisEnabled);
+        }
+
+        [Fact]
         public void RealtimeManager_AStateAskedForBeforeSetup_IsAppliedWhenItInitialises()
         {
             var states = new ConcurrentQueue<bool>();
