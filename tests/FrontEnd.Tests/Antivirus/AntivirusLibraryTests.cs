@@ -227,6 +227,20 @@ namespace FrontEnd.Tests.Antivirus
         }
 
         [Fact]
+        public void RealtimeManager_AnAccountRefresh_KeepsCloudScanningOffAsTheUserSetIt()
+        {
+            var preferences = Preferences();
+            preferences.Advanced.EnableCloudScanningRealtime = false;
+            _antivirus.Realtime.Initialise(preferences);
+            Assert.False(_engine.Engine.ProtectionBackendScanEnabled);
+
+            _antivirus.Realtime.UpdateEnabledStateForAccount("account refresh", false);
+
+            Assert.False(_engine.Engine.ProtectionBackendScanEnabled);
+            Assert.False(_engine.Engine.UrlBackendScanEnabled);
+        }
+
+        [Fact]
         public void WebShield_AnAccountRefresh_KeepsCloudScanningOffAsTheUserSetIt()
         {
             var preferences = Preferences();
