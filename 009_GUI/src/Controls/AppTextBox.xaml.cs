@@ -772,9 +772,6 @@ namespace GUI.Controls
                 }
             });
         
-            Utilizr.WPF.Util.CapsLockHelper.CapsLockChanged += capsLock => OnPropertyChanged(nameof(IsCapsLockOnAndShouldShow));
-            L.LocaleChanged += (s, e) => OnPropertyChanged(nameof(CapsLockMessage));
-
             TextBox.KeyUp += (s, e) =>
             {
                 if (e.Key == Key.Escape)
@@ -818,10 +815,21 @@ namespace GUI.Controls
                     if (FocusOnLoaded && TextBox.Visibility == Visibility.Visible)
                         TextBox.Focus();
                 }
-                // Captures the Escape baseline, then re-reads caps-lock state, which may have
-                // changed before the control loaded.
+                Utilizr.WPF.Util.CapsLockHelper.CapsLockChanged -= CapsLockHelper_CapsLockChanged;
+                Utilizr.WPF.Util.CapsLockHelper.CapsLockChanged += CapsLockHelper_CapsLockChanged;
+                L.LocaleChanged -= L_LocaleChanged;
+                L.LocaleChanged += L_LocaleChanged;
+                // Captures the Escape baseline, then re-reads caps-lock state and the message, which
+                // may have changed before the control loaded.
                 SetLastValue();
-                OnPropertyChanged(nameof(IsCapsLockOnAndShouldShow));
+                OnPropertyChanged(nameof(IsCapsLockOnAndShouldShow), nameof(CapsLockMessage));
+            };
+            // Both events are static, so the handlers are attached while loaded and detached when
+            // unloaded; otherwise the events would keep every discarded text box alive.
+            Unloaded += (s, e) =>
+            {
+                Utilizr.WPF.Util.CapsLockHelper.CapsLockChanged -= CapsLockHelper_CapsLockChanged;
+                L.LocaleChanged -= L_LocaleChanged;
             };
             //make the whole textbox clickable
             PreviewMouseDown += (s, e) =>
@@ -892,6 +900,10 @@ namespace GUI.Controls
                 UpdatePassword(Password);
             }
         }
+
+        private void CapsLockHelper_CapsLockChanged(bool capsLock) => OnPropertyChanged(nameof(IsCapsLockOnAndShouldShow));
+
+        private void L_LocaleChanged(object s, EventArgs e) => OnPropertyChanged(nameof(CapsLockMessage));
 
         private void MainWindowViewModel_ThemeUpdated()
         {
