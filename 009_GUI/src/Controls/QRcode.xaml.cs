@@ -118,7 +118,15 @@ namespace GUI.Controls
             StackPanel.DataContext = this;
 
             // Re-raising these makes the bound captions read their text again in the new language.
-            L.LocaleChanged += (s, e) => { OnPropertyChanged(nameof(Header), nameof(SubHeader), nameof(NoQrCode)); };
+            // The static event holds the handler only while the control is loaded, and a load
+            // catches up on a change missed meanwhile.
+            Loaded += (s, e) => { L.LocaleChanged -= LocaleChanged; L.LocaleChanged += LocaleChanged; LocaleChanged(this, EventArgs.Empty); };
+            Unloaded += (s, e) => L.LocaleChanged -= LocaleChanged;
+        }
+
+        private void LocaleChanged(object s, EventArgs e)
+        {
+            OnPropertyChanged(nameof(Header), nameof(SubHeader), nameof(NoQrCode));
         }
 
         /// <summary>
