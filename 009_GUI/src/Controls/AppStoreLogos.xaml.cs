@@ -65,12 +65,15 @@ namespace GUI.Controls
         {
             InitializeComponent();
             ((FrameworkElement)LayoutRoot).DataContext = (object)this;
-            // The handler is attached to a static event, so that event holds a reference to this
-            // control.
-            Utilizr.Globalisation.L.LocaleChanged += delegate
-            {
-                OnPropertyChanged(nameof(StoreText), nameof(Icon));
-            };
+            // The handler is attached to a static event only while the control is loaded, so that
+            // event does not keep a discarded control alive; a load catches up on a missed change.
+            Loaded += (s, e) => { L.LocaleChanged -= LocaleChanged; L.LocaleChanged += LocaleChanged; LocaleChanged(this, EventArgs.Empty); };
+            Unloaded += (s, e) => L.LocaleChanged -= LocaleChanged;
+        }
+
+        private void LocaleChanged(object s, EventArgs e)
+        {
+            OnPropertyChanged(nameof(StoreText), nameof(Icon));
         }
 
         protected virtual void OnPropertyChanged(params string[] propertyNames)
