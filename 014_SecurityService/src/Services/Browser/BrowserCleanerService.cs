@@ -122,32 +122,32 @@ namespace SecurityService.Services.Browser
             new SystemTools.WebData.BrowserManagement().ClearCookies(toRemove,
                                                   request.UserSid,
                                                   request.AuthorisedToClose.ToList(),
-                                                  async (cookie, progress) =>
+                                                  (cookie, progress) =>
                                                   {
                                                       try
                                                       {
-                                                          await responseStream.WriteAsync(new RemoveTrackingCookiesProgressUpdate
+                                                          responseStream.WriteAsync(new RemoveTrackingCookiesProgressUpdate
                                                           {
                                                               ScannerId = request.ScannerId,
                                                               CookieDeleteSuccess = cookie,
                                                               Progress = progress
-                                                          });
+                                                          }).GetAwaiter().GetResult();
                                                       }
                                                       catch (Exception ex)
                                                       {
                                                           Log.Exception(_logCat, ex);
                                                       }
                                                   },
-                                                  async (cookie, progress) =>
+                                                  (cookie, progress) =>
                                                   {
                                                       try
                                                       {
-                                                          await responseStream.WriteAsync(new RemoveTrackingCookiesProgressUpdate
+                                                          responseStream.WriteAsync(new RemoveTrackingCookiesProgressUpdate
                                                           {
                                                               ScannerId = request.ScannerId,
                                                               CookieDeleteFailure = cookie,
                                                               Progress = progress
-                                                          });
+                                                          }).GetAwaiter().GetResult();
                                                       }
                                                       catch (Exception ex)
                                                       {
