@@ -151,6 +151,26 @@ namespace FrontEnd.Tests.Service
             Assert.Null(stored.UserId);
         }
 
+        [Fact]
+        public async Task BrowserCleanStreamsEachProgressBeforeItsSummary()
+        {
+            await using var host = await ServiceHost.StartAsync();
+            var client = new Ipc.Protos.Browser.BrowserCleaner.BrowserCleanerClient(host.Channel);
+            var scannerId = Guid.NewGuid().ToString();
+            await ReadAll(client.StartBrowserScan(new Ipc.Protos.Browser.StartBrowserScanRequest { ScannerId = scannerId }).ResponseStream);
+            var clean = new Ipc.Protos.Browser.StartBrowserCleanRequest { ScannerId = scannerId };
+            // Enough selections that the stream pushes back and a write is still pending when the next comes.
+            for (var i = 0; i < 10000; i++)
+                clean.ToRemove.Add(new Ipc.Protos.Browser.BrowserItemCategory { Browser = Ipc.Protos.Browser.Browser.Chrome, Category = Ipc.Protos.Browser.BrowserCategory.History });
+
+            var updates = await ReadAll(client.StartBrowserClean(clean).ResponseStream);
+
+            // One progress frame a cleared selection, in order, then the summary.
+            Assert.Equal(10001, updates.Count);
+            Assert.Equal(Enumerable.Range(1, 10000).Select(i => i / 10000.0), updates.Take(10000).Select(u => u.Progress));
+            Assert.NotNull(updates.Last().Summary);
+        }
+
         private static async Task<System.Collections.Generic.List<T>> ReadAll<T>(IAsyncStreamReader<T> stream)
         {
             var items = new System.Collections.Generic.List<T>();
