@@ -49,6 +49,22 @@ namespace FrontEnd.Tests.Service
         }
 
         [Fact]
+        public async Task SavedSettingsLeaveOnlyTheTwoDatabaseLocksOpen()
+        {
+            await using var host = await ServiceHost.StartAsync();
+            var client = new SSApp.SSAppClient(host.Channel);
+
+            for (var i = 0; i < 5; i++)
+                await client.SaveCleanUpScanSettingsAsync(new SaveCleanUpScanSettingsRequest { Preferences = new CleanUpScanPreferences { IncludeJunkScanner = i % 2 == 0 } });
+
+            // While the database is closed, each of its files is held by one read-only lock.
+            var open = Directory.GetFiles("/proc/self/fd").Select(fd => new FileInfo(fd).LinkTarget)
+                .Where(t => t != null && t.StartsWith(global::Utilizr.Info.AppInfo.DataDirectory) && (t.EndsWith("Config.db") || t.EndsWith("Config-log.db"))).ToList();
+            Assert.Contains(open, t => t.EndsWith("Config.db"));
+            Assert.Equal(open.Distinct(), open);
+        }
+
+        [Fact]
         public async Task JunkScanStreamsItsSummaryAndDetectionsAreCleanedOnlyOnce()
         {
             await using var host = await ServiceHost.StartAsync();
