@@ -74,6 +74,25 @@ namespace FrontEnd.Tests.SystemTools
         }
 
         [Fact]
+        public void ClearingDownloadsRemovesTheVisitsOfTheDownloadPages()
+        {
+            MakeDatabase("places.sqlite",
+                "CREATE TABLE moz_places (id INTEGER PRIMARY KEY, url TEXT)",
+                "CREATE TABLE moz_historyvisits (id INTEGER PRIMARY KEY, place_id INTEGER, visit_date INTEGER)",
+                "CREATE TABLE moz_annos (id INTEGER PRIMARY KEY, place_id INTEGER, content TEXT)",
+                "INSERT INTO moz_places VALUES (1, 'https://example.org/setup.exe'), (2, 'https://example.net/a')",
+                "INSERT INTO moz_historyvisits VALUES (1, 1, 1700000000000000), (2, 2, 1700000100000000)",
+                "INSERT INTO moz_annos VALUES (1, 1, 'file:///C:/Users/me/Downloads/setup.exe')");
+            // The scan's downloads are handed back for cleaning, as BrowserManagement does.
+            _firefox.DownloadedItems = new List<string> { "C:/Users/me/Downloads/setup.exe" };
+
+            _firefox.ClearDownloadedItems();
+
+            _firefox.TryGetHistory();
+            Assert.Equal(new[] { "https://example.net/a" }, _firefox.History.Select(h => h.Url));
+        }
+
+        [Fact]
         public void ProfileWithoutDatabasesGivesEmptyLists()
         {
             _firefox.TryGetHistory();
