@@ -108,6 +108,18 @@ namespace FrontEnd.Tests.Vpn
         }
 
         [Fact]
+        public async Task ConnectWithASessionTheServiceNoLongerAcceptsFails()
+        {
+            await _provider.Initialise(_wrapper);
+            typeof(PangoSdkWrapper).GetField("_accessToken", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(_wrapper, "expired");
+
+            await Assert.ThrowsAnyAsync<PangoSDKException>(
+                () => _provider.Connect(new PangoConnectionStartParams(new ConnectInfo(LocationWrapper.FastestLocation()))));
+
+            Assert.False(_provider.IsConnected);
+        }
+
+        [Fact]
         public async Task ConnectingWithNoLocationFailsAndNothingConnects()
         {
             await _provider.Initialise(_wrapper);
