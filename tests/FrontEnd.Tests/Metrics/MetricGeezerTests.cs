@@ -90,17 +90,34 @@ namespace FrontEnd.Tests.Metrics
             Assert.Equal(1, MetricGeezer.BatchesSentCount);
         }
 
+        [Fact]
+        public void EventWaitingForItsBatchIsSentOnShutdown()
+        {
+            StartGeezer(bufferMs: 60000);
+            MetricGeezer.Send(f => f.OnLifeOpen("tests"));
+
+            // The consumer has taken the event into its batch and waits out the buffer time.
+            const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            var queue = typeof(MetricGeezer).GetField("_metricQueue", flags).GetValue(typeof(MetricGeezer).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+            Assert.True(SpinWait.SpinUntil(() => (long)queue.GetType().GetProperty("QueueLength", flags).GetValue(queue) == 0, 10000));
+
+            MetricGeezer.Shutdown(true);
+
+            var body = JObject.Parse(_server.NextRequest("POST", TimeSpan.FromSeconds(10)).Body);
+            Assert.Equal("life_open", (string)Assert.Single((JArray)body["events"])["name"]);
+        }
+
         /// <summary>
         /// Builds the singleton as MetricGeezer's constructor does, with the Windows platform values:
         /// Converters.GetPlatformEnum refuses Linux, where these tests run.
         /// </summary>
-        private static void StartGeezer()
+        private static void StartGeezer(int bufferMs = 20)
         {
             var options = new MetricGeezerOptions(MetricBrand.ZensaRel)
             {
                 ProductVersion = new Version(1, 2, 3),
                 ClientId = "client-1",
-                BufferTime = TimeSpan.FromMilliseconds(20),
+                BufferTime = TimeSpan.FromMilliseconds(bufferMs),
             };
 
             var asm = typeof(MetricGeezer).Assembly;
