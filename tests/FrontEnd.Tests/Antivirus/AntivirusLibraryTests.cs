@@ -3,7 +3,9 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using AntivirusLibrary.OnDemand;
 using Ipc.Protos.Antivirus;
@@ -188,6 +190,28 @@ namespace FrontEnd.Tests.Antivirus
         }
 
         [Fact]
+        public async Task CustomScan_StoppedWhileWaitingForADefinitionsUpdate_CompletesStoppedWithoutScanning()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(_root, "stop-before-start")).FullName;
+            var infected = Path.Combine(folder, "eicar.com");
+            File.WriteAllText(infected, Eicar, Encoding.ASCII);
+            _antivirus.Quarantine.Initialise(() => VirusDetectedAction.Quarantine);
+            // An update in progress holds this handle, as CheckForNewDefinitions does.
+            var updating = (ManualResetEvent)typeof(AvLibrary).GetField("_definitionsWaitHandle", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(_antivirus);
+            updating.Reset();
+            var request = CustomScan(folder);
+
+            var scan = StartScan(request);
+            Assert.True(SpinWait.SpinUntil(() => _antivirus.OnDemandScanManager.GetActiveScanner(request.ScannerId) != null, Timeout));
+            _antivirus.OnDemandScanManager.UpdateScanState(request.ScannerId, ScanSupportedAction.Stop);
+            updating.Set();
+            var results = await scan.Complete.Task.WaitAsync(Timeout);
+
+            Assert.Equal(OnDemandScanStatus.Stopped, results.ScanStatus);
+            Assert.True(File.Exists(infected));
+        }
+
+        [Fact]
         public void RealtimeManager_TurnsTheEnginesRealTimeProtectionOffAndOn()
         {
             _antivirus.Realtime.Initialise(Preferences());
@@ -200,6 +224,33 @@ namespace FrontEnd.Tests.Antivirus
             Assert.True(_antivirus.Realtime.SetScanMode(true, false));
             Assert.True(_engine.Engine.RealTimeProtectionEnabled);
             Assert.True(_antivirus.Realtime.IsRealtimeEnabled);
+        }
+
+        [Fact]
+        public void RealtimeManager_AnAccountRefresh_KeepsCloudScanningOffAsTheUserSetIt()
+        {
+            var preferences = Preferences();
+            preferences.Advanced.EnableCloudScanningRealtime = false;
+            _antivirus.Realtime.Initialise(preferences);
+            Assert.False(_engine.Engine.ProtectionBackendScanEnabled);
+
+            _antivirus.Realtime.UpdateEnabledStateForAccount("account refresh", false);
+
+            Assert.False(_engine.Engine.ProtectionBackendScanEnabled);
+            Assert.False(_engine.Engine.UrlBackendScanEnabled);
+        }
+
+        [Fact]
+        public void WebShield_AnAccountRefresh_KeepsCloudScanningOffAsTheUserSetIt()
+        {
+            var preferences = Preferences();
+            preferences.Advanced.EnableCloudScanningWebShield = false;
+            _antivirus.WebShield.Initialise(preferences);
+            Assert.False(_engine.Engine.BackendUrlAnalysisEnabled);
+
+            _antivirus.WebShield.UpdateEnabledStateForAccount("account refresh", false);
+
+            Assert.False(_engine.Engine.BackendUrlAnalysisEnabled);
         }
 
         [Fact]
