@@ -6,7 +6,7 @@ namespace MibeRex.Helpers
 {
     /// <summary>
     /// Sets a deadline of now plus the default timeout on unary calls that lack one, or whose
-    /// deadline is later than that.
+    /// deadline is earlier than that; the health check keeps any deadline it is given.
     /// </summary>
     internal class DeadlineInterceptor : Interceptor
     {
