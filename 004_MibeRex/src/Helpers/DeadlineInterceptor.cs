@@ -21,18 +21,18 @@ namespace MibeRex.Helpers
         private CallOptions WithDeadline(CallOptions options, string methodFullName)
         {
             var now = DateTime.UtcNow;
-            var requestedDeadline = now.Add(_defaultTimeout);
+            var defaultDeadline = now.Add(_defaultTimeout);
 
             // A caller's deadline is kept when it is the same or later than the default; the
             // health check keeps any deadline it is given.
             if (options.Deadline is { } deadline
-                && (methodFullName == HealthCheckMethod || deadline >= requestedDeadline))
+                && (methodFullName == HealthCheckMethod || deadline >= defaultDeadline))
             {
                 return options;
             }
 
             // Calls without any deadline, the health check included, get the default one.
-            return options.WithDeadline(requestedDeadline);
+            return options.WithDeadline(defaultDeadline);
         }
 
         /// <summary>
