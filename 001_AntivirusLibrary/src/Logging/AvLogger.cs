@@ -53,7 +53,7 @@ internal class AvLogger<T> : ILogger<T>
     public bool IsEnabled(LogLevel logLevel)
     {
         // Compares the mapped Utilizr level with the logger's Debug threshold.
-        return (int)ILoggerWrapper.GetLogLevel(logLevel) >= (int)((Logger)_avEngineLogger).Level;
+        return (int)ILoggerWrapper.GetLogLevel(logLevel) >= (int)_avEngineLogger.Level;
     }
 
     public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception? exception, Func<TState, Exception?, string> formatter)
