@@ -58,8 +58,7 @@ namespace MibeRex.SelfProtection
 
             // The native string is copied into managed memory; the pointer itself is not freed
             // here.
-            var description = Marshal.PtrToStringAnsi(ptr) ?? string.Empty;
-            return description;
+            return Marshal.PtrToStringAnsi(ptr) ?? string.Empty;
         }
 
         /// <inheritdoc />
