@@ -21,8 +21,7 @@ namespace MibeRex.Helpers
                     // not as binary protobuf.
                     var jsonStr = Encoding.UTF8.GetString(entry.ValueBytes);
                     var parser = new JsonParser(JsonParser.Settings.Default.WithIgnoreUnknownFields(true));
-                    var errorsInfo = parser.Parse<ErrorsInfo>(jsonStr);
-                    return errorsInfo;
+                    return parser.Parse<ErrorsInfo>(jsonStr);
                 }
             }
             return null;
