@@ -40,7 +40,7 @@ namespace SecurityService.Services.ApplicationUninstaller
 		{
             bool ex = false;
 			bool initialUninstallRes = false;
-            bool alreadyUninstalled = false;
+            bool removedFromSystem = false;
 			var exe = item.TargetExe;
 			var args = item.TargetArgs;
 			ManualResetEvent processCaptureSync = null;
@@ -63,9 +63,9 @@ namespace SecurityService.Services.ApplicationUninstaller
                 // this can also have the result that when your date scanning app is started up, it detects an app that partially exists and wont un/install it
                 // so lets ensure it is removed before continuing
                 // we dont rely on check above, as for updating it can return false if it checks before update completes
-                alreadyUninstalled = initialUninstallRes && !DoesRegistryKeyExistAndWait(item, item.UserSid, 60);
+                removedFromSystem = initialUninstallRes && !DoesRegistryKeyExistAndWait(item, item.UserSid, 60);
 
-                Log.Info(LogCat, "RemoveAppFromSystem UninstallDirectly -> {0} , succeeded to uninstall: {1} , removed from system: {2}", item.UninstallString, initialUninstallRes, alreadyUninstalled);
+                Log.Info(LogCat, "RemoveAppFromSystem UninstallDirectly -> {0} , succeeded to uninstall: {1} , removed from system: {2}", item.UninstallString, initialUninstallRes, removedFromSystem);
 			}
 			catch (Exception ex2)
 			{
@@ -83,10 +83,10 @@ namespace SecurityService.Services.ApplicationUninstaller
 				return false;
 			}
 
-			bool res = alreadyUninstalled && !ex;
+			bool res = removedFromSystem && !ex;
 
 			// for uninstaller showing cancelled etc.
-			if (!initialUninstallRes && alreadyUninstalled && !ex)
+			if (!initialUninstallRes && removedFromSystem && !ex)
 			{
 			    Log.Warning(LogCat, "Uninstall considered as succeeded, but the app reported it didnt properly uninstall. Exe: {exe}, args: {args}", exe, args);
             }
