@@ -38,7 +38,7 @@ namespace SecurityService.Services.ApplicationUninstaller
 		/// </summary>
 		public static bool Uninstall(UninstallInfo item)
 		{
-            bool ex = false;
+            bool threw = false;
 			bool initialUninstallRes = false;
             bool removedFromSystem = false;
 			var exe = item.TargetExe;
@@ -67,12 +67,12 @@ namespace SecurityService.Services.ApplicationUninstaller
 
                 Log.Info(LogCat, "RemoveAppFromSystem UninstallDirectly -> {0} , succeeded to uninstall: {1} , removed from system: {2}", item.UninstallString, initialUninstallRes, removedFromSystem);
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
-                ex = true;
+                threw = true;
 				try
 				{
-				    Log.Exception(LogCat, ex2, "Run uninstall for {0} failed. Fields, exe: {1}, args: {2},  userSid: {3}", item.UninstallString, exe, args, item.UserSid);
+				    Log.Exception(LogCat, ex, "Run uninstall for {0} failed. Fields, exe: {1}, args: {2},  userSid: {3}", item.UninstallString, exe, args, item.UserSid);
 					
                     processCaptureSync?.Set();
 				}
@@ -83,10 +83,10 @@ namespace SecurityService.Services.ApplicationUninstaller
 				return false;
 			}
 
-			bool res = removedFromSystem && !ex;
+			bool res = removedFromSystem && !threw;
 
 			// for uninstaller showing cancelled etc.
-			if (!initialUninstallRes && removedFromSystem && !ex)
+			if (!initialUninstallRes && removedFromSystem && !threw)
 			{
 			    Log.Warning(LogCat, "Uninstall considered as succeeded, but the app reported it didnt properly uninstall. Exe: {exe}, args: {args}", exe, args);
             }
