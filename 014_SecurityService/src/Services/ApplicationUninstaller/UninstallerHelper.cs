@@ -62,7 +62,6 @@ namespace SecurityService.Services.ApplicationUninstaller
                 // check if the registry key is removed (for some reason the native uninstaller probably doesnt do this after uninstall/update)
                 // this can also have the result that when your date scanning app is started up, it detects an app that partially exists and wont un/install it
                 // so lets ensure it is removed before continuing
-                // we dont rely on check above, as for updating it can return false if it checks before update completes
                 removedFromSystem = initialUninstallRes && !DoesRegistryKeyExistAndWait(item, item.UserSid, 60);
 
                 Log.Info(LogCat, "RemoveAppFromSystem UninstallDirectly -> {0} , succeeded to uninstall: {1} , removed from system: {2}", item.UninstallString, initialUninstallRes, removedFromSystem);
