@@ -42,7 +42,7 @@ namespace SecurityService
 	{
 		private Ipc.Protos.DataBreach.CheckEmailResponse _cachedDataBreachScanByEmailResult;
 
-		private void SetupUpdateMangerEvents(UpdateManager updateManager)
+		private void SetupUpdateManagerEvents(UpdateManager updateManager)
 		{
 			updateManager.UpdateStatusChanged += (isUserAction, progress, status) =>
 			{

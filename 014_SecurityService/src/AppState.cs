@@ -337,7 +337,7 @@ namespace SecurityService
 
 			GameMonitor = new GameModeMonitor();
 			UpdateManager = new UpdateManager(new V6AppUpdater(this), SSAppVersion.Version);
-			SetupUpdateMangerEvents(UpdateManager);
+			SetupUpdateManagerEvents(UpdateManager);
 			SetupAvEngineHelperEvents();
 
 			PowerMonitor = new PowerModeMonitor();
