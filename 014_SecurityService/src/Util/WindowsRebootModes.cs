@@ -72,29 +72,29 @@ internal class WindowsRebootModes
         if (Platform.Is64BitOS)
         {
             registryKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64)
-                .OpenSubKey(Statics.FED_INMFDJKSDHGIKHSDUEHFPES);
+                .OpenSubKey(Statics.SETUP_STATE_KEY);
         }
 
         if (registryKey == null)
         {
             registryKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32)
-                .OpenSubKey(Statics.FED_INMFDJKSDHGIKHSDUEHFPES);
+                .OpenSubKey(Statics.SETUP_STATE_KEY);
         }
 
         Log.Info(nameof(WindowsRebootModes), $"Win key array {registryKey}\nItems {string.Join(Statics.STRINGIFY_COMMA, registryKey?.GetValueNames() ?? Array.Empty<string>())}");
 
-        string? text = registryKey?.GetValue(Statics.FED_SHFGISKFGIWUDSIYRIIKGS)?.ToString();
+        string? text = registryKey?.GetValue(Statics.IMAGE_STATE_VALUE)?.ToString();
 
         // A missing key, a missing value or no match all give false, so the fallback check below
         // runs.
-        flag = text?.Contains(Statics.FED_INOGSFDORIKFGUSKIHFDOLP, StringComparison.OrdinalIgnoreCase) ?? false;
+        flag = text?.Contains(Statics.IMAGE_STATE_UNDEPLOYABLE, StringComparison.OrdinalIgnoreCase) ?? false;
 
         if (!flag)
         {
             RegistryKey? registryKey2 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Default)
-                .OpenSubKey(Statics.FED_INMFDJKSDHGIKHSDSKFDO);
+                .OpenSubKey(Statics.SETUP_STATUS_KEY);
 
-            int? num = registryKey2?.GetValue(Statics.FED_INOSFDOKISHFUSDKIHFLLPD) as int?;
+            int? num = registryKey2?.GetValue(Statics.AUDIT_BOOT_VALUE) as int?;
 
             Log.Info(nameof(WindowsRebootModes), $"Audit registry key: {num}");
 
