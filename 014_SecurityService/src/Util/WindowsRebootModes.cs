@@ -100,11 +100,9 @@ internal class WindowsRebootModes
 
             if (num.HasValue)
             {
-                int? num2 = num;
-                int num3 = 0;
                 // Only a present value greater than zero counts as audit mode. For example, 1
                 // gives true, while 0 or a non-integer value gives false.
-                flag = num2.GetValueOrDefault() > num3 && num2.HasValue;
+                flag = num.GetValueOrDefault() > 0 && num.HasValue;
             }
 
             registryKey2?.Dispose();
