@@ -55,17 +55,17 @@ internal class WindowsRebootModes
 
     public bool IsOOBEComplete()
     {
-        bool a = false;
-        OOBEComplete(ref a);
-        Log.Info(nameof(WindowsRebootModes), $"OOBEComplete = {a}, previouslyCompleted = {_previouslyCompletedOobe}");
+        bool isComplete = false;
+        OOBEComplete(ref isComplete);
+        Log.Info(nameof(WindowsRebootModes), $"OOBEComplete = {isComplete}, previouslyCompleted = {_previouslyCompletedOobe}");
         // Non-short-circuit OR. The native query runs and is logged even when the flag already
         // makes the result true.
-        return _previouslyCompletedOobe | a;
+        return _previouslyCompletedOobe | isComplete;
     }
 
     public bool IsWindowsInAuditMode()
     {
-        bool flag = false;
+        bool isAuditMode = false;
         RegistryKey? registryKey = null;
         // On a 64-bit OS the 64-bit view is tried first. If it is not there, or the OS is 32-bit,
         // the 32-bit view is used.
@@ -83,44 +83,44 @@ internal class WindowsRebootModes
 
         Log.Info(nameof(WindowsRebootModes), $"Win key array {registryKey}\nItems {string.Join(Statics.STRINGIFY_COMMA, registryKey?.GetValueNames() ?? Array.Empty<string>())}");
 
-        string? text = registryKey?.GetValue(Statics.IMAGE_STATE_VALUE)?.ToString();
+        string? imageState = registryKey?.GetValue(Statics.IMAGE_STATE_VALUE)?.ToString();
 
         // A missing key, a missing value or no match all give false, so the fallback check below
         // runs.
-        flag = text?.Contains(Statics.IMAGE_STATE_UNDEPLOYABLE, StringComparison.OrdinalIgnoreCase) ?? false;
+        isAuditMode = imageState?.Contains(Statics.IMAGE_STATE_UNDEPLOYABLE, StringComparison.OrdinalIgnoreCase) ?? false;
 
-        if (!flag)
+        if (!isAuditMode)
         {
-            RegistryKey? registryKey2 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Default)
+            RegistryKey? statusKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Default)
                 .OpenSubKey(Statics.SETUP_STATUS_KEY);
 
-            int? num = registryKey2?.GetValue(Statics.AUDIT_BOOT_VALUE) as int?;
+            int? auditBoot = statusKey?.GetValue(Statics.AUDIT_BOOT_VALUE) as int?;
 
-            Log.Info(nameof(WindowsRebootModes), $"Audit registry key: {num}");
+            Log.Info(nameof(WindowsRebootModes), $"Audit registry key: {auditBoot}");
 
-            if (num.HasValue)
+            if (auditBoot.HasValue)
             {
                 // Only a present value greater than zero counts as audit mode. For example, 1
                 // gives true, while 0 or a non-integer value gives false.
-                flag = num.GetValueOrDefault() > 0 && num.HasValue;
+                isAuditMode = auditBoot.GetValueOrDefault() > 0 && auditBoot.HasValue;
             }
 
-            registryKey2?.Dispose();
+            statusKey?.Dispose();
         }
 
 
-        Log.Info(nameof(WindowsRebootModes), $"audit: {flag}, state: {text}");
+        Log.Info(nameof(WindowsRebootModes), $"audit: {isAuditMode}, state: {imageState}");
 
         registryKey?.Dispose();
 
         // A prior completion always wins, even when the registry shows audit mode.
         if (_previouslyCompletedOobe)
         {
-            flag = false;
+            isAuditMode = false;
             Log.Info(nameof(WindowsRebootModes), "Overriding audit mode based on previously completing OOBE");
         }
 
-        return flag;
+        return isAuditMode;
     }
 
     public void WaitOOBEComplete(Action oobeCompleteCallback)
