@@ -40,22 +40,22 @@ internal static class MigrationAssistant
         // Handle JsonElement
         if (typeof(T) == typeof(long))
         {
-            return (object)long.Parse(valueAsString) is T result8 ? result8 : @default;
+            return (object)long.Parse(valueAsString) is T converted ? converted : @default;
         }
         
         if (typeof(T) == typeof(int))
         {
-            return (object)int.Parse(valueAsString) is T result8 ? result8 : @default;
+            return (object)int.Parse(valueAsString) is T converted ? converted : @default;
         }
         
         if (typeof(T) == typeof(bool))
         {
-            return (object)bool.Parse(valueAsString) is T result8 ? result8 : @default;
+            return (object)bool.Parse(valueAsString) is T converted ? converted : @default;
         }
         
         if (typeof(T) == typeof(double))
         {
-            return (object)Double.Parse(valueAsString) is T result8 ? result8 : @default;
+            return (object)Double.Parse(valueAsString) is T converted ? converted : @default;
         }
         
         // String arrays are read straight from the JsonElement, so the value must really be a JSON
@@ -65,7 +65,7 @@ internal static class MigrationAssistant
             return (object)((JsonElement)@object)
                 .EnumerateArray()
                 .Select(element => element.GetString()!)
-                .ToArray() is T result10 ? result10 : @default;
+                .ToArray() is T converted ? converted : @default;
         }
 
         // Any other T gives the default, so unsupported types are quietly ignored.
