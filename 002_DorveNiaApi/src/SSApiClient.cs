@@ -94,9 +94,7 @@ namespace DorveNia.Api
         /// </summary>
         private string GenerateMac(long requestTime, object postData, IApiRequest request)
         {
-            string text = Token.ToUnsecureString() + "_" + DeviceType + "_" + request.Endpoint + "_" + postData + "_" + requestTime;
-            text = text.HashSHA256();
-            return text;
+            return (Token.ToUnsecureString() + "_" + DeviceType + "_" + request.Endpoint + "_" + postData + "_" + requestTime).HashSHA256();
         }
 
         /// <summary>
@@ -155,8 +153,7 @@ namespace DorveNia.Api
                     headers["X-LDS-Architecture"] = arch;
 
                 // Only a hash of the token ever reaches the log, or "empty" when there is none.
-                var loggingToken = token;
-                loggingToken = !string.IsNullOrEmpty(loggingToken) ? loggingToken.HashSHA256() : "empty";
+                var loggingToken = !string.IsNullOrEmpty(token) ? token.HashSHA256() : "empty";
 
                 if (requestObj.LogRequest)
                 {
@@ -216,8 +213,7 @@ namespace DorveNia.Api
             try
             {
                 // Returns one of: X86, X64, Arm, Arm64, ...
-                var arch = RuntimeInformation.OSArchitecture;
-                return arch.ToString().ToLowerInvariant();
+                return RuntimeInformation.OSArchitecture.ToString().ToLowerInvariant();
             }
             catch
             {
