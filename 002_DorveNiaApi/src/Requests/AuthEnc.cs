@@ -73,8 +73,7 @@ namespace DorveNia.Api.Requests
         /// </summary>
         protected void PostProcessing(BaseResponse<AuthEncResponse> response, SSApiClient client)
         {
-            string token = Mask;
-            Log.Info("API token from endpoint authenc " + token);
+            Log.Info("API token from endpoint authenc " + Mask);
 
             client.Token = response.Result.Token.ToSecureString() ?? new SecureString();
             // The current email is kept when the response does not include one.
