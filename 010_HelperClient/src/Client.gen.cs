@@ -276,7 +276,7 @@ namespace HelperClient
                 // Checked after adding, so a batch closes once it reaches 25 events or its JSON
                 // reaches 120000 characters, and the event that crossed the size line stays in it.
                 // One event larger than the limit is still sent alone in its own request.
-                if (currentRequest.Events.Count >= 25 || currentRequest.ToJson().Length >= 120000)
+                if (currentRequest.Events.Count >= Validation.EventLimit || currentRequest.ToJson().Length >= Validation.RequestBodykBLimit)
                 {
                     batchedRequests.Add(currentRequest);
                     currentRequest = this.DefaultRequest();

@@ -103,7 +103,7 @@ public class EventFactory(System.Version productVersion, MpCollectPostRequestEve
             // later for an empty cleaned name still uses up one of those 19 slots. In lenient mode
             // every entry from index 19 on is discarded; in strict mode the first such entry
             // throws.
-            if (i >= 19)
+            if (i >= Validation.ParameterLimit)
             {
                 _logger?.LogWarning("Additional properties limit reached, trimming to limit");
                 if (!_throwOnValidationErrors)

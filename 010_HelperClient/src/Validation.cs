@@ -15,7 +15,8 @@ public partial class Validation
     public const int ParameterValueLength = 100;
     public const int DefaultParameterCount = 6;
     /// <summary>
-    /// These counts and the body-size limit are never read in this file.
+    /// Not read in this file: EventFactory caps parameters at ParameterLimit and Client closes a
+    /// batch at EventLimit events or RequestBodykBLimit characters of JSON.
     /// </summary>
     public const int ParameterLimit = 19;
     public const int EventLimit = 25;
