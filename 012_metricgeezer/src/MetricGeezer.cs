@@ -132,7 +132,7 @@ namespace metric_geezer
 
         public static void Pause()
         {
-            if (!ThrowIfNull())
+            if (!IsInitialised())
             {
                 return;
             }
@@ -141,9 +141,9 @@ namespace metric_geezer
         }
 
         /// <summary>
-        /// Despite the name, this only reports whether Init succeeded; it never throws.
+        /// Whether Init succeeded; it never throws.
         /// </summary>
-        static bool ThrowIfNull()
+        static bool IsInitialised()
         {
             if (_instance == null)
             {
@@ -154,7 +154,7 @@ namespace metric_geezer
 
         public static void Resume()
         {
-            if (!ThrowIfNull())
+            if (!IsInitialised())
             {
                 return;
             }
@@ -176,7 +176,7 @@ namespace metric_geezer
 
         public static void SetUserStatus(int userId, UserPropertyBillingStatusEnum billingStatus)
         {
-            if (!ThrowIfNull())
+            if (!IsInitialised())
             {
                 return;
             }
@@ -243,7 +243,7 @@ namespace metric_geezer
 
         public static void Send(Func<EventFactory, MpCollectPostRequestEventsInner> sendAction)
         {
-            if (!ThrowIfNull())
+            if (!IsInitialised())
             {
                 return;
             }
