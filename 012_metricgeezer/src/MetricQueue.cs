@@ -203,7 +203,7 @@ namespace metric_geezer
                     // sets the event and wakes the consumer.
                     _queueItemAdded.Reset();
 
-                    if (!_queue.TryDequeue(out var next2))
+                    if (!_queue.TryDequeue(out var dequeued))
                     {
 
                         //if we have no items but we already have items in batch then break out and send
@@ -219,7 +219,7 @@ namespace metric_geezer
                         }
 
                         //check if item on queue can be added
-                        if (_queue.TryPeek(out var next3))
+                        if (_queue.TryPeek(out _))
                         {
                             //if the status matches add item to batch
                             //if status not matches it will be sent in batch next loop
@@ -230,7 +230,7 @@ namespace metric_geezer
                         break;
                     }
 
-                    batch.Add(next2);
+                    batch.Add(dequeued);
                 }
 
                 //send batch
