@@ -166,9 +166,9 @@ namespace metric_geezer
         {
             int id = 0;
             // A non-numeric id becomes 0, which counts as signed out.
-            if(Int32.TryParse(userid, out var tmp))
+            if(Int32.TryParse(userid, out var parsedId))
             {
-                id = tmp;
+                id = parsedId;
             }
 
             SetUserStatus(id, billingStatus);
