@@ -96,10 +96,9 @@ namespace SystemTools.DiskCleaner.Cleaners {
         }
 
         /// <summary>
-        /// Returns true while any worker is still unfinished, which is the opposite of what its
-        /// name suggests.
+        /// Returns true while any worker is still unfinished.
         /// </summary>
-        protected bool GetIsAllWorkersStateFinished() {
+        protected bool GetIsAnyWorkerUnfinished() {
             lock (WORKER_STATE_LOCK) {
                 return _workersComplete.Any(p => !p);
             }

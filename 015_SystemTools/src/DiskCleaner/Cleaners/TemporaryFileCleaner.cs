@@ -84,7 +84,7 @@ namespace SystemTools.DiskCleaner.Cleaners
         /// </summary>
         private void StartWorker(int index, ItemScannedDelegate itemScanned, ItemFoundDelegate itemFound)
         {
-            while (!StopWork && GetIsAllWorkersStateFinished())
+            while (!StopWork && GetIsAnyWorkerUnfinished())
             {
                 bool hasQueuedChildren = _directories.TryDequeue(out var dir);
 

@@ -90,7 +90,7 @@ public class WindowsCachedUpdateCleaner : AbstractDiskCleaner
     private void StartWorkerSoftwareDistribution(int index, ItemScannedDelegate itemScanned, ItemFoundDelegate itemFound)
     {
         // Threads sleep at the end of this loop
-        while (!StopWork && GetIsAllWorkersStateFinished())
+        while (!StopWork && GetIsAnyWorkerUnfinished())
         {
             if (_directories.TryDequeue(out var directory))
             {

@@ -266,7 +266,7 @@ public class WindowsErrorReportingFilesCleaner : AbstractDiskCleaner
     private void StartWorkerDumps(int index, ItemScannedDelegate itemScanned, ItemFoundDelegate itemFound)
     {
         // Threads sleep at the end of this loop
-        while (!StopWork && GetIsAllWorkersStateFinished())
+        while (!StopWork && GetIsAnyWorkerUnfinished())
         {
             if (_directories.TryDequeue(out var directory))
             {
@@ -384,7 +384,7 @@ public class WindowsErrorReportingFilesCleaner : AbstractDiskCleaner
     private void StartWorkerReports(int index, ItemScannedDelegate itemScanned, ItemFoundDelegate itemFound)
     {
         // Threads sleep at the end of this loop
-        while (!StopWork && GetIsAllWorkersStateFinished())
+        while (!StopWork && GetIsAnyWorkerUnfinished())
         {
             if (_directories.TryDequeue(out var dir))
             {

@@ -92,7 +92,7 @@ namespace SystemTools.DiskCleaner.Cleaners
             ItemScannedDelegate itemScanned,
             ItemFoundDelegate itemFound)
         {
-            while (!StopWork && GetIsAllWorkersStateFinished())
+            while (!StopWork && GetIsAnyWorkerUnfinished())
             {
                 if (_directories.TryDequeue(out string directory))
                 {
