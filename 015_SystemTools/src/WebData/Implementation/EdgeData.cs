@@ -321,7 +321,7 @@ public class EdgeData : AbstractWebData
                 // Error code 26 is SQLite's "file is not a database", so that profile is skipped
                 // and the rest are still cleared. Any other failure stops the loop, and the count
                 // covers only the profiles already processed.
-                if (e.ErrorCode == 26)
+                if (e.ErrorCode == FileIsNotDatabaseError)
                 {
                     continue;
                 }
