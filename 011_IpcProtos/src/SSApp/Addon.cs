@@ -24,7 +24,7 @@ namespace Ipc.Protos.SSApp
         {
             get
             {
-                return ((string)Currency.ToLowerInvariant()) switch
+                return Currency.ToLowerInvariant() switch
                 {
                     "eur" => '€',
                     "gbp" => '£',
