@@ -27,12 +27,12 @@ public class AppUpdaterViewModel : ParentViewModel, IDisposable
         get {
             ITranslatable result = UiState switch
             {
-                (Ipc.Protos.SSApp.UpdateProgressStatus)1      => L._I(X.bO(), null),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)12     => L._I(X.bo(), () => { return L.Args((object)GUI.Shapes.SwishTextShape.DefaultSwitchCharacter); }),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)13     => L._I(X.bP(), null),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)14     => L._I(X.bp(), null),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)16     => L._I(X.bQ(), null),
-                _                                             => L._I(X.bq(), null),
+                UpdateProgressStatus.ConnectingToServer => L._I(X.bO(), null),
+                UpdateProgressStatus.UpdatedComplete    => L._I(X.bo(), () => { return L.Args(GUI.Shapes.SwishTextShape.DefaultSwitchCharacter); }),
+                UpdateProgressStatus.UpdateError        => L._I(X.bP(), null),
+                UpdateProgressStatus.Cancelled          => L._I(X.bp(), null),
+                UpdateProgressStatus.RebootNeededFirst  => L._I(X.bQ(), null),
+                _                                       => L._I(X.bq(), null),
             };
             return result;
         }
@@ -43,22 +43,22 @@ public class AppUpdaterViewModel : ParentViewModel, IDisposable
         get {
             ITranslatable result = UiState switch
             {
-                (Ipc.Protos.SSApp.UpdateProgressStatus)15     => L._I(X.bR(), null),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)2      => L._I(X.br(), null),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)4      => L._I(X.br(), null),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)3      => L._I(X.bS(), null),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)5      => L._I(X.bS(), null),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)10     => L._I(X.bs(), null),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)11     => L._I(X.bT(), () => { return L.Args(Loadable<Config>.Instance.BrandDisplayName); }),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)12     => L._I(X.bt(), () => { return L.Args(Loadable<Config>.Instance.BrandDisplayName); }),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)6      => L._I(X.bU(), null),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)7      => L._I(X.bU(), null),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)9      => L._I(X.bu(), null),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)13     => L._I(X.bV(), () => { return L.Args(Loadable<Config>.Instance.BrandDisplayName); }),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)8      => L._I(X.bv(), null),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)16     => L._I(X.bW(), null),
-                (Ipc.Protos.SSApp.UpdateProgressStatus)14     => L._I(X.bw(), () => { return L.Args(Loadable<Config>.Instance.BrandDisplayName); }),
-                _                                             => L._I(X.bX(), null),
+                UpdateProgressStatus.CreatingSystemRestorePoint => L._I(X.bR(), null),
+                UpdateProgressStatus.DownloadUpdatePackage      => L._I(X.br(), null),
+                UpdateProgressStatus.DownloadSdkPackage         => L._I(X.br(), null),
+                UpdateProgressStatus.ExtractingUpdatePackage    => L._I(X.bS(), null),
+                UpdateProgressStatus.ExtractingSdkPackage       => L._I(X.bS(), null),
+                UpdateProgressStatus.CleaningUp                 => L._I(X.bs(), null),
+                UpdateProgressStatus.Restarting                 => L._I(X.bT(), () => { return L.Args(Loadable<Config>.Instance.BrandDisplayName); }),
+                UpdateProgressStatus.UpdatedComplete            => L._I(X.bt(), () => { return L.Args(Loadable<Config>.Instance.BrandDisplayName); }),
+                UpdateProgressStatus.ReplacingAppFiles          => L._I(X.bU(), null),
+                UpdateProgressStatus.ReplacingSdkFiles          => L._I(X.bU(), null),
+                UpdateProgressStatus.UpdatingRegistry           => L._I(X.bu(), null),
+                UpdateProgressStatus.UpdateError                => L._I(X.bV(), () => { return L.Args(Loadable<Config>.Instance.BrandDisplayName); }),
+                UpdateProgressStatus.RollingBack                => L._I(X.bv(), null),
+                UpdateProgressStatus.RebootNeededFirst          => L._I(X.bW(), null),
+                UpdateProgressStatus.Cancelled                  => L._I(X.bw(), () => { return L.Args(Loadable<Config>.Instance.BrandDisplayName); }),
+                _                                               => L._I(X.bX(), null),
             };
             return result;
         }
@@ -101,13 +101,13 @@ public class AppUpdaterViewModel : ParentViewModel, IDisposable
             var defaultIcon = X.by();
             var errorIcon = X.ag();
             var checkmarkIcon = X.aG();
-            // State 12 shows the checkmark, the error and cancelled states (13, 14, 16) show the
-            // error icon, and every other state, including in-progress ones, falls to the default
-            // icon.
+            // UpdatedComplete shows the checkmark, the error and cancelled states (UpdateError,
+            // Cancelled, RebootNeededFirst) show the error icon, and every other state, including
+            // in-progress ones, falls to the default icon.
             var iconToShow = UiState switch
             {
-                (Ipc.Protos.SSApp.UpdateProgressStatus)12 => checkmarkIcon,
-                (Ipc.Protos.SSApp.UpdateProgressStatus)13 or (Ipc.Protos.SSApp.UpdateProgressStatus)14 or (Ipc.Protos.SSApp.UpdateProgressStatus)16 => errorIcon,
+                UpdateProgressStatus.UpdatedComplete => checkmarkIcon,
+                UpdateProgressStatus.UpdateError or UpdateProgressStatus.Cancelled or UpdateProgressStatus.RebootNeededFirst => errorIcon,
                 _ => defaultIcon
             };
 
@@ -116,19 +116,20 @@ public class AppUpdaterViewModel : ParentViewModel, IDisposable
     }
 
     /// <summary>
-    /// Exact percentages are shown only for states 2 to 5; other states leave the progress value
-    /// unshown as a number.
+    /// Exact percentages are shown only for the download and extract states; other states leave
+    /// the progress value unshown as a number.
     /// </summary>
-    public bool ShowExactProgressBarPercentage => UiState == (Ipc.Protos.SSApp.UpdateProgressStatus)2 || UiState == (Ipc.Protos.SSApp.UpdateProgressStatus)4 || UiState == (Ipc.Protos.SSApp.UpdateProgressStatus)5 || UiState == (Ipc.Protos.SSApp.UpdateProgressStatus)3;
+    public bool ShowExactProgressBarPercentage => UiState == UpdateProgressStatus.DownloadUpdatePackage || UiState == UpdateProgressStatus.DownloadSdkPackage || UiState == UpdateProgressStatus.ExtractingSdkPackage || UiState == UpdateProgressStatus.ExtractingUpdatePackage;
 
-    public bool IsUpToDate => UiState == (Ipc.Protos.SSApp.UpdateProgressStatus)12;
+    public bool IsUpToDate => UiState == UpdateProgressStatus.UpdatedComplete;
 
-    public bool HasUpdateError => UiState == (Ipc.Protos.SSApp.UpdateProgressStatus)13 || UiState == (Ipc.Protos.SSApp.UpdateProgressStatus)16;
+    public bool HasUpdateError => UiState == UpdateProgressStatus.UpdateError || UiState == UpdateProgressStatus.RebootNeededFirst;
 
-    public bool WasCancelled => UiState == (Ipc.Protos.SSApp.UpdateProgressStatus)14;
+    public bool WasCancelled => UiState == UpdateProgressStatus.Cancelled;
 
     /// <summary>
-    /// States 12, 13, 14 and 16 are the terminal ones; every other value counts as still running.
+    /// UpdatedComplete, UpdateError, Cancelled and RebootNeededFirst are the terminal states; every
+    /// other value counts as still running.
     /// </summary>
     public bool HasFinished => IsUpToDate || HasUpdateError || WasCancelled;
 
@@ -136,9 +137,9 @@ public class AppUpdaterViewModel : ParentViewModel, IDisposable
         IsUpToDate ? ProgressCircleColour.Green : ProgressCircleColour.Grey;
 
     /// <summary>
-    /// Starts at state 1 so the header has its own text before the first response arrives.
+    /// Starts at ConnectingToServer so the header has its own text before the first response arrives.
     /// </summary>
-    private UpdateProgressStatus _uiState = (Ipc.Protos.SSApp.UpdateProgressStatus)1;
+    private UpdateProgressStatus _uiState = UpdateProgressStatus.ConnectingToServer;
 
     public UpdateProgressStatus UiState
     {
