@@ -79,7 +79,7 @@ namespace GUI.Controls
         protected virtual void OnPropertyChanged(params string[] propertyNames)
         {
             foreach (string str in propertyNames)
-                PropertyChanged?.Invoke((object)this, new PropertyChangedEventArgs(str));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(str));
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ public class VirusVaultViewModel : ParentViewModel, IVirusVaultViewModel, IAvEng
 {
   
   private long _newCount;
-  public ITranslatable NewCountText => L._IP(MagicStrings.ajQ(), MagicStrings.ajq(), () => NewCount, () => L.Args((object) NewCount));
+  public ITranslatable NewCountText => L._IP(MagicStrings.ajQ(), MagicStrings.ajq(), () => NewCount, () => L.Args(NewCount));
 
   /// <summary>
   /// Besides NewCount, the text and pill properties that derive from it are also notified.
