@@ -137,14 +137,15 @@ namespace GUI.ViewModel.Home
 			};
 
 			// No warning is shown when notifications are off or when the user will be prompted.
-			// The warning says when unsaved changes would block the lock.
+			// The warning says when unsaved changes will be discarded, since under LOCK the lock goes
+			// ahead over them.
 			PasswordManager.PwdAutoLock.ShowWarning += (s, e) =>
 			{
 				if (!GUI.Util.ServiceState.UserPreferences.Notifications.PasswordVaultAutoLock) return;
 				if (GUI.Util.ServiceState.UserPreferences.PasswordVaultPreferences.UnsavedAction == Ipc.Protos.SSApp.PasswordVaultAutoLockUnsavedAction.PROMPT) return;
 
-				bool processesWouldIgnoreLock = _passwordViewModel.DirtyFlag && GUI.Util.ServiceState.UserPreferences.PasswordVaultPreferences.UnsavedAction == Ipc.Protos.SSApp.PasswordVaultAutoLockUnsavedAction.LOCK;
-				_mainWindowViewModel.Notifications.ShowPasswordVaultLockWarning(discardedChanges: processesWouldIgnoreLock);
+				bool unsavedChangesWillBeDiscarded = _passwordViewModel.DirtyFlag && GUI.Util.ServiceState.UserPreferences.PasswordVaultPreferences.UnsavedAction == Ipc.Protos.SSApp.PasswordVaultAutoLockUnsavedAction.LOCK;
+				_mainWindowViewModel.Notifications.ShowPasswordVaultLockWarning(discardedChanges: unsavedChangesWillBeDiscarded);
 			};
 
 			// The localized text is raised again on a locale change, together with the list items
