@@ -43,7 +43,7 @@ public class PasswordLegacyVaultAddEditViewModel : ParentViewModel, ILightBoxHea
 
             _isSaving = value;
             // The button text and enabled state are derived from this flag, so both are re-raised
-            // instead of the flag itself.
+            // here; PropertyChanged.Fody weaves the flag's own change notice.
             OnPropertyChanged(nameof(LightBoxButtonsEnabled));
             OnPropertyChanged(nameof(LightBoxButtonText));
         }
@@ -60,7 +60,7 @@ public class PasswordLegacyVaultAddEditViewModel : ParentViewModel, ILightBoxHea
             }
 
             _showPassword = value;
-            // Only the watermark is re-raised; ShowPassword itself raises no change notice.
+            // The watermark is raised here; PropertyChanged.Fody weaves ShowPassword's own change notice.
             OnPropertyChanged(nameof(PasswordWatermarkText));
         }
     }
