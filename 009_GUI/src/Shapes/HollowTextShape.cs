@@ -118,7 +118,7 @@ public class HollowTextShape : Shape
             if (Typeface == null)
                 return Geometry.Empty;
 
-            var text = GenerateForamattedText(Text);
+            var text = GenerateFormattedText(Text);
             // The shape reports the bounds of the laid-out text as its geometry, so measuring
             // follows the text size.
             return new RectangleGeometry(new Rect(0, 0, text.Width, text.Height));
@@ -133,7 +133,7 @@ public class HollowTextShape : Shape
 
         try
         {
-            var text = GenerateForamattedText(Text);
+            var text = GenerateFormattedText(Text);
             var textPoint = _zeroPoint;
 
             // Only Center is handled here; any other alignment draws from the left edge.
@@ -157,7 +157,7 @@ public class HollowTextShape : Shape
     }
 
 
-    private FormattedText GenerateForamattedText(string text)
+    private FormattedText GenerateFormattedText(string text)
     {
         var g = new FormattedText(text ?? string.Empty,
                             CultureInfo.CurrentCulture,
