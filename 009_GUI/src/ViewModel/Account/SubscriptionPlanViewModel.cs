@@ -16,6 +16,9 @@ using Utilizr.WPF.Extension;
 
 namespace GUI.ViewModel.Account;
 
+/// <summary>
+/// default(SubscriptionPlanStatus) is Paid.
+/// </summary>
 public enum SubscriptionPlanStatus
 {
     Paid,
