@@ -164,10 +164,10 @@ namespace GUI.ViewModel.Settings
             VpnPreferences updatedSettings = ServiceState.UserPreferences.Vpn.Clone();
             updatedSettings.VpnConnectionProtocol = connectionType;
 
-            string v1 = $"{connectionType}".ToLowerInvariant();
+            string newValue = $"{connectionType}".ToLowerInvariant();
             // Empty when nothing else was selected before, so the metric still gets a string.
-            string v2 = previouslySelected?.ConnectionType.ToString().ToLowerInvariant() ?? string.Empty;
-            MetricGeezer.Send(p => p.OnSettingChange(Da.Enable, S.Connection, S.Protocol, v1, v2));
+            string oldValue = previouslySelected?.ConnectionType.ToString().ToLowerInvariant() ?? string.Empty;
+            MetricGeezer.Send(p => p.OnSettingChange(Da.Enable, S.Connection, S.Protocol, newValue, oldValue));
 
             SaveUpdatedPreferences(updatedSettings, nameof(Protocols), successCallback: ViewModelCore.RequestNewServersForSelectedProtocols, failureCallback: () =>
             {
@@ -198,9 +198,9 @@ namespace GUI.ViewModel.Settings
             }
 
             // Example: OpenVpn switching to TCP gives "openvpn-transportlayerprotocoltcp".
-            string v1 = $"{connectionType}-{newSelection}".ToLowerInvariant();
-            string v2 = $"{connectionType}-{oldSelection}".ToLowerInvariant();
-            MetricGeezer.Send(p => p.OnSettingChange(Da.Enable, S.Connection, S.Transport, v1, v2));
+            string newValue = $"{connectionType}-{newSelection}".ToLowerInvariant();
+            string oldValue = $"{connectionType}-{oldSelection}".ToLowerInvariant();
+            MetricGeezer.Send(p => p.OnSettingChange(Da.Enable, S.Connection, S.Transport, newValue, oldValue));
 
             SaveUpdatedPreferences(updatedSettings, nameof(Protocols), successCallback: ViewModelCore.RequestNewServersForSelectedProtocols, failureCallback: () =>
             {
