@@ -237,7 +237,7 @@ namespace GUI.ViewModel.Navigation
     public async Task LoadMoreMessages(int? customFetchCount = null, int? minimumLoadTimeForAnimationMs = null)
     {
       IsLoadingMore = true;
-      var temp = new List<InboxMessage>();
+      var fetchedMessages = new List<InboxMessage>();
       try
       {
         await IpcClients.InvokeAsync<Ipc.Protos.Inbox.Inbox.InboxClient>(
@@ -258,7 +258,7 @@ namespace GUI.ViewModel.Navigation
 
             await foreach (InboxMessage message in stream.ResponseStream.ReadAllAsync())
             {
-              temp.Add(message);
+              fetchedMessages.Add(message);
             }
 
             if (minimumLoadTimeForAnimationMs.HasValue)
@@ -289,11 +289,11 @@ namespace GUI.ViewModel.Navigation
             // Only a plain fetch can show that the server ran out: fewer than MAX_MESSAGES back,
             // for example 37 of 100, means nothing older remains. Animated loads never set this
             // flag.
-            HasLoadedAllMessages = !minimumLoadTimeForAnimationMs.HasValue && temp.Count < MAX_MESSAGES;
+            HasLoadedAllMessages = !minimumLoadTimeForAnimationMs.HasValue && fetchedMessages.Count < MAX_MESSAGES;
             // The callback runs on the dispatcher because the awaited call uses
             // ConfigureAwait(false), and the collection view and its bound properties must be
             // changed on the UI thread. Messages fetched before a failure are still added.
-            InboxViewModel.AddMessages(temp, false, true);
+            InboxViewModel.AddMessages(fetchedMessages, false, true);
           }, DispatcherPriority.Normal);
       }
     }
