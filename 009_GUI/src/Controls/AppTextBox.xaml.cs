@@ -1097,8 +1097,8 @@ namespace GUI.Controls
             // Half the height gives fully rounded ends, so ActualHeight 40 gives radius 20. Before
             // the first layout ActualHeight is 0 and MinHeight is used instead; SizeChanged
             // recomputes the radius once a real height exists.
-            double num = appButton.ActualHeight > 0.0 ? appButton.ActualHeight / 2.0 : appButton.MinHeight / 2.0;
-            appButton.SetCurrentValue(CornerRadiusProperty, new CornerRadius(num));
+            double radius = appButton.ActualHeight > 0.0 ? appButton.ActualHeight / 2.0 : appButton.MinHeight / 2.0;
+            appButton.SetCurrentValue(CornerRadiusProperty, new CornerRadius(radius));
         }
 
         /// <summary>

@@ -115,10 +115,10 @@ public abstract class NavigationBarFlyoutMenuItemInboxEntryViewModel : ParentVie
 		{
 			// The callback runs only on a change from unread to read. Setting true again, or
 			// setting false, never calls it, but both still raise change notifications.
-			bool num = !_hasRead && value;
+			bool becameRead = !_hasRead && value;
 			_hasRead = value;
 			OnPropertyChanged("HasRead", "CountForBadge");
-			if (num)
+			if (becameRead)
 			{
 				_markAsReadCallback?.Invoke(_message);
 			}
