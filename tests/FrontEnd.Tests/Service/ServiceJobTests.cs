@@ -187,6 +187,26 @@ namespace FrontEnd.Tests.Service
             Assert.NotNull(updates.Last().Summary);
         }
 
+        [Fact]
+        public void MigratedWireGuardProtocolKeepsItsConnectionType()
+        {
+            var preferences = new LocalPreferences();
+
+            Assert.True(Migrate("""{ "vpnProtocol": 6, "ietfLanguageTag": "en", "releaseChannel": "live" }""", preferences));
+
+            Assert.Equal(global::Utilizr.Vpn.ConnectionType.WireguardUserSpace, preferences.VpnConnectionType);
+        }
+
+        /// <summary>The old settings file's mapping onto the preferences, as the service's start runs it.</summary>
+        private static bool Migrate(string oldSettings, LocalPreferences preferences)
+        {
+            var source = new SecurityService.Configuration.LocalDisk.MigrationAssistant.NullValueDictionary<string, object>();
+            foreach (var (key, value) in System.Text.Json.JsonSerializer.Deserialize<System.Collections.Generic.Dictionary<string, object>>(oldSettings)!)
+                source.Add(key, value);
+            return (bool)typeof(SecurityService.Configuration.LocalDisk.MigrationAssistant)
+                .GetMethod("ToUserPreferences", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)!.Invoke(null, [source, preferences])!;
+        }
+
         private static async Task<System.Collections.Generic.List<T>> ReadAll<T>(IAsyncStreamReader<T> stream)
         {
             var items = new System.Collections.Generic.List<T>();

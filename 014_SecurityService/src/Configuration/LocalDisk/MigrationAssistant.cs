@@ -203,9 +203,6 @@ internal static class MigrationAssistant
             userPreferences.ScanArchivesOnDemand = Convert(source["scanArchivesOnDemand"], false);
             userPreferences.ScanExternalDrives = Convert(source["scanExternalDrives"], false);
             userPreferences.SilentMode = Convert(source["silentMode"], false);
-            // This overwrites the connection type chosen in the VPN block above with a raw cast of
-            // the same key, defaulting to 0 rather than 3.
-            userPreferences.VpnConnectionType = (Utilizr.Vpn.ConnectionType)Convert(source["vpnProtocol"], 0);
             userPreferences.VpnKillswitchMode = (Utilizr.Vpn.KillswitchMode)Convert(source["vpnKillswitchMode"], 0);
             userPreferences.VpnNotificationEnabled = Convert(source["vpnNotifications"], false);
             userPreferences.WifiNotificationEnabled = Convert(source["unsafeWifiNotifications"], false);
