@@ -212,9 +212,12 @@ static class ServiceState
                 return;
             }
 
-            // Both quick and full due scans overwrite the stored targets before their event is
+            // Only a full due scan overwrites the stored full-scan targets, before its event is
             // raised.
-            ScheduledFullSystemScan = response.Targets;
+            if (response.ScanType == Ipc.Protos.SSApp.ScheduleScanType.FullSystemScan)
+            {
+                ScheduledFullSystemScan = response.Targets;
+            }
             if (response.ScanType == Ipc.Protos.SSApp.ScheduleScanType.AntivirusScan)
             {
                 ScheduledQuickScanDue?.Invoke(response.WasMissed);

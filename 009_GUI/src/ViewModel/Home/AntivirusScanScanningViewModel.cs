@@ -528,9 +528,9 @@ public class AntivirusScanScanningViewModel : ParentViewModel
 
                     Log.Info(logCat, $"{ami.loc.guib.AntivirusScanScanningViewModel.aIB()}{scanUpdate.ScannerId}");
 
-                    // A scheduled scan marks its current target as started so the schedule's
-                    // target list is evaluated again.
-                    if (scanRequest.IsScheduledScan)
+                    // A scheduled full scan marks the stored full-scan target as started so the
+                    // schedule's target list is evaluated again.
+                    if (scanRequest.IsScheduledScan && scanRequest.ScanType == OnDemandScanType.System)
                     {
                         ServiceState.ScheduledFullSystemScan.CurrentTargetScanStarted = true;
                         ServiceState.OnScheduleScanTargetsInvalidated();
