@@ -37,7 +37,7 @@ namespace GUI.ViewModel.Inbox.Messages
             {
                 new InboxDataPoint(L._I(ami.bol.alW()), ViewData.IsScheduled ? L._I(ami.bol.alX()) : L._I(ami.bol.alw())),
                 new InboxDataPoint(L._I(ami.bol.OZ()), ViewData.ScanStarted),
-                new InboxDataPoint(L._I(ami.bol.OZ()), ViewData.ScanCompleted),
+                new InboxDataPoint(L._I("Date scan ended"), ViewData.ScanCompleted),
                 new InboxDataPoint(L._I(ami.bol.alx()), () => InboxTimestampHelper.DurationText(ViewData.ScanDurationSeconds)),
                 new InboxDataPoint(L._I(ami.bol.Td()), L._IP(ami.bol.alY(), ami.bol.aly(), () => ViewData.CachedWindowsUpdates, () => L.Args(ViewData.CachedWindowsUpdates, ByteConverter.ToBytesString(ViewData.CachedWindowsUpdatesBytes, 0, false)))),
                 new InboxDataPoint(L._I(ami.bol.Tc()), L._IP(ami.bol.alY(), ami.bol.aly(), () => ViewData.TemporaryFiles, () => L.Args(ViewData.TemporaryFiles, ByteConverter.ToBytesString(ViewData.TemporaryFilesBytes, 0, false)))),
