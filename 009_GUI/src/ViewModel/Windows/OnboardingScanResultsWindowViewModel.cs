@@ -138,11 +138,11 @@ namespace GUI.ViewModel.Windows
             UpgradeCommand = new RelayCommand(Upgrade);
             ScanResults = scanResults;
             // The card texts are captured here. Later count changes do not rebuild the cards; only
-            // LocaleChanged refreshes their wording. The first card's flag is IsMalware exactly as
-            // evaluated at this point.
+            // LocaleChanged refreshes their wording. The first card is clean when IsMalware is
+            // false at this point.
             Categories = new CategoryItemData
             {
-                new CategoryItem(CategoryAv, AvItemMalware, AvItemPuas, AvAction, _CategoryAvImage, _CategoryAvShadowGeometry, isIncluded: IsMalware),
+                new CategoryItem(CategoryAv, AvItemMalware, AvItemPuas, AvAction, _CategoryAvImage, _CategoryAvShadowGeometry, isIncluded: !IsMalware),
                 new CategoryItem(CategoryIntPrv, IpItemCookies, IpItemWebShield, IpAction, _CategoryIntPrvImage, _CategoryIntPrvShadowGeometry, isIncluded: false),
                 new CategoryItem(CategoryOpt, OptItemAutoRun, OptItemHistory, OptItemCookies, _CategoryOptImage, _CategoryOptShadowGeometry, isIncluded: false),
                 new CategoryItem(CategoryDisk, DiskItemJunk, DiskItemSpace, TranslatableStringExtensions.WrapAsTranslatable(string.Empty), _CategoryDiskImage, _CategoryDiskShadowGeometry, isIncluded:false)
