@@ -197,6 +197,29 @@ namespace FrontEnd.Tests.Service
             Assert.Equal(global::Utilizr.Vpn.ConnectionType.WireguardUserSpace, preferences.VpnConnectionType);
         }
 
+        [Fact]
+        public async Task MigratedScanExcludedFilesBecomeOnDemandExclusionsOnce()
+        {
+            // The old antivirus settings lie encrypted in the service's data folder.
+            await using var host = await ServiceHost.StartAsync();
+            var oldAvSettings = Path.Combine(global::Utilizr.Info.AppInfo.DataDirectory, "JD.config");
+            File.WriteAllText(oldAvSettings, global::Utilizr.Crypto.StringEncrypter.EncryptString("""{ "excludedScanFiles": [ "C:\\tools\\a.exe", "C:\\tools\\b.exe" ] }""", "Pango Security"));
+            // A file the user already allowed, as a restore from quarantine does.
+            var preferences = new LocalPreferences();
+            preferences.AllowedItems.Add(new SecurityService.Configuration.LocalDisk.AllowedItem { Name = @"C:\tools\a.exe", Type = AllowedItemType.File });
+            try
+            {
+                Assert.True(Migrate("""{ "ietfLanguageTag": "en", "releaseChannel": "live" }""", preferences));
+            }
+            finally
+            {
+                File.Delete(oldAvSettings);
+            }
+
+            Assert.Equal([@"C:\tools\a.exe", @"C:\tools\b.exe"], preferences.AllowedItems.Select(i => i.Name));
+            Assert.Equal([@"C:\tools\b.exe"], preferences.GetOnDemandExcludedFiles());
+        }
+
         /// <summary>The old settings file's mapping onto the preferences, as the service's start runs it.</summary>
         private static bool Migrate(string oldSettings, LocalPreferences preferences)
         {

@@ -242,11 +242,10 @@ internal static class MigrationAssistant
                 });
                 ArrayMap(avConfig, "excludedScanFiles", path =>
                 {
-                    // This check looks at the on-demand excluded files, not AllowedItems, and
-                    // nothing is added to the exclusions.
-                    if (!userPreferences.GetOnDemandExcludedFiles().Any(x => x == path))
+                    if (!userPreferences.AllowedItems.Any(x => x.Name == path))
                     {
                         userPreferences.AllowedItems.Add(new AllowedItem{Name = path, Type = AllowedItemType.File});
+                        userPreferences.AddOnDemandExcludedFiles([path]);
                     }
                 });
                 ArrayMap(avConfig, "excludedRtpFolders", s =>
