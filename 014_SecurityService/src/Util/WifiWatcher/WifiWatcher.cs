@@ -102,12 +102,11 @@ public class WifiWatcher
                     log("Connection detected: " + GetSSID(wifiItem.dot11Ssid));
                     OnConnectionDetected(item);
                 }
-
-                // The snapshot is replaced only when something new appears. Disconnects alone
-                // leave the old list in place, so a network that drops and reconnects is not
-                // reported again until some other new SSID shows up.
-                _connections = newConnections;
             }
+
+            // The snapshot follows every scan, so a network that drops is forgotten and reported
+            // again when it reconnects.
+            _connections = newConnections;
         }
         catch (Win32Exception _ex)
         {
