@@ -111,8 +111,9 @@ namespace GUI.Controls
                  var index = (Int32)e.NewValue;
                  var oldIndex = (Int32)e.OldValue;
 
-                 // An index outside the list only changes the sizes of the previous segment.
-                 if (index >= 0 && index < progressBar.Items.Count)
+                 // An index outside the list only changes the sizes of the previous segment;
+                 // before any list is assigned, no segment changes.
+                 if (index >= 0 && index < progressBar.Items?.Count)
                  {
                      // Index 0 is shown large without animation; any later segment grows through
                      // the animated flag instead.
@@ -137,10 +138,9 @@ namespace GUI.Controls
                  }
 
                  // restore previous index to small
-                 if(oldIndex>=0)
+                 if(oldIndex>=0 && progressBar.Items != null)
                  {
-                     // Only a lower bound is checked here, so oldIndex must still be inside Items,
-                     // and Items must not be null when this runs.
+                     // Only a lower bound is checked here, so oldIndex must still be inside Items.
                      progressBar.Items[oldIndex].IsLarge = false;
                      progressBar.Items[oldIndex].IsLargeAnimated = false;
                  }
