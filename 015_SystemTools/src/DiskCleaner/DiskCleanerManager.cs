@@ -36,20 +36,21 @@ namespace SystemTools.DiskCleaner {
                 if (!_scanners.TryGetValue(request.ScannerId, out scanner)) {
                     throw new InvalidOperationException("Scanner not found - " + request.ScannerId + ". Please rescan before for junk clean deletion.");
                 }
-            }
 
-            try {
-                // The scanner is unregistered before removal begins, so each scan's detections can
-                // be cleaned only once and any later clean asks for a rescan.
-                _scanners.Remove(request.ScannerId);
-            } catch (Exception ex) {
-                Log.Exception(ex);
+                try {
+                    // The scanner is unregistered under the same lock, before removal begins, so
+                    // each scan's detections can be cleaned only once and any later clean asks for
+                    // a rescan.
+                    _scanners.Remove(request.ScannerId);
+                } catch (Exception ex) {
+                    Log.Exception(ex);
+                }
             }
 
             return scanner.RemoveDetections(request.DeleteCategories.ToList(), itemDeleted);
         }
 
         private static readonly Dictionary<string, DiskCleanerScanner> _scanners = new Dictionary<string, DiskCleanerScanner>();
-        private readonly object STATE_LOCK = new object();
+        private static readonly object STATE_LOCK = new object();
     }
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Ipc.Protos.JunkCleaner;
 using SystemTools.DiskCleaner;
@@ -56,6 +58,46 @@ namespace FrontEnd.Tests.SystemTools
 
             var again = await Assert.ThrowsAsync<InvalidOperationException>(() => manager.CleanScanDetections(remove, (f, ok, c, b, fc, fb, p) => { }));
             Assert.Contains("rescan", again.Message);
+        }
+
+        [Fact]
+        public async Task CleansOfOneScanFromSeveralCallsAtOnceCleanItOnlyOnce()
+        {
+            var user = new JunkCleanerUser { TemporaryFolder = _dir, WinDir = _dir, LocalAppData = _dir, HomeDrive = _dir, ThreadCount = 1 };
+            var scans = new List<Task<JunkCleanerScanSummary>>();
+            var cleanedPerScan = new List<int>();
+
+            for (int i = 0; i < 5; i++)
+            {
+                var start = new StartJunkCleanerRequest { ScannerId = Guid.NewGuid().ToString(), UserContext = user };
+                scans.Add(new DiskCleanerManager().StartDiskScan(start, (f, n, b) => { }, (f, n, b) => { }));
+                var remove = new RemoveScanDetectionsRequest { ScannerId = start.ScannerId };
+                int ready = 0;
+                bool go = false;
+
+                // Each call to the service gets its own manager, as gRPC makes one service per call.
+                var calls = Enumerable.Range(0, 4).Select(_ => Task.Factory.StartNew(() =>
+                {
+                    var manager = new DiskCleanerManager();
+                    Interlocked.Increment(ref ready);
+                    while (!Volatile.Read(ref go)) { }
+                    try
+                    {
+                        manager.CleanScanDetections(remove, (f, ok, c, b, fc, fb, p) => { });
+                        return 1;
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        return 0;
+                    }
+                }, TaskCreationOptions.LongRunning)).ToList();
+                SpinWait.SpinUntil(() => Volatile.Read(ref ready) == calls.Count);
+                Volatile.Write(ref go, true);
+                cleanedPerScan.Add((await Task.WhenAll(calls)).Sum());
+            }
+            await Task.WhenAll(scans);
+
+            Assert.All(cleanedPerScan, cleaned => Assert.Equal(1, cleaned));
         }
     }
 }
