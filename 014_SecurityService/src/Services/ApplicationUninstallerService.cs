@@ -53,14 +53,14 @@ namespace SecurityService.Services
             {
                 try
                 {
-                    // The callback is async but RunToUninstall is not awaited here, so writes may
-                    // still be in flight when the method returns.
-                    UninstallerHelper.RunToUninstall(uninstallInfo, request.UserSid, async (state, item) =>
+                    // RunToUninstall calls back on this thread, and each write finishes before the
+                    // next update, so no write is still in flight when the method returns.
+                    UninstallerHelper.RunToUninstall(uninstallInfo, request.UserSid, (state, item) =>
                     {
                         cachedProgressUpdate.UpdateState = state;
                         cachedProgressUpdate.UninstallDisplayName = item.DisplayName;
 
-                        await safeReply.WriteResponse(context, () => responseStream.WriteAsync(cachedProgressUpdate), Telemetry.UninstallProgressOperationName);
+                        safeReply.WriteResponse(context, () => responseStream.WriteAsync(cachedProgressUpdate), Telemetry.UninstallProgressOperationName).GetAwaiter().GetResult();
 
                         // The inbox is told about each removed app only after its done state has
                         // been written to the stream.
@@ -88,9 +88,12 @@ namespace SecurityService.Services
         {
             var cachedProgressUpdate = new AppScanProgressItem();
             // Each scanned app reuses one progress message; every field is overwritten before each
-            // write so nothing carries over from the previous app.
-            _appManagement.StartScan(request.UserSid, async (args) =>
+            // write so nothing carries over from the previous app. The registry and packaged-app
+            // scans call back on two threads, so one app is filled and written at a time, and
+            // StartScan returns only after the last write.
+            _appManagement.StartScan(request.UserSid, (args) =>
             {
+                lock (cachedProgressUpdate)
                 try
                 {
                     var target = string.Empty;
@@ -118,7 +121,7 @@ namespace SecurityService.Services
                     cachedProgressUpdate.IsOurApp = args.IsOurApp;
                     cachedProgressUpdate.CannotUninstall = args.IsNoRemove;
 
-                    await responseStream.WriteAsync(cachedProgressUpdate);
+                    responseStream.WriteAsync(cachedProgressUpdate).GetAwaiter().GetResult();
                 }
                 catch (Exception e)
                 {

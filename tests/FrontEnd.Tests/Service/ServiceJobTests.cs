@@ -188,6 +188,23 @@ namespace FrontEnd.Tests.Service
         }
 
         [Fact]
+        public async Task UninstallStreamsEachAppsStartAndResultInOrder()
+        {
+            await using var host = await ServiceHost.StartAsync();
+            var client = new Ipc.Protos.Applications.ApplicationUninstaller.ApplicationUninstallerClient(host.Channel);
+            // Enough apps, with long enough names, that the stream pushes back and a write is still pending when the next comes.
+            var names = Enumerable.Range(0, 1000).Select(i => "App " + i + new string('.', 2000)).ToList();
+            var request = new Ipc.Protos.Applications.UninstallRequest();
+            request.UninstallInfo.Add(names.Select(n => new Ipc.Protos.Applications.UninstallInfo { DisplayName = n, TargetExe = "unins.exe" }));
+
+            var updates = await ReadAll(client.UninstallApp(request).ResponseStream);
+
+            // No uninstaller starts here, so each app is reported starting, then failed, in order.
+            var expected = names.SelectMany(n => new[] { (Ipc.Protos.Applications.UninstallProgressState.Starting, n), (Ipc.Protos.Applications.UninstallProgressState.Failed, n) });
+            Assert.Equal(expected, updates.Select(u => (u.UpdateState, u.UninstallDisplayName)));
+        }
+
+        [Fact]
         public void MigratedWireGuardProtocolKeepsItsConnectionType()
         {
             var preferences = new LocalPreferences();
