@@ -103,13 +103,14 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
     /// <summary>
     /// Long-lived server stream, one per client UUID. It loops until the stream breaks. A reconnect
     /// with the same UUID replaces the earlier queue entry, and the earlier call's finally then
-    /// removes whatever entry sits under that UUID.
+    /// removes only its own entry, not the one that replaced it.
     /// </summary>
     public override async Task Subscribe(SubscribeRequest request, IServerStreamWriter<SubscribeResponse> responseStream, ServerCallContext context)
     {
         // Registered before the Connected broadcast below, so the new client also receives its own
         // Connected message.
-        _subscribedClients[request.Uuid] = new SubscriberResponseWrapper(request.Uuid);
+        var subscriber = new SubscriberResponseWrapper(request.Uuid);
+        _subscribedClients[request.Uuid] = subscriber;
         // Releases any QueueSubscriptionResponse blocked waiting for a client to appear.
         _mreClientStart.Set();
         Log.Info(_logCat, $"{request.Uuid} connected, orphaned count {_orphanedResponses.Count}");
@@ -205,7 +206,7 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
         finally
         {
             Log.Info(_logCat, $"[{request.Uuid}] disconnected");
-            _subscribedClients.Remove(request.Uuid, out var _);
+            _subscribedClients.TryRemove(new KeyValuePair<string, SubscriberResponseWrapper>(request.Uuid, subscriber));
         }
     }
     public override Task<Empty> SetLastQuarantineNotificationTimestamp(

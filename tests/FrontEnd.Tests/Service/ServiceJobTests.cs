@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using Grpc.Core;
 using Ipc.Protos.JunkCleaner;
@@ -202,6 +204,36 @@ namespace FrontEnd.Tests.Service
             // No uninstaller starts here, so each app is reported starting, then failed, in order.
             var expected = names.SelectMany(n => new[] { (Ipc.Protos.Applications.UninstallProgressState.Starting, n), (Ipc.Protos.Applications.UninstallProgressState.Failed, n) });
             Assert.Equal(expected, updates.Select(u => (u.UpdateState, u.UninstallDisplayName)));
+        }
+
+        [Fact]
+        public async Task ASubscriberReconnectingUnderItsIdKeepsReceivingAfterItsOldStreamBreaks()
+        {
+            await using var host = await ServiceHost.StartAsync();
+            var client = new SSApp.SSAppClient(host.Channel);
+            var service = typeof(SecurityService.Services.SSAppService);
+            var queue = service.GetMethod("QueueSubscriptionResponse", BindingFlags.Static | BindingFlags.NonPublic)!;
+            var orphaned = (System.Collections.Generic.List<SubscribeResponse>)service.GetField("_orphanedResponses", BindingFlags.Static | BindingFlags.NonPublic)!.GetValue(null);
+            var orphanedBefore = orphaned.Count;
+            var uuid = Guid.NewGuid().ToString();
+            using var oldCancel = new CancellationTokenSource();
+            using var oldCall = client.Subscribe(new SubscribeRequest { Uuid = uuid }, cancellationToken: oldCancel.Token);
+            Assert.True(await oldCall.ResponseStream.MoveNext(CancellationToken.None));
+
+            // A detection is batched for a second, so it reaches the old stream after the reconnect and the break.
+            queue.Invoke(null, new object[] { new SubscribeResponse { FilesBlocked = new DetectedFiles { Files = { new DetectedFile { FilePath = "eicar.com" } } } }, false });
+            using var newCall = client.Subscribe(new SubscribeRequest { Uuid = uuid });
+            Assert.True(await newCall.ResponseStream.MoveNext(CancellationToken.None));
+            oldCancel.Cancel();
+            // The old call ends when it fails to write the detection, which it keeps for the next subscriber.
+            for (var i = 0; i < 100 && orphaned.Count == orphanedBefore; i++)
+                await Task.Delay(100);
+            Assert.Equal(orphanedBefore + 1, orphaned.Count);
+
+            queue.Invoke(null, new object[] { new SubscribeResponse { HeartBeat = new Google.Protobuf.WellKnownTypes.Empty() }, false });
+            using var wait = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+            Assert.True(await newCall.ResponseStream.MoveNext(wait.Token));
+            Assert.Equal(SubscribeResponse.UpdateOneofCase.HeartBeat, newCall.ResponseStream.Current.UpdateCase);
         }
 
         [Fact]
