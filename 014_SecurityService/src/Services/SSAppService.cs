@@ -102,8 +102,8 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
 
     /// <summary>
     /// Long-lived server stream, one per client UUID. It loops until the stream breaks. A reconnect
-    /// with the same UUID replaces the earlier queue entry, and the earlier call's finally then
-    /// removes only its own entry, not the one that replaced it.
+    /// with the same UUID replaces the earlier queue entry, and each call takes from and removes
+    /// only its own entry.
     /// </summary>
     public override async Task Subscribe(SubscribeRequest request, IServerStreamWriter<SubscribeResponse> responseStream, ServerCallContext context)
     {
@@ -147,8 +147,8 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
             {
                 try
                 {
-                    // Blocks until a response is queued for this UUID.
-                    orphanedResponse = _subscribedClients[request.Uuid].Take();
+                    // Blocks until a response is queued for this call.
+                    orphanedResponse = subscriber.Take();
 
                     // Record UTC time just before sending (or as close as possible)
                     var sendTimeUtc = DateTime.UtcNow;
