@@ -578,9 +578,9 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
             CheckForNewDefinitionsResponse? response = _appStateProvider.AppState.Antivirus.DoDefinitionUpdate(AntivirusLibrary.Antivirus.UpdateDefinitionsType.Manual, updateProgress =>
             {
                 cachedProgressUpdate = new CheckForNewDefinitionsResponse { DefinitionState = VirusDefinitionState.Received, TotalSteps = updateProgress.TotalSteps, CurrentStep = updateProgress.CurrentStep };
-                // Not awaited because the progress callback is synchronous. Writes therefore go
-                // through safeReply, which may receive them out of order.
-                _ = HandleSafeResponse(cachedProgressUpdate); //fire and forget
+                // The progress callback is synchronous, so it waits for its write: no write
+                // overlaps the next, and none is left in flight when the update ends.
+                HandleSafeResponse(cachedProgressUpdate).GetAwaiter().GetResult();
             });
 
             // A null result from the update is reported as Errored so the client always gets a
@@ -747,7 +747,7 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
         // Each intermediate state is reported as InProgress. Only the final message says whether
         // generation succeeded (Complete) or failed (Failure). Write failures are logged and never end the
         // call.
-        var success = TroubleshootingData.Generate(true, request, async state => await SendResult(LogGenerationState.InProgress));
+        var success = TroubleshootingData.Generate(true, request, state => SendResult(LogGenerationState.InProgress).GetAwaiter().GetResult());
         await SendResult(success ? LogGenerationState.Complete : LogGenerationState.Failure);
     }
 
