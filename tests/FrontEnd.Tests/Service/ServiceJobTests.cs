@@ -276,7 +276,7 @@ namespace FrontEnd.Tests.Service
             foreach (var (key, value) in System.Text.Json.JsonSerializer.Deserialize<System.Collections.Generic.Dictionary<string, object>>(oldSettings)!)
                 source.Add(key, value);
             return (bool)typeof(SecurityService.Configuration.LocalDisk.MigrationAssistant)
-                .GetMethod("ToUserPreferences", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)!.Invoke(null, [source, preferences])!;
+                .GetMethod("ToUserPreferences", BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, [source, preferences])!;
         }
 
         private static async Task<System.Collections.Generic.List<T>> ReadAll<T>(IAsyncStreamReader<T> stream)
