@@ -47,12 +47,15 @@ public class PasswordVaultViewModel : ParentViewModel
 			var newValue = value?.VaultTimeoutMs;
 			MetricGeezer.Send(p => p.OnSettingChange(ami.bol.OJ(), ami.bol.aAF(), ami.bol.aAo(), $"{newValue}", oldValue, null));
 
-			// A null selection stores long.MaxValue, which matches no option, so the next read of
-			// this getter would throw.
-			ServiceState.UserPreferences.PasswordVaultPreferences.AutoLockTimeoutMs = newValue ?? long.MaxValue;
-			// Runs without awaiting; the auto-lock is applied locally right after, even if sending
-			// to the service fails.
-			SaveSettingsAsync();
+			// A null selection is still logged but changes and saves nothing, so the stored value
+			// stays one of the options.
+			if (newValue.HasValue)
+			{
+				ServiceState.UserPreferences.PasswordVaultPreferences.AutoLockTimeoutMs = newValue.Value;
+				// Runs without awaiting; the auto-lock is applied locally right after, even if
+				// sending to the service fails.
+				SaveSettingsAsync();
+			}
 
 			try
 			{
