@@ -138,9 +138,9 @@ namespace GUI.Controls
                  }
 
                  // restore previous index to small
-                 if(oldIndex>=0 && progressBar.Items != null)
+                 // The old index may lie past the end of a shorter list assigned since.
+                 if(oldIndex>=0 && oldIndex < progressBar.Items?.Count)
                  {
-                     // Only a lower bound is checked here, so oldIndex must still be inside Items.
                      progressBar.Items[oldIndex].IsLarge = false;
                      progressBar.Items[oldIndex].IsLargeAnimated = false;
                  }
