@@ -215,10 +215,10 @@ namespace GUI.ViewModel
                 Log.Exception(LogCat, ex, "Failed to get reinstall SDK");
 
                 // Set through the dispatcher because the continuation may not run on the UI
-                // thread.
+                // thread. The error view model gives the error screen its texts and retry action.
                 Application.Current.Dispatcher.SafeInvoke(() =>
                 {
-                    UiState = RepairSdkState.InstallError;
+                    HandleRepairError(AvInstallError.Other);
                 }, System.Windows.Threading.DispatcherPriority.Normal);
             }
         }
