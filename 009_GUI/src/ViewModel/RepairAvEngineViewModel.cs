@@ -270,7 +270,16 @@ namespace GUI.ViewModel
                         }, System.Windows.Threading.DispatcherPriority.Normal);
                     }
                 }
-            });
+            }).ContinueWith(task =>
+            {
+                // A dropped service or a broken progress stream ends on the error screen, with its
+                // retry, instead of leaving the screen repairing.
+                Log.Exception(LogCat, task.Exception, "Failed to watch the repair progress");
+                Application.Current.Dispatcher.SafeInvoke(() =>
+                {
+                    HandleRepairError(AvInstallError.Other);
+                }, System.Windows.Threading.DispatcherPriority.Normal);
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private void HandleRepairError(AvInstallError error, bool isOriginalInitialSetupError = false)
