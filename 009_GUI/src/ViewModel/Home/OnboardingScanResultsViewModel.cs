@@ -625,7 +625,9 @@ namespace GUI.ViewModel.Home
             }
             else
             {
-                var viewingOverviewMessage = L._I("Changed your mind about resolving {0} and {1}? That's ok.", () => L.Args("malware", "{0} other issue{1}", "{0} other issues"));
+                // The other issues are the clean-up categories with results, as the header counts them.
+                var otherIssues = ResultViewModels?.Count(p => p.OverviewItem.HasResults) ?? 0;
+                var viewingOverviewMessage = L._I("Changed your mind about resolving {0} and {1}? That's ok.", () => L.Args("malware", L._IP("{0} other issue{1}", "{0} other issues", () => otherIssues, () => L.Args(otherIssues, string.Empty)).Translation));
                 var viewingIndResultMessage = _uiState == CurrentUiState.IndividualResult ? L._I("You will always be able to find its results by clicking {0} and going to {1}.") : L._I("You will always be able to address these items by clicking {0} and going to {1}.");
                 lightboxMessage = (viewingOverviewMessage.Translation + Environment.NewLine + Environment.NewLine + viewingIndResultMessage.Translation).WrapAsTranslatable();
             }
