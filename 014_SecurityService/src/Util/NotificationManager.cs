@@ -810,7 +810,7 @@ namespace SecurityService.Util
 				LiteDbManager.Save<UIState>(_appState.UIState);
 			}
 
-			return false;
+			return wasShown;
 		}
 
 		private bool RunScheduledFeatureEncouragement(Account account)

@@ -237,6 +237,28 @@ namespace FrontEnd.Tests.Service
         }
 
         [Fact]
+        public async Task AnExpiredAddonToastIsTheOnlyToastOfItsTick()
+        {
+            await using var host = await ServiceHost.StartAsync();
+            var state = host.AppState;
+            ((SecurityService.Configuration.LocalDisk.ApiCredentials)typeof(SecurityService.AppState)
+                .GetProperty("ApiCredentials", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(state)).EncryptedToken = "stored-token";
+            // A paid account whose VPN add-on has expired, with the merge-accounts nag (shown after it) also due.
+            state.Account.PlanCode = "PAID";
+            state.Account.VpnUpsellExpired = true;
+            state.Account.NotifyMergeUser = true;
+            state.UIState.VerifyEmailUtcLastShown = 1; // long past
+            state.UserPreferences.OffersNotificationEnabled = false; // no marketing toast ahead of it
+            var notifications = new SecurityService.Util.NotificationManager(state, false);
+            var shown = new System.Collections.Generic.List<NotificationId>();
+            notifications.ShowNotification += t => shown.Add(t.Id);
+
+            notifications.RunScheduledPopups();
+
+            Assert.Equal([NotificationId.UpsellExpiredVpn], shown);
+        }
+
+        [Fact]
         public void MigratedWireGuardProtocolKeepsItsConnectionType()
         {
             var preferences = new LocalPreferences();
