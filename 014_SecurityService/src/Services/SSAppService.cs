@@ -1004,9 +1004,9 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
         Log.Info(_logCat, $"WaitForEppInitialisation called. Deadline: {context.Deadline}");
 
         // Without a deadline set on the call, context.Deadline is DateTime.MaxValue and this loops
-        // until initialisation finishes. Each pass waits up to 1 second, so there is roughly one
-        // message per second.
-        while (DateTime.UtcNow < context.Deadline)
+        // until initialisation finishes or the call is cancelled. Each pass waits up to 1 second,
+        // so there is roughly one message per second.
+        while (DateTime.UtcNow < context.Deadline && !context.CancellationToken.IsCancellationRequested)
         {
             try
             {
@@ -1023,8 +1023,8 @@ public class SSAppService : Ipc.Protos.SSApp.SSApp.SSAppBase
             }
             catch (Exception ex)
             {
-                // Errors, including a broken stream, are logged and the loop keeps going until the
-                // deadline or readiness.
+                // Errors are logged and the loop keeps going until the deadline, readiness or
+                // cancellation. A client that has gone cancels the call, so a broken stream ends it.
                 Log.Exception(_logCat, ex);
             }
         }

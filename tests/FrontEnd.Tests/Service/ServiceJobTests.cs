@@ -259,6 +259,42 @@ namespace FrontEnd.Tests.Service
         }
 
         [Fact]
+        public async Task EppWaitEndsWhenItsClientHasGone()
+        {
+            // The service class hooks the app state the host sets up.
+            await using var host = await ServiceHost.StartAsync();
+            // A client that has gone: the call, which has no deadline, is cancelled and its stream is broken.
+            var gone = new CallContext(new CancellationToken(true));
+
+            var wait = Task.Run(() => new SecurityService.Services.SSAppService(null).WaitForEppInitialisation(new Google.Protobuf.WellKnownTypes.Empty(), new BrokenStream(), gone));
+
+            Assert.Same(wait, await Task.WhenAny(wait, Task.Delay(TimeSpan.FromSeconds(10))));
+        }
+
+        private sealed class BrokenStream : IServerStreamWriter<WaitForEppInitialisationResponse>
+        {
+            public WriteOptions WriteOptions { get; set; }
+
+            public Task WriteAsync(WaitForEppInitialisationResponse message) => throw new InvalidOperationException("Can't write the message because the request is complete.");
+        }
+
+        private sealed class CallContext(CancellationToken token) : ServerCallContext
+        {
+            protected override string MethodCore => "";
+            protected override string HostCore => "";
+            protected override string PeerCore => "";
+            protected override DateTime DeadlineCore => DateTime.MaxValue;
+            protected override Metadata RequestHeadersCore => new();
+            protected override CancellationToken CancellationTokenCore => token;
+            protected override Metadata ResponseTrailersCore => new();
+            protected override Status StatusCore { get; set; }
+            protected override WriteOptions WriteOptionsCore { get; set; }
+            protected override AuthContext AuthContextCore => null;
+            protected override ContextPropagationToken CreatePropagationTokenCore(ContextPropagationOptions options) => null;
+            protected override Task WriteResponseHeadersAsyncCore(Metadata responseHeaders) => Task.CompletedTask;
+        }
+
+        [Fact]
         public void MigratedWireGuardProtocolKeepsItsConnectionType()
         {
             var preferences = new LocalPreferences();
